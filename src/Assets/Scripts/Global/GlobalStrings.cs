@@ -1,0 +1,8 @@
+using System.Xml.Serialization;
+
+public class GlobalStrings 
+{
+    public GlobalStrings()
+    {
+    }
+}

@@ -1,0 +1,54 @@
+using UnityEngine;
+
+public class SkeletonSkillBubbleItem : MonoBehaviour
+{
+    public UILabel popLabel;
+    public float duration;
+    private float _popTime;
+    private bool _isShowing;
+    private UIPlayTween _playTween;
+    private UIWidget _widget;
+
+    public bool IsShowing { get { return _isShowing; } }
+    private void Start()
+    {
+        if (popLabel == null && Global.DEBUG)
+            Debug.LogWarning("SkeletonSkillBubbleItem not bind properly!");
+
+        _playTween = GetComponent<UIPlayTween>();
+        _widget = GetComponent<UIWidget>();
+        Hide();
+    }
+    private void OnDestroy()
+    {
+    }
+    public void Tick()
+    {
+        if (!_isShowing)
+        {
+            return;
+        }
+
+        if (Time.realtimeSinceStartup - _popTime > duration)
+        {
+            Hide();
+        }
+    }
+    public void Hide()
+    {
+        _widget.alpha = 0.004f;
+        _isShowing = false;
+    }
+
+    public void Show(string skillName)
+    {
+        _popTime = Time.realtimeSinceStartup;
+        _isShowing = true;
+        popLabel.text = skillName;
+        _widget.alpha = 1;
+        if (_playTween != null)
+        {
+            _playTween.Play(true);
+        }
+    }
+}

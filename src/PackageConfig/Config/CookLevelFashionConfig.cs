@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class CookLevelFashionConfig 
+{
+    public int cookLevel;
+    public string fashionName;
+}

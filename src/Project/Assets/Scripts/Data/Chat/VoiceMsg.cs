@@ -1,0 +1,9 @@
+/// <summary>
+/// 语音消息
+/// </summary>
+public class VoiceMsg
+{
+    public string url;
+    public string text;
+    public int second;
+}

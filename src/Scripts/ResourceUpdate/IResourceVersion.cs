@@ -1,0 +1,5 @@
+namespace ResourceUpdate {
+    public interface IResourceVersion {
+        string GetResourceListFileName();
+    }
+}
