@@ -1,0 +1,71 @@
+// Stand-in for Unity's WWW and WWWForm: real HTTP requests through HttpClient, done when polled.
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class WWWForm
+    {
+        internal readonly List<KeyValuePair<string, string>> Fields = new List<KeyValuePair<string, string>>();
+        public void AddField(string fieldName, string value) { Fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
+        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+    }
+
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        readonly Task<HttpResponseMessage> _request;
+        string _text;
+        string _error;
+
+        public WWW(string url)
+        {
+            _request = _client.GetAsync(url);
+        }
+
+        public WWW(string url, WWWForm form)
+        {
+            _request = _client.PostAsync(url, new FormUrlEncodedContent(form.Fields));
+        }
+
+        public bool isDone { get { return _request.IsCompleted; } }
+        public override bool keepWaiting { get { return !isDone; } }
+
+        public string error
+        {
+            get
+            {
+                if (!isDone) return null;
+                Finish();
+                return _error;
+            }
+        }
+
+        public string text
+        {
+            get
+            {
+                if (!isDone) return "";
+                Finish();
+                return _text ?? "";
+            }
+        }
+
+        void Finish()
+        {
+            if (_text != null || _error != null) return;
+            if (_request.IsFaulted || _request.IsCanceled)
+            {
+                _error = _request.Exception != null ? _request.Exception.GetBaseException().Message : "Request timeout";
+                return;
+            }
+            HttpResponseMessage response = _request.Result;
+            _text = response.Content.ReadAsStringAsync().Result;
+            if (!response.IsSuccessStatusCode) _error = (int)response.StatusCode + " " + response.ReasonPhrase;
+        }
+
+        public void Dispose() { }
+    }
+}
