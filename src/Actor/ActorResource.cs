@@ -4,7 +4,6 @@ using Random = UnityEngine.Random;
 using System;
 using DarkTonic.MasterAudio;
 
-using YYHSystem;
 using UObject = UnityEngine.Object;
 
 public class ActorResource

@@ -9,7 +9,6 @@ using System.Text.RegularExpressions;
 using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;
 using GameUpdate;
-using Ionic.Zlib;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Networking;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Brock;
 
 /// <summary>
 /// 图集绑定类

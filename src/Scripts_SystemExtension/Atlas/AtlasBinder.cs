@@ -1,4 +1,3 @@
-using Brock;
 using System.Collections.Generic;
 using UnityEngine;
 public class AtlasBinder

@@ -1,7 +1,6 @@
 using System;
 using Object = UnityEngine.Object;
 using UnityEngine;
-using Brock;
 
 /// <summary>
 /// 卸载器的单向数据

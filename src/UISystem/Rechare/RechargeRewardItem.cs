@@ -1,4 +1,3 @@
-using BRATAFEN;
 using UnityEngine;
 using System.Collections.Generic;
 

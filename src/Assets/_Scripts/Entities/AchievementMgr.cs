@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ProtoBuf;
-using Net;
-using ProtoPublic.Equips;
 
 public class AchievementMgr : GameSystem
 {

@@ -1,5 +1,4 @@
 using System.Text;
-using CM.Text;
 using UnityEngine;
 
 public class HttpLogMgr

@@ -1,4 +1,3 @@
-using Message.Gate;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Message.Gate;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

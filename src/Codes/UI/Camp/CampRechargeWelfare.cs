@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Message.Gate;
 /// <summary>
 /// 充值福利
 /// </summary>

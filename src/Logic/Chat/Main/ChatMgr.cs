@@ -3,7 +3,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System;
 using System.Runtime.Serialization;
-using Google.ProtocolBuffers;
 using UnityEngine;
 using Newtonsoft.Json;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ProtoObject;
-using SG;
 
 public class SpawnManager : Singleton<SpawnManager>
 {

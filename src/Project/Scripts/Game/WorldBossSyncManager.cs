@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using ProtoObject;
 using HutongGames.PlayMaker;
 using LitJson;
 using Object = UnityEngine.Object;

@@ -10,13 +10,6 @@ public enum AddRelationshipResult
     InvalidOperation,   // 非法操作
 }
 
-public enum RemoveRelationshipResult
-{
-    Success = 0,
-    NotExist,           // 不存在
-    InvalidList,        // 非法列表
-    InvalidOperation,   // 非法操作
-}
 
 public class FriendMgr : GameSystem
 {

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using ICSharpCode.SharpZipLib.Zip;
 using LitJson;
 using System;
 using System.Collections.Generic;
@@ -7,7 +6,6 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Security.Cryptography;
-using Ionic.Zlib;
 using System.Linq;
 
 /// <summary>

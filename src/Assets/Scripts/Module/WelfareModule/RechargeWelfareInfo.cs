@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Module.Log;
-using SprotoType;
 
 public class RechargeWelfareInfo
 {

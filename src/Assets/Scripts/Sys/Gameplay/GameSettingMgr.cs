@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using ProtoBuf;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PCustomDataType;
 using UnityEngine;
 using LitJson;
 using UnityEngine.EventSystems;

@@ -4,7 +4,6 @@ using Object = UnityEngine.Object;
 using Math = System.Math;
 using IO = System.IO;
 using UnityEngine;
-using MessageUnits;
 
 public class newContinueChargeDayItem : MonoBehaviour
 {

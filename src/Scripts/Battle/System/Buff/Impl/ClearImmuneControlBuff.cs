@@ -1,7 +1,5 @@
-using LuaInterface;
 using UnityEngine;
 using System.Collections.Generic;
-using CameraDefine;
 public class ClearImmuneControlBuff : Buff
 {
     public enum ImmuneControlState

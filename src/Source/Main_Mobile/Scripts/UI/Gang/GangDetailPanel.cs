@@ -1,5 +1,4 @@
 using UnityEngine;
-using Code.UI.Core;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Code.UI.Core;
 using System.Collections.Generic;
 
 [RequireComponent(typeof(OpenClosePanel))]

@@ -1,5 +1,4 @@
 using UnityEngine;
-using EnumDefine;
 
 //灵罗特效
 public class LingLuoEnemyAndPlayerPanel : MonoBehaviour

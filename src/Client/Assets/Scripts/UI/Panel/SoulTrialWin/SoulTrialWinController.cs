@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameDefine;
 
 /// <summary>
 /// 心之试炼胜利消息部分ui控制器

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GameDefine;
 
 /// <summary>
 /// 获得三星的面板

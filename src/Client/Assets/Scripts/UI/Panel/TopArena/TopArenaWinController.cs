@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameDefine;
 
 /// <summary>
 /// 巅峰竞技场部分ui控制器

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameDefine;
 
 /// <summary>
 /// 无尽部分ui控制器

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using GameDefine;
 
 /// <summary>
 /// 胜利面板的公用类
