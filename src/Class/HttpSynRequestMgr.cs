@@ -6,7 +6,6 @@ using System.Net;
 using System.Net.Security;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 
 /*
     使用.Net方式http请求

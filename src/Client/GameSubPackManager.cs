@@ -10,9 +10,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;
 using GameUpdate;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.Networking;
-using UnityEngine.UI;
 using Newtonsoft.Json;
 using Object = UnityEngine.Object;
 

@@ -76,7 +76,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized) continue;
+                    if (f.IsInitOnly || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null && !IsEngineField(f)) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
@@ -226,6 +226,11 @@ namespace UnityEngine
             Collect(this, includeInactive, found);
             return found.ToArray();
         }
+        public void GetComponentsInChildren<T>(List<T> results)
+        {
+            results.Clear();
+            Collect(this, false, results);
+        }
         static void Collect<T>(GameObject go, bool includeInactive, List<T> found)
         {
             if (!includeInactive && !go.activeInHierarchy) return;
@@ -353,6 +358,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) { return gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
+        public void GetComponentsInChildren<T>(List<T> results) { gameObject.GetComponentsInChildren<T>(results); }
         public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
         public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
         public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }

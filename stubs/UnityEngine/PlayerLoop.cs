@@ -1,6 +1,6 @@
 // Stand-in for Unity's player loop: the frame loop that only the start (player/) and the tests
 // call. Each Update() runs one frame on a simulated clock that advances by a fixed step, calling
-// Start, Update, coroutines, Invoke, LateUpdate and the end-of-frame destroys in Unity's order.
+// Start, FixedUpdate (once a frame), Update, coroutines, Invoke, LateUpdate and the end-of-frame destroys in Unity's order.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -40,6 +40,7 @@ namespace UnityEngine
                 _toStart.Remove(mb);
                 CallMessage(mb, "Start", null);
             }
+            foreach (MonoBehaviour mb in Live()) CallMessage(mb, "FixedUpdate", null);
             foreach (MonoBehaviour mb in Live()) CallMessage(mb, "Update", null);
             foreach (KeyValuePair<float, Action> s in _scheduled.Where(s => s.Key <= Time.time).ToArray())
             {

@@ -23,6 +23,8 @@ namespace UnityEngine
     {
         public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
+        public Material() { }
+        public Material(Material source) { name = source.name; shader = source.shader; mainTexture = source.mainTexture; }
     }
     public class Texture : Object { }
     public class Texture2D : Texture
@@ -77,6 +79,7 @@ namespace UnityEngine
     {
         public Vector2 velocity { get; set; }
         public float mass { get; set; } = 1f;
+        public bool isKinematic { get; set; }
     }
     public struct RaycastHit2D
     {
@@ -89,8 +92,16 @@ namespace UnityEngine
         public static int BoxCastNonAlloc(Vector2 origin, Vector2 size, float angle, Vector2 direction, RaycastHit2D[] results, float distance, int layerMask) { return 0; }
     }
 
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+    }
+
     public struct LayerMask
     {
+        int _mask;
+        public static implicit operator int(LayerMask mask) { return mask._mask; }
+        public static implicit operator LayerMask(int intVal) { return new LayerMask { _mask = intVal }; }
         static readonly System.Collections.Generic.List<string> _layers = new System.Collections.Generic.List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
         public static int NameToLayer(string layerName)
         {

@@ -544,6 +544,7 @@ public enum LoginResult
 	BannedAccount,
 	NeedNewVersion,
 	ExceedMaxPlayerCount,
+	PlatformLoginFailure = PlatformLoginFailed,
 }
 
 public enum LoginRewardStatus

@@ -23,6 +23,7 @@ public enum ServerGroupType {
     Recommend,
     Common,
     SpecialVersion,
+    SpecialReview = SpecialVersion, // 审核版本专用服务器组
 }
 
 public enum ServerState {
@@ -419,6 +420,8 @@ public enum TimeType {
     Unscaled,
     Scaled,
     Fixed,
+    Render = Scaled, // 随 timeScale 缩放的时间
+    Game = Unscaled, // 不随 timeScale 缩放的时间
 }
 
 public enum TouZiResult {
@@ -436,6 +439,7 @@ public enum TrainingBoxType {
 
 public enum UIGroupType {
     Main,
+    MainWorld = Main,
     Battle,
     PVP3,
     GlobalShared,

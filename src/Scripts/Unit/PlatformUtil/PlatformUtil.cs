@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using UnityEngine.UI;
 using System.Security.Cryptography;
 using System.Linq;
 
@@ -81,6 +80,11 @@ public class PlatformUtil
         /// 渠道SDK
         /// </summary>
         SDK = 2,
+
+        /// <summary>
+        /// 无平台（同 Default）：账号密码登录
+        /// </summary>
+        None = Default,
     }
 
     private static GameObject _sdkObject = null;

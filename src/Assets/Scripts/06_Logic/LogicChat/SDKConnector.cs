@@ -46,7 +46,7 @@ public class SDKConnector : MonoBehaviour, SDKConnectorInterface
 	private void Awake()
 	{
 		GameInitializer singleton = Singleton<GameInitializer>.Instance;
-		singleton.GameInitEvent = (Callback)Delegate.Combine(singleton.GameInitEvent, new Callback(OnGameInit));
+		singleton.GameInitEvent += OnGameInit;
 		InitSDK();
 	}
 
@@ -65,11 +65,11 @@ public class SDKConnector : MonoBehaviour, SDKConnectorInterface
 	{
 		_channelLabel = GetChannelLabel();
 		GameManager singleton = Singleton<GameManager>.Instance;
-		singleton.GameStartEvent = (Callback<bool>)Delegate.Combine(singleton.GameStartEvent, new Callback<bool>(OnGameStart));
-		singleton.MainPlayer.OnPlayerAttributeChangedEvent = (Callback<PlayerAttributeType, int>)Delegate.Combine(singleton.MainPlayer.OnPlayerAttributeChangedEvent, new Callback<PlayerAttributeType, int>(OnPlayerAttributeChange));
-		singleton.RechargeMgr.OnRechargeSuccessEvent = (Callback<RechargeResult>)Delegate.Combine(singleton.RechargeMgr.OnRechargeSuccessEvent, new Callback<RechargeResult>(OnRechargeSuccessEvent));
+		singleton.GameStartEvent += OnGameStart;
+		singleton.MainPlayer.OnPlayerAttributeChangedEvent += OnPlayerAttributeChange;
+		singleton.RechargeMgr.OnRechargeSuccessEvent += OnRechargeSuccessEvent;
 		LoginManager singleton2 = Singleton<LoginManager>.Instance;
-		singleton2.OnLoginResultEvent = (Callback<LoginResult>)Delegate.Combine(singleton2.OnLoginResultEvent, new Callback<LoginResult>(OnLoginResultEvent));
+		singleton2.OnLoginResultEvent += OnLoginResultEvent;
 	}
 
 	private void OnDestroy()
@@ -77,20 +77,20 @@ public class SDKConnector : MonoBehaviour, SDKConnectorInterface
 		GameManager singleton = Singleton<GameManager>.Instance;
 		if (singleton != null)
 		{
-			singleton.GameStartEvent = (Callback<bool>)Delegate.Remove(singleton.GameStartEvent, new Callback<bool>(OnGameStart));
-			singleton.MainPlayer.OnPlayerAttributeChangedEvent = (Callback<PlayerAttributeType, int>)Delegate.Remove(singleton.MainPlayer.OnPlayerAttributeChangedEvent, new Callback<PlayerAttributeType, int>(OnPlayerAttributeChange));
-			singleton.RechargeMgr.OnRechargeSuccessEvent = (Callback<RechargeResult>)Delegate.Remove(singleton.RechargeMgr.OnRechargeSuccessEvent, new Callback<RechargeResult>(OnRechargeSuccessEvent));
+			singleton.GameStartEvent -= OnGameStart;
+			singleton.MainPlayer.OnPlayerAttributeChangedEvent -= OnPlayerAttributeChange;
+			singleton.RechargeMgr.OnRechargeSuccessEvent -= OnRechargeSuccessEvent;
 		}
 		GameInitializer singleton2 = Singleton<GameInitializer>.Instance;
 		if ((bool)singleton2)
 		{
 			GameInitializer gameInitializer = singleton2;
-			gameInitializer.GameInitEvent = (Callback)Delegate.Remove(gameInitializer.GameInitEvent, new Callback(OnGameInit));
+			gameInitializer.GameInitEvent -= OnGameInit;
 		}
 		LoginManager singleton3 = Singleton<LoginManager>.Instance;
 		if ((bool)singleton3)
 		{
-			singleton3.OnLoginResultEvent = (Callback<LoginResult>)Delegate.Remove(singleton3.OnLoginResultEvent, new Callback<LoginResult>(OnLoginResultEvent));
+			singleton3.OnLoginResultEvent -= OnLoginResultEvent;
 		}
 	}
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using PlatformType = PlatformUtil.Platform;
 
 /// <summary>
 /// game entrance panel

@@ -1,0 +1,110 @@
+// The start: does Unity's part and no more. It creates what the first scene holds (GameInitializer
+// with its inspector values), gives the Login scene its screens when the game loads it (the scenes
+// are not written, the screens are the game's prefabs), then runs the frame loop until the game
+// quits. An optional frame limit (the first argument, or $GAME_MAX_FRAMES) ends the run early.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string limit = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("GAME_MAX_FRAMES");
+        int maxFrames = 0;
+        if (!string.IsNullOrEmpty(limit) && !int.TryParse(limit, out maxFrames))
+        {
+            Console.Error.WriteLine("usage: player [max frames]");
+            return 2;
+        }
+
+        SceneManager.sceneLoaded += OnSceneLoaded;
+        CreateFirstScene();
+        Stopwatch clock = Stopwatch.StartNew();
+        for (int frame = 0; !Application.isQuitting && (maxFrames <= 0 || frame < maxFrames); frame++)
+        {
+            PlayerLoop.Update();
+            // frames at the frame rate, as the game runs on a device
+            int wait = (int)((frame + 1) * PlayerLoop.FrameStep * 1000 - clock.ElapsedMilliseconds);
+            if (wait > 0)
+            {
+                Thread.Sleep(wait);
+            }
+        }
+        return 0;
+    }
+
+    /// <summary>The first scene: the screen resolution setter and GameInitializer with its inspector values.</summary>
+    public static GameInitializer CreateFirstScene()
+    {
+        new GameObject("InitScreenResolution").AddComponent<InitScreenResolution>();
+        GameObject go = new GameObject("GameInitializer");
+        go.SetActive(false);
+        GameInitializer init = go.AddComponent<GameInitializer>();
+        init.firstLevel = "Login";
+        init.loginLevel = "Login";
+        init.preloadOnGameInitWaitTime = 5;
+        init.isLoadAllOnInit = false;
+        init.allowDebugging = true;
+        // the managers' prefabs, created before the game goes on
+        init.firstLoadPrefabList = new List<TagNamePair>();
+        foreach (string name in new[] { "UIManager", "LevelLoader", "LevelManager", "LoginManager", "AlertMgr" })
+        {
+            init.firstLoadPrefabList.Add(new TagNamePair { tag = "Untagged", Name = name });
+        }
+        init.gameStartAsyncPreloadPrefabList = new List<TagNamePair>();
+        go.SetActive(true);
+        return init;
+    }
+
+    static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        if (scene.name == "Login")
+        {
+            CreateLoginScene();
+        }
+    }
+
+    /// <summary>The Login scene: LoginMainPanel with the login, server list and create character screens, bound to each other.</summary>
+    public static LoginPanel CreateLoginScene()
+    {
+        GameObject root = new GameObject("UI Root Login");
+        root.SetActive(false);
+        LoginMainPanel main = Create<LoginMainPanel>(root.transform);
+        LoginPanel login = Create<LoginPanel>(main.transform);
+        ServerListPanel servers = Create<ServerListPanel>(main.transform);
+        CreateCharacterPanel creator = Create<CreateCharacterPanel>(main.transform);
+        login.GetComponent<OpenClosePanel>().isInitialOpened = true;
+        Bind(ref main.loginPanel, login.GetComponent<OpenClosePanel>());
+        Bind(ref main.serverPanel, servers.GetComponent<OpenClosePanel>());
+        Bind(ref main.createCharacterPanel, creator.GetComponent<OpenClosePanel>());
+        Bind(ref login.loginMainPanel, main);
+        Bind(ref servers.loginPanelManager, main);
+        Bind(ref creator.loginPanelManager, main);
+        servers.normalServerStateIco = "server_normal"; // the server state icons' sprite names
+        servers.busyServerStateIco = "server_busy";
+        servers.stopServerStateIco = "server_stop";
+        root.SetActive(true);
+        return login;
+    }
+
+    static T Create<T>(Transform parent) where T : Component
+    {
+        T instance = UnityEngine.Object.Instantiate(Resources.Load<T>(typeof(T).Name), parent);
+        instance.name = typeof(T).Name;
+        return instance;
+    }
+
+    // points a field at the scene's object in place of the blank one the prefab came with
+    static void Bind<T>(ref T field, T target) where T : Component
+    {
+        if (field != null && field != target)
+        {
+            UnityEngine.Object.DestroyImmediate(field.gameObject);
+        }
+        field = target;
+    }
+}

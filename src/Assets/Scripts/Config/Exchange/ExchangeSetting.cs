@@ -1,0 +1,21 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ExchangeSetting
+{
+    [SerializeField]
+    private int _configId;
+
+    public int ConfigId
+    {
+        get
+        {
+            return _configId;
+        }
+        set
+        {
+            _configId = value;
+        }
+    }
+}

@@ -1,0 +1,439 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// 消息协议: 按消息id创建消息(反射所有 Message 子类的 GetId()), 并为每种收到的消息触发对应的 OnResXxxMessage 事件
+/// </summary>
+public class Protocol {
+	private Dictionary<int, Type> _messageTypes = new Dictionary<int, Type>();
+	private Dictionary<Type, MessageEvent.MessageDelegate> _messageEvents = new Dictionary<Type, MessageEvent.MessageDelegate>();
+
+	public Protocol() {
+		foreach (Type type in typeof(Message).Assembly.GetTypes()) {
+			if (!type.IsSubclassOf(typeof(Message)) || type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null) {
+				continue;
+			}
+			int id = ((Message)Activator.CreateInstance(type)).GetId();
+			if (_messageTypes.ContainsKey(id) && Global.DEBUG) {
+				Debug.LogWarning(string.Format("Message id {0} used by {1} and {2}", id, _messageTypes[id].Name, type.Name));
+			}
+			_messageTypes[id] = type;
+		}
+	}
+
+	/// <summary> 按id创建消息, 未知id返回null </summary>
+	public Message CreateMessage(int id) {
+		Type type;
+		if (!_messageTypes.TryGetValue(id, out type)) {
+			return null;
+		}
+		return (Message)Activator.CreateInstance(type);
+	}
+
+	/// <summary> 触发消息对应的事件 </summary>
+	public void DispatchMessage(Message message) {
+		MessageEvent.MessageDelegate messageEvent;
+		if (_messageEvents.TryGetValue(message.GetType(), out messageEvent) && messageEvent != null) {
+			messageEvent(message);
+		}
+	}
+
+	private void AddEvent(Type type, MessageEvent.MessageDelegate value) {
+		MessageEvent.MessageDelegate messageEvent;
+		_messageEvents.TryGetValue(type, out messageEvent);
+		_messageEvents[type] = messageEvent + value;
+	}
+
+	private void RemoveEvent(Type type, MessageEvent.MessageDelegate value) {
+		MessageEvent.MessageDelegate messageEvent;
+		if (_messageEvents.TryGetValue(type, out messageEvent)) {
+			_messageEvents[type] = messageEvent - value;
+		}
+	}
+
+	public event MessageEvent.MessageDelegate OnResAchievementInfoMessage {
+		add { AddEvent(typeof(ResAchievementInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResAchievementInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResAchievementInfosMessage {
+		add { AddEvent(typeof(ResAchievementInfosMessage), value); }
+		remove { RemoveEvent(typeof(ResAchievementInfosMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResAchievementRewardMessage {
+		add { AddEvent(typeof(ResAchievementRewardMessage), value); }
+		remove { RemoveEvent(typeof(ResAchievementRewardMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResActiveDailyMissionMessage {
+		add { AddEvent(typeof(ResActiveDailyMissionMessage), value); }
+		remove { RemoveEvent(typeof(ResActiveDailyMissionMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResAddRelationshipPlayerMessage {
+		add { AddEvent(typeof(ResAddRelationshipPlayerMessage), value); }
+		remove { RemoveEvent(typeof(ResAddRelationshipPlayerMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResAnnouncementIMMessage {
+		add { AddEvent(typeof(ResAnnouncementIMMessage), value); }
+		remove { RemoveEvent(typeof(ResAnnouncementIMMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResAnswerInfoMessage {
+		add { AddEvent(typeof(ResAnswerInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResAnswerInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResCharacterFightingRankDataMessage {
+		add { AddEvent(typeof(ResCharacterFightingRankDataMessage), value); }
+		remove { RemoveEvent(typeof(ResCharacterFightingRankDataMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResCharacterRankingDataMessage {
+		add { AddEvent(typeof(ResCharacterRankingDataMessage), value); }
+		remove { RemoveEvent(typeof(ResCharacterRankingDataMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResCloseGameServerMessage {
+		add { AddEvent(typeof(ResCloseGameServerMessage), value); }
+		remove { RemoveEvent(typeof(ResCloseGameServerMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResCreatePlayerResultMessage {
+		add { AddEvent(typeof(ResCreatePlayerResultMessage), value); }
+		remove { RemoveEvent(typeof(ResCreatePlayerResultMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResDailyMissionInfoMessage {
+		add { AddEvent(typeof(ResDailyMissionInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResDailyMissionInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResDailyMissionInfosMessage {
+		add { AddEvent(typeof(ResDailyMissionInfosMessage), value); }
+		remove { RemoveEvent(typeof(ResDailyMissionInfosMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResDailyMissionRewardMessage {
+		add { AddEvent(typeof(ResDailyMissionRewardMessage), value); }
+		remove { RemoveEvent(typeof(ResDailyMissionRewardMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGMAnnouncementIMMessage {
+		add { AddEvent(typeof(ResGMAnnouncementIMMessage), value); }
+		remove { RemoveEvent(typeof(ResGMAnnouncementIMMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGameStartMessage {
+		add { AddEvent(typeof(ResGameStartMessage), value); }
+		remove { RemoveEvent(typeof(ResGameStartMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGangBattleRankDataMessage {
+		add { AddEvent(typeof(ResGangBattleRankDataMessage), value); }
+		remove { RemoveEvent(typeof(ResGangBattleRankDataMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGangBattleScoreAndRankMessage {
+		add { AddEvent(typeof(ResGangBattleScoreAndRankMessage), value); }
+		remove { RemoveEvent(typeof(ResGangBattleScoreAndRankMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGetResourceUpdateRewardMessage {
+		add { AddEvent(typeof(ResGetResourceUpdateRewardMessage), value); }
+		remove { RemoveEvent(typeof(ResGetResourceUpdateRewardMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGmSuggestToPlayerMessage {
+		add { AddEvent(typeof(ResGmSuggestToPlayerMessage), value); }
+		remove { RemoveEvent(typeof(ResGmSuggestToPlayerMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGuestLoginMessage {
+		add { AddEvent(typeof(ResGuestLoginMessage), value); }
+		remove { RemoveEvent(typeof(ResGuestLoginMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGuideScoreMessage {
+		add { AddEvent(typeof(ResGuideScoreMessage), value); }
+		remove { RemoveEvent(typeof(ResGuideScoreMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResInvestResultMessage {
+		add { AddEvent(typeof(ResInvestResultMessage), value); }
+		remove { RemoveEvent(typeof(ResInvestResultMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResKnifeInfoMessage {
+		add { AddEvent(typeof(ResKnifeInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResKnifeInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResKnifeSkinConfigMessage {
+		add { AddEvent(typeof(ResKnifeSkinConfigMessage), value); }
+		remove { RemoveEvent(typeof(ResKnifeSkinConfigMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResKnifeSkinMessage {
+		add { AddEvent(typeof(ResKnifeSkinMessage), value); }
+		remove { RemoveEvent(typeof(ResKnifeSkinMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResKnifeUpgradeMessage {
+		add { AddEvent(typeof(ResKnifeUpgradeMessage), value); }
+		remove { RemoveEvent(typeof(ResKnifeUpgradeMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResLoginResultMessage {
+		add { AddEvent(typeof(ResLoginResultMessage), value); }
+		remove { RemoveEvent(typeof(ResLoginResultMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResMopSoulTrialMessage {
+		add { AddEvent(typeof(ResMopSoulTrialMessage), value); }
+		remove { RemoveEvent(typeof(ResMopSoulTrialMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResNuclearFusionMessage {
+		add { AddEvent(typeof(ResNuclearFusionMessage), value); }
+		remove { RemoveEvent(typeof(ResNuclearFusionMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResPlayerFightingRankDataMessage {
+		add { AddEvent(typeof(ResPlayerFightingRankDataMessage), value); }
+		remove { RemoveEvent(typeof(ResPlayerFightingRankDataMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResPlayerLevelRankDataMessage {
+		add { AddEvent(typeof(ResPlayerLevelRankDataMessage), value); }
+		remove { RemoveEvent(typeof(ResPlayerLevelRankDataMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResPlayerRankPointMessage {
+		add { AddEvent(typeof(ResPlayerRankPointMessage), value); }
+		remove { RemoveEvent(typeof(ResPlayerRankPointMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResPlayerSettingMessage {
+		add { AddEvent(typeof(ResPlayerSettingMessage), value); }
+		remove { RemoveEvent(typeof(ResPlayerSettingMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResPlayerSyncMessage {
+		add { AddEvent(typeof(ResPlayerSyncMessage), value); }
+		remove { RemoveEvent(typeof(ResPlayerSyncMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResPopExchangeInfoListMessage {
+		add { AddEvent(typeof(ResPopExchangeInfoListMessage), value); }
+		remove { RemoveEvent(typeof(ResPopExchangeInfoListMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResPopExchangeMessage {
+		add { AddEvent(typeof(ResPopExchangeMessage), value); }
+		remove { RemoveEvent(typeof(ResPopExchangeMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResPopInfoMessage {
+		add { AddEvent(typeof(ResPopInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResPopInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResRankPlayerInfoMessage {
+		add { AddEvent(typeof(ResRankPlayerInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResRankPlayerInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResRankRewardMessage {
+		add { AddEvent(typeof(ResRankRewardMessage), value); }
+		remove { RemoveEvent(typeof(ResRankRewardMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResRechargeRankListMessage {
+		add { AddEvent(typeof(ResRechargeRankListMessage), value); }
+		remove { RemoveEvent(typeof(ResRechargeRankListMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResRefreshDailyMissionMessage {
+		add { AddEvent(typeof(ResRefreshDailyMissionMessage), value); }
+		remove { RemoveEvent(typeof(ResRefreshDailyMissionMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResRelationshipPlayerInfoChangeMessage {
+		add { AddEvent(typeof(ResRelationshipPlayerInfoChangeMessage), value); }
+		remove { RemoveEvent(typeof(ResRelationshipPlayerInfoChangeMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResRelationshipPlayerListMessage {
+		add { AddEvent(typeof(ResRelationshipPlayerListMessage), value); }
+		remove { RemoveEvent(typeof(ResRelationshipPlayerListMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResRelationshipPlayerNoticeMessage {
+		add { AddEvent(typeof(ResRelationshipPlayerNoticeMessage), value); }
+		remove { RemoveEvent(typeof(ResRelationshipPlayerNoticeMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResRemoveRelationshipPlayerMessage {
+		add { AddEvent(typeof(ResRemoveRelationshipPlayerMessage), value); }
+		remove { RemoveEvent(typeof(ResRemoveRelationshipPlayerMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResResetSigninMessage {
+		add { AddEvent(typeof(ResResetSigninMessage), value); }
+		remove { RemoveEvent(typeof(ResResetSigninMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResResourceUpdateRewardInitMessage {
+		add { AddEvent(typeof(ResResourceUpdateRewardInitMessage), value); }
+		remove { RemoveEvent(typeof(ResResourceUpdateRewardInitMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResRewardResultMessage {
+		add { AddEvent(typeof(ResRewardResultMessage), value); }
+		remove { RemoveEvent(typeof(ResRewardResultMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSendGangMessage {
+		add { AddEvent(typeof(ResSendGangMessage), value); }
+		remove { RemoveEvent(typeof(ResSendGangMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSendPrivateChatMessage {
+		add { AddEvent(typeof(ResSendPrivateChatMessage), value); }
+		remove { RemoveEvent(typeof(ResSendPrivateChatMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSendWorldMessage {
+		add { AddEvent(typeof(ResSendWorldMessage), value); }
+		remove { RemoveEvent(typeof(ResSendWorldMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResServerAnnouncementsMessage {
+		add { AddEvent(typeof(ResServerAnnouncementsMessage), value); }
+		remove { RemoveEvent(typeof(ResServerAnnouncementsMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResServerInfoMessage {
+		add { AddEvent(typeof(ResServerInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResServerInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResShopBaseInfoMessage {
+		add { AddEvent(typeof(ResShopBaseInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResShopBaseInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResShopBuyMessage {
+		add { AddEvent(typeof(ResShopBuyMessage), value); }
+		remove { RemoveEvent(typeof(ResShopBuyMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResShopInfoMessage {
+		add { AddEvent(typeof(ResShopInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResShopInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResShopPuyuanTimesMessage {
+		add { AddEvent(typeof(ResShopPuyuanTimesMessage), value); }
+		remove { RemoveEvent(typeof(ResShopPuyuanTimesMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSigninInfoMessage {
+		add { AddEvent(typeof(ResSigninInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResSigninInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSigninMessage {
+		add { AddEvent(typeof(ResSigninMessage), value); }
+		remove { RemoveEvent(typeof(ResSigninMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSilenceMessage {
+		add { AddEvent(typeof(ResSilenceMessage), value); }
+		remove { RemoveEvent(typeof(ResSilenceMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSkillAssistSkillMessage {
+		add { AddEvent(typeof(ResSkillAssistSkillMessage), value); }
+		remove { RemoveEvent(typeof(ResSkillAssistSkillMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSoulCollaterNumMessage {
+		add { AddEvent(typeof(ResSoulCollaterNumMessage), value); }
+		remove { RemoveEvent(typeof(ResSoulCollaterNumMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSoulCollateralsInfoMessage {
+		add { AddEvent(typeof(ResSoulCollateralsInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResSoulCollateralsInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSoulCollateralsSearchMessage {
+		add { AddEvent(typeof(ResSoulCollateralsSearchMessage), value); }
+		remove { RemoveEvent(typeof(ResSoulCollateralsSearchMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSoulCollateralsUpMessage {
+		add { AddEvent(typeof(ResSoulCollateralsUpMessage), value); }
+		remove { RemoveEvent(typeof(ResSoulCollateralsUpMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSoulPressInfoMessage {
+		add { AddEvent(typeof(ResSoulPressInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResSoulPressInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSoulPressUpgradeMessage {
+		add { AddEvent(typeof(ResSoulPressUpgradeMessage), value); }
+		remove { RemoveEvent(typeof(ResSoulPressUpgradeMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSoulTrialHpMessage {
+		add { AddEvent(typeof(ResSoulTrialHpMessage), value); }
+		remove { RemoveEvent(typeof(ResSoulTrialHpMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSoulTrialInfoMessage {
+		add { AddEvent(typeof(ResSoulTrialInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResSoulTrialInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSoulTrialOppenentMessage {
+		add { AddEvent(typeof(ResSoulTrialOppenentMessage), value); }
+		remove { RemoveEvent(typeof(ResSoulTrialOppenentMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResStartSoulTrialMessage {
+		add { AddEvent(typeof(ResStartSoulTrialMessage), value); }
+		remove { RemoveEvent(typeof(ResStartSoulTrialMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSwapResultMessage {
+		add { AddEvent(typeof(ResSwapResultMessage), value); }
+		remove { RemoveEvent(typeof(ResSwapResultMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSyncRechargeRankMessage {
+		add { AddEvent(typeof(ResSyncRechargeRankMessage), value); }
+		remove { RemoveEvent(typeof(ResSyncRechargeRankMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResUpdateSoulTrialHpMessage {
+		add { AddEvent(typeof(ResUpdateSoulTrialHpMessage), value); }
+		remove { RemoveEvent(typeof(ResUpdateSoulTrialHpMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResViewPlayerInfoMessage {
+		add { AddEvent(typeof(ResViewPlayerInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResViewPlayerInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResWorldBossHPLeftMessage {
+		add { AddEvent(typeof(ResWorldBossHPLeftMessage), value); }
+		remove { RemoveEvent(typeof(ResWorldBossHPLeftMessage), value); }
+	}
+}

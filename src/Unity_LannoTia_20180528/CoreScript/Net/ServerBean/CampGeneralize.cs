@@ -1,0 +1,4 @@
+/// <summary> 活动推广 </summary>
+public enum CampGeneralize {
+	None = 0,
+}

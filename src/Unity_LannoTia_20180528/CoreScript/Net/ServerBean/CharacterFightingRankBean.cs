@@ -1,0 +1,77 @@
+using System.IO;
+
+/// <summary> 角色战力排行 </summary>
+public class CharacterFightingRankBean : IMessageSerialize {
+	private long _playerId;
+	private string _playerName;
+	private int _vipLevel;
+	private string _gangName;
+	private int _characterId;
+	private int _stageLevel;
+	private int _growthLevel;
+	private int _fighting;
+	public CharacterFightingRankBean() {
+	}
+
+	public void Serialize(System.IO.Stream stream) {
+		SerializeUtils.WriteLong(stream, _playerId);
+		SerializeUtils.WriteString(stream, _playerName);
+		SerializeUtils.WriteInt(stream, _vipLevel);
+		SerializeUtils.WriteString(stream, _gangName);
+		SerializeUtils.WriteInt(stream, _characterId);
+		SerializeUtils.WriteInt(stream, _stageLevel);
+		SerializeUtils.WriteInt(stream, _growthLevel);
+		SerializeUtils.WriteInt(stream, _fighting);
+	}
+
+	public void Deserialize(System.IO.Stream stream) {
+		_playerId = SerializeUtils.ReadLong(stream);
+		_playerName = SerializeUtils.ReadString(stream);
+		_vipLevel = SerializeUtils.ReadInt(stream);
+		_gangName = SerializeUtils.ReadString(stream);
+		_characterId = SerializeUtils.ReadInt(stream);
+		_stageLevel = SerializeUtils.ReadInt(stream);
+		_growthLevel = SerializeUtils.ReadInt(stream);
+		_fighting = SerializeUtils.ReadInt(stream);
+	}
+
+	public long PlayerId {
+		get { return _playerId; }
+		set { _playerId = value; }
+	}
+
+	public string PlayerName {
+		get { return _playerName; }
+		set { _playerName = value; }
+	}
+
+	public int VipLevel {
+		get { return _vipLevel; }
+		set { _vipLevel = value; }
+	}
+
+	public string GangName {
+		get { return _gangName; }
+		set { _gangName = value; }
+	}
+
+	public int CharacterId {
+		get { return _characterId; }
+		set { _characterId = value; }
+	}
+
+	public int StageLevel {
+		get { return _stageLevel; }
+		set { _stageLevel = value; }
+	}
+
+	public int GrowthLevel {
+		get { return _growthLevel; }
+		set { _growthLevel = value; }
+	}
+
+	public int Fighting {
+		get { return _fighting; }
+		set { _fighting = value; }
+	}
+}

@@ -1,0 +1,32 @@
+using System.IO;
+
+public class ReqSendGangMessage : Message {
+	private string _content;
+	private int _type;
+	public ReqSendGangMessage() {
+	}
+
+	public override void Serialize(System.IO.Stream stream) {
+		SerializeUtils.WriteString(stream, _content);
+		SerializeUtils.WriteInt(stream, _type);
+	}
+
+	public override void Deserialize(System.IO.Stream stream) {
+		_content = SerializeUtils.ReadString(stream);
+		_type = SerializeUtils.ReadInt(stream);
+	}
+
+	public string Content {
+		get { return _content; }
+		set { _content = value; }
+	}
+
+	public int Type {
+		get { return _type; }
+		set { _type = value; }
+	}
+
+	public override int GetId() {
+		return 104202;
+	}
+}

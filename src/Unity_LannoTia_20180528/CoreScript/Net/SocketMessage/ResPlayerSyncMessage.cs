@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using System.IO;
+
+public class ResPlayerSyncMessage : Message {
+	private List<PlayerSyncInfo> _playerSyncInfo = new List<PlayerSyncInfo>();
+	public ResPlayerSyncMessage() {
+	}
+
+	public override void Serialize(System.IO.Stream stream) {
+		SerializeUtils.WriteShort(stream, (short)_playerSyncInfo.Count);
+		foreach (PlayerSyncInfo i__playerSyncInfo in _playerSyncInfo) {
+			SerializeUtils.WriteBean(stream, i__playerSyncInfo);
+		}
+	}
+
+	public override void Deserialize(System.IO.Stream stream) {
+		int _playerSyncInfo_length = SerializeUtils.ReadShort(stream);
+		for (int i = 0; i < _playerSyncInfo_length; i++) {
+			_playerSyncInfo.Add(SerializeUtils.ReadBean<PlayerSyncInfo>(stream));
+		}
+	}
+
+	public List<PlayerSyncInfo> GetPlayerSyncInfo() {
+		return _playerSyncInfo;
+	}
+	public void SetPlayerSyncInfo(List<PlayerSyncInfo> playerSyncInfo) {
+		_playerSyncInfo = playerSyncInfo;
+	}
+
+	public override int GetId() {
+		return 101101;
+	}
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ThroughBoundedSetting
+{
+    [SerializeField]
+    private int _configId;
+
+    [SerializeField]
+    private int _openLevel;
+
+    public int ConfigId
+    {
+        get
+        {
+            return _configId;
+        }
+        set
+        {
+            _configId = value;
+        }
+    }
+
+    public int OpenLevel
+    {
+        get
+        {
+            return _openLevel;
+        }
+        set
+        {
+            _openLevel = value;
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+[System.Serializable]
+public class VideoRecordingSetting
+{
+    [SerializeField]
+    private int _configId;
+
+    public int ConfigId
+    {
+        get
+        {
+            return _configId;
+        }
+        set
+        {
+            _configId = value;
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+[System.Serializable]
+public class WarriorsRatioKConfig
+{
+    [SerializeField]
+    private int _id;
+
+    public int Id
+    {
+        get
+        {
+            return _id;
+        }
+        set
+        {
+            _id = value;
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+[System.Serializable]
+public class WorldBossSetting
+{
+    [SerializeField]
+    private int _configId;
+
+    [SerializeField]
+    private int _needLevel;
+
+    public int ConfigId
+    {
+        get
+        {
+            return _configId;
+        }
+        set
+        {
+            _configId = value;
+        }
+    }
+
+    public int NeedLevel
+    {
+        get
+        {
+            return _needLevel;
+        }
+        set
+        {
+            _needLevel = value;
+        }
+    }
+}

@@ -1,0 +1,110 @@
+// Stand-in for the game's servers: the login server that hands out ServerList.txt over HTTP, and a game
+// server answering the client's login on the game's socket. The player and the tests start it on the
+// address and ports their settings give; accounts and characters live in memory for one run.
+using System;
+using System.Collections.Generic;
+using System.Net;
+
+/// <summary>
+/// GameServer.Start(host, httpPort, socketPort) listens on host (port 0 picks a free port; HttpPort and
+/// SocketPort tell the ports it got), Stop() ends it. The client's DebugMode.serverlistUrl is ServerListUrl.
+/// </summary>
+public class GameServer
+{
+    // The list's version is the one under review: clients of that version or newer see only the review
+    // group. The stand-in has no review build, so its version stands above any client's.
+    private const string ListVersion = "999.0.0";
+
+    private string _host;
+    private GameServerState _state;
+    private GameServerSocket _socket;
+    private GameServerHttp _http;
+    private List<ServerGroupInfo> _serverGroups;
+
+    public string Host
+    {
+        get { return _host; }
+    }
+
+    public int HttpPort
+    {
+        get { return _http.Port; }
+    }
+
+    public int SocketPort
+    {
+        get { return _socket.Port; }
+    }
+
+    /// <summary>Where ServerList.txt lies, ending with "/": the client's DebugMode.serverlistUrl.</summary>
+    public string ServerListUrl
+    {
+        get { return string.Format("http://{0}:{1}/", _host, HttpPort); }
+    }
+
+    /// <summary>The groups that ServerList.txt lists: one recommended group of two servers on this host and socket port.</summary>
+    public List<ServerGroupInfo> ServerGroups
+    {
+        get { return _serverGroups; }
+    }
+
+    public static GameServer Start(string host, int httpPort, int socketPort)
+    {
+        GameServer server = new GameServer();
+        server._host = host;
+        IPAddress address = ResolveAddress(host);
+        server._socket = new GameServerSocket(address, socketPort);
+        server._serverGroups = CreateServerGroups(host, server._socket.Port);
+        List<int> serverIds = new List<int>();
+        foreach (ServerInfo serverInfo in server._serverGroups[0].serverList)
+        {
+            serverIds.Add(serverInfo.id);
+        }
+        server._state = new GameServerState(serverIds);
+        server._http = new GameServerHttp(address, httpPort, server.GetServerListText);
+        server._socket.Start(server._state);
+        server._http.Start();
+        Console.WriteLine("[GameServer] server list at {0}ServerList.txt, game server at {1}:{2}", server.ServerListUrl, host, server.SocketPort);
+        return server;
+    }
+
+    public void Stop()
+    {
+        _http.Stop();
+        _socket.Stop();
+    }
+
+    /// <summary>ServerList.txt as LoginManager reads it (LitJson into ServerListInfo).</summary>
+    private string GetServerListText()
+    {
+        ServerListInfo info = new ServerListInfo();
+        info.version = ListVersion;
+        info.serverGroupList = _serverGroups;
+        return LitJson.JsonMapper.ToJson(info);
+    }
+
+    private static List<ServerGroupInfo> CreateServerGroups(string host, int socketPort)
+    {
+        ServerGroupInfo group = new ServerGroupInfo();
+        group.id = 1;
+        group.name = "推荐";
+        group.type = (int)ServerGroupType.Recommend; // LoginManager starts on the first server of the recommended group
+        for (int id = 1; id <= 2; id++)
+        {
+            ServerInfo serverInfo = new ServerInfo();
+            serverInfo.id = id;
+            serverInfo.name = "本地" + id + "服";
+            serverInfo.state = (int)ServerState.Normal;
+            serverInfo.ip = host;
+            serverInfo.port = socketPort;
+            group.serverList.Add(serverInfo);
+        }
+        return new List<ServerGroupInfo> { group };
+    }
+
+    private static IPAddress ResolveAddress(string host)
+    {
+        IPAddress address;
+        return IPAddress.TryParse(host, out address) ? address : Dns.GetHostAddresses(host)[0];
+    }
+}

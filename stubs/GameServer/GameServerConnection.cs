@@ -1,0 +1,177 @@
+// Stand-in for the game server's handling of one client: reads the game's frames (int length of what
+// follows | int message id | body, big-endian), makes the game's message by id and answers the login
+// sequence as LoginManager reads it. Other requests are logged and ignored.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+
+public class GameServerConnection
+{
+    private TcpClient _client;
+    private NetworkStream _stream;
+    private Protocol _protocol;
+    private GameServerState _state;
+    private GameServerAccount _account; // logged in, or null
+    private int _serverId;
+
+    public GameServerConnection(TcpClient client, Protocol protocol, GameServerState state)
+    {
+        _client = client;
+        _stream = client.GetStream();
+        _protocol = protocol;
+        _state = state;
+    }
+
+    /// <summary>Reads and answers requests until the client goes away or the server stops.</summary>
+    public void Run()
+    {
+        try
+        {
+            while (true)
+            {
+                int length = SerializeUtils.ReadInt(new MemoryStream(ReadFully(4)));
+                byte[] frame = ReadFully(length);
+                MemoryStream body = new MemoryStream(frame);
+                int id = SerializeUtils.ReadInt(body);
+                Message message = _protocol.CreateMessage(id);
+                if (message == null)
+                {
+                    Console.WriteLine("[GameServer] unknown message id {0}, ignored", id);
+                    continue;
+                }
+                message.Deserialize(body);
+                Handle(message);
+            }
+        }
+        catch (IOException)
+        {
+            // the client went away
+        }
+        catch (ObjectDisposedException)
+        {
+        }
+        finally
+        {
+            Close();
+        }
+    }
+
+    public void Close()
+    {
+        _client.Close();
+    }
+
+    private void Handle(Message message)
+    {
+        if (message is ReqLoginMessage)
+        {
+            ReqLoginMessage login = (ReqLoginMessage)message;
+            GameServerAccount account;
+            LoginResult result = _state.Login(login.ServerId, login.Name, login.Password, out account);
+            OnLogin(result, account, login.ServerId);
+        }
+        else if (message is ReqGuestLoginMessage)
+        {
+            int serverId = _serverId != 0 ? _serverId : _state.FirstServerId;
+            OnLogin(LoginResult.GameServerLoginSuccess, _state.GuestLogin(serverId), serverId);
+        }
+        else if (message is ReqCreatePlayerMessage)
+        {
+            OnCreatePlayer(((ReqCreatePlayerMessage)message).Name);
+        }
+        else if (message is ReqServerInfoMessage)
+        {
+            ResServerInfoMessage reply = new ResServerInfoMessage();
+            reply.ServerOpenTime = _state.OpenTime;
+            Send(reply);
+        }
+        else
+        {
+            Console.WriteLine("[GameServer] {0} ({1}) not answered, ignored", message.GetType().Name, message.GetId());
+        }
+    }
+
+    private void OnLogin(LoginResult result, GameServerAccount account, int serverId)
+    {
+        ResLoginResultMessage reply = new ResLoginResultMessage();
+        reply.IsSuccess = (int)result - (int)LoginResult.GameServerLoginSuccess; // LoginManager reads (LoginResult)(IsSuccess + 2)
+        if (result != LoginResult.GameServerLoginSuccess)
+        {
+            _account = null;
+            Console.WriteLine("[GameServer] login failed: {0}", result);
+            Send(reply);
+            return;
+        }
+
+        _account = account;
+        _serverId = serverId;
+        GameServerPlayer player = _state.GetPlayer(account, serverId);
+        reply.HavePlayer = player == null ? 0 : 1;
+        reply.AccountId = account.accountId;
+        reply.AccountName = account.name;
+        reply.CreateTime = player == null ? 0 : player.createTime;
+        reply.GangLeaderAccountName = string.Empty;
+        Console.WriteLine("[GameServer] {0} logged in to server {1}, has player: {2}", account.name, serverId, player != null);
+        Send(reply);
+        if (player != null)
+        {
+            StartGame(player);
+        }
+    }
+
+    private void OnCreatePlayer(string name)
+    {
+        if (_account == null)
+        {
+            Console.WriteLine("[GameServer] create player before login, ignored");
+            return;
+        }
+        GameServerPlayer player;
+        CreatePlayerResult result = _state.CreatePlayer(_account, _serverId, name, out player);
+        ResCreatePlayerResultMessage reply = new ResCreatePlayerResultMessage();
+        reply.ErrId = (int)result;
+        Console.WriteLine("[GameServer] {0} creates player {1} on server {2}: {3}", _account.name, name, _serverId, result);
+        Send(reply);
+        if (player != null)
+        {
+            StartGame(player);
+        }
+    }
+
+    // the player's sync, then game start
+    private void StartGame(GameServerPlayer player)
+    {
+        ResPlayerSyncMessage sync = new ResPlayerSyncMessage();
+        sync.SetPlayerSyncInfo(new List<PlayerSyncInfo> { player.ToSyncInfo() });
+        Send(sync);
+        Send(new ResGameStartMessage());
+    }
+
+    private void Send(Message message)
+    {
+        MemoryStream body = new MemoryStream();
+        message.Serialize(body);
+        MemoryStream frame = new MemoryStream();
+        SerializeUtils.WriteInt(frame, (int)body.Length + 4);
+        SerializeUtils.WriteInt(frame, message.GetId());
+        body.WriteTo(frame);
+        frame.WriteTo(_stream);
+    }
+
+    private byte[] ReadFully(int count)
+    {
+        byte[] bytes = new byte[count];
+        int offset = 0;
+        while (offset < count)
+        {
+            int read = _stream.Read(bytes, offset, count - offset);
+            if (read <= 0)
+            {
+                throw new EndOfStreamException();
+            }
+            offset += read;
+        }
+        return bytes;
+    }
+}
