@@ -2,6 +2,8 @@
 // with its inspector values), gives the Login scene its screens when the game loads it (the scenes
 // are not written, the screens are the game's prefabs), then runs the frame loop until the game
 // quits. An optional frame limit (the first argument, or $GAME_MAX_FRAMES) ends the run early.
+// The server list comes from $GAME_SERVERLIST_URL; without it the player starts the stand-in game
+// server (stubs/GameServer) on this machine and points the game's DebugMode at it.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -21,6 +23,15 @@ public static class Program
             return 2;
         }
 
+        string serverListUrl = Environment.GetEnvironmentVariable("GAME_SERVERLIST_URL");
+        GameServer server = null;
+        if (string.IsNullOrEmpty(serverListUrl))
+        {
+            server = GameServer.Start("127.0.0.1", 0, 0);
+            serverListUrl = server.ServerListUrl;
+        }
+        JsonUtility.Save(Global.DEBUG_MODE, new DebugMode { serverlistUrl = serverListUrl });
+
         SceneManager.sceneLoaded += OnSceneLoaded;
         CreateFirstScene();
         Stopwatch clock = Stopwatch.StartNew();
@@ -33,6 +44,10 @@ public static class Program
             {
                 Thread.Sleep(wait);
             }
+        }
+        if (server != null)
+        {
+            server.Stop();
         }
         return 0;
     }
@@ -60,7 +75,7 @@ public static class Program
         return init;
     }
 
-    static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    public static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
         if (scene.name == "Login")
         {

@@ -36,9 +36,11 @@ namespace UnityEngine
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
     }
+    public class Sprite : Object { }
     public class SpriteRenderer : Renderer
     {
         public Color color { get; set; } = Color.white;
+        public Sprite sprite { get; set; }
     }
     public class ParticleSystem : Component
     {
@@ -58,6 +60,12 @@ namespace UnityEngine
     {
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public AnimationClipPair[] clips { get; set; } = new AnimationClipPair[0];
+        readonly System.Collections.Generic.Dictionary<string, AnimationClip> _overrides = new System.Collections.Generic.Dictionary<string, AnimationClip>();
+        public AnimationClip this[string name]
+        {
+            get { AnimationClip clip; _overrides.TryGetValue(name, out clip); return clip; }
+            set { _overrides[name] = value; }
+        }
     }
     public struct AnimatorStateInfo
     {
@@ -72,6 +80,13 @@ namespace UnityEngine
         public void SetInteger(int id, int value) { _parameters[id] = value; }
         public void Play(int stateNameHash, int layer, float normalizedTime) { _state = stateNameHash; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { nameHash = _state }; }
+        // a stable hash of the name (FNV-1a), the same in every run
+        public static int StringToHash(string name)
+        {
+            uint hash = 2166136261;
+            foreach (char c in name) { hash = (hash ^ c) * 16777619; }
+            return (int)hash;
+        }
     }
     public class Collider2D : Behaviour { }
     public class BoxCollider2D : Collider2D { }
@@ -80,6 +95,7 @@ namespace UnityEngine
         public Vector2 velocity { get; set; }
         public float mass { get; set; } = 1f;
         public bool isKinematic { get; set; }
+        public float gravityScale { get; set; } = 1f;
     }
     public struct RaycastHit2D
     {

@@ -1,19 +1,152 @@
+using System.Collections.Generic;
+using UnityEngine;
+
 /// <summary>
-/// 当前登录的玩家：基础信息(PlayerInfo)。登出时清空。
+/// 当前登录的玩家：基础信息(PlayerInfo)和武将列表。登出时清空。
+/// 登录时按武将配置表建出全部武将，默认出战武将(CharacterSetting.DefaultFightCharacter)已解锁；
+/// 玩家战力为已解锁武将的战力之和。
 /// </summary>
 public class MainPlayer : GameSystem
 {
     private PlayerBaseInfo _playerInfo = new PlayerBaseInfo();
+    private List<Character> _characterList = new List<Character>();
+    private Dictionary<int, Character> _characterDic = new Dictionary<int, Character>();
+    private float _fightAbility;
+    private float _fightAbilityDelta;
 
     public event Callback<PlayerAttributeType, int> OnPlayerAttributeChangedEvent;
+    public event Callback<Character, CharacterChangedType> OnCharacterInfoChangedEvent;
+    public event Callback<Character, int> OnCharacterAttributeChangedEvent; // int：AttributionChangeReason 的组合
+    public event Callback<int> OnFightAbilityChangedEvent; // int：变化原因的组合
+    public event Callback<string, string> OnCharacterNameChangedEvent; // 新名字，旧名字
+    public event Callback<int> OnCharacterPieceCountChangedEvent; // 武将 id
 
     public PlayerBaseInfo PlayerInfo
     {
         get { return _playerInfo; }
     }
 
+    public List<Character> CharacterList
+    {
+        get { return _characterList; }
+    }
+
+    public float FightAbility
+    {
+        get { return _fightAbility; }
+    }
+
+    /// <summary>最近一次战力变化的差值</summary>
+    public float FightAbilityDelta
+    {
+        get { return _fightAbilityDelta; }
+    }
+
+    public override void OnLogin(bool isInit)
+    {
+        if (!isInit)
+        {
+            return;
+        }
+
+        ConfigManager configMgr = Singleton<ConfigManager>.Instance;
+        int defaultCharId = configMgr.CharacterSetting.GetConfigById(1).DefaultFightCharacter;
+        _characterList.Clear();
+        _characterDic.Clear();
+        foreach (CharacterConfig config in configMgr.Character.Configs.Values)
+        {
+            CharacterBaseInfo info = new CharacterBaseInfo();
+            info.CharId = config.Id;
+            info.StageLevel = 0;
+            info.GrowthLevel = config.GrowthLevel;
+            Character character = new Character(info, config.Id == defaultCharId);
+            _characterList.Add(character);
+            _characterDic.Add(config.Id, character);
+        }
+        UpdateFightAbility(0);
+    }
+
     public override void OnLogout()
     {
         _playerInfo = new PlayerBaseInfo();
+        _characterList.Clear();
+        _characterDic.Clear();
+        _fightAbility = 0f;
+        _fightAbilityDelta = 0f;
+    }
+
+    public Character GetCharacterById(int id)
+    {
+        Character character;
+        _characterDic.TryGetValue(id, out character);
+
+        if (Global.DEBUG && character == null)
+        {
+            Debug.LogWarning("Failed to find character: " + id);
+        }
+        return character;
+    }
+
+    public Character FindCharacterById(int id)
+    {
+        Character character;
+        _characterDic.TryGetValue(id, out character);
+        return character;
+    }
+
+    public bool IsCharacterUnlocked(int id)
+    {
+        Character character = FindCharacterById(id);
+        return character != null && character.IsUnlocked;
+    }
+
+    /// <summary>战力最高的已解锁武将，没有时为 null</summary>
+    public Character GetMaxFightAbilityCharacter()
+    {
+        Character maxCharacter = null;
+        for (int i = 0; i < _characterList.Count; i++)
+        {
+            Character character = _characterList[i];
+            if (character.IsUnlocked && (maxCharacter == null || character.FightAbility > maxCharacter.FightAbility))
+            {
+                maxCharacter = character;
+            }
+        }
+        return maxCharacter;
+    }
+
+    /// <summary>已解锁武将的阶级之和</summary>
+    public int GetAllCharactersStage()
+    {
+        int stage = 0;
+        for (int i = 0; i < _characterList.Count; i++)
+        {
+            Character character = _characterList[i];
+            if (character.IsUnlocked)
+            {
+                stage += character.Stage;
+            }
+        }
+        return stage;
+    }
+
+    private void UpdateFightAbility(int changeType)
+    {
+        float fightAbility = 0f;
+        for (int i = 0; i < _characterList.Count; i++)
+        {
+            Character character = _characterList[i];
+            if (character.IsUnlocked)
+            {
+                fightAbility += character.FightAbility;
+            }
+        }
+        _fightAbilityDelta = fightAbility - _fightAbility;
+        _fightAbility = fightAbility;
+
+        if (OnFightAbilityChangedEvent != null)
+        {
+            OnFightAbilityChangedEvent(changeType);
+        }
     }
 }

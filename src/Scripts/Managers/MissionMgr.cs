@@ -2,7 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// 剧情关卡(实验室)：选中的关卡和难度(PrepareLevel)，开始关卡(StartLevel)，每种难度通关到的最后一关(关卡难度 id)。
+/// 剧情关卡(实验室)：选中的关卡和难度(PrepareLevel)，开始关卡(StartLevel)，每种难度通关到的最后一关(关卡难度 id)，
+/// 出战武将(FightingCharacter，登录时为默认出战武将 CharacterSetting.DefaultFightCharacter)。
 /// 关卡的场景名字来自 LevelResourceConfig。
 /// </summary>
 public class MissionMgr : GameSystem
@@ -10,11 +11,13 @@ public class MissionMgr : GameSystem
     private int _curLevel = 0;
     private int _preLevel = 0; // 最近一次开始的关卡
     private LevelDifficulty _difficulty = LevelDifficulty.Normal;
+    private int _fightingCharacter = 0;
     private Dictionary<LevelDifficulty, int> _lastLevelDifficultIds = new Dictionary<LevelDifficulty, int>();
 
     public event Callback OnCurLevelChangedEvent;
     public event Callback OnDifficultyChangedEvent;
     public event Callback OnLevelRecordChangedEvent; // 通关记录变化
+    public event Callback<int> OnFightingCharacterChangedEvent; // 新的出战武将 id
 
     public int CurLevel
     {
@@ -31,6 +34,24 @@ public class MissionMgr : GameSystem
         get { return _difficulty; }
     }
 
+    /// <summary>主线出战的武将 id</summary>
+    public int FightingCharacter
+    {
+        get { return _fightingCharacter; }
+        set
+        {
+            if (_fightingCharacter == value)
+            {
+                return;
+            }
+            _fightingCharacter = value;
+            if (OnFightingCharacterChangedEvent != null)
+            {
+                OnFightingCharacterChangedEvent(_fightingCharacter);
+            }
+        }
+    }
+
     public override void OnLogin(bool isInit)
     {
         if (!isInit)
@@ -42,6 +63,7 @@ public class MissionMgr : GameSystem
         _preLevel = 0;
         _difficulty = LevelDifficulty.Normal;
         _lastLevelDifficultIds.Clear();
+        _fightingCharacter = Singleton<ConfigManager>.Instance.CharacterSetting.GetConfigById(1).DefaultFightCharacter;
     }
 
     /// <summary>该难度通关到的最后一关的关卡难度 id，没有通关过返回 0</summary>

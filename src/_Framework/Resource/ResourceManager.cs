@@ -449,6 +449,56 @@ public class ResourceManager : Singleton<ResourceManager>
         pool.spawnedList.Clear();
     }
 
+    /// <summary>从组 group 的对象池取出一个实例(池空时新建)放到指定位置，prefab 未加载时同步加载</summary>
+    public Transform Spawn(string group, string prefabName, Vector3 position, Quaternion rotation, Transform parent)
+    {
+        SpawnPool pool = FindSpawnPool(group, prefabName);
+        if (pool == null)
+        {
+            PreSpawnSync(group, prefabName, 0);
+            pool = FindSpawnPool(group, prefabName);
+        }
+        GameObject prefabObject = pool == null ? null
+            : pool.prefab as GameObject ?? (pool.prefab is Component ? ((Component)pool.prefab).gameObject : null);
+        if (prefabObject == null)
+        {
+            return null;
+        }
+
+        GameObject instance = null;
+        while (instance == null && pool.despawnedList.Count > 0)
+        {
+            instance = pool.despawnedList[pool.despawnedList.Count - 1];
+            pool.despawnedList.RemoveAt(pool.despawnedList.Count - 1);
+        }
+        if (instance == null)
+        {
+            instance = (GameObject)Object.Instantiate(prefabObject, PoolRoot);
+            instance.name = prefabObject.name;
+        }
+        Transform instanceTransform = instance.transform;
+        instanceTransform.SetParent(parent, false);
+        instanceTransform.position = position;
+        instanceTransform.rotation = rotation;
+        instance.SetActive(true);
+        pool.spawnedList.Add(instance);
+        return instanceTransform;
+    }
+
+    /// <summary>把 Spawn 取出的实例放回组 group 的对象池，不是该池的实例返回 false</summary>
+    public bool Despawn(string group, string prefabName, Transform instance)
+    {
+        SpawnPool pool = FindSpawnPool(group, prefabName);
+        if (pool == null || instance == null || !pool.spawnedList.Remove(instance.gameObject))
+        {
+            return false;
+        }
+        instance.gameObject.SetActive(false);
+        instance.SetParent(PoolRoot, false);
+        pool.despawnedList.Add(instance.gameObject);
+        return true;
+    }
+
     private SpawnPool FindSpawnPool(string group, string prefabName)
     {
         Dictionary<string, SpawnPool> groupDict;

@@ -362,8 +362,12 @@ public enum ItemType
 
 public enum KnifeChangeType
 {
+	None,//无变化
 	Upgrade,//升级
 	Breach,//破阶
+	Stage,//升阶
+	Level,//升星
+	Starup = Level,//升星
 }
 
 public enum KnifeSkinBuyResult
@@ -933,6 +937,7 @@ public enum PlayerAttributeType
 	EscortHealth,
     WorldBossPoint = 18,
     IchigoCurrency = 20,
+    PlayerLevel = Level,
 }
 
 public enum PlayerCommandType

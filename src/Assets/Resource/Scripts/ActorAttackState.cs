@@ -329,7 +329,7 @@ public class ActorAttackState : BaseAttackState {
     private void InitPassiveSkills() {
         List<PassiveSkillConfig> passiveSkillList = this._attributes.passiveSkills;
 
-        if (this._actor.FormType == FormType.Human)
+        if (this._actor.FormType == FormType.Entity)
         {
             for (int i = 0; i < this._skillList.Count; i++)
             {

@@ -223,9 +223,9 @@ public class ActorInitializer : MonoBehaviour
 
         if (skillList != null)
         {
-            attack.skills = skillList;
+            this.attack.skills = skillList;
         }
-        attack.passiveSkills.Clear();
+        this.attack.passiveSkills.Clear();
 
         _basicState.SetAttributes(basic);
         _basicState.Init(ActorMiscType.None, FormType.Entity, ActorSceneType.None);

@@ -15,6 +15,26 @@ public class CharacterAttributes
     public float sta;
     public float crit;
 
+    public void Clear()
+    {
+        hp = 0f;
+        mp = 0f;
+        atk = 0f;
+        def = 0f;
+        sta = 0f;
+        crit = 0f;
+    }
+
+    public void Set(CharacterAttributes other)
+    {
+        hp = other.hp;
+        mp = other.mp;
+        atk = other.atk;
+        def = other.def;
+        sta = other.sta;
+        crit = other.crit;
+    }
+
     /// <summary>
     /// 列出不为 0 的属性，按 AttributeType 的顺序（生命、攻击、法力、体力、防御、暴击）
     /// </summary>

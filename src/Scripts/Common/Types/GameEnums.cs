@@ -56,6 +56,9 @@ public enum ShuluoSerchResult {
 public enum ShuluolingChangeType {
     Upgrade,
     Breach,
+    StageUp,
+    StarUp,
+    StarChange = StarUp,
 }
 
 public enum ShuluolingType {
@@ -127,8 +130,11 @@ public enum SoulAbilityEffectType {
 }
 
 public enum SoulPressChangeType {
+    None,
     Upgrade,
     Breach,
+    StarUpgrade,
+    StageUpgrade,
 }
 
 public enum SoulPressUpResult {

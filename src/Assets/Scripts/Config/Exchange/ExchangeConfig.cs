@@ -1,11 +1,24 @@
 using System;
 using UnityEngine;
 
+/// <summary>兑换配置表：一行是当天的第 Id 次兑换的花费和所得</summary>
 [Serializable]
 public class ExchangeConfig
 {
     [SerializeField]
     private int _id;
+
+    [SerializeField]
+    private int _goldNeedSoul;          // 兑换金币花费的魂石
+
+    [SerializeField]
+    private int _gold;                  // 兑换得到的金币
+
+    [SerializeField]
+    private int _healthNeedSoul;        // 兑换体力花费的魂石
+
+    [SerializeField]
+    private int _health;                // 兑换得到的体力
 
     public int Id
     {
@@ -16,6 +29,54 @@ public class ExchangeConfig
         set
         {
             _id = value;
+        }
+    }
+
+    public int GoldNeedSoul
+    {
+        get
+        {
+            return _goldNeedSoul;
+        }
+        set
+        {
+            _goldNeedSoul = value;
+        }
+    }
+
+    public int Gold
+    {
+        get
+        {
+            return _gold;
+        }
+        set
+        {
+            _gold = value;
+        }
+    }
+
+    public int HealthNeedSoul
+    {
+        get
+        {
+            return _healthNeedSoul;
+        }
+        set
+        {
+            _healthNeedSoul = value;
+        }
+    }
+
+    public int Health
+    {
+        get
+        {
+            return _health;
+        }
+        set
+        {
+            _health = value;
         }
     }
 }

@@ -7,6 +7,9 @@ public class ExchangeSetting
     [SerializeField]
     private int _configId;
 
+    [SerializeField]
+    private int _needPlayerLevel;       // 开启兑换需要的玩家等级
+
     public int ConfigId
     {
         get
@@ -16,6 +19,18 @@ public class ExchangeSetting
         set
         {
             _configId = value;
+        }
+    }
+
+    public int NeedPlayerLevel
+    {
+        get
+        {
+            return _needPlayerLevel;
+        }
+        set
+        {
+            _needPlayerLevel = value;
         }
     }
 }

@@ -20,7 +20,27 @@ public class GameManager : Singleton<GameManager>
     private ErrorMgr _errorMgr;
     private MainPlayer _mainPlayer;
     private MissionMgr _mission;
+    private BattleMgr _battle;
+    private GlobalBuffManager _buffMgr;
     private MainSceneMgr _mainSceneMgr;
+    private SystemUnlockMgr _systemUnlockMgr;
+    private RechargeMgr _rechargeMgr;
+    private ExchangeMgr _exchange;
+    private FriendMgr _friendMgr;
+    private RechargeRankMgr _rechargeRankMgr;
+    private AnswerMgr _answerMgr;
+    private GangMgr _gangMgr;
+    private AppNoticHelpMgr _appNoticHelpMgr;
+    private LimitTimeChallengeManager _limitTimeChallengeMgr;
+    private VipMgr _vipMgr;
+    private ItemMgr _itemMgr;
+    private SoulPressMgr _soulPressMgr;
+    private ShuluolingMgr _shuluolingMgr;
+    private KnifeMgr _knifeMgr;
+    private MonthCardMgr _monthCardMgr;
+    private DailyMgr _dailyMgr;
+    private GirlMgr _girlMgr;
+    private AssistSkillMgr _assist;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -38,7 +58,27 @@ public class GameManager : Singleton<GameManager>
     public ErrorMgr ErrorMgr { get { return _errorMgr; } }
     public MainPlayer MainPlayer { get { return _mainPlayer; } }
     public MissionMgr Mission { get { return _mission; } }
+    public BattleMgr Battle { get { return _battle; } }
+    public GlobalBuffManager BuffMgr { get { return _buffMgr; } }
     public MainSceneMgr MainSceneMgr { get { return _mainSceneMgr; } }
+    public SystemUnlockMgr SystemUnLockMgr { get { return _systemUnlockMgr; } }
+    public RechargeMgr RechargeMgr { get { return _rechargeMgr; } }
+    public ExchangeMgr Exchange { get { return _exchange; } }
+    public FriendMgr FriendMgr { get { return _friendMgr; } }
+    public RechargeRankMgr RechargeRankMgr { get { return _rechargeRankMgr; } }
+    public AnswerMgr AnswerMgr { get { return _answerMgr; } }
+    public GangMgr GangMgr { get { return _gangMgr; } }
+    public AppNoticHelpMgr AppNoticHelpMgr { get { return _appNoticHelpMgr; } }
+    public LimitTimeChallengeManager LimitTimeChallengeMgr { get { return _limitTimeChallengeMgr; } }
+    public VipMgr VipMgr { get { return _vipMgr; } }
+    public ItemMgr ItemMgr { get { return _itemMgr; } }
+    public SoulPressMgr SoulPressMgr { get { return _soulPressMgr; } }
+    public ShuluolingMgr ShuluolingMgr { get { return _shuluolingMgr; } }
+    public KnifeMgr KnifeMgr { get { return _knifeMgr; } }
+    public MonthCardMgr MonthCardMgr { get { return _monthCardMgr; } }
+    public DailyMgr DailyMgr { get { return _dailyMgr; } }
+    public GirlMgr GirlMgr { get { return _girlMgr; } }
+    public AssistSkillMgr Assist { get { return _assist; } }
 
     protected override void Awake()
     {
@@ -48,13 +88,35 @@ public class GameManager : Singleton<GameManager>
         }
 
         // 先全部创建，各系统的 Init 会用到别的系统。
-        // 树中其它的 GameSystem(ChatMgr、ShopMgr、FriendMgr……)还用到缺少的系统，能编译时再在这里创建并提供出来
+        // 树中其它的 GameSystem(ChatMgr、ShopMgr、SignMgr……)还用到缺少的系统，能编译时再在这里创建并提供出来
         _errorMgr = new ErrorMgr();
+        // 系统解锁在最前：登录时它先清空，别的系统再报告各自的解锁状态
+        _systemUnlockMgr = AddSystem(new SystemUnlockMgr());
         _mainPlayer = AddSystem(new MainPlayer());
         _mission = AddSystem(new MissionMgr());
+        _battle = AddSystem(new BattleMgr());
+        _buffMgr = AddSystem(new GlobalBuffManager());
         _mainSceneMgr = AddSystem(new MainSceneMgr());
         AddSystem(new SkillManger());
         AddSystem(new SmallGameMgr());
+        _rechargeMgr = AddSystem(new RechargeMgr());
+        _exchange = AddSystem(new ExchangeMgr());
+        _friendMgr = AddSystem(new FriendMgr());
+        _rechargeRankMgr = AddSystem(new RechargeRankMgr());
+        AddSystem(new GameSettingMgr());
+        _answerMgr = AddSystem(new AnswerMgr());
+        _gangMgr = AddSystem(new GangMgr());
+        _appNoticHelpMgr = AddSystem(new AppNoticHelpMgr());
+        _limitTimeChallengeMgr = AddSystem(new LimitTimeChallengeManager());
+        _vipMgr = AddSystem(new VipMgr());
+        _itemMgr = AddSystem(new ItemMgr());
+        _soulPressMgr = AddSystem(new SoulPressMgr());
+        _shuluolingMgr = AddSystem(new ShuluolingMgr());
+        _knifeMgr = AddSystem(new KnifeMgr());
+        _monthCardMgr = AddSystem(new MonthCardMgr());
+        _dailyMgr = AddSystem(new DailyMgr());
+        _girlMgr = AddSystem(new GirlMgr());
+        _assist = AddSystem(new AssistSkillMgr());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();
@@ -115,7 +177,7 @@ public class GameManager : Singleton<GameManager>
         }
     }
 
-    /// <summary>请求退出游戏：交给平台 SDK 的退出流程，确认后回调 OnQuitGame</summary>
+    /// <summary>退出游戏：交给 SDK 确认，确认后回调 OnQuitGame</summary>
     public void QuitGame()
     {
         PlatformUtil.QuitGame();

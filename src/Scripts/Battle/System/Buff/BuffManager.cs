@@ -116,7 +116,7 @@ public class BuffManager : Singleton<BuffManager> {
             return false;
         }
 
-        return (template.Flag & BuffFlag.Negative) != 0;
+        return (template.Flag & (int)BuffFlag.Negative) != 0;
     }
 
     public Buff CreateInstance( int id ) {

@@ -33,7 +33,7 @@ public class CritDamageSkill : PassiveSkill {
     }
 
     private void OnHit( BaseAttackState attack, HitType hitType ) {
-        if (hitType != HitType.Hit || _attack == null) {
+        if (hitType != HitType.Normal || _attack == null) {
             return;
         }
         ActorAttackState actorAttack = _attack.Sufferer as ActorAttackState;

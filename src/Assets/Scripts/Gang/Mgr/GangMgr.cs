@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// 帮派系统：玩家所在帮派的详情，登出时清空
+/// </summary>
+public class GangMgr : GameSystem
+{
+    private GangDetailInfo _gangDetail = new GangDetailInfo();
+
+    public GangDetailInfo GangDetail { get { return _gangDetail; } }
+
+    public event Callback<long> OnQuitGangEvent;     // 退出帮派(帮派 id)
+
+    public bool HasGang { get { return _gangDetail.Info != null && _gangDetail.Info.GangId > 0; } }
+
+    /// <summary>自己是否是帮主(职位 1)</summary>
+    public bool SelfIsCaptain()
+    {
+        if (!HasGang)
+        {
+            return false;
+        }
+
+        long selfId = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.PlayerId;
+        List<GangMemberInfo> members = _gangDetail.GetMembers();
+        for (int i = 0; i < members.Count; i++)
+        {
+            if (members[i].PlayerId == selfId)
+            {
+                return members[i].Job == 1;
+            }
+        }
+        return false;
+    }
+
+    public override void OnLogout()
+    {
+        _gangDetail = new GangDetailInfo();
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// 聊天界面的频道：世界(含公告)、帮派、私聊
+/// </summary>
+public enum ChatChannel
+{
+    World,
+    Gang,
+    Whisper,
+}

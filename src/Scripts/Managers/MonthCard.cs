@@ -1,0 +1,39 @@
+/// <summary>
+/// 玩家的一张月卡(充值商品)：普通月卡或特权卡；有期限的卡剩余 Validity 天
+/// </summary>
+public class MonthCard
+{
+    public enum MonthCardType
+    {
+        Normal = 1,
+        Privilege = 2,
+    }
+
+    private MonthCardType _type;
+    private bool _isValidityCard;
+    private int _validity;
+
+    public MonthCard(MonthCardType type, bool isValidityCard)
+    {
+        _type = type;
+        _isValidityCard = isValidityCard;
+    }
+
+    public MonthCardType Type
+    {
+        get { return _type; }
+    }
+
+    /// <summary>是否有期限(永久月卡没有)</summary>
+    public bool IsValidityCard
+    {
+        get { return _isValidityCard; }
+    }
+
+    /// <summary>剩余天数</summary>
+    public int Validity
+    {
+        get { return _validity; }
+        set { _validity = value; }
+    }
+}

@@ -1,0 +1,89 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// 月卡：服务器确认购买月卡类商品(RechargeMgr.OnPurchaseCommodityEvent)后记下这张卡(按商品 id)，
+/// 有期限的卡加上一个月的天数，并发出 OnPurchasedMonthCardEvent / OnMonthCardValidityChangedEvent。登出时清空。
+/// </summary>
+public class MonthCardMgr : GameSystem
+{
+    public enum ValidityChangedType
+    {
+        Add,
+    }
+
+    private const int MONTH_DAYS = 30;
+
+    private Dictionary<int, MonthCard> _monthCardDic = new Dictionary<int, MonthCard>();
+
+    public event Callback<int, ValidityChangedType, int> OnMonthCardValidityChangedEvent;   // 商品 id, 变化类型, 剩余天数
+    public event Callback<int, bool> OnPurchasedMonthCardEvent;                            // 商品 id, 购买前是否已过期
+
+    public override void Init()
+    {
+        Singleton<GameManager>.Instance.RechargeMgr.OnPurchaseCommodityEvent += OnPurchaseCommodity;
+    }
+
+    public override void Destroy()
+    {
+        GameManager gameMgr = Singleton<GameManager>.Instance;
+        if (gameMgr != null)
+        {
+            gameMgr.RechargeMgr.OnPurchaseCommodityEvent -= OnPurchaseCommodity;
+        }
+    }
+
+    public override void OnLogout()
+    {
+        _monthCardDic.Clear();
+    }
+
+    public bool HasMonthCard(MonthCard.MonthCardType type)
+    {
+        foreach (MonthCard card in _monthCardDic.Values)
+        {
+            if (card.Type == type && (!card.IsValidityCard || card.Validity > 0))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public MonthCard GetMonthCard(int commodityId)
+    {
+        MonthCard card = null;
+        _monthCardDic.TryGetValue(commodityId, out card);
+        return card;
+    }
+
+    private void OnPurchaseCommodity(int commodityId, CommodityType type, int purchaseCount)
+    {
+        if (type == CommodityType.Normal)
+        {
+            return;
+        }
+
+        MonthCard card = null;
+        if (!_monthCardDic.TryGetValue(commodityId, out card))
+        {
+            MonthCard.MonthCardType cardType = type == CommodityType.Privilege ? MonthCard.MonthCardType.Privilege : MonthCard.MonthCardType.Normal;
+            card = new MonthCard(cardType, type != CommodityType.PermanentMonthCard);
+            _monthCardDic.Add(commodityId, card);
+        }
+
+        bool isExpiry = card.IsValidityCard && card.Validity <= 0;
+        if (card.IsValidityCard)
+        {
+            card.Validity += MONTH_DAYS;
+            if (OnMonthCardValidityChangedEvent != null)
+            {
+                OnMonthCardValidityChangedEvent(commodityId, ValidityChangedType.Add, card.Validity);
+            }
+        }
+
+        if (OnPurchasedMonthCardEvent != null)
+        {
+            OnPurchasedMonthCardEvent(commodityId, isExpiry);
+        }
+    }
+}

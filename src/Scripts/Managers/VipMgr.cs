@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// VIP 特权：按特权 id 给出玩家当前的特权(PrivilegeInfo)，特权变化时发出 OnVipPrivilegeChangeEvent。
+/// 特权只来自服务器；树中没有 VIP 的消息(特权类型表、VIP 表也只有 id)，所以所有特权都未开启。登出时清空。
+/// </summary>
+public class VipMgr : GameSystem
+{
+    private Dictionary<PrivilegeID, PrivilegeInfo> _privilegeDic = new Dictionary<PrivilegeID, PrivilegeInfo>();
+
+    public event Callback OnVipPrivilegeChangeEvent;
+
+    public override void OnLogout()
+    {
+        _privilegeDic.Clear();
+    }
+
+    public PrivilegeInfo GetVipInfo(PrivilegeID id)
+    {
+        PrivilegeInfo info = null;
+        if (!_privilegeDic.TryGetValue(id, out info))
+        {
+            info = new PrivilegeInfo(0);
+            _privilegeDic.Add(id, info);
+        }
+        return info;
+    }
+}
