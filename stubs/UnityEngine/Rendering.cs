@@ -88,6 +88,11 @@ namespace UnityEngine
             return (int)hash;
         }
     }
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+    }
+    public class BoxCollider : Collider { }
     public class Collider2D : Behaviour { }
     public class BoxCollider2D : Collider2D { }
     public class Rigidbody2D : Component

@@ -75,6 +75,34 @@ public class MainPlayer : GameSystem
         _fightAbilityDelta = 0f;
     }
 
+    /// <summary>玩家属性值，取自 PlayerInfo；PlayerInfo 不带的属性为 0</summary>
+    public int GetPlayerAttribute(PlayerAttributeType type)
+    {
+        switch (type)
+        {
+            case PlayerAttributeType.Level:
+                return _playerInfo.PlayerLevel;
+            case PlayerAttributeType.Exp:
+                return _playerInfo.Exp;
+            case PlayerAttributeType.Gold:
+                return _playerInfo.Gold;
+            case PlayerAttributeType.Soul:
+                return _playerInfo.Soul;
+            case PlayerAttributeType.Health:
+                return _playerInfo.Health;
+            case PlayerAttributeType.Butterfly:
+                return _playerInfo.ButterflyCount;
+            case PlayerAttributeType.VipLevel:
+                return _playerInfo.VipLevel;
+            case PlayerAttributeType.ChargeSoul:
+                return _playerInfo.Charge;
+            case PlayerAttributeType.IchigoCurrency:
+                return _playerInfo.IchigoCurrency;
+            default:
+                return 0;
+        }
+    }
+
     public Character GetCharacterById(int id)
     {
         Character character;

@@ -666,7 +666,7 @@ public class ChatMgr : GameSystem
     /// </summary>
     public void SendGangConveneMsg()
     {
-        GangMgr gangMgr = Singleton<GameManager>.Instance.GangMgr;
+        GangManager gangMgr = Singleton<GameManager>.Instance.GangMgr;
         if (!gangMgr.HasGang || !gangMgr.SelfIsCaptain() || !CanSendWorldMsg())
         {
             return;

@@ -29,7 +29,7 @@ public class GameManager : Singleton<GameManager>
     private FriendMgr _friendMgr;
     private RechargeRankMgr _rechargeRankMgr;
     private AnswerMgr _answerMgr;
-    private GangMgr _gangMgr;
+    private GangManager _gangMgr;
     private AppNoticHelpMgr _appNoticHelpMgr;
     private LimitTimeChallengeManager _limitTimeChallengeMgr;
     private VipMgr _vipMgr;
@@ -41,6 +41,10 @@ public class GameManager : Singleton<GameManager>
     private DailyMgr _dailyMgr;
     private GirlMgr _girlMgr;
     private AssistSkillMgr _assist;
+    private ChatMgr _chatMgr;
+    private EscortMgr _escortMgr;
+    private CampSpecialMgr _campSpecialMgr;
+    private RechargeWelfareMgr _rechargeWelfareMgr;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -67,7 +71,7 @@ public class GameManager : Singleton<GameManager>
     public FriendMgr FriendMgr { get { return _friendMgr; } }
     public RechargeRankMgr RechargeRankMgr { get { return _rechargeRankMgr; } }
     public AnswerMgr AnswerMgr { get { return _answerMgr; } }
-    public GangMgr GangMgr { get { return _gangMgr; } }
+    public GangManager GangMgr { get { return _gangMgr; } }
     public AppNoticHelpMgr AppNoticHelpMgr { get { return _appNoticHelpMgr; } }
     public LimitTimeChallengeManager LimitTimeChallengeMgr { get { return _limitTimeChallengeMgr; } }
     public VipMgr VipMgr { get { return _vipMgr; } }
@@ -79,6 +83,10 @@ public class GameManager : Singleton<GameManager>
     public DailyMgr DailyMgr { get { return _dailyMgr; } }
     public GirlMgr GirlMgr { get { return _girlMgr; } }
     public AssistSkillMgr Assist { get { return _assist; } }
+    public ChatMgr ChatMgr { get { return _chatMgr; } }
+    public EscortMgr EscortMgr { get { return _escortMgr; } }
+    public CampSpecialMgr CampSpecialMgr { get { return _campSpecialMgr; } }
+    public RechargeWelfareMgr RechargeWelfareMgr { get { return _rechargeWelfareMgr; } }
 
     protected override void Awake()
     {
@@ -105,7 +113,7 @@ public class GameManager : Singleton<GameManager>
         _rechargeRankMgr = AddSystem(new RechargeRankMgr());
         AddSystem(new GameSettingMgr());
         _answerMgr = AddSystem(new AnswerMgr());
-        _gangMgr = AddSystem(new GangMgr());
+        _gangMgr = AddSystem(new GangManager());
         _appNoticHelpMgr = AddSystem(new AppNoticHelpMgr());
         _limitTimeChallengeMgr = AddSystem(new LimitTimeChallengeManager());
         _vipMgr = AddSystem(new VipMgr());
@@ -117,6 +125,11 @@ public class GameManager : Singleton<GameManager>
         _dailyMgr = AddSystem(new DailyMgr());
         _girlMgr = AddSystem(new GirlMgr());
         _assist = AddSystem(new AssistSkillMgr());
+        _chatMgr = AddSystem(new ChatMgr());
+        _escortMgr = AddSystem(new EscortMgr());
+        _campSpecialMgr = AddSystem(new CampSpecialMgr());
+        // 充值福利在构造时订阅 CampSpecialMgr 的事件，要在它之后创建
+        _rechargeWelfareMgr = AddSystem(new RechargeWelfareMgr());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();

@@ -5,6 +5,8 @@ using System.IO;
 public class GangDetailInfo : IMessageSerialize {
 	private GangInfo _info;
 	private int _level;
+	private int _gangExp; // 帮会经验
+	private int _gangBuildPoint; // 建设点
 	private List<GangMemberInfo> _members = new List<GangMemberInfo>();
 	public GangDetailInfo() {
 	}
@@ -12,6 +14,8 @@ public class GangDetailInfo : IMessageSerialize {
 	public void Serialize(System.IO.Stream stream) {
 		SerializeUtils.WriteBean(stream, _info);
 		SerializeUtils.WriteInt(stream, _level);
+		SerializeUtils.WriteInt(stream, _gangExp);
+		SerializeUtils.WriteInt(stream, _gangBuildPoint);
 		SerializeUtils.WriteShort(stream, (short)_members.Count);
 		foreach (GangMemberInfo i__members in _members) {
 			SerializeUtils.WriteBean(stream, i__members);
@@ -21,6 +25,8 @@ public class GangDetailInfo : IMessageSerialize {
 	public void Deserialize(System.IO.Stream stream) {
 		_info = SerializeUtils.ReadBean<GangInfo>(stream);
 		_level = SerializeUtils.ReadInt(stream);
+		_gangExp = SerializeUtils.ReadInt(stream);
+		_gangBuildPoint = SerializeUtils.ReadInt(stream);
 		int _members_length = SerializeUtils.ReadShort(stream);
 		for (int i = 0; i < _members_length; i++) {
 			_members.Add(SerializeUtils.ReadBean<GangMemberInfo>(stream));
@@ -35,6 +41,16 @@ public class GangDetailInfo : IMessageSerialize {
 	public int Level {
 		get { return _level; }
 		set { _level = value; }
+	}
+
+	public int GangExp {
+		get { return _gangExp; }
+		set { _gangExp = value; }
+	}
+
+	public int GangBuildPoint {
+		get { return _gangBuildPoint; }
+		set { _gangBuildPoint = value; }
 	}
 
 	public List<GangMemberInfo> GetMembers() {

@@ -3,11 +3,13 @@ using System.Collections.Generic;
 /// <summary>
 /// 帮派系统：玩家所在帮派的详情，登出时清空
 /// </summary>
-public class GangMgr : GameSystem
+public class GangManager : GameSystem
 {
     private GangDetailInfo _gangDetail = new GangDetailInfo();
+    private GangJoinMgr _gangJoinMgr = new GangJoinMgr();
 
     public GangDetailInfo GangDetail { get { return _gangDetail; } }
+    public GangJoinMgr GangJoinMgr { get { return _gangJoinMgr; } }
 
     public event Callback<long> OnQuitGangEvent;     // 退出帮派(帮派 id)
 
@@ -36,5 +38,6 @@ public class GangMgr : GameSystem
     public override void OnLogout()
     {
         _gangDetail = new GangDetailInfo();
+        _gangJoinMgr.OnLogout();
     }
 }
