@@ -94,7 +94,11 @@ namespace UnityEngine
     }
     public class BoxCollider : Collider { }
     public class Collider2D : Behaviour { }
-    public class BoxCollider2D : Collider2D { }
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 offset { get; set; }
+        public Vector2 size { get; set; } = Vector2.one;
+    }
     public class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }

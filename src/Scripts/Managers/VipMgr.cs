@@ -10,6 +10,12 @@ public class VipMgr : GameSystem
 
     public event Callback OnVipPrivilegeChangeEvent;
 
+    /// <summary>当前 VIP 等级(主角玩家信息里的 VipLevel)</summary>
+    public int CurVipLv
+    {
+        get { return Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.VipLevel; }
+    }
+
     public override void OnLogout()
     {
         _privilegeDic.Clear();

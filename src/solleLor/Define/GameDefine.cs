@@ -58,6 +58,8 @@ public enum FollowState
     SkillOne,
     Dash,
     SkillTwo,
+    ATTACKING_FIRST,
+    ATTACKING_SECOND,
 }
 
 public enum FormType

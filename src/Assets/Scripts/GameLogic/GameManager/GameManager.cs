@@ -45,6 +45,8 @@ public class GameManager : Singleton<GameManager>
     private EscortMgr _escortMgr;
     private CampSpecialMgr _campSpecialMgr;
     private RechargeWelfareMgr _rechargeWelfareMgr;
+    private CharacterRankMgr _characterRankMgr;
+    private WorldBossMgr _worlBossMgr;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -87,6 +89,8 @@ public class GameManager : Singleton<GameManager>
     public EscortMgr EscortMgr { get { return _escortMgr; } }
     public CampSpecialMgr CampSpecialMgr { get { return _campSpecialMgr; } }
     public RechargeWelfareMgr RechargeWelfareMgr { get { return _rechargeWelfareMgr; } }
+    public CharacterRankMgr CharacterRankMgr { get { return _characterRankMgr; } }
+    public WorldBossMgr WorlBossMgr { get { return _worlBossMgr; } }
 
     protected override void Awake()
     {
@@ -130,6 +134,8 @@ public class GameManager : Singleton<GameManager>
         _campSpecialMgr = AddSystem(new CampSpecialMgr());
         // 充值福利在构造时订阅 CampSpecialMgr 的事件，要在它之后创建
         _rechargeWelfareMgr = AddSystem(new RechargeWelfareMgr());
+        _characterRankMgr = AddSystem(new CharacterRankMgr());
+        _worlBossMgr = AddSystem(new WorldBossMgr());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();

@@ -7,9 +7,11 @@ public class GangManager : GameSystem
 {
     private GangDetailInfo _gangDetail = new GangDetailInfo();
     private GangJoinMgr _gangJoinMgr = new GangJoinMgr();
+    private GangApplyerMgr _gangApplyerMgr = new GangApplyerMgr();
 
     public GangDetailInfo GangDetail { get { return _gangDetail; } }
     public GangJoinMgr GangJoinMgr { get { return _gangJoinMgr; } }
+    public GangApplyerMgr GangApplyerMgr { get { return _gangApplyerMgr; } }
 
     public event Callback<long> OnQuitGangEvent;     // 退出帮派(帮派 id)
 
@@ -39,5 +41,6 @@ public class GangManager : GameSystem
     {
         _gangDetail = new GangDetailInfo();
         _gangJoinMgr.OnLogout();
+        _gangApplyerMgr.OnLogout();
     }
 }

@@ -506,7 +506,7 @@ public class CharacterRankMgr : GameSystem
 
     private void ReqRankDataMsg(RankType type)
     {
-        if (type == RankType.CharacterWin || type == RankType.GangBattle || type == RankType.None)
+        if (type == RankType.CharacterWinRate || type == RankType.GangBattle || type == RankType.None)
         {
             return;
         }
@@ -682,7 +682,7 @@ public class CharacterRankMgr : GameSystem
         }
         _curRankType = type;
 
-        if (_curRankType == RankType.CharacterWin || _curRankType == RankType.GangBattle || _curRankType == RankType.None)
+        if (_curRankType == RankType.CharacterWinRate || _curRankType == RankType.GangBattle || _curRankType == RankType.None)
         {
             ClearTimer();
         }
