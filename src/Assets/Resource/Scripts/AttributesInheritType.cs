@@ -1,7 +1,6 @@
 /// <summary>
-/// 飞行道具发射时取攻击属性的方式：UseSelf 用发射时给定的属性，UseParent 沿用发射者的属性。
+/// 飞行道具发射时取攻击属性的方式：UseSelf 用发射时给定的属性。
 /// </summary>
 public enum AttributesInheritType {
     UseSelf,
-    UseParent,
 }

@@ -59,10 +59,7 @@ public class Missile : BaseAttackState {
         }
 
         _attributes = new AttackAttributes();
-        if (inheritType == AttributesInheritType.UseParent && parent != null) {
-            _attributes.atk = parent.Atk;
-            _attributes.abilityCrit = parent.AbilityCrit;
-        } else if (attributes != null) {
+        if (attributes != null) {
             _attributes.atk = attributes.atk;
             _attributes.abilityCrit = attributes.abilityCrit;
         }
