@@ -308,6 +308,7 @@ public enum IconSystemId
     Unlimit,
     Million,
     Restrain,
+    None,
 }
 
 [System.Serializable]
