@@ -93,12 +93,17 @@ public static class Program
         ServerListPanel servers = Create<ServerListPanel>(main.transform);
         CreateCharacterPanel creator = Create<CreateCharacterPanel>(main.transform);
         login.GetComponent<OpenClosePanel>().isInitialOpened = true;
+        login.GetComponent<OpenClosePanel>().OnOpenFinishedEvent += () => UnityEngine.Debug.Log("LoginPanel opened");
         Bind(ref main.loginPanel, login.GetComponent<OpenClosePanel>());
         Bind(ref main.serverPanel, servers.GetComponent<OpenClosePanel>());
         Bind(ref main.createCharacterPanel, creator.GetComponent<OpenClosePanel>());
         Bind(ref login.loginMainPanel, main);
         Bind(ref servers.loginPanelManager, main);
         Bind(ref creator.loginPanelManager, main);
+        foreach (ServerGroupItem group in new[] { servers.recommendServerGroup, servers.templateServerGroup })
+        {
+            Bind(ref group.toggle, group.gameObject.AddComponent<UIToggle>()); // a group's toggle is on the group, as the list reads it
+        }
         servers.normalServerStateIco = "server_normal"; // the server state icons' sprite names
         servers.busyServerStateIco = "server_busy";
         servers.stopServerStateIco = "server_stop";

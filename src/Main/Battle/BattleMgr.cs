@@ -118,7 +118,7 @@ public class BattleMgr : GameSystem
             return false;
         }
 
-        LevelResourceConfig levelResourceConfig = SceneSingleton<LevelResourceConfig>.Instance;
+        LevelResourceConfig levelResourceConfig = Singleton<ResourceManager>.Instance.LoadPrefab<LevelResourceConfig>("LevelResourceConfig");
         if (levelResourceConfig == null)
         {
             if (Global.DEBUG)

@@ -116,7 +116,7 @@ public class MissionMgr : GameSystem
             return StartLevelResult.InvalidLevel;
         }
 
-        LevelResourceConfig levelResourceConfig = SceneSingleton<LevelResourceConfig>.Instance;
+        LevelResourceConfig levelResourceConfig = Singleton<ResourceManager>.Instance.LoadPrefab<LevelResourceConfig>("LevelResourceConfig");
         if (levelResourceConfig == null)
         {
             if (Global.DEBUG)

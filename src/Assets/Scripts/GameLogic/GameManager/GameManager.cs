@@ -9,7 +9,16 @@ using System.Collections.Generic;
 public class GameManager : Singleton<GameManager>
 {
     public string gameVersion = "1.0.0";
-    public List<TagNamePair> gameStartPreloadList = new List<TagNamePair>(); // 开始游戏前要预加载的 Prefab
+    // 开始游戏前要预加载的 Prefab(预制体上填的：战斗和主场景用到的配置与管理器)
+    public List<TagNamePair> gameStartPreloadList = new List<TagNamePair>() {
+        new TagNamePair { tag = "Untagged", Name = "ActorResourceManager" },
+        new TagNamePair { tag = "Untagged", Name = "EffectManager" },
+        new TagNamePair { tag = "Untagged", Name = "ColorConfig" },
+        new TagNamePair { tag = "Untagged", Name = "PrefabConfig" },
+        new TagNamePair { tag = "Untagged", Name = "SkillPrefabConfig" },
+        new TagNamePair { tag = "Untagged", Name = "SkillAnimationConfig" },
+        new TagNamePair { tag = "Untagged", Name = "ActorAttachEffectConfig" },
+    };
 
     public event Callback<bool> GameLoginEvent;
     public event Callback<bool> GameStartEvent;
