@@ -66,7 +66,7 @@ public static class Program
         init.allowDebugging = true;
         // the managers' prefabs, created before the game goes on
         init.firstLoadPrefabList = new List<TagNamePair>();
-        foreach (string name in new[] { "UIManager", "LevelLoader", "LevelManager", "LoginManager", "AlertMgr" })
+        foreach (string name in new[] { "LevelLoader", "LevelManager", "UIManager", "LoginManager", "AlertMgr" })
         {
             init.firstLoadPrefabList.Add(new TagNamePair { tag = "Untagged", Name = name });
         }
