@@ -56,6 +56,7 @@ public class GameManager : Singleton<GameManager>
     private RechargeWelfareMgr _rechargeWelfareMgr;
     private CharacterRankMgr _characterRankMgr;
     private WorldBossMgr _worlBossMgr;
+    private SignMgr _sign;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -100,6 +101,7 @@ public class GameManager : Singleton<GameManager>
     public RechargeWelfareMgr RechargeWelfareMgr { get { return _rechargeWelfareMgr; } }
     public CharacterRankMgr CharacterRankMgr { get { return _characterRankMgr; } }
     public WorldBossMgr WorlBossMgr { get { return _worlBossMgr; } }
+    public SignMgr Sign { get { return _sign; } }
 
     protected override void Awake()
     {
@@ -109,7 +111,7 @@ public class GameManager : Singleton<GameManager>
         }
 
         // 先全部创建，各系统的 Init 会用到别的系统。
-        // 树中其它的 GameSystem(ChatMgr、ShopMgr、SignMgr……)还用到缺少的系统，能编译时再在这里创建并提供出来
+        // 树中其它的 GameSystem(ShopMgr……)还用到缺少的系统，能编译时再在这里创建并提供出来
         _errorMgr = new ErrorMgr();
         // 系统解锁在最前：登录时它先清空，别的系统再报告各自的解锁状态
         _systemUnlockMgr = AddSystem(new SystemUnlockMgr());
@@ -130,6 +132,7 @@ public class GameManager : Singleton<GameManager>
         _appNoticHelpMgr = AddSystem(new AppNoticHelpMgr());
         _limitTimeChallengeMgr = AddSystem(new LimitTimeChallengeManager());
         _vipMgr = AddSystem(new VipMgr());
+        _sign = AddSystem(new SignMgr()); // 构造时订阅 VipMgr 的事件
         _itemMgr = AddSystem(new ItemMgr());
         _soulPressMgr = AddSystem(new SoulPressMgr());
         _shuluolingMgr = AddSystem(new ShuluolingMgr());

@@ -97,7 +97,7 @@ public class RankingPanel : MonoBehaviour
         if (mainUIMgr != null)
         {
             TargetSystem ts = new TargetSystem();
-            ts.systemType = SystemType.RankShop;
+            ts.systemType = (int)SystemType.RankingShop;
             ts.param1 = 0;
             ts.param2 = 0;
             ts.param3 = 0;
