@@ -1,7 +1,7 @@
 // The start: does Unity's part and no more. It creates what the first scene holds (GameInitializer
-// with its inspector values), gives the Login scene its screens when the game loads it (the scenes
-// are not written, the screens are the game's prefabs), then runs the frame loop until the game
-// quits. An optional frame limit (the first argument, or $GAME_MAX_FRAMES) ends the run early.
+// with its inspector values), gives the Login, Main and story battle scenes their screens when the
+// game loads them (the scenes are not written, the screens are the game's prefabs), then runs the
+// frame loop until the game quits. An optional frame limit (the first argument, or $GAME_MAX_FRAMES) ends the run early.
 // The server list comes from $GAME_SERVERLIST_URL; without it the player starts the stand-in game
 // server (stubs/GameServer) on this machine and points the game's DebugMode at it.
 using System;
@@ -77,10 +77,67 @@ public static class Program
 
     public static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
+        LevelManager levelMgr = Singleton<LevelManager>.Instance;
+        if (GameObject.Find(SHARED_ROOT) == null)
+        {
+            CreateSharedScreens();
+        }
         if (scene.name == "Login")
         {
             CreateLoginScene();
         }
+        else if (scene.name == levelMgr.MainLevel)
+        {
+            CreateMainScene();
+        }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Mission)
+        {
+            CreateMissionScene();
+        }
+    }
+
+    public const string SHARED_ROOT = "UI Root Shared";
+
+    /// <summary>The screens that every scene shares: the alert message box, found by UIManager under its panel type.</summary>
+    public static AlertMessage CreateSharedScreens()
+    {
+        GameObject root = new GameObject(SHARED_ROOT);
+        root.SetActive(false);
+        UnityEngine.Object.DontDestroyOnLoad(root);
+        AlertMessage alert = Create<AlertMessage>(root.transform);
+        alert.GetComponent<OpenClosePanel>().panelType = PanelType.AlertMessage;
+        root.SetActive(true);
+        return alert;
+    }
+
+    /// <summary>The Main scene: its scene manager and the players' actors in it, HUD root and main panel.</summary>
+    public static MainScenePanel CreateMainScene()
+    {
+        Create<MainSceneManager>(null);
+        Create<MainSceneActorUtil>(null);
+        GameObject root = new GameObject("UI Root Main");
+        root.SetActive(false);
+        Create<MainSceneHUDRoot>(root.transform);
+        MainScenePanel main = Create<MainScenePanel>(root.transform);
+        main.GetComponent<OpenClosePanel>().isInitialOpened = true;
+        main.GetComponent<OpenClosePanel>().OnOpenFinishedEvent += () => UnityEngine.Debug.Log("MainScenePanel opened");
+        root.SetActive(true);
+        return main;
+    }
+
+    /// <summary>A story level: its finish conditions and battle HUD: the pause button, the pause panel and the win/lose settlement.</summary>
+    public static ScenePause CreateMissionScene()
+    {
+        Create<LevelFinishConditions>(null);
+        GameObject root = new GameObject("UI Root Battle");
+        root.SetActive(false);
+        ScenePause pause = Create<ScenePause>(root.transform);
+        pause.isOpenPausePanel = true;
+        EventDelegate.Add(pause.gameObject.AddComponent<UIButton>().onClick, pause.Pause);
+        Create<LevelPausePanel>(root.transform);
+        Create<MissionWinController>(root.transform);
+        root.SetActive(true);
+        return pause;
     }
 
     /// <summary>The Login scene: LoginMainPanel with the login, server list and create character screens, bound to each other.</summary>

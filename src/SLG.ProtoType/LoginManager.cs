@@ -1345,7 +1345,7 @@ public class LoginManager : Singleton<LoginManager> {
                 FinishReconnect(true);
             }
             SaveAccount();
-            State = _isHasPlayer ? LoginState.GameStart : LoginState.LoginSuccessNoPlayer;
+            State = _isHasPlayer ? LoginState.LoginSuccess : LoginState.LoginSuccessNoPlayer;
 
 
         }
@@ -1383,7 +1383,7 @@ public class LoginManager : Singleton<LoginManager> {
         _isCreatePlayerSuccess = result == CreatePlayerResult.Success;
         _isHasPlayer = _isCreatePlayerSuccess;
         Debug.LogWarningFormat("@@@Finish create player: success {0} time -> {1}", _isCreatePlayerSuccess, Time.realtimeSinceStartup);
-        State = _isCreatePlayerSuccess ? LoginState.GameStart : LoginState.LoginSuccessNoPlayer;
+        State = _isCreatePlayerSuccess ? LoginState.LoginSuccess : LoginState.LoginSuccessNoPlayer;
         if (OnFinishCreatePlayerEvent != null) {
             OnFinishCreatePlayerEvent(result);
         }

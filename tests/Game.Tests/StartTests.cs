@@ -36,6 +36,8 @@ namespace Game.Tests
                 if (login != null) Object.DestroyImmediate(login.transform.root.gameObject);
                 for (LoginPanel screen; (screen = Object.FindObjectOfType<LoginPanel>()) != null;) // the Login scene after a logout
                     Object.DestroyImmediate(screen.transform.root.gameObject);
+                GameObject shared = GameObject.Find(Program.SHARED_ROOT);
+                if (shared != null) Object.DestroyImmediate(shared);
                 foreach (MonoBehaviour mgr in new MonoBehaviour[] { Object.FindObjectOfType<LoginManager>(), Object.FindObjectOfType<UIManager>() })
                     if (mgr != null) Object.DestroyImmediate(mgr.gameObject);
                 server.Stop();
@@ -66,9 +68,9 @@ namespace Game.Tests
             button.SendMessage("OnClick");
         }
 
-        // the login job: pick a server, log in with a new account, create the character, start the game, log out
+        // the login job: pick a server, log in with a new account, create the character, start the game in the first level, reach the main level, log out
         [Fact]
-        public void LogsInCreatesACharacterStartsTheGameAndLogsOut()
+        public void LogsInCreatesACharacterStartsTheGameReachesTheMainLevelAndLogsOut()
         {
             Boot((init, login) =>
             {
@@ -103,6 +105,29 @@ namespace Game.Tests
                 // a new player starts with the first level of the first scene
                 Assert.True(PlayerLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Level101", 300));
                 Assert.Equal(LoginState.GameStart, loginMgr.State);
+
+                // he leaves it from the pause panel; the lost level's settlement takes him home to the main level
+                ScenePause pause = null;
+                Assert.True(PlayerLoop.RunUntil(() => (pause = Object.FindObjectOfType<ScenePause>()) != null, 300));
+                PlayerLoop.Update();
+                Click(pause.GetComponent<UIButton>());
+                LevelPausePanel pausePanel = pause.transform.root.GetComponentInChildren<LevelPausePanel>(true); // the battle HUD's panels wait hidden
+                Assert.True(Opened(pausePanel));
+                Click(pausePanel.btnExit);
+                AlertMessage alert = null;
+                Assert.True(PlayerLoop.RunUntil(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null, 300));
+                Assert.True(Opened(alert));
+                Click(alert.btnYesChoice);
+                ButtonAreaPanel buttons = pause.transform.root.GetComponentInChildren<ButtonAreaPanel>(true);
+                Assert.True(Opened(buttons));
+                Assert.False(Singleton<GameManager>.Instance.Mission.IsLevelSuccess);
+                Click(buttons.homeBtn);
+                MainScenePanel main = null;
+                Assert.True(PlayerLoop.RunUntil(() => (main = Object.FindObjectOfType<MainScenePanel>()) != null, 300));
+                Assert.True(Opened(main));
+                Assert.Equal("Main", SceneManager.GetActiveScene().name);
+                Assert.NotNull(SceneSingleton<MainSceneManager>.Instance);
+                Assert.NotNull(SceneSingleton<MainSceneHUDRoot>.Instance);
 
                 loginMgr.Logout("test");
                 Assert.True(PlayerLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Login" && Object.FindObjectOfType<LoginPanel>() != null, 300));

@@ -102,6 +102,17 @@ public class BattleMgr : GameSystem
         }
     }
 
+    public override void OnLogin(bool isInit)
+    {
+        if (!isInit)
+        {
+            return;
+        }
+        // 新登录(包括中途登出)不在上次的战斗中
+        _isInBattle = false;
+        _isBattleLocked = false;
+    }
+
     /// <summary>
     /// 开始玩法 systemType 的战斗：加载关卡 levelId(LevelResourceConfig)的场景，characterId 先出战；
     /// enemyEnhance 为敌人强化的比例(0 为不强化)，fightCharacters 为可以依次出战的武将(已用过的不再出战，可为 null)，
@@ -221,8 +232,13 @@ public class BattleMgr : GameSystem
         FinishBattle(false);
     }
 
-    private void FinishBattle(bool isSuccess)
+    /// <summary>战斗分出胜负(关卡的胜负条件达成或中途退出)，关卡结束；不在战斗中或已结束时忽略</summary>
+    public void FinishBattle(bool isSuccess)
     {
+        if (!_isInBattle || _isBattleFinished)
+        {
+            return;
+        }
         _isBattleFinished = true;
         _isBattleSuccess = isSuccess;
         if (OnBattleFinishedEvent != null)

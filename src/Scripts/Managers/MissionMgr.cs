@@ -4,6 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// 剧情关卡(实验室)：选中的关卡和难度(PrepareLevel)，开始关卡(StartLevel)，每种难度通关到的最后一关(关卡难度 id)，
 /// 出战武将(FightingCharacter，登录时为默认出战武将 CharacterSetting.DefaultFightCharacter)。
+/// 关卡作为剧情玩法(BattleSystemType.Mission)的战斗开始；剧情战斗结束时记下结果(胜负、通关记录、通关奖励)并发出 OnLevelFinishedEvent。
 /// 关卡的场景名字来自 LevelResourceConfig。
 /// </summary>
 public class MissionMgr : GameSystem
@@ -13,11 +14,17 @@ public class MissionMgr : GameSystem
     private LevelDifficulty _difficulty = LevelDifficulty.Normal;
     private int _fightingCharacter = 0;
     private Dictionary<LevelDifficulty, int> _lastLevelDifficultIds = new Dictionary<LevelDifficulty, int>();
+    private Dictionary<int, ClearanceInfo> _clearInfos = new Dictionary<int, ClearanceInfo>(); // 关卡难度 id -> 通关信息
+    private bool _isLevelSuccess;
+    private bool _isLastLevelChanged;
+    private List<int> _lastLevelStarList = new List<int>(); // 本次结束前该关已得的星
+    private LevelRewardInfo _levelPassedReward = new LevelRewardInfo();
 
     public event Callback OnCurLevelChangedEvent;
     public event Callback OnDifficultyChangedEvent;
     public event Callback OnLevelRecordChangedEvent; // 通关记录变化
     public event Callback<int> OnFightingCharacterChangedEvent; // 新的出战武将 id
+    public event Callback<bool> OnLevelFinishedEvent; // 剧情关卡结束，是否胜利
 
     public int CurLevel
     {
@@ -32,6 +39,35 @@ public class MissionMgr : GameSystem
     public LevelDifficulty Difficulty
     {
         get { return _difficulty; }
+    }
+
+    /// <summary>选中关卡当前难度的配置</summary>
+    public LevelDifficultyConfig DifficultyConfig
+    {
+        get { return Singleton<ConfigManager>.Instance.LevelDifficulty.GetLevelDifficutyConfig(_curLevel, (int)_difficulty); }
+    }
+
+    /// <summary>最近结束的关卡是否胜利</summary>
+    public bool IsLevelSuccess
+    {
+        get { return _isLevelSuccess; }
+    }
+
+    /// <summary>最近结束的关卡是否推进了该难度通关到的最后一关</summary>
+    public bool IsLastLevelChanged
+    {
+        get { return _isLastLevelChanged; }
+    }
+
+    public List<int> LastLevelStarList
+    {
+        get { return _lastLevelStarList; }
+    }
+
+    /// <summary>最近通关的奖励：固定奖励(经验、金钱)，随机奖励与首通奖励</summary>
+    public LevelRewardInfo LevelPassedReward
+    {
+        get { return _levelPassedReward; }
     }
 
     /// <summary>主线出战的武将 id</summary>
@@ -52,6 +88,20 @@ public class MissionMgr : GameSystem
         }
     }
 
+    public override void Init()
+    {
+        Singleton<GameManager>.Instance.Battle.OnBattleFinishedEvent += OnBattleFinished;
+    }
+
+    public override void Unit()
+    {
+        GameManager gameMgr = Singleton<GameManager>.Instance;
+        if (gameMgr != null)
+        {
+            gameMgr.Battle.OnBattleFinishedEvent -= OnBattleFinished;
+        }
+    }
+
     public override void OnLogin(bool isInit)
     {
         if (!isInit)
@@ -63,6 +113,7 @@ public class MissionMgr : GameSystem
         _preLevel = 0;
         _difficulty = LevelDifficulty.Normal;
         _lastLevelDifficultIds.Clear();
+        _clearInfos.Clear();
         _fightingCharacter = Singleton<ConfigManager>.Instance.CharacterSetting.GetConfigById(1).DefaultFightCharacter;
     }
 
@@ -106,7 +157,7 @@ public class MissionMgr : GameSystem
         }
     }
 
-    /// <summary>开始选中的关卡：加载关卡的场景</summary>
+    /// <summary>开始选中的关卡：作为剧情玩法的战斗加载关卡的场景，主线出战武将出战</summary>
     public StartLevelResult StartLevel()
     {
         ConfigManager configMgr = Singleton<ConfigManager>.Instance;
@@ -116,24 +167,105 @@ public class MissionMgr : GameSystem
             return StartLevelResult.InvalidLevel;
         }
 
-        LevelResourceConfig levelResourceConfig = Singleton<ResourceManager>.Instance.LoadPrefab<LevelResourceConfig>("LevelResourceConfig");
-        if (levelResourceConfig == null)
+        BattleMgr battleMgr = Singleton<GameManager>.Instance.Battle;
+        if (battleMgr.IsInBattle)
         {
-            if (Global.DEBUG)
-            {
-                Debug.LogWarning("No LevelResourceConfig loaded, can't find the scene of level " + _curLevel);
-            }
-            return StartLevelResult.InvalidLevel;
+            return StartLevelResult.InMissionIgnored;
         }
-
-        string levelName = levelResourceConfig.GetLevelResource(_curLevel).levelName;
-        if (string.IsNullOrEmpty(levelName))
+        if (!battleMgr.StartBattle(BattleSystemType.Mission, _curLevel, _fightingCharacter, 0f, null, 1))
         {
             return StartLevelResult.InvalidLevel;
         }
-
         _preLevel = _curLevel;
-        Singleton<LevelManager>.Instance.StartLevel(levelName);
         return StartLevelResult.Success;
+    }
+
+    /// <summary>关卡某难度的通关信息(得到的星)，没有通关过返回 null</summary>
+    public ClearanceInfo GetLevelClearInfo(int level, LevelDifficulty difficulty)
+    {
+        ClearanceInfo info = null;
+        _clearInfos.TryGetValue(Singleton<ConfigManager>.Instance.Level.GetLevelDifficultId(level, difficulty), out info);
+        return info;
+    }
+
+    public ClearanceInfo GetCurLevelClearInfo()
+    {
+        return GetLevelClearInfo(_curLevel, _difficulty);
+    }
+
+    /// <summary>该难度是否通关了关卡</summary>
+    private bool IsLevelPassed(int level, LevelDifficulty difficulty)
+    {
+        int levelDifficultId = Singleton<ConfigManager>.Instance.Level.GetLevelDifficultId(level, difficulty);
+        int lastLevelDifficultId = GetLastLevelDifficultId(difficulty);
+        return levelDifficultId != 0 && lastLevelDifficultId >= levelDifficultId;
+    }
+
+    /// <summary>场景某难度能否进入：第一关的前置关卡已通关、玩家等级足够、低一级难度已通关该场景</summary>
+    public LevelSceneState GetLevelSceneState(int sceneId, LevelDifficulty difficulty)
+    {
+        SceneConfig scene = Singleton<ConfigManager>.Instance.Scene.GetConfigById(sceneId);
+        LevelPreCondition preCondition = scene.GetFirstLevel().PreCondition;
+        if (preCondition.preLevel != 0 && !IsLevelPassed(preCondition.preLevel, difficulty))
+        {
+            return LevelSceneState.NotMeetPrecondition;
+        }
+        if (Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.PlayerLevel < preCondition.playerMinLevel)
+        {
+            return LevelSceneState.PlayerLevelNotMeet;
+        }
+        if (difficulty != LevelDifficulty.Normal && !IsLevelPassed(scene.GetLastLevel().Id, difficulty - 1))
+        {
+            return LevelSceneState.LowerDifficultySceneNotPass;
+        }
+        return LevelSceneState.Unlocked;
+    }
+
+    /// <summary>进入场景要求的玩家等级</summary>
+    public static int GetSceneRequiredLevel(int sceneId)
+    {
+        SceneConfig scene = Singleton<ConfigManager>.Instance.Scene.GetConfigById(sceneId);
+        return scene.GetFirstLevel().PreCondition.playerMinLevel;
+    }
+
+    // 剧情战斗结束：记下胜负；胜利时推进通关记录，记下通关信息和奖励(关卡难度配置的经验、金钱)
+    private void OnBattleFinished(bool isSuccess)
+    {
+        if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType != BattleSystemType.Mission)
+        {
+            return;
+        }
+
+        _isLevelSuccess = isSuccess;
+        _isLastLevelChanged = false;
+        ClearanceInfo clearInfo = GetLevelClearInfo(_preLevel, _difficulty);
+        _lastLevelStarList = clearInfo != null ? new List<int>(clearInfo.GetEvaluateStars()) : new List<int>();
+        if (isSuccess)
+        {
+            ConfigManager configMgr = Singleton<ConfigManager>.Instance;
+            int levelDifficultId = configMgr.Level.GetLevelDifficultId(_preLevel, _difficulty);
+            if (levelDifficultId > GetLastLevelDifficultId(_difficulty))
+            {
+                _lastLevelDifficultIds[_difficulty] = levelDifficultId;
+                _isLastLevelChanged = true;
+            }
+            if (clearInfo == null)
+            {
+                _clearInfos[levelDifficultId] = new ClearanceInfo();
+            }
+
+            LevelDifficultyConfig config = configMgr.LevelDifficulty.FindConfigById(levelDifficultId);
+            _levelPassedReward = new LevelRewardInfo();
+            _levelPassedReward.FixedRewardInfo = new FixedRewardInfo() { Exp = config.Exp, Money = config.Money };
+            if (OnLevelRecordChangedEvent != null)
+            {
+                OnLevelRecordChangedEvent();
+            }
+        }
+
+        if (OnLevelFinishedEvent != null)
+        {
+            OnLevelFinishedEvent(isSuccess);
+        }
     }
 }

@@ -35,6 +35,7 @@ public enum FighterGroupType
 {
     Self,
     Enemy,
+    None,
 }
 
 [System.Serializable]
@@ -941,6 +942,7 @@ public enum PlayerAttributeType
     WorldBossPoint = 18,
     IchigoCurrency = 20,
     PlayerLevel = Level,
+    Gang = 21,
 }
 
 public enum PlayerCommandType

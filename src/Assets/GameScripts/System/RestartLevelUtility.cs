@@ -34,7 +34,7 @@ public class RestartLevelUtility
         var missionMgr = Singleton<GameManager>.Instance.Mission;
         missionMgr.PrepareLevel(level, missionMgr.Difficulty);
         var result = missionMgr.StartLevel();
-        if (result != StartLevelResult.Succeed && Global.DEBUG)
+        if (result != StartLevelResult.Success && Global.DEBUG)
         {
             UnityEngine.Debug.LogWarning(
                 String.Format("Start level ({0}) failed: {1}.", missionMgr.CurLevel, result));

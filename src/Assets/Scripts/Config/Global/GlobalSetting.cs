@@ -40,6 +40,8 @@ public class GlobalSetting
     private int _privilegeCardCeiling;
     [SerializeField]
     private int _refreshPlayerInterval;
+    [SerializeField]
+    private float _supportScale;
 
     public int ConfigId
     {
@@ -254,6 +256,18 @@ public class GlobalSetting
         set
         {
             _refreshPlayerInterval = value;
+        }
+    }
+
+    public float SupportScale
+    {
+        get
+        {
+            return _supportScale;
+        }
+        set
+        {
+            _supportScale = value;
         }
     }
 }

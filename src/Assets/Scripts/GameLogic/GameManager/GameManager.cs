@@ -57,6 +57,14 @@ public class GameManager : Singleton<GameManager>
     private CharacterRankMgr _characterRankMgr;
     private WorldBossMgr _worlBossMgr;
     private SignMgr _sign;
+    private SoulAbilityMgr _soulAbilityMgr;
+    private GangActivityMgr _gangActivityMgr;
+    private DestinyMgr _destinyMgr;
+    private MemoryRoadMgr _memoryRoadMgr;
+    private UnlimitMgr _unlimitMgr;
+    private AdvanceTrialMgr _advanceTrialMgr;
+    private AssistCharacterMgr _assistCharacterMgr;
+    private BattlePrepareMgr _battlePrepareMgr;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -102,6 +110,14 @@ public class GameManager : Singleton<GameManager>
     public CharacterRankMgr CharacterRankMgr { get { return _characterRankMgr; } }
     public WorldBossMgr WorlBossMgr { get { return _worlBossMgr; } }
     public SignMgr Sign { get { return _sign; } }
+    public SoulAbilityMgr SoulAbilityMgr { get { return _soulAbilityMgr; } }
+    public GangActivityMgr GangActivityMgr { get { return _gangActivityMgr; } }
+    public DestinyMgr DestinyMgr { get { return _destinyMgr; } }
+    public MemoryRoadMgr MemoryRoadMgr { get { return _memoryRoadMgr; } }
+    public UnlimitMgr UnlimitMgr { get { return _unlimitMgr; } }
+    public AdvanceTrialMgr AdvanceTrialMgr { get { return _advanceTrialMgr; } }
+    public AssistCharacterMgr AssistCharacterMgr { get { return _assistCharacterMgr; } }
+    public BattlePrepareMgr BattlePrepareMgr { get { return _battlePrepareMgr; } }
 
     protected override void Awake()
     {
@@ -148,6 +164,15 @@ public class GameManager : Singleton<GameManager>
         _rechargeWelfareMgr = AddSystem(new RechargeWelfareMgr());
         _characterRankMgr = AddSystem(new CharacterRankMgr());
         _worlBossMgr = AddSystem(new WorldBossMgr());
+        _soulAbilityMgr = AddSystem(new SoulAbilityMgr());
+        _gangActivityMgr = AddSystem(new GangActivityMgr());
+        _destinyMgr = AddSystem(new DestinyMgr());
+        _memoryRoadMgr = AddSystem(new MemoryRoadMgr());
+        _unlimitMgr = AddSystem(new UnlimitMgr());
+        _advanceTrialMgr = AddSystem(new AdvanceTrialMgr());
+        // 辅助角色在构造时订阅魂能、主角、帮派、各战斗玩法(剧情、公会活动、宿命、记忆之路、无限、进阶试炼)和战斗的事件，要在它们之后创建
+        _assistCharacterMgr = AddSystem(new AssistCharacterMgr());
+        _battlePrepareMgr = AddSystem(new BattlePrepareMgr());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();

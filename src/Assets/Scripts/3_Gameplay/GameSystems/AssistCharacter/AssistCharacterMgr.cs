@@ -841,8 +841,8 @@ public class AssistCharacterMgr : GameSystem
     {
         get
         {
-            GlobalSetting setting = Singleton<ConfigManager>.Instance.GlobalSetting;
-            GameGlobalConfig gameConfig = setting.GetConfigById(1);
+            GlobalSettings setting = Singleton<ConfigManager>.Instance.GlobalSetting;
+            GlobalSetting gameConfig = setting.GetConfigById(1);
             return gameConfig.SupportScale;
         }
     }

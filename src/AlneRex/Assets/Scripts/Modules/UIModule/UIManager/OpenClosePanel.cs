@@ -1,8 +1,9 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
 /// 界面的打开/关闭：挂在每个界面的根节点上，界面的逻辑脚本监听它的打开、关闭事件。
-/// Awake 时按 panelType 登记到 UIManager，OnDestroy 时注销；Start 时没打开的界面关闭，关闭的界面不激活(SetActive(false))。
+/// Awake 时按 panelType 登记到 UIManager，OnDestroy 时注销；Start 的那一帧结束时没打开的界面关闭，关闭的界面不激活(SetActive(false))。
 /// 打开/关闭可带缩放动画(tween)，动画结束后发出 Finished 事件。
 /// </summary>
 public class OpenClosePanel : MonoBehaviour
@@ -90,12 +91,12 @@ public class OpenClosePanel : MonoBehaviour
         }
     }
 
-    void Start()
+    IEnumerator Start()
     {
         _isStarted = true;
         if (_isOpened)
         {
-            return;
+            yield break;
         }
         if (isInitialOpened)
         {
@@ -103,7 +104,12 @@ public class OpenClosePanel : MonoBehaviour
         }
         else
         {
-            gameObject.SetActive(false);
+            // 界面的逻辑脚本在它们的 Start 里订阅打开界面的事件，这一帧结束时再关闭
+            yield return new WaitForEndOfFrame();
+            if (!_isOpened)
+            {
+                gameObject.SetActive(false);
+            }
         }
     }
 
