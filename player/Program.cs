@@ -110,9 +110,10 @@ public static class Program
         return alert;
     }
 
-    /// <summary>The Main scene: its scene manager and the players' actors in it, HUD root and main panel.</summary>
+    /// <summary>The Main scene: its resource config (the characters' art), scene manager and the players' actors in it, HUD root and main panel.</summary>
     public static MainScenePanel CreateMainScene()
     {
+        Create<CharacterResourceConfig>(null);
         Create<MainSceneManager>(null);
         Create<MainSceneActorUtil>(null);
         GameObject root = new GameObject("UI Root Main");
