@@ -78,15 +78,16 @@ public static class Program
     public static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
         LevelManager levelMgr = Singleton<LevelManager>.Instance;
-        if (GameObject.Find(SHARED_ROOT) == null)
-        {
-            CreateSharedScreens();
-        }
         if (scene.name == "Login")
         {
             CreateLoginScene();
+            return;
         }
-        else if (scene.name == levelMgr.MainLevel)
+        if (GameObject.Find(SHARED_ROOT) == null)
+        {
+            CreateSharedScreens(); // after the login, when UIManager is up to register them
+        }
+        if (scene.name == levelMgr.MainLevel)
         {
             CreateMainScene();
         }
