@@ -128,11 +128,8 @@ public class MissionMgr : GameSystem
     /// <summary>是否通关了第一个场景的第一关(普通难度)</summary>
     public bool IsCompleteFirstLevel()
     {
-        ConfigManager configMgr = Singleton<ConfigManager>.Instance;
-        LevelConfig firstLevel = configMgr.Scene.GetFirstScene().GetFirstLevel();
-        int firstLevelDifficultId = configMgr.Level.GetLevelDifficultId(firstLevel.Id, LevelDifficulty.Normal);
-        int lastLevelDifficultId = GetLastLevelDifficultId(LevelDifficulty.Normal);
-        return lastLevelDifficultId != 0 && lastLevelDifficultId >= firstLevelDifficultId;
+        LevelConfig firstLevel = Singleton<ConfigManager>.Instance.Scene.GetFirstScene().GetFirstLevel();
+        return IsLevelPassed(firstLevel.Id, LevelDifficulty.Normal);
     }
 
     /// <summary>选中要开始的关卡和难度</summary>
