@@ -1,12 +1,13 @@
 // Stand-in for the game server's handling of one client: reads the game's frames (int length of what
 // follows | int message id | body, big-endian), makes the game's message by id and answers the login
-// sequence as LoginManager reads it. Other requests are logged and ignored.
+// sequence as LoginManager reads it; each other area of the game answers in a file of its own
+// (GameServer<Area>.cs), from the state the server keeps. Requests no area answers are logged and ignored.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
 
-public class GameServerConnection
+public partial class GameServerConnection
 {
     private TcpClient _client;
     private NetworkStream _stream;
@@ -14,6 +15,7 @@ public class GameServerConnection
     private GameServerState _state;
     private GameServerAccount _account; // logged in, or null
     private int _serverId;
+    private GameServerPlayer _player; // playing since game start, or null
 
     public GameServerConnection(TcpClient client, Protocol protocol, GameServerState state)
     {
@@ -59,6 +61,10 @@ public class GameServerConnection
 
     public void Close()
     {
+        if (_player != null)
+        {
+            _state.SetOffline(_player, this);
+        }
         _client.Close();
     }
 
@@ -86,7 +92,7 @@ public class GameServerConnection
             reply.ServerOpenTime = _state.OpenTime;
             Send(reply);
         }
-        else
+        else if (_player == null || !HandlePlayer(message))
         {
             Console.WriteLine("[GameServer] {0} ({1}) not answered, ignored", message.GetType().Name, message.GetId());
         }
@@ -139,16 +145,42 @@ public class GameServerConnection
         }
     }
 
-    // the player's sync, then game start
+    // the player's sync and own record, then game start; from then on the player is online here
     private void StartGame(GameServerPlayer player)
     {
+        if (_player != null)
+        {
+            _state.SetOffline(_player, this);
+        }
+        _player = player;
+        _state.SetOnline(player, this);
         ResPlayerSyncMessage sync = new ResPlayerSyncMessage();
         sync.SetPlayerSyncInfo(new List<PlayerSyncInfo> { player.ToSyncInfo() });
         Send(sync);
+        ResPlayerBaseInfoMessage baseInfo = new ResPlayerBaseInfoMessage();
+        baseInfo.PlayerBaseInfo = player.ToBaseInfo();
+        Send(baseInfo);
         Send(new ResGameStartMessage());
     }
 
-    private void Send(Message message)
+    // the areas of the game, each in its own file; true when one answered the message
+    private bool HandlePlayer(Message message)
+    {
+        return false;
+    }
+
+    /// <summary>Changes one attribute of the playing player's record and tells the client its new value.</summary>
+    public void ChangeAttribute(PlayerAttributeType type, int value)
+    {
+        _player.SetAttribute(type, value);
+        ResPlayerAttributeChangeMessage change = new ResPlayerAttributeChangeMessage();
+        change.AttributeType = (int)type;
+        change.Value = value;
+        Send(change);
+    }
+
+    /// <summary>Sends a message to this client; other connections' threads send on it too.</summary>
+    public void Send(Message message)
     {
         MemoryStream body = new MemoryStream();
         message.Serialize(body);
@@ -156,7 +188,10 @@ public class GameServerConnection
         SerializeUtils.WriteInt(frame, (int)body.Length + 4);
         SerializeUtils.WriteInt(frame, message.GetId());
         body.WriteTo(frame);
-        frame.WriteTo(_stream);
+        lock (_stream)
+        {
+            frame.WriteTo(_stream);
+        }
     }
 
     private byte[] ReadFully(int count)

@@ -1,6 +1,6 @@
 // Stand-in for the game server's account and character store: kept in memory for one run. An account is
 // made by its first login (with that password); a character belongs to an account on one server, and its
-// name is unique on that server.
+// name is unique on that server. It knows which players are online and on which connection.
 using System;
 using System.Collections.Generic;
 
@@ -14,9 +14,19 @@ public class GameServerAccount
 
 public class GameServerPlayer
 {
+    public long accountId;
+    public int serverId;
     public long playerId;
     public string name;
     public int level;
+    public int exp;
+    public int vipLevel;
+    public int charge;
+    public int gold;
+    public int soul;
+    public int health;
+    public int ichigoCurrency;
+    public int butterflyCount;
     public long createTime; // ms since 1970
 
     /// <summary>The player as ResPlayerSyncMessage carries it.</summary>
@@ -29,10 +39,53 @@ public class GameServerPlayer
         info.OfflineTime = -1; // online
         return info;
     }
+
+    /// <summary>Sets one attribute of the record (those that ToBaseInfo carries).</summary>
+    public void SetAttribute(PlayerAttributeType type, int value)
+    {
+        switch (type)
+        {
+            case PlayerAttributeType.Level: level = value; break;
+            case PlayerAttributeType.Exp: exp = value; break;
+            case PlayerAttributeType.Gold: gold = value; break;
+            case PlayerAttributeType.Soul: soul = value; break;
+            case PlayerAttributeType.Health: health = value; break;
+            case PlayerAttributeType.Butterfly: butterflyCount = value; break;
+            case PlayerAttributeType.VipLevel: vipLevel = value; break;
+            case PlayerAttributeType.ChargeSoul: charge = value; break;
+            case PlayerAttributeType.IchigoCurrency: ichigoCurrency = value; break;
+        }
+    }
+
+    /// <summary>The player's own record as ResPlayerBaseInfoMessage carries it.</summary>
+    public PlayerBaseInfo ToBaseInfo()
+    {
+        PlayerBaseInfo info = new PlayerBaseInfo();
+        info.AccountId = accountId;
+        info.ServerId = serverId;
+        info.PlayerId = playerId;
+        info.PlayerName = name;
+        info.PlayerLevel = level;
+        info.Exp = exp;
+        info.VipLevel = vipLevel;
+        info.Charge = charge;
+        info.Gold = gold;
+        info.Soul = soul;
+        info.Health = health;
+        info.IchigoCurrency = ichigoCurrency;
+        info.ButterflyCount = butterflyCount;
+        return info;
+    }
 }
 
-public class GameServerState
+public partial class GameServerState
 {
+    // what a new character starts with
+    public const int NewPlayerLevel = 1;
+    public const int NewPlayerGold = 1000;
+    public const int NewPlayerSoul = 100;
+    public const int NewPlayerHealth = 60; // the first level's energy
+
     private readonly object _lock = new object();
     private List<int> _serverIds;
     private Dictionary<string, GameServerAccount> _accounts = new Dictionary<string, GameServerAccount>();
@@ -40,6 +93,7 @@ public class GameServerState
     private long _nextPlayerId = 1000001;
     private int _guestCount;
     private long _openTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+    private Dictionary<long, GameServerConnection> _online = new Dictionary<long, GameServerConnection>(); // by player id
 
     public GameServerState(List<int> serverIds)
     {
@@ -130,21 +184,71 @@ public class GameServerState
             {
                 return CreatePlayerResult.UnknowError; // one character an account on a server
             }
-            foreach (GameServerAccount other in _accounts.Values)
+            if (FindPlayer(serverId, name) != null)
             {
-                GameServerPlayer otherPlayer;
-                if (other.players.TryGetValue(serverId, out otherPlayer) && otherPlayer.name == name)
-                {
-                    return CreatePlayerResult.ExistName;
-                }
+                return CreatePlayerResult.ExistName;
             }
             player = new GameServerPlayer();
             player.playerId = _nextPlayerId++;
+            player.accountId = account.accountId;
+            player.serverId = serverId;
             player.name = name;
-            player.level = 1;
+            player.level = NewPlayerLevel;
+            player.gold = NewPlayerGold;
+            player.soul = NewPlayerSoul;
+            player.health = NewPlayerHealth;
             player.createTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             account.players.Add(serverId, player);
             return CreatePlayerResult.Success;
+        }
+    }
+
+    /// <summary>The player plays on this connection from game start until it closes.</summary>
+    public void SetOnline(GameServerPlayer player, GameServerConnection connection)
+    {
+        lock (_lock)
+        {
+            _online[player.playerId] = connection;
+        }
+    }
+
+    public void SetOffline(GameServerPlayer player, GameServerConnection connection)
+    {
+        lock (_lock)
+        {
+            GameServerConnection current;
+            if (_online.TryGetValue(player.playerId, out current) && current == connection)
+            {
+                _online.Remove(player.playerId);
+            }
+        }
+    }
+
+    /// <summary>The connection the player plays on, or null when offline.</summary>
+    public GameServerConnection FindOnline(long playerId)
+    {
+        lock (_lock)
+        {
+            GameServerConnection connection;
+            _online.TryGetValue(playerId, out connection);
+            return connection;
+        }
+    }
+
+    /// <summary>The players of a server, found by name; null when none has it.</summary>
+    public GameServerPlayer FindPlayer(int serverId, string name)
+    {
+        lock (_lock)
+        {
+            foreach (GameServerAccount account in _accounts.Values)
+            {
+                GameServerPlayer player;
+                if (account.players.TryGetValue(serverId, out player) && player.name == name)
+                {
+                    return player;
+                }
+            }
+            return null;
         }
     }
 }

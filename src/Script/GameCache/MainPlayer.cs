@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 当前登录的玩家：基础信息(PlayerInfo)和武将列表。登出时清空。
+/// 当前登录的玩家：基础信息(PlayerInfo，开始游戏前由服务器发来，之后按属性变化更新并发出事件)和武将列表。登出时清空。
 /// 登录时按武将配置表建出全部武将，默认出战武将(CharacterSetting.DefaultFightCharacter)已解锁；
 /// 玩家战力为已解锁武将的战力之和。
 /// </summary>
@@ -13,6 +13,7 @@ public class MainPlayer : GameSystem
     private Dictionary<int, Character> _characterDic = new Dictionary<int, Character>();
     private float _fightAbility;
     private float _fightAbilityDelta;
+    private float _nextRecoverHealthTime; // 下次恢复体力的时刻(Time.realtimeSinceStartup)
 
     public event Callback<PlayerAttributeType, int> OnPlayerAttributeChangedEvent;
     public event Callback<Character, CharacterChangedType> OnCharacterInfoChangedEvent;
@@ -36,10 +37,87 @@ public class MainPlayer : GameSystem
         get { return _fightAbility; }
     }
 
+    /// <summary>距下次恢复体力的秒数</summary>
+    public float NextRecoverHealthLeftTime
+    {
+        get { return Mathf.Max(0f, _nextRecoverHealthTime - Time.realtimeSinceStartup); }
+    }
+
     /// <summary>最近一次战力变化的差值</summary>
     public float FightAbilityDelta
     {
         get { return _fightAbilityDelta; }
+    }
+
+    public override void Init()
+    {
+        Protocol protocol = Singleton<UnityNetWork>.Instance.Protocol;
+        protocol.OnResPlayerBaseInfoMessage += ResPlayerBaseInfo;
+        protocol.OnResPlayerAttributeChangeMessage += ResPlayerAttributeChange;
+    }
+
+    public override void Destroy()
+    {
+        UnityNetWork net = Singleton<UnityNetWork>.Instance;
+        if (net != null)
+        {
+            net.Protocol.OnResPlayerBaseInfoMessage -= ResPlayerBaseInfo;
+            net.Protocol.OnResPlayerAttributeChangeMessage -= ResPlayerAttributeChange;
+        }
+    }
+
+    private void ResPlayerBaseInfo(Message message)
+    {
+        ResPlayerBaseInfoMessage msg = (ResPlayerBaseInfoMessage)message;
+        _playerInfo = msg.PlayerBaseInfo;
+        _nextRecoverHealthTime = Time.realtimeSinceStartup + msg.RecoverHealthLeftTime;
+    }
+
+    private void ResPlayerAttributeChange(Message message)
+    {
+        ResPlayerAttributeChangeMessage msg = (ResPlayerAttributeChangeMessage)message;
+        PlayerAttributeType type = (PlayerAttributeType)msg.AttributeType;
+        int value = msg.Value;
+        switch (type)
+        {
+            case PlayerAttributeType.Level:
+                _playerInfo.PlayerLevel = value;
+                break;
+            case PlayerAttributeType.Exp:
+                _playerInfo.Exp = value;
+                break;
+            case PlayerAttributeType.Gold:
+                _playerInfo.Gold = value;
+                break;
+            case PlayerAttributeType.Soul:
+                _playerInfo.Soul = value;
+                break;
+            case PlayerAttributeType.Health:
+                _playerInfo.Health = value;
+                _nextRecoverHealthTime = Time.realtimeSinceStartup + msg.RecoverHealthLeftTime;
+                break;
+            case PlayerAttributeType.Butterfly:
+                _playerInfo.ButterflyCount = value;
+                break;
+            case PlayerAttributeType.VipLevel:
+                _playerInfo.VipLevel = value;
+                break;
+            case PlayerAttributeType.ChargeSoul:
+                _playerInfo.Charge = value;
+                break;
+            case PlayerAttributeType.IchigoCurrency:
+                _playerInfo.IchigoCurrency = value;
+                break;
+        }
+
+        if (OnPlayerAttributeChangedEvent != null)
+        {
+            OnPlayerAttributeChangedEvent(type, value);
+        }
+        if (type == PlayerAttributeType.Level)
+        {
+            UpdateFightAbility((int)FightAbilityChangeType.Level);
+        }
     }
 
     public override void OnLogin(bool isInit)
@@ -73,6 +151,7 @@ public class MainPlayer : GameSystem
         _characterDic.Clear();
         _fightAbility = 0f;
         _fightAbilityDelta = 0f;
+        _nextRecoverHealthTime = 0f;
     }
 
     /// <summary>玩家属性值，取自 PlayerInfo；PlayerInfo 不带的属性为 0</summary>

@@ -222,6 +222,16 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResPlayerSettingMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResPlayerBaseInfoMessage {
+		add { AddEvent(typeof(ResPlayerBaseInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResPlayerBaseInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResPlayerAttributeChangeMessage {
+		add { AddEvent(typeof(ResPlayerAttributeChangeMessage), value); }
+		remove { RemoveEvent(typeof(ResPlayerAttributeChangeMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResPlayerSyncMessage {
 		add { AddEvent(typeof(ResPlayerSyncMessage), value); }
 		remove { RemoveEvent(typeof(ResPlayerSyncMessage), value); }

@@ -59,7 +59,7 @@ public class MainSceneUIManager : SceneSingleton<MainSceneUIManager>
     }
 
     /// <summary>打开界面；独占界面先关掉当前的独占界面</summary>
-    public void OpenPanel(PanelType panelType, bool isExclusive, object param)
+    public void OpenPanel(PanelType panelType, bool isExclusive, object param = null)
     {
         UIManager uiMgr = Singleton<UIManager>.Instance;
         if (isExclusive)
