@@ -1,0 +1,106 @@
+using System;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    // the game as player/ starts it, against a stand-in server, and the steps a player takes in it
+    public static class TestGame
+    {
+        // boots the game pointed at a stand-in server, runs the test on it, then ends the game
+        public static void Boot(Action<GameInitializer, LoginPanel, GameServer> test)
+        {
+            // a device the game never ran on: no account or server remembered
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-start-test-" + Guid.NewGuid().ToString("N")));
+            GameServer server = GameServer.Start("127.0.0.1", 0, 0);
+            JsonUtility.Save(Global.DEBUG_MODE, new DebugMode { serverlistUrl = server.ServerListUrl });
+            SceneManager.sceneLoaded += Program.OnSceneLoaded;
+            GameInitializer init = Program.CreateFirstScene();
+            LoginPanel login = null;
+            try
+            {
+                Assert.True(PlayerLoop.RunUntil(() =>
+                {
+                    login = Object.FindObjectOfType<LoginPanel>();
+                    return login != null && login.GetComponent<OpenClosePanel>().IsOpened;
+                }, 300));
+                test(init, login, server);
+            }
+            finally
+            {
+                // the game ends: what outlives a scene goes too (the network listener and the screens' manager), so later tests start clean
+                SceneManager.sceneLoaded -= Program.OnSceneLoaded;
+                Object.DestroyImmediate(init.gameObject);
+                for (LoginPanel screen; (screen = Object.FindObjectOfType<LoginPanel>()) != null;) // the Login scene after a logout
+                    Object.DestroyImmediate(screen.transform.root.gameObject);
+                GameObject shared = GameObject.Find(Program.SHARED_ROOT);
+                if (shared != null) Object.DestroyImmediate(shared);
+                foreach (MonoBehaviour mgr in new MonoBehaviour[] { Object.FindObjectOfType<LoginManager>(), Object.FindObjectOfType<UIManager>() })
+                    if (mgr != null) Object.DestroyImmediate(mgr.gameObject);
+                server.Stop();
+                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+            }
+        }
+
+        public static bool Opened(Component screen)
+        {
+            bool opened = PlayerLoop.RunUntil(() => screen.GetComponent<OpenClosePanel>().IsOpened, 300);
+            PlayerLoop.Update(); // the screen shows before the player clicks
+            return opened;
+        }
+
+        public static void Click(Component button)
+        {
+            button.SendMessage("OnClick");
+        }
+
+        /// <summary>Logs in with a new account from the login screen, creates the character and plays the first
+        /// level as a new player does, leaving it from the pause panel, to the Main scene's main panel.</summary>
+        public static MainScenePanel EnterMainAsNewPlayer(LoginPanel login, string account, string playerName)
+        {
+            login.userName.value = account;
+            login.passWord.value = "secret";
+            Click(login.loginButton);
+            CreateCharacterPanel creator = login.loginMainPanel.createCharacterPanel.GetComponent<CreateCharacterPanel>();
+            Assert.True(Opened(creator));
+            creator.nameInput.value = playerName;
+            Click(creator.createCharacterButton);
+            return LeaveFirstLevel();
+        }
+
+        /// <summary>From the first level a new player starts in, through the pause panel and the lost level's settlement, to the Main scene.</summary>
+        public static MainScenePanel LeaveFirstLevel()
+        {
+            ScenePause pause = null;
+            Assert.True(PlayerLoop.RunUntil(() => (pause = Object.FindObjectOfType<ScenePause>()) != null, 300));
+            PlayerLoop.Update();
+            Click(pause.GetComponent<UIButton>());
+            LevelPausePanel pausePanel = pause.transform.root.GetComponentInChildren<LevelPausePanel>(true); // the battle HUD's panels wait hidden
+            Assert.True(Opened(pausePanel));
+            Click(pausePanel.btnExit);
+            AlertMessage alert = null;
+            Assert.True(PlayerLoop.RunUntil(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null, 300));
+            Assert.True(Opened(alert));
+            Click(alert.btnYesChoice);
+            ButtonAreaPanel buttons = pause.transform.root.GetComponentInChildren<ButtonAreaPanel>(true);
+            Assert.True(Opened(buttons));
+            Click(buttons.homeBtn);
+            MainScenePanel main = null;
+            Assert.True(PlayerLoop.RunUntil(() => (main = Object.FindObjectOfType<MainScenePanel>()) != null, 300));
+            Assert.True(Opened(main));
+            return main;
+        }
+
+        /// <summary>Logs out back to the login screen.</summary>
+        public static LoginPanel Logout()
+        {
+            Singleton<LoginManager>.Instance.Logout("test");
+            LoginPanel login = null;
+            Assert.True(PlayerLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Login" && (login = Object.FindObjectOfType<LoginPanel>()) != null, 300));
+            Assert.True(Opened(login));
+            return login;
+        }
+    }
+}
