@@ -34,7 +34,7 @@ public static class StringBuilderExtension
     /// <summary>
     /// 满一天时带天数，如 "2d 01:05:09"，否则同 TimeToString
     /// </summary>
-    public static string TimeToString2(float seconds)
+    public static string TimeToString2(this float seconds)
     {
         int total = ToSeconds(seconds);
         int days = total / 86400;
@@ -47,7 +47,7 @@ public static class StringBuilderExtension
     /// <summary>
     /// 最大的两个单位，如 "2d 5h"、"5h 30m"、"30m 9s"
     /// </summary>
-    public static string TimeToString4(float seconds)
+    public static string TimeToString4(this float seconds)
     {
         int total = ToSeconds(seconds);
         int days = total / 86400;
@@ -60,6 +60,15 @@ public static class StringBuilderExtension
             return string.Format("{0}h {1}m", hours, minutes);
         }
         return string.Format("{0}m {1}s", minutes, total % 60);
+    }
+
+    /// <summary>
+    /// 时:分，如 "01:05"(不足一分钟的秒数舍去)
+    /// </summary>
+    public static string TimeToString5(this int seconds)
+    {
+        int total = Math.Max(0, seconds);
+        return string.Format("{0:D2}:{1:D2}", total / 3600, total / 60 % 60);
     }
 
     /// <summary>
@@ -128,6 +137,19 @@ public static class StringBuilderExtension
     public static string GetTimeFormat1(long unixTime)
     {
         return TimeConverter.ConvertUnixTimeToDateTime(unixTime).ToString("yyyy-MM-dd HH:mm");
+    }
+
+    public static string GetTimeFormat1(this int unixTime)
+    {
+        return GetTimeFormat1((long)unixTime);
+    }
+
+    /// <summary>
+    /// 年-月-日 时:分:秒，如 "2018-03-15 20:00:00"
+    /// </summary>
+    public static string TimeLongToString(this int unixTime)
+    {
+        return TimeConverter.ConvertUnixTimeToDateTime(unixTime).ToString("yyyy-MM-dd HH:mm:ss");
     }
 
     /// <summary>

@@ -125,6 +125,12 @@ public class MissionMgr : GameSystem
         return levelDifficultId;
     }
 
+    /// <summary>该难度通关到的最后一关的关卡 id，没有通关过返回 0</summary>
+    public int GetLastLevel(LevelDifficulty difficulty)
+    {
+        return LevelDifficultyConfigs.GetLevelId(GetLastLevelDifficultId(difficulty));
+    }
+
     /// <summary>是否通关了第一个场景的第一关(普通难度)</summary>
     public bool IsCompleteFirstLevel()
     {

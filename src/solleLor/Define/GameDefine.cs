@@ -10,6 +10,7 @@ public enum ExchangeType
 {
     ExchangeGold,
     ExchangePower,
+    INTEGRAL = ExchangeGold, // 积分兑换金币
 }
 
 [System.Serializable]
@@ -693,6 +694,7 @@ public enum PanelGroup
 public enum PanelType
 {
     None = 0,
+    Invalid = None,
     MillionPanel,
     GirlsPanel,
     ShopPanel,

@@ -471,6 +471,12 @@ public class UITextList : MonoBehaviour
         UpdateVisibleText();
     }
 
+    /// <summary>Adds each text as a paragraph (the game's NGUI takes a list, as ServerAnnouncementPanel calls it).</summary>
+    public void Add(List<string> texts)
+    {
+        foreach (string text in texts) Add(text);
+    }
+
     public void Clear()
     {
         _paragraphs.Clear();

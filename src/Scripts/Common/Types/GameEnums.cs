@@ -325,6 +325,7 @@ public enum SystemOperationType {
 
 public enum SystemType {
     None = 0,
+    OripginalInvoke = None, // 不跳转到系统
     Destiny = 1,
     Soultrial = 2,
     Discovery = 3,
@@ -333,6 +334,8 @@ public enum SystemType {
     Gm = 6,
     Lottery = 7,
     HotSpring = 8,
+    Spa = HotSpring,
+    Spring = HotSpring,
     Shop = 9,
     Mail = 10,
     Sign = 11,
@@ -359,6 +362,7 @@ public enum SystemType {
     LimitArena = 32,
     Recharge = 33,
     Ranking = 34,
+    SYSTEM_RANK = Ranking,
     Vip = 35,
     LimitTimeChallenge = 36,
     MemoryRoad = 37,

@@ -22,6 +22,7 @@ public static class Global
 	/// 一分钟的秒数
 	/// </summary>
 	public const int ONE_MINUTE = 60;
+	public const int SECOND_PER_MIN = ONE_MINUTE; // 每分钟的秒数
 
 	/// <summary>
 	/// 一小时的秒数
@@ -80,6 +81,7 @@ public static class Global
 	/// 标记值（浮点型转整形）扩大倍数
 	/// </summary>
 	public const float INT_TO_FLOAT_FACTOR = 0.0001f; // 1/10000
+	public const float TEN_THOUSAND_RATIO = INT_TO_FLOAT_FACTOR; // 万分比
 
 
 	/// <summary>
