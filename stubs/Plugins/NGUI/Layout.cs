@@ -30,7 +30,7 @@ public class UIGrid : MonoBehaviour
     }
 
     /// <summary>Places the (active) children in cells, line by line, after sorting them.</summary>
-    public void Reposition()
+    public virtual void Reposition()
     {
         repositionNow = false;
         List<Transform> list = UILayout.Children(transform, hideInactive, (int)sorting, onCustomSort);

@@ -3,28 +3,18 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 游戏自己的网格：同 UIGrid，按行(列)把子节点排进格子，排序方式 sorting(Custom 用 onCustomSort)。
-/// delayTime 大于 0 时是延迟排列：Reposition 先隐藏要排的子节点，再每隔 delayTime 秒按顺序显示一个
+/// 游戏自己的网格：同 UIGrid 按行(列)把子节点排进格子，排序方式 sorting(Custom 用 onCustomSort)。
+/// delayTime 大于 0 时是延迟排列：Reposition 排好位置后先隐藏这些子节点，再每隔 delayTime 秒按顺序显示一个
 /// (显示时 IsRepositioning 为真，可由 UIGridSpecControl 暂停、继续)；排完(延迟为 0 时立即)发出 onReposition 和 OnFinishDelayReposition。
 /// MaxPerLine 可在运行时改，DefaultMaxPerLine 是面板上设的每行个数。
 /// </summary>
-public class UIGridSpec : MonoBehaviour
+public class UIGridSpec : UIGrid
 {
-    public enum Arrangement { Horizontal, Vertical }
-    public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
-
     public delegate void OnReposition();
 
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public Sorting sorting = Sorting.None;
-    public int maxPerLine;
-    public float cellWidth = 200f;
-    public float cellHeight = 200f;
-    public bool hideInactive = true;
     public float delayTime;                         //逐个显示的间隔(秒)，0 为立即排列
 
     [NonSerialized] public OnReposition onReposition;
-    [NonSerialized] public Comparison<Transform> onCustomSort;
 
     public event Callback OnFinishDelayReposition;
 
@@ -69,11 +59,10 @@ public class UIGridSpec : MonoBehaviour
         }
         if (_pauseLeftTime != 0f)
         {
-            if (_pauseLeftTime < 0f)
+            if (_pauseLeftTime > 0f)
             {
-                return;
+                _pauseLeftTime = Mathf.Max(0f, _pauseLeftTime - Time.unscaledDeltaTime);
             }
-            _pauseLeftTime = Mathf.Max(0f, _pauseLeftTime - Time.unscaledDeltaTime);
             return;
         }
         _nextShowTime -= Time.unscaledDeltaTime;
@@ -87,15 +76,10 @@ public class UIGridSpec : MonoBehaviour
     /// <summary>
     /// 排列子节点(延迟排列时逐个显示)
     /// </summary>
-    public void Reposition()
+    public override void Reposition()
     {
+        base.Reposition();
         List<Transform> list = UILayout.Children(transform, hideInactive, (int)sorting, onCustomSort);
-        for (int i = 0; i < list.Count; ++i)
-        {
-            Transform t = list[i];
-            t.localPosition = GetCellPosition(i, t.localPosition.z);
-        }
-
         if (delayTime <= 0f || list.Count == 0)
         {
             _isRepositioning = false;
@@ -111,8 +95,8 @@ public class UIGridSpec : MonoBehaviour
         }
         _delayIndex = 0;
         _pauseLeftTime = 0f;
-        _isRepositioning = true;
         _nextShowTime = 0f;
+        _isRepositioning = true;
     }
 
     /// <summary>
@@ -130,11 +114,7 @@ public class UIGridSpec : MonoBehaviour
 
     private void ShowNext()
     {
-        Transform t = _delayList[_delayIndex++];
-        if (t != null)
-        {
-            t.gameObject.SetActive(true);
-        }
+        _delayList[_delayIndex++].gameObject.SetActive(true);
         if (_delayIndex < _delayList.Count)
         {
             return;
@@ -154,14 +134,5 @@ public class UIGridSpec : MonoBehaviour
         {
             OnFinishDelayReposition();
         }
-    }
-
-    private Vector3 GetCellPosition(int index, float z)
-    {
-        int x = maxPerLine > 0 ? index % maxPerLine : index;
-        int y = maxPerLine > 0 ? index / maxPerLine : 0;
-        return arrangement == Arrangement.Horizontal
-            ? new Vector3(cellWidth * x, -cellHeight * y, z)
-            : new Vector3(cellWidth * y, -cellHeight * x, z);
     }
 }
