@@ -99,7 +99,8 @@ public static class Program
 
     public const string SHARED_ROOT = "UI Root Shared";
 
-    /// <summary>The screens that every scene shares: the alert message box, found by UIManager under its panel type.</summary>
+    /// <summary>The screens that every scene shares: the alert message box, found by UIManager under its panel type,
+    /// and what opens the server announcements when the Main level first starts.</summary>
     public static AlertMessage CreateSharedScreens()
     {
         GameObject root = new GameObject(SHARED_ROOT);
@@ -107,22 +108,43 @@ public static class Program
         UnityEngine.Object.DontDestroyOnLoad(root);
         AlertMessage alert = Create<AlertMessage>(root.transform);
         alert.GetComponent<OpenClosePanel>().panelType = PanelType.AlertMessage;
+        root.AddComponent<ServerAnnouncePanelControl>();
         root.SetActive(true);
         return alert;
     }
 
-    /// <summary>The Main scene: its resource config (the characters' art), scene manager and the players' actors in it, HUD root and main panel.</summary>
+    /// <summary>The Main scene: its resource config (the characters' art), scene manager and the players' actors in it,
+    /// the system panels' manager (MainSceneUIManager, its systems in its prefab data), HUD root, the player's head
+    /// (MainPlayerInfo), the system buttons (one a system, in SystemGridPanel's grid), the rolling announcement and the
+    /// main panel with its chat preview.</summary>
     public static MainScenePanel CreateMainScene()
     {
         Create<CharacterResourceConfig>(null);
         Create<MainSceneManager>(null);
         Create<MainSceneActorUtil>(null);
+        MainSceneUIManager systems = Create<MainSceneUIManager>(null);
         GameObject root = new GameObject("UI Root Main");
         root.SetActive(false);
         Create<MainSceneHUDRoot>(root.transform);
+        MainPlayerInfo head = Create<MainPlayerInfo>(root.transform);
+        GameObject headIcon = new GameObject("Head"); // the head's Facebook button, which MainPlayerInfo finds by path
+        headIcon.transform.SetParent(head.transform);
+        new GameObject("FaceBookUrl", typeof(UIButton)).transform.SetParent(headIcon.transform);
+        SystemGridPanel grid = Create<SystemGridPanel>(root.transform);
+        grid.gameObject.AddComponent<OpenClosePanel>().isInitialOpened = true;
+        foreach (SystemItem item in systems.systemList)
+        {
+            GameObject button = new GameObject(item.systemType.ToString(), typeof(UIButton));
+            button.transform.SetParent(grid.systemGrid.transform);
+            button.AddComponent<SystemButton>().systemType = item.systemType;
+        }
+        Create<AnnounceRollingPanel>(root.transform);
         MainScenePanel main = Create<MainScenePanel>(root.transform);
         main.GetComponent<OpenClosePanel>().isInitialOpened = true;
         main.GetComponent<OpenClosePanel>().OnOpenFinishedEvent += () => UnityEngine.Debug.Log("MainScenePanel opened");
+        MainSceneChatPreview chatPreview = Create<MainSceneChatPreview>(main.transform); // the main panel's chat view: the last chat lines rolling
+        chatPreview.labelPoolRewardInfo.gameObject.AddComponent<UILabelEmoji>();
+        Bind(ref main.chatView, chatPreview.gameObject.AddComponent<OpenClosePanel>());
         root.SetActive(true);
         return main;
     }

@@ -115,6 +115,12 @@ public class LevelManager : Singleton<LevelManager>
             _levelContext = new LevelContext();
         }
         _curLevel = level;
+        // 界面按关卡换 UI 组：登录、主场景、战斗
+        UIManager uiMgr = FindObjectOfType<UIManager>();
+        if (uiMgr != null)
+        {
+            uiMgr.CurUiGroupType = IsLoginLevel ? UIGroupType.Login : (IsMainLevel ? UIGroupType.MainWorld : UIGroupType.Battle);
+        }
 
         if (LevelStartLoadingEvent != null)
         {

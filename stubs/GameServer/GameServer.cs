@@ -74,6 +74,22 @@ public class GameServer
         _socket.Stop();
     }
 
+    /// <summary>The operators' server announcement: players get it at game start.</summary>
+    public void AddServerAnnouncement(string content)
+    {
+        _state.AddServerAnnouncement(content);
+    }
+
+    /// <summary>The operators' rolling announcement to every player online.</summary>
+    public void Announce(string content)
+    {
+        ResGMAnnouncementIMMessage message = new ResGMAnnouncementIMMessage();
+        message.Content = content;
+        message.Prompting = 1;
+        message.Socroll = 1;
+        _state.SendToAllOnline(message);
+    }
+
     /// <summary>ServerList.txt as LoginManager reads it (LitJson into ServerListInfo).</summary>
     private string GetServerListText()
     {

@@ -160,6 +160,7 @@ public partial class GameServerConnection
         ResPlayerBaseInfoMessage baseInfo = new ResPlayerBaseInfoMessage();
         baseInfo.PlayerBaseInfo = player.ToBaseInfo();
         Send(baseInfo);
+        Send(_state.GetServerAnnouncements());
         Send(new ResGameStartMessage());
     }
 

@@ -442,7 +442,7 @@ public class UICenterOnChild : MonoBehaviour
 public class UITextList : MonoBehaviour
 {
     public UILabel textLabel;
-    public UIProgressBar scrollBar;
+    public UIScrollBar scrollBar;
     public int paragraphHistory = 100;
 
     readonly List<string> _paragraphs = new List<string>();
