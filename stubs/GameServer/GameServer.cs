@@ -74,6 +74,21 @@ public class GameServer
         _socket.Stop();
     }
 
+    /// <summary>The operators' change to a player's record (a level, a currency): kept, and told to the player when online.</summary>
+    public void SetPlayerAttribute(int serverId, string playerName, PlayerAttributeType type, int value)
+    {
+        GameServerPlayer player = _state.FindPlayer(serverId, playerName);
+        GameServerConnection connection = _state.FindOnline(player.playerId);
+        if (connection != null)
+        {
+            connection.ChangeAttribute(type, value);
+        }
+        else
+        {
+            player.SetAttribute(type, value);
+        }
+    }
+
     /// <summary>The operators' server announcement: players get it at game start.</summary>
     public void AddServerAnnouncement(string content)
     {

@@ -8,8 +8,9 @@ namespace Game.Tests
     // the Main scene's hub as a player reaches it after login: his own record in the head, the system buttons and the announcements
     public class HubTests
     {
+        // the record shows after login; a change to it on the server reaches the head and the systems that wait for it
         [Fact]
-        public void ThePlayersOwnRecordShowsInTheHeadAfterLogin()
+        public void ThePlayersOwnRecordShowsInTheHeadAfterLoginAndFollowsItsChanges()
         {
             TestGame.Boot((init, login, server) =>
             {
@@ -18,6 +19,16 @@ namespace Game.Tests
                 Assert.Equal("LinFeng", head.labPlayerName.text);
                 Assert.Equal(string.Format(LanUtil.GetLanStr(4101), GameServerState.NewPlayerLevel), head.labLevel.text);
                 Assert.Equal(GameServerState.NewPlayerGold, Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold);
+
+                SystemButton ranking = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.systemType == SystemType.Ranking);
+                Assert.False(ranking.gameObject.activeSelf); // the rankings open at level 10
+                server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", PlayerAttributeType.Level, 10);
+                Assert.True(PlayerLoop.RunUntil(() => head.labLevel.text == string.Format(LanUtil.GetLanStr(4101), 10), 300));
+                Assert.True(ranking.gameObject.activeSelf);
+                TestGame.Click(ranking);
+                RankingPanel rankingPanel = null;
+                Assert.True(PlayerLoop.RunUntil(() => (rankingPanel = Object.FindObjectOfType<RankingPanel>()) != null, 300));
+                Assert.True(TestGame.Opened(rankingPanel));
             });
         }
 
@@ -39,6 +50,17 @@ namespace Game.Tests
                 Assert.All(buttons, button => Assert.Equal(unlockMgr.IsSystemUnlock(button.systemType), button.gameObject.activeSelf));
                 Assert.Contains(buttons, button => !button.gameObject.activeSelf); // a new player's locked systems stay hidden
 
+                // every system the new player has: its button opens its panel, closing it leaves the main panel
+                MainSceneUIManager systems = SceneSingleton<MainSceneUIManager>.Instance;
+                foreach (SystemButton button in buttons.Where(button => button.gameObject.activeSelf && button.systemType != SystemType.Chat))
+                {
+                    PanelType panelType = systems.GetSystemInfo(button.systemType).panelType;
+                    TestGame.Click(button);
+                    OpenClosePanel panel = null;
+                    Assert.True(PlayerLoop.RunUntil(() => (panel = Singleton<UIManager>.Instance.GetPanel(panelType)) != null && panel.IsOpened, 300), button.systemType + " opens " + panelType);
+                    systems.ClosePanel(panelType);
+                    Assert.True(PlayerLoop.RunUntil(() => !panel.IsOpened, 300));
+                }
                 TestGame.Click(buttons.First(button => button.systemType == SystemType.FriendRelationship));
                 FriendsRelationshipPanel friends = null;
                 Assert.True(PlayerLoop.RunUntil(() => (friends = Object.FindObjectOfType<FriendsRelationshipPanel>()) != null, 300));

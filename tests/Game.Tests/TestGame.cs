@@ -33,8 +33,7 @@ namespace Game.Tests
                 // the game ends: what outlives a scene goes too (the network listener and the screens' manager), so later tests start clean
                 SceneManager.sceneLoaded -= Program.OnSceneLoaded;
                 Object.DestroyImmediate(init.gameObject);
-                for (LoginPanel screen; (screen = Object.FindObjectOfType<LoginPanel>()) != null;) // the Login scene after a logout
-                    Object.DestroyImmediate(screen.transform.root.gameObject);
+                SceneManager.LoadScene("TestEnd"); // the last scene's objects go
                 GameObject shared = GameObject.Find(Program.SHARED_ROOT);
                 if (shared != null) Object.DestroyImmediate(shared);
                 foreach (MonoBehaviour mgr in new MonoBehaviour[] { Object.FindObjectOfType<LoginManager>(), Object.FindObjectOfType<UIManager>() })

@@ -61,6 +61,8 @@ namespace Game.Tests
 
             Object.DestroyImmediate(panelObject);
             Assert.Null(uiMgr.GetPanel(PanelType.AchievementPanel));
+            Object.DestroyImmediate(uiObject); // the game's own UIManager comes from its prefab in later tests
+            Object.DestroyImmediate(uiRoot);
         }
     }
 }
