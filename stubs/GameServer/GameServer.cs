@@ -74,6 +74,31 @@ public class GameServer
         _socket.Stop();
     }
 
+    /// <summary>The operators silence a player for a while (ms): his chat lines are refused until then.</summary>
+    public void Silence(long playerId, long durationMs)
+    {
+        _state.Silence(playerId, durationMs);
+        GameServerConnection connection = _state.FindOnline(playerId);
+        if (connection != null)
+        {
+            ResSilenceMessage message = new ResSilenceMessage();
+            message.SilenceDuration = durationMs;
+            connection.Send(message);
+        }
+    }
+
+    /// <summary>The operators put a mail in the player's box (the player sees it at once when online); its id.</summary>
+    public long PutMail(long playerId, string subject, string senderName, string content, List<ItemInfo> attachments)
+    {
+        long mailId = _state.PutMail(playerId, subject, senderName, content, attachments);
+        GameServerConnection connection = _state.FindOnline(playerId);
+        if (connection != null)
+        {
+            connection.SendMailbox();
+        }
+        return mailId;
+    }
+
     /// <summary>ServerList.txt as LoginManager reads it (LitJson into ServerListInfo).</summary>
     private string GetServerListText()
     {

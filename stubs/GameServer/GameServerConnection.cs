@@ -64,6 +64,7 @@ public partial class GameServerConnection
         if (_player != null)
         {
             _state.SetOffline(_player, this);
+            StopFriends();
         }
         _client.Close();
     }
@@ -160,13 +161,15 @@ public partial class GameServerConnection
         ResPlayerBaseInfoMessage baseInfo = new ResPlayerBaseInfoMessage();
         baseInfo.PlayerBaseInfo = player.ToBaseInfo();
         Send(baseInfo);
+        StartFriends();
+        SendMailbox();
         Send(new ResGameStartMessage());
     }
 
     // the areas of the game, each in its own file; true when one answered the message
     private bool HandlePlayer(Message message)
     {
-        return false;
+        return HandleChat(message) || HandleFriends(message) || HandleMail(message);
     }
 
     /// <summary>Changes one attribute of the playing player's record and tells the client its new value.</summary>

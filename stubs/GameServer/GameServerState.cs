@@ -28,6 +28,7 @@ public class GameServerPlayer
     public int ichigoCurrency;
     public int butterflyCount;
     public long createTime; // ms since 1970
+    public long gangId; // 0: in no gang
 
     /// <summary>The player as ResPlayerSyncMessage carries it.</summary>
     public PlayerSyncInfo ToSyncInfo()
@@ -54,6 +55,24 @@ public class GameServerPlayer
             case PlayerAttributeType.VipLevel: vipLevel = value; break;
             case PlayerAttributeType.ChargeSoul: charge = value; break;
             case PlayerAttributeType.IchigoCurrency: ichigoCurrency = value; break;
+        }
+    }
+
+    /// <summary>One attribute of the record (those that SetAttribute sets), 0 for the others.</summary>
+    public int GetAttribute(PlayerAttributeType type)
+    {
+        switch (type)
+        {
+            case PlayerAttributeType.Level: return level;
+            case PlayerAttributeType.Exp: return exp;
+            case PlayerAttributeType.Gold: return gold;
+            case PlayerAttributeType.Soul: return soul;
+            case PlayerAttributeType.Health: return health;
+            case PlayerAttributeType.Butterfly: return butterflyCount;
+            case PlayerAttributeType.VipLevel: return vipLevel;
+            case PlayerAttributeType.ChargeSoul: return charge;
+            case PlayerAttributeType.IchigoCurrency: return ichigoCurrency;
+            default: return 0;
         }
     }
 

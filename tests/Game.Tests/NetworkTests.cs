@@ -10,7 +10,7 @@ namespace Game.Tests
     // the game's socket layer: messages, frames (int length, int id, body; big-endian) and events on the frame loop
     public class NetworkTests
     {
-        static byte[] Frame(Message message)
+        internal static byte[] Frame(Message message)
         {
             MemoryStream body = new MemoryStream();
             message.Serialize(body);

@@ -142,6 +142,11 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResGangBattleScoreAndRankMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResGetMailAttachMessage {
+		add { AddEvent(typeof(ResGetMailAttachMessage), value); }
+		remove { RemoveEvent(typeof(ResGetMailAttachMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResGetResourceUpdateRewardMessage {
 		add { AddEvent(typeof(ResGetResourceUpdateRewardMessage), value); }
 		remove { RemoveEvent(typeof(ResGetResourceUpdateRewardMessage), value); }
@@ -190,6 +195,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResLoginResultMessage {
 		add { AddEvent(typeof(ResLoginResultMessage), value); }
 		remove { RemoveEvent(typeof(ResLoginResultMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResMailListMessage {
+		add { AddEvent(typeof(ResMailListMessage), value); }
+		remove { RemoveEvent(typeof(ResMailListMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResMopSoulTrialMessage {
@@ -260,6 +270,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResRankRewardMessage {
 		add { AddEvent(typeof(ResRankRewardMessage), value); }
 		remove { RemoveEvent(typeof(ResRankRewardMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResReadMailMessage {
+		add { AddEvent(typeof(ResReadMailMessage), value); }
+		remove { RemoveEvent(typeof(ResReadMailMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResRechargeRankListMessage {

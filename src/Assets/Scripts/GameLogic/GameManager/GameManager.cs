@@ -51,6 +51,7 @@ public class GameManager : Singleton<GameManager>
     private GirlMgr _girlMgr;
     private AssistSkillMgr _assist;
     private ChatMgr _chatMgr;
+    private MailMgr _mailMgr;
     private EscortMgr _escortMgr;
     private CampSpecialMgr _campSpecialMgr;
     private RechargeWelfareMgr _rechargeWelfareMgr;
@@ -104,6 +105,7 @@ public class GameManager : Singleton<GameManager>
     public GirlMgr GirlMgr { get { return _girlMgr; } }
     public AssistSkillMgr Assist { get { return _assist; } }
     public ChatMgr ChatMgr { get { return _chatMgr; } }
+    public MailMgr MailMgr { get { return _mailMgr; } }
     public EscortMgr EscortMgr { get { return _escortMgr; } }
     public CampSpecialMgr CampSpecialMgr { get { return _campSpecialMgr; } }
     public RechargeWelfareMgr RechargeWelfareMgr { get { return _rechargeWelfareMgr; } }
@@ -158,6 +160,7 @@ public class GameManager : Singleton<GameManager>
         _girlMgr = AddSystem(new GirlMgr());
         _assist = AddSystem(new AssistSkillMgr());
         _chatMgr = AddSystem(new ChatMgr());
+        _mailMgr = AddSystem(new MailMgr());
         _escortMgr = AddSystem(new EscortMgr());
         _campSpecialMgr = AddSystem(new CampSpecialMgr());
         // 充值福利在构造时订阅 CampSpecialMgr 的事件，要在它之后创建

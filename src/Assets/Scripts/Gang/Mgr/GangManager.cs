@@ -19,6 +19,7 @@ public class GangManager : GameSystem
     public event Callback OnSupportCharacterInfoChangedEvent;    // 支援角色列表整体改变
     public event Callback<SupportCharacterChangeType, long> OnSingleSupportCharacterChangedEvent;  // 一个成员的支援角色改变(成员 id)
     public event Callback OnSelfInfoChangedEvent;    // 自己在帮派中的信息改变
+    public event Callback OnGangDetailChangeEvent;   // 帮派详情改变
 
     /// <summary>帮派成员设置为支援的角色(没有消息同步，留在客户端)</summary>
     public List<GangSupportCharacterInfo> SupportCharacterList { get { return _supportCharacterList; } }
@@ -79,6 +80,10 @@ public class GangManager : GameSystem
     public override void OnLogout()
     {
         _gangDetail = new GangDetailInfo();
+        if (OnGangDetailChangeEvent != null)
+        {
+            OnGangDetailChangeEvent();
+        }
         _supportCharacterList.Clear();
         _usedSupportPlayerList.Clear();
         _gangJoinMgr.OnLogout();
