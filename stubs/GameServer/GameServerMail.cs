@@ -102,7 +102,7 @@ public partial class GameServerState
             mail.Subject = subject;
             mail.SenderName = senderName;
             mail.Content = content;
-            mail.SendTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            mail.SendTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             mail.SetAttachInfo(new List<ItemInfo>(attachments));
             Mailbox(playerId).Add(mail);
             return mail.MailId;

@@ -304,15 +304,30 @@ namespace UnityEngine
 
         internal static GameObject Clone(GameObject original, Transform parent, bool worldPositionStays)
         {
-            Dictionary<object, object> map = new Dictionary<object, object>();
             List<GameObject> made = new List<GameObject>();
-            GameObject root = CloneTree(original, map, made);
+            GameObject root = CloneCopy(original, made);
             root.name = original.name + "(Clone)";
-            foreach (KeyValuePair<object, object> pair in map.ToArray())
-                if (pair.Key is Component from && !(from is Transform)) CopySerialized(from, pair.Value, map);
             if (parent != null) root.transform.SetParent(parent, worldPositionStays);
             foreach (GameObject go in made) go._building = false;
             if (root.activeInHierarchy) PlayerLoop.AwakenTree(root);
+            return root;
+        }
+
+        // a copy of a prefab kept inside another prefab (a nested prefab): out of the scene, its components never wake
+        internal static GameObject CloneAsset(GameObject original)
+        {
+            List<GameObject> made = new List<GameObject>();
+            GameObject root = CloneCopy(original, made);
+            foreach (GameObject go in made) All.Remove(go);
+            return root;
+        }
+
+        static GameObject CloneCopy(GameObject original, List<GameObject> made)
+        {
+            Dictionary<object, object> map = new Dictionary<object, object>();
+            GameObject root = CloneTree(original, map, made);
+            foreach (KeyValuePair<object, object> pair in map.ToArray())
+                if (pair.Key is Component from && !(from is Transform)) CopySerialized(from, pair.Value, map);
             return root;
         }
 

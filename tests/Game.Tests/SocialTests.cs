@@ -1,0 +1,214 @@
+using System.Collections.Generic;
+using System.Threading;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+namespace Game.Tests
+{
+    // chat, friends and mail: LinFeng plays the game; MeiLan is another player on the same server, on a device of her own
+    public class SocialTests
+    {
+        static GameManager Game { get { return Singleton<GameManager>.Instance; } }
+
+        static SocketPlayer EnterMeiLan(GameServer server)
+        {
+            return SocketPlayer.Enter(server, Singleton<LoginManager>.Instance.CurServer.id, "meilan", "MeiLan");
+        }
+
+        // a screen of the Main scene from its prefab, opened by its panel type
+        static T OpenScreen<T>(MainScenePanel main, PanelType type) where T : Component
+        {
+            T screen = FindScreen<T>() ?? Object.Instantiate(Resources.Load<T>(typeof(T).Name), main.transform.parent);
+            Assert.True(Singleton<UIManager>.Instance.OpenPanel(type));
+            Assert.True(TestGame.Opened(screen));
+            return screen;
+        }
+
+        static T FindScreen<T>() where T : Component
+        {
+            return Object.FindObjectOfType<T>();
+        }
+
+        // frames until the condition holds, 10 ms apart (the server answers on its own threads), for up to 5 s
+        static bool Until(System.Func<bool> condition, int frames = 500)
+        {
+            for (int i = 0; i < frames && !condition(); i++)
+            {
+                PlayerLoop.Update();
+                Thread.Sleep(10);
+            }
+            return condition();
+        }
+
+        static void Confirm()
+        {
+            AlertMessage alert = Object.FindObjectOfType<AlertMessage>();
+            Assert.True(TestGame.Opened(alert));
+            TestGame.Click(alert.btnYesChoice);
+        }
+
+        // the chat job: MeiLan's world line shows in LinFeng's chat preview and chat panel; his world line (for its cost) and his private line reach her
+        [Fact]
+        public void WorldAndPrivateLinesReachThePlayersOfTheServer()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                MainScenePanel main = TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                ChatMgr chatMgr = Game.ChatMgr;
+                using (SocketPlayer meiLan = EnterMeiLan(server))
+                {
+                    meiLan.Send(new ReqSendWorldMessage { Content = "Welcome to the server" });
+                    MainSceneChatPreview preview = main.chatView.GetComponent<MainSceneChatPreview>();
+                    Assert.True(Until(() => main.chatView.IsOpened && preview.labelPoolRewardInfo.text.Contains("Welcome to the server")));
+
+                    ChatPanel chat = OpenScreen<ChatPanel>(main, PanelType.ChatPanel);
+                    Assert.Contains("Welcome to the server", chat.chatContent.GetComponentInChildren<ChatContentItem>().textLab.Text);
+
+                    int soul = Game.MainPlayer.PlayerInfo.Soul;
+                    chat.worldMsgContentInput.value = "Hello MeiLan";
+                    chat.SendMsg();
+                    meiLan.WaitFor<ResSendWorldMessage>(m => m.PlayerName == "LinFeng" && m.Content == "Hello MeiLan");
+                    int cost = Singleton<ConfigManager>.Instance.GlobalSetting.GetConfigById(1).SpeakConsume;
+                    Assert.True(Until(() => Game.MainPlayer.PlayerInfo.Soul == soul - cost && chatMgr.GetChatMsgList(ChatChannel.World).Count == 2));
+
+                    chat.OnSelectWhisperPlayer("MeiLan");
+                    chat.whisperMsgContentInput.value = "See you at the spring";
+                    chat.SendMsg();
+                    ResSendPrivateChatMessage whisper = meiLan.WaitFor<ResSendPrivateChatMessage>(m => m.Content == "See you at the spring");
+                    Assert.Equal("LinFeng", whisper.FromPlayerName);
+                    List<ChatMsg> whispers = chatMgr.GetChatMsgList(ChatChannel.Whisper);
+                    Assert.True(Until(() => whispers.Count == 1)); // the line back to him
+                    Assert.Contains("See you at the spring", whispers[0].Content);
+                }
+            });
+        }
+
+        // an empty line, or any line of a silenced player, is never sent
+        [Fact]
+        public void AnEmptyOrSilencedLineIsNotSent()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                MainScenePanel main = TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                ChatPanel chat = OpenScreen<ChatPanel>(main, PanelType.ChatPanel);
+                int soul = Game.MainPlayer.PlayerInfo.Soul;
+                chat.worldMsgContentInput.value = "";
+                chat.SendMsg();
+
+                server.Silence(Game.MainPlayer.PlayerInfo.PlayerId, 60000);
+                Assert.True(Until(() => Game.ChatMgr.IsSilence));
+                chat.worldMsgContentInput.value = "Is anyone there?";
+                chat.SendMsg();
+                Assert.Equal("Is anyone there?", chat.worldMsgContentInput.value);
+                Until(() => false, 50); // half a second for a line that would come back
+                Assert.Empty(Game.ChatMgr.GetChatMsgList(ChatChannel.World));
+                Assert.Equal(soul, Game.MainPlayer.PlayerInfo.Soul);
+            });
+        }
+
+        // the friends job: MeiLan added by name (an unknown name refused), listed, viewed, moved to the blacklist and back
+        [Fact]
+        public void AddsAFriendByNameViewsHerAndMovesHerToTheBlacklistAndBack()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                MainScenePanel main = TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                FriendMgr friendMgr = Game.FriendMgr;
+                List<AddRelationshipResult> results = new List<AddRelationshipResult>();
+                friendMgr.OnAddRelationshipEvent += (type, result) => results.Add(result);
+                FriendsRelationshipPanel friends = OpenScreen<FriendsRelationshipPanel>(main, PanelType.FriendsRelationshipPanel);
+                long meiLanId;
+                using (SocketPlayer meiLan = EnterMeiLan(server))
+                {
+                    meiLanId = meiLan.PlayerId;
+                    friends.input.value = "MeiLan";
+                    TestGame.Click(friends.searchAddFriendBtn);
+                    Assert.True(Until(() => results.Count == 1));
+                    meiLan.WaitFor<ResRelationshipPlayerNoticeMessage>(m => m.FromPlayerName == "LinFeng");
+                }
+                RelationshipPlayer friend = friendMgr.GetRelationshipPlayerList(RelationshipType.FriendsList)[0];
+                Assert.True(Until(() => friend.OfflineTime != -1)); // she left
+                RelationshipPlayerItem item = friends.friendsListPanel.GetComponentInChildren<RelationshipPlayerItem>();
+                Assert.Equal("MeiLan", item.playerNameLab.text);
+
+                friends.input.value = "Nobody";
+                TestGame.Click(friends.searchAddFriendBtn);
+                Assert.True(Until(() => results.Count == 2));
+                Assert.Equal(new[] { AddRelationshipResult.Success, AddRelationshipResult.InvalidOperation }, results);
+
+                OtherPlayerInfo info = Object.Instantiate(Resources.Load<OtherPlayerInfo>("OtherPlayerInfo"), main.transform.parent);
+                TestGame.Click(item.viewBtn);
+                Assert.True(TestGame.Opened(info));
+                Assert.Equal("MeiLan", info.labName.text);
+                TestGame.Click(info.addBlackBtn);
+                Confirm();
+                Assert.True(Until(() => friendMgr.IsInRelationshipList(RelationshipType.BlackList, meiLanId)));
+                Assert.Equal(0, friendMgr.GetCurrentPlayerCount(RelationshipType.FriendsList));
+
+                friends.blackToggle.value = true;
+                BlackListPanel blackList = friends.blackListPanel.GetComponent<BlackListPanel>();
+                Assert.True(TestGame.Opened(blackList));
+                blackList.GetComponentInChildren<RelationshipPlayerItem>().selectToggle.value = true;
+                TestGame.Click(blackList.removePlayerBtn);
+                Confirm();
+                Assert.True(Until(() => friendMgr.GetCurrentPlayerCount(RelationshipType.BlackList) == 0));
+            });
+        }
+
+        static List<ItemInfo> Souls(int count)
+        {
+            return new List<ItemInfo> { new ItemInfo { ItemId = (int)PlayerAttributeType.Soul, ItemCount = count } };
+        }
+
+        // the mail job: a mail the operators put in LinFeng's box shows in the mail panel, is read, and its attachment taken
+        [Fact]
+        public void AMailInTheBoxIsReadAndItsAttachmentTaken()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                MainScenePanel main = TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                MailMgr mailMgr = Game.MailMgr;
+                long mailId = server.PutMail(Game.MainPlayer.PlayerInfo.PlayerId, "Welcome", "GM", "A gift for you", Souls(50));
+                Assert.True(Until(() => mailMgr.MailInfo.Count == 1));
+                MailPanel mail = OpenScreen<MailPanel>(main, PanelType.MailPanel);
+                MailItem item = mail.wrapMail.GetComponentInChildren<MailItem>();
+                Assert.Equal("Welcome", item.labTitle.text);
+
+                TestGame.Click(item.btnBack);
+                MailContent content = mail.mailContent.GetComponent<MailContent>();
+                Assert.True(TestGame.Opened(content));
+                Assert.Equal("A gift for you", content.labContent.text);
+                Assert.Equal(1, mailMgr.GetMailInfoById(mailId).Status);
+
+                int soul = Game.MainPlayer.PlayerInfo.Soul;
+                TestGame.Click(content.btnPick);
+                Assert.True(Until(() => !mailMgr.HasAttachMail));
+                Assert.Equal(soul + 50, Game.MainPlayer.PlayerInfo.Soul);
+            });
+        }
+
+        // an attachment is given once: taking all takes each mail's, and nothing is left to take again
+        [Fact]
+        public void AnAttachmentIsTakenOnce()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                MailMgr mailMgr = Game.MailMgr;
+                long playerId = Game.MainPlayer.PlayerInfo.PlayerId;
+                long firstId = server.PutMail(playerId, "First", "GM", "", Souls(10));
+                server.PutMail(playerId, "Second", "GM", "", Souls(20));
+                Assert.True(Until(() => mailMgr.MailInfo.Count == 2));
+                int soul = Game.MainPlayer.PlayerInfo.Soul;
+                ItemInfo lack;
+                Assert.Equal(MailMgr.GetAttachRsult.Success, mailMgr.ReqGetAllMailAttach(out lack));
+                Assert.True(Until(() => !mailMgr.HasAttachMail));
+                Assert.Equal(MailMgr.GetAttachRsult.NoAttach, mailMgr.ReqGetMailAttach(firstId, out lack));
+                Assert.Equal(MailMgr.GetAttachRsult.NoAttach, mailMgr.ReqGetAllMailAttach(out lack));
+                Until(() => false, 30);
+                Assert.Equal(soul + 30, Game.MainPlayer.PlayerInfo.Soul);
+            });
+        }
+    }
+}
