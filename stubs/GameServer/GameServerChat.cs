@@ -35,9 +35,17 @@ public partial class GameServerConnection
             ReqSendPrivateChatMessage whisper = (ReqSendPrivateChatMessage)message;
             GameServerPlayer to = _state.FindPlayer(_player.serverId, whisper.ToPlayerName);
             GameServerConnection toConnection = to != null ? _state.FindOnline(to.playerId) : null;
-            if (IsSilenced() || toConnection == null)
+            if (IsSilenced())
             {
-                Console.WriteLine("[GameServer] private line to {0}: not online or not there", whisper.ToPlayerName);
+                return true;
+            }
+            if (toConnection == null)
+            {
+                ResErrorMessage error = new ResErrorMessage();
+                error.SystemType = (int)SystemType.Chat;
+                error.ErrorType = whisper.GetId();
+                error.ErrorId = (int)MessageError.PLAYER_OFFLINE_OR_NOT_EXIST;
+                Send(error);
                 return true;
             }
             ResSendPrivateChatMessage line = new ResSendPrivateChatMessage();

@@ -48,7 +48,7 @@ namespace Game.Tests
             TestGame.Click(alert.btnYesChoice);
         }
 
-        // the chat job: MeiLan's world line shows in LinFeng's chat preview and chat panel; his world line (for its cost) and his private line reach her
+        // the chat job: MeiLan's world line shows in LinFeng's chat preview and chat panel; his world line (for its cost) and his private line reach her, not to a name no player has
         [Fact]
         public void WorldAndPrivateLinesReachThePlayersOfTheServer()
         {
@@ -80,6 +80,13 @@ namespace Game.Tests
                     List<ChatMsg> whispers = chatMgr.GetChatMsgList(ChatChannel.Whisper);
                     Assert.True(Until(() => whispers.Count == 1)); // the line back to him
                     Assert.Contains("See you at the spring", whispers[0].Content);
+
+                    // a private line to a name no player has is answered with the tip that he is not online or not there
+                    chat.whisperMsgPlayerInput.value = "Nobody";
+                    chat.whisperMsgContentInput.value = "Are you there?";
+                    chat.SendMsg();
+                    AlertMessage alert = null;
+                    Assert.True(Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && alert.labMessage.text == LanUtil.GetLanStr(5017)));
                 }
             });
         }

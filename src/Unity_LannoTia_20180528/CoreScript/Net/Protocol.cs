@@ -122,6 +122,11 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResDailyMissionRewardMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResErrorMessage {
+		add { AddEvent(typeof(ResErrorMessage), value); }
+		remove { RemoveEvent(typeof(ResErrorMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResGMAnnouncementIMMessage {
 		add { AddEvent(typeof(ResGMAnnouncementIMMessage), value); }
 		remove { RemoveEvent(typeof(ResGMAnnouncementIMMessage), value); }

@@ -130,7 +130,7 @@ public class GameManager : Singleton<GameManager>
 
         // 先全部创建，各系统的 Init 会用到别的系统。
         // 树中其它的 GameSystem(ShopMgr……)还用到缺少的系统，能编译时再在这里创建并提供出来
-        _errorMgr = new ErrorMgr();
+        _errorMgr = AddSystem(new ErrorMgr());
         // 系统解锁在最前：登录时它先清空，别的系统再报告各自的解锁状态
         _systemUnlockMgr = AddSystem(new SystemUnlockMgr());
         _mainPlayer = AddSystem(new MainPlayer());
