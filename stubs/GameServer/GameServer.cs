@@ -75,10 +75,11 @@ public class GameServer
     }
 
     /// <summary>The operators silence a player for a while (ms): his chat lines are refused until then.</summary>
-    public void Silence(long playerId, long durationMs)
+    public void Silence(int serverId, string playerName, long durationMs)
     {
-        _state.Silence(playerId, durationMs);
-        GameServerConnection connection = _state.FindOnline(playerId);
+        GameServerPlayer player = _state.FindPlayer(serverId, playerName);
+        _state.Silence(player.playerId, durationMs);
+        GameServerConnection connection = _state.FindOnline(player.playerId);
         if (connection != null)
         {
             ResSilenceMessage message = new ResSilenceMessage();
@@ -87,11 +88,12 @@ public class GameServer
         }
     }
 
-    /// <summary>The operators put a mail in the player's box (the player sees it at once when online); its id.</summary>
-    public long PutMail(long playerId, string subject, string senderName, string content, List<ItemInfo> attachments)
+    /// <summary>The operators put a mail in a player's box (he sees it at once when online); its id.</summary>
+    public long PutMail(int serverId, string playerName, string subject, string senderName, string content, List<ItemInfo> attachments)
     {
-        long mailId = _state.PutMail(playerId, subject, senderName, content, attachments);
-        GameServerConnection connection = _state.FindOnline(playerId);
+        GameServerPlayer player = _state.FindPlayer(serverId, playerName);
+        long mailId = _state.PutMail(player.playerId, subject, senderName, content, attachments);
+        GameServerConnection connection = _state.FindOnline(player.playerId);
         if (connection != null)
         {
             connection.SendMailbox();

@@ -11,9 +11,11 @@ namespace Game.Tests
     {
         static GameManager Game { get { return Singleton<GameManager>.Instance; } }
 
+        static int ServerId { get { return Singleton<LoginManager>.Instance.CurServer.id; } }
+
         static SocketPlayer EnterMeiLan(GameServer server)
         {
-            return SocketPlayer.Enter(server, Singleton<LoginManager>.Instance.CurServer.id, "meilan", "MeiLan");
+            return SocketPlayer.Enter(server, ServerId, "meilan", "MeiLan");
         }
 
         // a screen of the Main scene from its prefab, opened by its panel type
@@ -103,7 +105,7 @@ namespace Game.Tests
                 chat.worldMsgContentInput.value = "";
                 chat.SendMsg();
 
-                server.Silence(Game.MainPlayer.PlayerInfo.PlayerId, 60000);
+                server.Silence(ServerId, "LinFeng", 60000);
                 Assert.True(Until(() => Game.ChatMgr.IsSilence));
                 chat.worldMsgContentInput.value = "Is anyone there?";
                 chat.SendMsg();
@@ -146,7 +148,7 @@ namespace Game.Tests
 
                 OtherPlayerInfo info = Object.Instantiate(Resources.Load<OtherPlayerInfo>("OtherPlayerInfo"), main.transform.parent);
                 TestGame.Click(item.viewBtn);
-                Assert.True(TestGame.Opened(info));
+                Assert.True(Until(() => info.GetComponent<OpenClosePanel>().IsOpened));
                 Assert.Equal("MeiLan", info.labName.text);
                 TestGame.Click(info.addBlackBtn);
                 Confirm();
@@ -176,7 +178,7 @@ namespace Game.Tests
             {
                 MainScenePanel main = TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
                 MailMgr mailMgr = Game.MailMgr;
-                long mailId = server.PutMail(Game.MainPlayer.PlayerInfo.PlayerId, "Welcome", "GM", "A gift for you", Souls(50));
+                long mailId = server.PutMail(ServerId, "LinFeng", "Welcome", "GM", "A gift for you", Souls(50));
                 Assert.True(Until(() => mailMgr.MailInfo.Count == 1));
                 MailPanel mail = OpenScreen<MailPanel>(main, PanelType.MailPanel);
                 MailItem item = mail.wrapMail.GetComponentInChildren<MailItem>();
@@ -184,7 +186,7 @@ namespace Game.Tests
 
                 TestGame.Click(item.btnBack);
                 MailContent content = mail.mailContent.GetComponent<MailContent>();
-                Assert.True(TestGame.Opened(content));
+                Assert.True(Until(() => mail.mailContent.IsOpened));
                 Assert.Equal("A gift for you", content.labContent.text);
                 Assert.Equal(1, mailMgr.GetMailInfoById(mailId).Status);
 
@@ -203,9 +205,8 @@ namespace Game.Tests
             {
                 TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
                 MailMgr mailMgr = Game.MailMgr;
-                long playerId = Game.MainPlayer.PlayerInfo.PlayerId;
-                long firstId = server.PutMail(playerId, "First", "GM", "", Souls(10));
-                server.PutMail(playerId, "Second", "GM", "", Souls(20));
+                long firstId = server.PutMail(ServerId, "LinFeng", "First", "GM", "", Souls(10));
+                server.PutMail(ServerId, "LinFeng", "Second", "GM", "", Souls(20));
                 Assert.True(Until(() => mailMgr.MailInfo.Count == 2));
                 int soul = Game.MainPlayer.PlayerInfo.Soul;
                 ItemInfo lack;
