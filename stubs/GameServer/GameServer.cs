@@ -105,6 +105,33 @@ public class GameServer
         _state.SendToAllOnline(message);
     }
 
+    /// <summary>The operators silence a player for a while (ms): his chat lines are refused until then.</summary>
+    public void Silence(int serverId, string playerName, long durationMs)
+    {
+        GameServerPlayer player = _state.FindPlayer(serverId, playerName);
+        _state.Silence(player.playerId, durationMs);
+        GameServerConnection connection = _state.FindOnline(player.playerId);
+        if (connection != null)
+        {
+            ResSilenceMessage message = new ResSilenceMessage();
+            message.SilenceDuration = durationMs;
+            connection.Send(message);
+        }
+    }
+
+    /// <summary>The operators put a mail in a player's box (he sees it at once when online); its id.</summary>
+    public long PutMail(int serverId, string playerName, string subject, string senderName, string content, List<ItemInfo> attachments)
+    {
+        GameServerPlayer player = _state.FindPlayer(serverId, playerName);
+        long mailId = _state.PutMail(player.playerId, subject, senderName, content, attachments);
+        GameServerConnection connection = _state.FindOnline(player.playerId);
+        if (connection != null)
+        {
+            connection.SendMailbox();
+        }
+        return mailId;
+    }
+
     /// <summary>ServerList.txt as LoginManager reads it (LitJson into ServerListInfo).</summary>
     private string GetServerListText()
     {

@@ -23,11 +23,11 @@ namespace Game.Tests
                 SystemButton ranking = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.systemType == SystemType.Ranking);
                 Assert.False(ranking.gameObject.activeSelf); // the rankings open at level 10
                 server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", PlayerAttributeType.Level, 10);
-                Assert.True(PlayerLoop.RunUntil(() => head.labLevel.text == string.Format(LanUtil.GetLanStr(4101), 10), 300));
+                Assert.True(TestGame.Until(() => head.labLevel.text == string.Format(LanUtil.GetLanStr(4101), 10)));
                 Assert.True(ranking.gameObject.activeSelf);
                 TestGame.Click(ranking);
                 RankingPanel rankingPanel = null;
-                Assert.True(PlayerLoop.RunUntil(() => (rankingPanel = Object.FindObjectOfType<RankingPanel>()) != null, 300));
+                Assert.True(TestGame.Until(() => (rankingPanel = Object.FindObjectOfType<RankingPanel>()) != null));
                 Assert.True(TestGame.Opened(rankingPanel));
             });
         }
@@ -41,7 +41,7 @@ namespace Game.Tests
                 server.AddServerAnnouncement("Maintenance at midnight");
                 MainScenePanel main = TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
                 ServerAnnouncementPanel notice = null;
-                Assert.True(PlayerLoop.RunUntil(() => (notice = Object.FindObjectOfType<ServerAnnouncementPanel>()) != null, 300));
+                Assert.True(TestGame.Until(() => (notice = Object.FindObjectOfType<ServerAnnouncementPanel>()) != null));
                 Assert.True(TestGame.Opened(notice));
                 Assert.Contains("Maintenance at midnight", notice.serverAnnounceText.textLabel.text);
 
@@ -57,16 +57,16 @@ namespace Game.Tests
                     PanelType panelType = systems.GetSystemInfo(button.systemType).panelType;
                     TestGame.Click(button);
                     OpenClosePanel panel = null;
-                    Assert.True(PlayerLoop.RunUntil(() => (panel = Singleton<UIManager>.Instance.GetPanel(panelType)) != null && panel.IsOpened, 300), button.systemType + " opens " + panelType);
+                    Assert.True(TestGame.Until(() => (panel = Singleton<UIManager>.Instance.GetPanel(panelType)) != null && panel.IsOpened), button.systemType + " opens " + panelType);
                     systems.ClosePanel(panelType);
-                    Assert.True(PlayerLoop.RunUntil(() => !panel.IsOpened, 300));
+                    Assert.True(TestGame.Until(() => !panel.IsOpened));
                 }
                 TestGame.Click(buttons.First(button => button.systemType == SystemType.FriendRelationship));
                 FriendsRelationshipPanel friends = null;
-                Assert.True(PlayerLoop.RunUntil(() => (friends = Object.FindObjectOfType<FriendsRelationshipPanel>()) != null, 300));
+                Assert.True(TestGame.Until(() => (friends = Object.FindObjectOfType<FriendsRelationshipPanel>()) != null));
                 Assert.True(TestGame.Opened(friends));
                 friends.ClosePanel();
-                Assert.True(PlayerLoop.RunUntil(() => !friends.GetComponent<OpenClosePanel>().IsOpened, 300));
+                Assert.True(TestGame.Until(() => !friends.GetComponent<OpenClosePanel>().IsOpened));
                 Assert.True(main.GetComponent<OpenClosePanel>().IsOpened);
 
                 // the operators' rolling announcement reaches the player online

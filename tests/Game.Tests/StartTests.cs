@@ -36,7 +36,7 @@ namespace Game.Tests
             Boot((init, login) =>
             {
                 LoginManager loginMgr = Singleton<LoginManager>.Instance;
-                Assert.True(PlayerLoop.RunUntil(() => loginMgr.CurServer != null, 300));
+                Assert.True(TestGame.Until(() => loginMgr.CurServer != null));
                 PlayerLoop.Update();
                 Click(login.browseServerButton);
                 ServerListPanel servers = login.loginMainPanel.serverPanel.GetComponent<ServerListPanel>();
@@ -64,7 +64,7 @@ namespace Game.Tests
                 Assert.False(string.IsNullOrEmpty(creator.nameInput.value));
                 Click(creator.createCharacterButton);
                 // a new player starts with the first level of the first scene
-                Assert.True(PlayerLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Level101", 300));
+                Assert.True(TestGame.Until(() => SceneManager.GetActiveScene().name == "Level101"));
                 Assert.Equal(LoginState.GameStart, loginMgr.State);
 
                 // he leaves it from the pause panel; the lost level's settlement takes him home to the main level

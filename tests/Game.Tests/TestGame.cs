@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Threading;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using UnityEngine.SceneManagement;
@@ -21,11 +23,11 @@ namespace Game.Tests
             LoginPanel login = null;
             try
             {
-                Assert.True(PlayerLoop.RunUntil(() =>
+                Assert.True(Until(() =>
                 {
                     login = Object.FindObjectOfType<LoginPanel>();
                     return login != null && login.GetComponent<OpenClosePanel>().IsOpened;
-                }, 300));
+                }));
                 test(init, login, server);
             }
             finally
@@ -43,9 +45,22 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>Runs frames until the condition holds, for some seconds of real time at most: the stand-in server answers on its own threads.</summary>
+        public static bool Until(Func<bool> condition, double seconds = 20)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (clock.Elapsed.TotalSeconds > seconds) return false;
+                PlayerLoop.Update();
+                Thread.Sleep(1);
+            }
+            return true;
+        }
+
         public static bool Opened(Component screen)
         {
-            bool opened = PlayerLoop.RunUntil(() => screen.GetComponent<OpenClosePanel>().IsOpened, 300);
+            bool opened = Until(() => screen.GetComponent<OpenClosePanel>().IsOpened);
             PlayerLoop.Update(); // the screen shows before the player clicks
             return opened;
         }
@@ -73,21 +88,21 @@ namespace Game.Tests
         public static MainScenePanel LeaveFirstLevel()
         {
             ScenePause pause = null;
-            Assert.True(PlayerLoop.RunUntil(() => (pause = Object.FindObjectOfType<ScenePause>()) != null, 300));
+            Assert.True(Until(() => (pause = Object.FindObjectOfType<ScenePause>()) != null));
             PlayerLoop.Update();
             Click(pause.GetComponent<UIButton>());
             LevelPausePanel pausePanel = pause.transform.root.GetComponentInChildren<LevelPausePanel>(true); // the battle HUD's panels wait hidden
             Assert.True(Opened(pausePanel));
             Click(pausePanel.btnExit);
             AlertMessage alert = null;
-            Assert.True(PlayerLoop.RunUntil(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null, 300));
+            Assert.True(Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null));
             Assert.True(Opened(alert));
             Click(alert.btnYesChoice);
             ButtonAreaPanel buttons = pause.transform.root.GetComponentInChildren<ButtonAreaPanel>(true);
             Assert.True(Opened(buttons));
             Click(buttons.homeBtn);
             MainScenePanel main = null;
-            Assert.True(PlayerLoop.RunUntil(() => (main = Object.FindObjectOfType<MainScenePanel>()) != null, 300));
+            Assert.True(Until(() => (main = Object.FindObjectOfType<MainScenePanel>()) != null));
             Assert.True(Opened(main));
             return main;
         }
@@ -97,7 +112,7 @@ namespace Game.Tests
         {
             Singleton<LoginManager>.Instance.Logout("test");
             LoginPanel login = null;
-            Assert.True(PlayerLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Login" && (login = Object.FindObjectOfType<LoginPanel>()) != null, 300));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "Login" && (login = Object.FindObjectOfType<LoginPanel>()) != null));
             Assert.True(Opened(login));
             return login;
         }

@@ -122,6 +122,11 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResDailyMissionRewardMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResErrorMessage {
+		add { AddEvent(typeof(ResErrorMessage), value); }
+		remove { RemoveEvent(typeof(ResErrorMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResGMAnnouncementIMMessage {
 		add { AddEvent(typeof(ResGMAnnouncementIMMessage), value); }
 		remove { RemoveEvent(typeof(ResGMAnnouncementIMMessage), value); }
@@ -140,6 +145,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResGangBattleScoreAndRankMessage {
 		add { AddEvent(typeof(ResGangBattleScoreAndRankMessage), value); }
 		remove { RemoveEvent(typeof(ResGangBattleScoreAndRankMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGetMailAttachMessage {
+		add { AddEvent(typeof(ResGetMailAttachMessage), value); }
+		remove { RemoveEvent(typeof(ResGetMailAttachMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResGetResourceUpdateRewardMessage {
@@ -190,6 +200,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResLoginResultMessage {
 		add { AddEvent(typeof(ResLoginResultMessage), value); }
 		remove { RemoveEvent(typeof(ResLoginResultMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResMailListMessage {
+		add { AddEvent(typeof(ResMailListMessage), value); }
+		remove { RemoveEvent(typeof(ResMailListMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResMopSoulTrialMessage {
@@ -260,6 +275,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResRankRewardMessage {
 		add { AddEvent(typeof(ResRankRewardMessage), value); }
 		remove { RemoveEvent(typeof(ResRankRewardMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResReadMailMessage {
+		add { AddEvent(typeof(ResReadMailMessage), value); }
+		remove { RemoveEvent(typeof(ResReadMailMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResRechargeRankListMessage {
