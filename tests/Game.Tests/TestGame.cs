@@ -34,6 +34,8 @@ namespace Game.Tests
             {
                 // the game ends: what outlives a scene goes too (the network listener and the screens' manager), so later tests start clean
                 SceneManager.sceneLoaded -= Program.OnSceneLoaded;
+                UnityNetWork net = Object.FindObjectOfType<UnityNetWork>();
+                if (net != null) net.StopNetWork(); // the game leaves the server before it stops, so the next game hears nothing of it
                 Object.DestroyImmediate(init.gameObject);
                 SceneManager.LoadScene("TestEnd"); // the last scene's objects go
                 GameObject shared = GameObject.Find(Program.SHARED_ROOT);
