@@ -89,6 +89,21 @@ public class GameServer
         }
     }
 
+    /// <summary>The operators' record of a player's charge that billing accepted (paid): the charge activities count it.</summary>
+    public void RecordPaidCharge(int serverId, string playerName, int amount)
+    {
+        GameServerPlayer player = _state.FindPlayer(serverId, playerName);
+        lock (_state.CampLock)
+        {
+            _state.GetCampRecord(player.playerId).paidCharges.Add(amount);
+        }
+        GameServerConnection connection = _state.FindOnline(player.playerId);
+        if (connection != null)
+        {
+            connection.OnPaidCharge();
+        }
+    }
+
     /// <summary>The operators' server announcement: players get it at game start.</summary>
     public void AddServerAnnouncement(string content)
     {

@@ -188,7 +188,7 @@ public class CampMainTab : MonoBehaviour
         {
             CampMainTabItem tabItem = GetTab(index);
             BaseMainCamp baseMainCamp = mainCampList[i];
-            if (baseMainCamp.Type == BaseCampVo.BaseCampType.Normal)
+            if (baseMainCamp.Type == MainCampType.Normal)
             {
                 tabItem.Init(baseMainCamp.SubTabInfoList[0], i);
             }

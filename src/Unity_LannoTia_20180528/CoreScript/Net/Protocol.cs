@@ -87,6 +87,31 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResAnswerInfoMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResCampExtendInfoChangeMessage {
+		add { AddEvent(typeof(ResCampExtendInfoChangeMessage), value); }
+		remove { RemoveEvent(typeof(ResCampExtendInfoChangeMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResCampExtendListMessage {
+		add { AddEvent(typeof(ResCampExtendListMessage), value); }
+		remove { RemoveEvent(typeof(ResCampExtendListMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResCampInfoChangeMessage {
+		add { AddEvent(typeof(ResCampInfoChangeMessage), value); }
+		remove { RemoveEvent(typeof(ResCampInfoChangeMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResCampListMessage {
+		add { AddEvent(typeof(ResCampListMessage), value); }
+		remove { RemoveEvent(typeof(ResCampListMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResCampRewardResultMessage {
+		add { AddEvent(typeof(ResCampRewardResultMessage), value); }
+		remove { RemoveEvent(typeof(ResCampRewardResultMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResCharacterFightingRankDataMessage {
 		add { AddEvent(typeof(ResCharacterFightingRankDataMessage), value); }
 		remove { RemoveEvent(typeof(ResCharacterFightingRankDataMessage), value); }
@@ -120,6 +145,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResDailyMissionRewardMessage {
 		add { AddEvent(typeof(ResDailyMissionRewardMessage), value); }
 		remove { RemoveEvent(typeof(ResDailyMissionRewardMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResExchangeCodeRewardMessage {
+		add { AddEvent(typeof(ResExchangeCodeRewardMessage), value); }
+		remove { RemoveEvent(typeof(ResExchangeCodeRewardMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResGMAnnouncementIMMessage {

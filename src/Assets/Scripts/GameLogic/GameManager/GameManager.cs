@@ -53,6 +53,10 @@ public class GameManager : Singleton<GameManager>
     private ChatMgr _chatMgr;
     private EscortMgr _escortMgr;
     private CampSpecialMgr _campSpecialMgr;
+    private CampMgr _campMgr;
+    private BaseCampMgr _baseCampMgr;
+    private CrushMgr _crushMgr;
+    private NewContinueChargeDayMgr _newContinueChargeDayMgr;
     private RechargeWelfareMgr _rechargeWelfareMgr;
     private CharacterRankMgr _characterRankMgr;
     private WorldBossMgr _worlBossMgr;
@@ -106,6 +110,10 @@ public class GameManager : Singleton<GameManager>
     public ChatMgr ChatMgr { get { return _chatMgr; } }
     public EscortMgr EscortMgr { get { return _escortMgr; } }
     public CampSpecialMgr CampSpecialMgr { get { return _campSpecialMgr; } }
+    public CampMgr CampMgr { get { return _campMgr; } }
+    public BaseCampMgr BaseCampMgr { get { return _baseCampMgr; } }
+    public CrushMgr CrushMgr { get { return _crushMgr; } }
+    public NewContinueChargeDayMgr NewContinueChargeDayMgr { get { return _newContinueChargeDayMgr; } }
     public RechargeWelfareMgr RechargeWelfareMgr { get { return _rechargeWelfareMgr; } }
     public CharacterRankMgr CharacterRankMgr { get { return _characterRankMgr; } }
     public WorldBossMgr WorlBossMgr { get { return _worlBossMgr; } }
@@ -160,6 +168,10 @@ public class GameManager : Singleton<GameManager>
         _chatMgr = AddSystem(new ChatMgr());
         _escortMgr = AddSystem(new EscortMgr());
         _campSpecialMgr = AddSystem(new CampSpecialMgr());
+        _campMgr = AddSystem(new CampMgr());
+        _baseCampMgr = AddSystem(new BaseCampMgr());
+        _crushMgr = AddSystem(new CrushMgr()); // 构造时订阅 CampMgr 的事件
+        _newContinueChargeDayMgr = AddSystem(new NewContinueChargeDayMgr());
         // 充值福利在构造时订阅 CampSpecialMgr 的事件，要在它之后创建
         _rechargeWelfareMgr = AddSystem(new RechargeWelfareMgr());
         _characterRankMgr = AddSystem(new CharacterRankMgr());

@@ -12,5 +12,6 @@ public enum CampEntranceType
     RechargeLimit,          // 充值限购
     newContinueChargeDay,   // 新连续充值天数
     newCountinue,           // 新连续充值
-    Crush,                  // 冲榜
+    Crush,                  // 消消乐
+    Activity,               // 普通活动(荣耀之城)
 }

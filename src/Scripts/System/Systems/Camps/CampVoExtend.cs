@@ -59,6 +59,48 @@ public class CampVoExtend : BaseCampVo
 
     protected List<TextTargetSystem> _targetSystem = new List<TextTargetSystem>();
 
+    public CampVoExtend(CampExtendInfo data)
+    {
+        CampInfo info = data.CampInfo;
+        _id = info.Id;
+        _type = (CampTypeExtend)info.Type;
+        _name = info.Name;
+        _tabImg = info.TabImg;
+        _mainTab = info.MainTab;
+        _subTab = info.SubTab;
+        _mainGroup = info.MainGroup;
+        _subGroup = info.SubGroup;
+        _campSubPanelType = (CampSubPanelType)info.SubPanelType;
+        _describe = info.Describe;
+        _condition = info.Condition;
+        _numerator = info.Numerator;
+        _denominator = info.Denominator;
+        _rewardState = (CampRewardState)info.RewardState;
+        _rewardedTimes = info.RewardedTimes;
+        _leftRewardTimes = info.LeftRewardTimes;
+        _totalRewardTimes = info.TotalRewardTimes;
+        _startTime = info.StartTime;
+        _overTime = info.OverTime;
+        _leftTime = data.LeftTime;
+        _ext1 = data.Ext1;
+        _ext2 = data.Ext2;
+        _ext3 = data.Ext3;
+        _ext4 = data.Ext4;
+
+        var rewardInfo = info.GetRewardInfo();
+        if (rewardInfo.Count > 0)
+        {
+            foreach (ItemInfo item in rewardInfo[0].GetRewardItem())
+                _rewardItemList.Add(new NormalCampReward(item));
+            foreach (ItemInfo item in rewardInfo[0].GetNeedItem())
+                _needItemList.Add(new NormalCampReward(item));
+        }
+        if (!string.IsNullOrEmpty(info.TargetSystem))
+        {
+            _targetSystem = LitJson.JsonMapper.ToObject<List<TextTargetSystem>>(info.TargetSystem);
+        }
+    }
+
     public int Id { get { return _id; } }
 
     public CampTypeExtend Type { get { return _type; } }
@@ -96,7 +138,7 @@ public class CampVoExtend : BaseCampVo
     public int TotalRewardTimes { get { return _totalRewardTimes; } }
 
     /// <summary> 活动剩余秒数 </summary>
-    public float LeftTime { get { return _leftTime; } }
+    public float LeftTime { get { return _leftTime; } set { _leftTime = value; } }
 
     public string Ext1 { get { return _ext1; } }
 
@@ -110,7 +152,7 @@ public class CampVoExtend : BaseCampVo
 
     public virtual CampRewardState RewardState { get { return _rewardState; } }
 
-    public CampRewardState CampRewardState { set { _rewardState = value; } }
+    public CampRewardState CampRewardState { get { return _rewardState; } set { _rewardState = value; } }
 
     public virtual List<CampBaseReward> GetRewardItemList() { return _rewardItemList; }
 

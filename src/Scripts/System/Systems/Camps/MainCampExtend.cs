@@ -13,6 +13,9 @@ public class MainCampExtend : BaseMainCamp
 
     public Dictionary<int, List<CampVoExtend>> campDic = new Dictionary<int, List<CampVoExtend>>();
 
+    /// <summary> 活动结束还剩的秒数(取第一个活动的) </summary>
+    public int OverTimeLeft { get { return subTabInfoList.Count > 0 ? (int)subTabInfoList[0].LeftTime : 0; } }
+
     public override MainCampType Type { get { return MainCampType.Special; } }
 
     public override int Group { get { return group; } }

@@ -128,7 +128,7 @@ public class NewChrageDayPanel : MonoBehaviour
 		
 		//判断背包空间够不够
 		CampVoExtend campVo = campMgr.GetCampVo(leijiInfo.Id, leijiInfo.MainGroup, leijiInfo.SubGrop);
-		List<ItemInfo> items = campVo.GetRewardItemList();
+		List<CampBaseReward> items = campVo.GetRewardItemList();
 		ItemInfo fullItem = CampSpecialMgr.GetFullItemAfterReward(items);
 		if (fullItem != null)
 		{

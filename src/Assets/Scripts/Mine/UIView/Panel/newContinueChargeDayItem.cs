@@ -72,7 +72,7 @@ public class newContinueChargeDayItem : MonoBehaviour
 		CampSpecialMgr campMgr = GameManager.Instance.CampSpecialMgr;
 		//判断背包空间够不够
 		CampVoExtend campVo = campMgr.GetCampVo(curInfo.Id, curInfo.MainGroup, curInfo.SubGrop);
-		List<ItemInfo> items = campVo.GetRewardItemList();
+		List<CampBaseReward> items = campVo.GetRewardItemList();
 		ItemInfo fullItem = CampSpecialMgr.GetFullItemAfterReward(items);
 		if (fullItem != null)
 		{

@@ -227,7 +227,7 @@ public class CrushGameItem : MonoBehaviour
         var data = Singleton<GameManager>.Instance.CrushMgr;
         stepNumLabel.text = data.CrushInfomation._stepNum.ToString();
         _booming = true;
-        if (result == CrushMgr.SwapeResult.Ok)
+        if (result == CrushMgr.SwapeResult.Success)
         {
             var stepList = Singleton<GameManager>.Instance.CrushMgr.SwapeResultStepList;
             StartCoroutine(OneStep(stepList));

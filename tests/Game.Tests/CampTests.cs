@@ -1,0 +1,187 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // the activities (camps) as the stand-in server runs them: their rewards, exchanges, exchange codes, charge activities and the crush game
+    public class CampTests
+    {
+        static int Soul { get { return Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Soul; } }
+        static int Gold { get { return Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold; } }
+
+        static void EnterWithActivities(LoginPanel login)
+        {
+            TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+            Assert.True(PlayerLoop.RunUntil(() => Singleton<GameManager>.Instance.CampMgr.MainCampList.Count > 0, 300));
+        }
+
+        // the last activity reward result the server sent
+        static List<int> WatchRewardResults()
+        {
+            List<int> results = new List<int>();
+            Singleton<UnityNetWork>.Instance.Protocol.OnResCampRewardResultMessage += message => results.Add(((ResCampRewardResultMessage)message).Result);
+            return results;
+        }
+
+        // the activity panel's tabs, a reached reward taken, an exchange, an exchange code, the charge activities locked
+        [Fact]
+        public void APlayerTakesAReachedRewardExchangesItemsAndUsesAnExchangeCode()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                EnterWithActivities(login);
+                GameManager gm = Singleton<GameManager>.Instance;
+                CampMgr camps = gm.CampMgr;
+                Assert.True(gm.SystemUnLockMgr.IsSystemUnlock(SystemType.Camp, (int)CampEntranceType.Activity));
+
+                // main tabs (the new player's activities and the exchanges), each with its sub tabs and rewards
+                List<BaseMainCamp> mainTabs = gm.BaseCampMgr.GetMainCamp(CampEntranceType.Activity);
+                Assert.Equal(new[] { 1, 2 }, mainTabs.Select(tab => tab.Group));
+                Assert.Equal(new[] { "登录有礼", "冲级奖励" }, mainTabs[0].SubTabInfoList.Select(vo => vo.SubTab));
+                CampVo login1 = camps.GetCampVoList(1, 1)[0];
+                Assert.Equal((int)PlayerAttributeType.Soul, login1.GetRewardItemList()[0].ItemInfo.ItemId);
+                Assert.Equal(CampRewardState.Reached, login1.RewardState);
+                Assert.Equal(CampRewardState.NotReach, camps.GetCampVoList(1, 2)[0].RewardState); // level 10 not reached
+                Assert.True(gm.BaseCampMgr.CanGetReward(1, 0));
+
+                int soul = Soul;
+                bool rewarded = false;
+                camps.OnActivityRewardItemsEvent += () => rewarded = true;
+                camps.ReqGetReward(login1.Id, 1, 1);
+                Assert.True(PlayerLoop.RunUntil(() => rewarded && Soul == soul + 50, 300));
+                Assert.Equal(CampRewardState.Rewarded, camps.GetCampVo(login1.Id, 1, 1).RewardState);
+                Assert.True(gm.BaseCampMgr.IsSubGetAllReward(1, 1));
+
+                // 100 gold for 10 soul, three times
+                CampVo exchange = camps.GetCampVoList(2, 1)[0];
+                Assert.Equal(CampRewardState.Reached, exchange.RewardState);
+                int gold = Gold;
+                camps.ReqGetReward(exchange.Id, 2, 1);
+                Assert.True(PlayerLoop.RunUntil(() => Gold == gold - 100 && Soul == soul + 60 && camps.GetCampVo(exchange.Id, 2, 1).LeftRewardTimes == 2, 300));
+
+                int result = -1;
+                camps.OnExchangeCodeRewardEvent += code => result = code;
+                camps.ReqExchangeCodeReward("WELCOME2018");
+                Assert.True(PlayerLoop.RunUntil(() => result == 0 && Soul == soul + 148, 300));
+
+                // the charge activities: nothing paid, nothing to take
+                CampVoExtend charge = gm.CampSpecialMgr.GetInfoDicByEntranceType(CampEntranceType.LimitCharge).First().Value[0];
+                Assert.Equal(CampRewardState.NotReach, charge.RewardState);
+                Assert.False(gm.CampSpecialMgr.IsCanGetReward(CampEntranceType.LimitCharge));
+                Assert.False(gm.BaseCampMgr.IsCanGetReward(CampEntranceType.RechargeLimit));
+            });
+        }
+
+        // a reward is taken once: the second take is refused and gives nothing
+        [Fact]
+        public void AnActivityRewardIsTakenOnce()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                EnterWithActivities(login);
+                CampMgr camps = Singleton<GameManager>.Instance.CampMgr;
+                List<int> results = WatchRewardResults();
+                int soul = Soul;
+                camps.ReqGetReward(1001, 1, 1);
+                camps.ReqGetReward(1001, 1, 1);
+                camps.ReqGetReward(1002, 1, 2); // level 10 not reached
+                Assert.True(PlayerLoop.RunUntil(() => results.Count == 3, 300));
+                Assert.Equal(new[] { 0, 3, 2 }, results);
+                Assert.Equal(soul + 50, Soul);
+            });
+        }
+
+        // a charge counts only once the operators recorded it paid: before that the charge activity's reward stays locked
+        [Fact]
+        public void AnUnpaidChargeUnlocksNothing()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                EnterWithActivities(login);
+                CampSpecialMgr special = Singleton<GameManager>.Instance.CampSpecialMgr;
+                List<int> results = WatchRewardResults();
+                bool failed = false;
+                special.OnRewardFailEvent += () => failed = true;
+                int soul = Soul;
+                special.ReqExchange(5001);
+                Assert.True(PlayerLoop.RunUntil(() => failed, 300));
+                Assert.Equal(new[] { 2 }, results);
+                Assert.Equal(soul, Soul);
+
+                server.RecordPaidCharge(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", 6);
+                Assert.True(PlayerLoop.RunUntil(() => special.GetCampVo(5001, 101, 1).RewardState == CampRewardState.Reached, 300));
+                special.ReqExchange(5001);
+                Assert.True(PlayerLoop.RunUntil(() => Soul == soul + 60 && special.RewardItems.Count == 1, 300));
+            });
+        }
+
+        // an exchange code the server knows works once; one it doesn't know is refused
+        [Fact]
+        public void AnExchangeCodeWorksOnce()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                EnterWithActivities(login);
+                CampMgr camps = Singleton<GameManager>.Instance.CampMgr;
+                List<int> results = new List<int>();
+                camps.OnExchangeCodeRewardEvent += results.Add;
+                int gold = Gold;
+                camps.ReqExchangeCodeReward("GOLDGIFT");
+                camps.ReqExchangeCodeReward("GOLDGIFT");
+                camps.ReqExchangeCodeReward("NOSUCHCODE");
+                Assert.True(PlayerLoop.RunUntil(() => results.Count == 3, 300));
+                Assert.Equal(new[] { 0, 4, 1 }, results);
+                Assert.Equal(gold + 888, Gold);
+            });
+        }
+
+        // a swap that makes a line scores and costs a step; one that doesn't is undone
+        [Fact]
+        public void ACrushSwapThatMakesALineScoresAndOneThatDoesntIsUndone()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                EnterWithActivities(login);
+                CrushMgr crush = Singleton<GameManager>.Instance.CrushMgr;
+                Assert.True(crush.IsOpen);
+                List<int> map = crush.CrushInfomation._mapInfo;
+                Assert.Equal(49, map.Count);
+                int steps = crush.CrushInfomation._stepNum;
+                CrushMgr.SwapeResult result = CrushMgr.SwapeResult.OtherErr;
+                crush.OnSwapeResultEvent += swap => result = swap;
+
+                int[] miss = Swaps().First(pair => !MakesLine(map, pair));
+                crush.SendSwapMessage(miss.ToList());
+                Assert.True(PlayerLoop.RunUntil(() => result == CrushMgr.SwapeResult.Faild, 300));
+                Assert.Equal(map, crush.CrushInfomation._mapInfo);
+                Assert.Equal(steps, crush.CrushInfomation._stepNum);
+
+                int[] hit = Swaps().First(pair => MakesLine(map, pair));
+                crush.SendSwapMessage(hit.ToList());
+                Assert.True(PlayerLoop.RunUntil(() => result == CrushMgr.SwapeResult.Success, 300));
+                Assert.True(crush.CrushInfomation._score >= 30);
+                Assert.Equal(steps - 1, crush.CrushInfomation._stepNum);
+                Assert.Equal(crush.CrushInfomation._score, crush.SwapeResultStepList.Sum(step => step.AddScore));
+            });
+        }
+
+        static IEnumerable<int[]> Swaps()
+        {
+            for (int i = 0; i < 49; i++)
+            {
+                if (i % 7 < 6) yield return new[] { i, i + 1 };
+                if (i < 42) yield return new[] { i, i + 7 };
+            }
+        }
+
+        static bool MakesLine(List<int> map, int[] pair)
+        {
+            List<int> swapped = new List<int>(map);
+            swapped[pair[0]] = map[pair[1]];
+            swapped[pair[1]] = map[pair[0]];
+            return GameServerState.CrushMatches(swapped).Count > 0;
+        }
+    }
+}
