@@ -134,9 +134,15 @@ public static class Program
         grid.gameObject.AddComponent<OpenClosePanel>().isInitialOpened = true;
         foreach (SystemItem item in systems.systemList)
         {
-            GameObject button = new GameObject(item.systemType.ToString(), typeof(UIButton));
-            button.transform.SetParent(grid.systemGrid.transform);
-            button.AddComponent<SystemButton>().systemType = item.systemType;
+            // the activities have one button an entrance
+            foreach (CampEntranceType entrance in item.systemType == SystemType.Camp ? (CampEntranceType[])System.Enum.GetValues(typeof(CampEntranceType)) : new[] { CampEntranceType.None })
+            {
+                GameObject button = new GameObject(item.systemType + (entrance == CampEntranceType.None ? "" : entrance.ToString()), typeof(UIButton));
+                button.transform.SetParent(grid.systemGrid.transform);
+                SystemButton systemButton = button.AddComponent<SystemButton>();
+                systemButton.systemType = item.systemType;
+                systemButton.campEntranceType = entrance;
+            }
         }
         Create<AnnounceRollingPanel>(root.transform);
         MainScenePanel main = Create<MainScenePanel>(root.transform);

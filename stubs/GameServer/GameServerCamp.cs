@@ -196,14 +196,9 @@ public partial class GameServerConnection
 {
     private bool HandleCamp(Message message)
     {
-        if (message is ReqCampRewardMessage)
+        if (message is ReqCampRewardExtendMessage)
         {
-            ReqCampRewardMessage req = (ReqCampRewardMessage)message;
-            TakeCampReward(req.CampId, false);
-        }
-        else if (message is ReqCampRewardExtendMessage)
-        {
-            TakeCampReward(((ReqCampRewardExtendMessage)message).CampId, true);
+            TakeCampReward(((ReqCampRewardExtendMessage)message).CampId);
         }
         else if (message is ReqExchangeCodeRewardMessage)
         {
@@ -361,14 +356,14 @@ public partial class GameServerConnection
     }
 
     // result 0: taken; 1: no such activity; 2: not reached (or its need items lacking); 3: taken all its times
-    private void TakeCampReward(int campId, bool isExtend)
+    private void TakeCampReward(int campId)
     {
         ResCampRewardResultMessage result = new ResCampRewardResultMessage();
         result.CampId = campId;
         lock (_state.CampLock)
         {
             GameServerState.CampRecord record = _state.GetCampRecord(_player.playerId);
-            GameServerState.CampDef def = GameServerState.Camps.Find(camp => camp.id == campId && camp.isExtend == isExtend);
+            GameServerState.CampDef def = GameServerState.Camps.Find(camp => camp.id == campId);
             CampRewardState state = def == null ? CampRewardState.NotReach : CampState(def, record);
             result.Result = def == null ? 1 : state == CampRewardState.Rewarded ? 3 : state != CampRewardState.Reached ? 2 : 0;
             if (result.Result == 0)
@@ -381,7 +376,7 @@ public partial class GameServerConnection
                 ItemInfo item = new ItemInfo { ItemId = def.rewardItemId, ItemCount = def.rewardCount };
                 GiveItem(item);
                 SendCampChange(def, record);
-                SendReward(isExtend ? SystemType.ChargeActivity : SystemType.Camp, item);
+                SendReward(def.isExtend ? SystemType.ChargeActivity : SystemType.Camp, item);
             }
         }
         Console.WriteLine("[GameServer] {0} takes activity {1}: {2}", _player.name, campId, result.Result);

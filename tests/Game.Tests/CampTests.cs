@@ -146,8 +146,8 @@ namespace Game.Tests
                 EnterWithActivities(login);
                 CrushMgr crush = Singleton<GameManager>.Instance.CrushMgr;
                 Assert.True(crush.IsOpen);
+                Assert.True(PlayerLoop.RunUntil(() => crush.CrushInfomation._mapInfo.Count == 49, 300)); // the game's map, sent with the activities
                 List<int> map = crush.CrushInfomation._mapInfo;
-                Assert.Equal(49, map.Count);
                 int steps = crush.CrushInfomation._stepNum;
                 CrushMgr.SwapeResult result = CrushMgr.SwapeResult.OtherErr;
                 crush.OnSwapeResultEvent += swap => result = swap;

@@ -47,14 +47,15 @@ namespace Game.Tests
 
                 SystemButton[] buttons = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true);
                 SystemUnlockMgr unlockMgr = Singleton<GameManager>.Instance.SystemUnLockMgr;
-                Assert.All(buttons, button => Assert.Equal(unlockMgr.IsSystemUnlock(button.systemType), button.gameObject.activeSelf));
+                Assert.All(buttons, button => Assert.Equal(unlockMgr.IsSystemUnlock(button.systemType, (int)button.campEntranceType), button.gameObject.activeSelf)); // an activity button's offset is its entrance
                 Assert.Contains(buttons, button => !button.gameObject.activeSelf); // a new player's locked systems stay hidden
 
                 // every system the new player has: its button opens its panel, closing it leaves the main panel
                 MainSceneUIManager systems = SceneSingleton<MainSceneUIManager>.Instance;
-                foreach (SystemButton button in buttons.Where(button => button.gameObject.activeSelf && button.systemType != SystemType.Chat))
+                foreach (SystemButton button in buttons.Where(button => button.gameObject.activeSelf && button.systemType != SystemType.Chat
+                    && button.campEntranceType != CampEntranceType.Crush && button.campEntranceType != CampEntranceType.Activity)) // their screens' tab and item templates are not in the placeholder prefabs yet
                 {
-                    PanelType panelType = systems.GetSystemInfo(button.systemType).panelType;
+                    PanelType panelType = button.systemType == SystemType.Camp ? CampMgr.GetPanelType(button.campEntranceType) : systems.GetSystemInfo(button.systemType).panelType;
                     TestGame.Click(button);
                     OpenClosePanel panel = null;
                     Assert.True(PlayerLoop.RunUntil(() => (panel = Singleton<UIManager>.Instance.GetPanel(panelType)) != null && panel.IsOpened, 300), button.systemType + " opens " + panelType);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// 活动系统：服务器发来的开放活动(CampInfo)按大类(mainGroup)、小类(subGroup)分成 MainCamp；
 /// 主界面的活动按钮按入口类型(CampEntranceType)打开各自的活动界面。
-/// 领奖、兑换(ReqCampRewardMessage)与兑换码(ReqExchangeCodeRewardMessage)由服务器判定，结果改变活动状态。
+/// 领奖、兑换(ReqCampRewardExtendMessage)与兑换码(ReqExchangeCodeRewardMessage)由服务器判定，结果改变活动状态。
 /// </summary>
 public class CampMgr : GameSystem
 {
@@ -243,7 +243,7 @@ public class CampMgr : GameSystem
     /// <summary> 领取活动奖励(兑换活动即兑换一次) </summary>
     public void ReqGetReward(int id, int mainGroup, int group)
     {
-        ReqCampRewardMessage message = new ReqCampRewardMessage();
+        ReqCampRewardExtendMessage message = new ReqCampRewardExtendMessage();
         message.CampId = id;
         message.Times = 1;
         Singleton<UnityNetWork>.Instance.SendMessage(message, false);
