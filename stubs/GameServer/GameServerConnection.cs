@@ -164,13 +164,14 @@ public partial class GameServerConnection
         Send(_state.GetServerAnnouncements());
         StartFriends();
         SendMailbox();
+        SendCamps();
         Send(new ResGameStartMessage());
     }
 
     // the areas of the game, each in its own file; true when one answered the message
     private bool HandlePlayer(Message message)
     {
-        return HandleChat(message) || HandleFriends(message) || HandleMail(message);
+        return HandleChat(message) || HandleFriends(message) || HandleMail(message) || HandleCamp(message);
     }
 
     /// <summary>Changes one attribute of the playing player's record and tells the client its new value.</summary>

@@ -54,6 +54,10 @@ public class GameManager : Singleton<GameManager>
     private MailMgr _mailMgr;
     private EscortMgr _escortMgr;
     private CampSpecialMgr _campSpecialMgr;
+    private CampMgr _campMgr;
+    private BaseCampMgr _baseCampMgr;
+    private CrushMgr _crushMgr;
+    private NewContinueChargeDayMgr _newContinueChargeDayMgr;
     private RechargeWelfareMgr _rechargeWelfareMgr;
     private CharacterRankMgr _characterRankMgr;
     private WorldBossMgr _worlBossMgr;
@@ -108,6 +112,10 @@ public class GameManager : Singleton<GameManager>
     public MailMgr MailMgr { get { return _mailMgr; } }
     public EscortMgr EscortMgr { get { return _escortMgr; } }
     public CampSpecialMgr CampSpecialMgr { get { return _campSpecialMgr; } }
+    public CampMgr CampMgr { get { return _campMgr; } }
+    public BaseCampMgr BaseCampMgr { get { return _baseCampMgr; } }
+    public CrushMgr CrushMgr { get { return _crushMgr; } }
+    public NewContinueChargeDayMgr NewContinueChargeDayMgr { get { return _newContinueChargeDayMgr; } }
     public RechargeWelfareMgr RechargeWelfareMgr { get { return _rechargeWelfareMgr; } }
     public CharacterRankMgr CharacterRankMgr { get { return _characterRankMgr; } }
     public WorldBossMgr WorlBossMgr { get { return _worlBossMgr; } }
@@ -163,6 +171,10 @@ public class GameManager : Singleton<GameManager>
         _mailMgr = AddSystem(new MailMgr());
         _escortMgr = AddSystem(new EscortMgr());
         _campSpecialMgr = AddSystem(new CampSpecialMgr());
+        _campMgr = AddSystem(new CampMgr());
+        _baseCampMgr = AddSystem(new BaseCampMgr());
+        _crushMgr = AddSystem(new CrushMgr()); // 构造时订阅 CampMgr 的事件
+        _newContinueChargeDayMgr = AddSystem(new NewContinueChargeDayMgr());
         // 充值福利在构造时订阅 CampSpecialMgr 的事件，要在它之后创建
         _rechargeWelfareMgr = AddSystem(new RechargeWelfareMgr());
         _characterRankMgr = AddSystem(new CharacterRankMgr());
