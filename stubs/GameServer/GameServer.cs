@@ -61,6 +61,7 @@ public class GameServer
             serverIds.Add(serverInfo.id);
         }
         server._state = new GameServerState(serverIds);
+        server._state.LoadConfig();
         server._http = new GameServerHttp(address, httpPort, server.GetServerListText);
         server._socket.Start(server._state);
         server._http.Start();
@@ -72,6 +73,18 @@ public class GameServer
     {
         _http.Stop();
         _socket.Stop();
+    }
+
+    /// <summary>An operator gives an online player items (the client is told at once); false when he is offline.</summary>
+    public bool GiveItems(long playerId, int itemId, int count)
+    {
+        GameServerConnection connection = _state.FindOnline(playerId);
+        if (connection == null)
+        {
+            return false;
+        }
+        connection.GiveItems(new List<ItemInfo> { GameServerState.NewItemInfo(itemId, count) });
+        return true;
     }
 
     /// <summary>ServerList.txt as LoginManager reads it (LitJson into ServerListInfo).</summary>

@@ -160,13 +160,14 @@ public partial class GameServerConnection
         ResPlayerBaseInfoMessage baseInfo = new ResPlayerBaseInfoMessage();
         baseInfo.PlayerBaseInfo = player.ToBaseInfo();
         Send(baseInfo);
+        SendItemList();
         Send(new ResGameStartMessage());
     }
 
     // the areas of the game, each in its own file; true when one answered the message
     private bool HandlePlayer(Message message)
     {
-        return false;
+        return HandleItems(message);
     }
 
     /// <summary>Changes one attribute of the playing player's record and tells the client its new value.</summary>

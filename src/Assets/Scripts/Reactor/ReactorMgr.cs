@@ -85,7 +85,7 @@ public class ReactorMgr : GameSystem
         RewardItem[] rw = config.SynthesisNeedItem;
         int maxCount = 0;
 
-        ItemManager mgr = Singleton<GameManager>.Instance.ItemMgr;
+        ItemMgr mgr = Singleton<GameManager>.Instance.ItemMgr;
 
         for (var i = 0; i < rw.Length; ++i)
         {
@@ -120,7 +120,7 @@ public class ReactorMgr : GameSystem
         {
             ItemComposeConfig config = Singleton<ConfigManager>.Instance.ItemComposeConfig.GetConfigById(itemId);
             RewardItem[] rw = config.SynthesisNeedItem;
-            ItemManager mgr = Singleton<GameManager>.Instance.ItemMgr;
+            ItemMgr mgr = Singleton<GameManager>.Instance.ItemMgr;
             bool isCompose = true;
             for (var i = 0; i < rw.Length; ++i)
             {

@@ -122,6 +122,16 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResDailyMissionRewardMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResEquipInfoMessage {
+		add { AddEvent(typeof(ResEquipInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResEquipInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResFreePrivilegeCardMessage {
+		add { AddEvent(typeof(ResFreePrivilegeCardMessage), value); }
+		remove { RemoveEvent(typeof(ResFreePrivilegeCardMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResGMAnnouncementIMMessage {
 		add { AddEvent(typeof(ResGMAnnouncementIMMessage), value); }
 		remove { RemoveEvent(typeof(ResGMAnnouncementIMMessage), value); }
@@ -167,6 +177,16 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResInvestResultMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResItemChangeMessage {
+		add { AddEvent(typeof(ResItemChangeMessage), value); }
+		remove { RemoveEvent(typeof(ResItemChangeMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResItemListMessage {
+		add { AddEvent(typeof(ResItemListMessage), value); }
+		remove { RemoveEvent(typeof(ResItemListMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResKnifeInfoMessage {
 		add { AddEvent(typeof(ResKnifeInfoMessage), value); }
 		remove { RemoveEvent(typeof(ResKnifeInfoMessage), value); }
@@ -190,6 +210,16 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResLoginResultMessage {
 		add { AddEvent(typeof(ResLoginResultMessage), value); }
 		remove { RemoveEvent(typeof(ResLoginResultMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResLotteryInfoMessage {
+		add { AddEvent(typeof(ResLotteryInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResLotteryInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResLotteryRewardMessage {
+		add { AddEvent(typeof(ResLotteryRewardMessage), value); }
+		remove { RemoveEvent(typeof(ResLotteryRewardMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResMopSoulTrialMessage {

@@ -244,7 +244,7 @@ public class BuyItemPanel : MonoBehaviour
 		
 		ItemInfo itemInfo = Singleton<GameManager>.Instance.ItemMgr.GetItemInfo(itemId);
 		labHaveCount.text = string.Format(LanUtil.GetLanStr(48), itemInfo == null ? 0 : itemInfo.ItemCount);
-		labDesc.text = ItemManager.GetItemDescription(itemId, desc);
+		labDesc.text = ItemMgr.GetItemDescription(itemId, desc);
 		labMoneyCost.text = string.Format(LanUtil.GetLanStr(2306), price);
 		labMoneyCost.color = enoughMoney ? Singleton<ColorConfig>.Instance.GetColor(13) : Singleton<ColorConfig>.Instance.GetColor(14);
 		{

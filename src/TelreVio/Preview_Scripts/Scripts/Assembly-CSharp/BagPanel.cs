@@ -54,7 +54,7 @@ public class BagPanel : MonoBehaviour
         }
         _openClosePanel.OnOpenStartEvent += OnPanelOpenStart;
 
-        ItemManager itemManager = GameManager.Instance.ItemMgr;
+        ItemMgr itemManager = GameManager.Instance.ItemMgr;
         itemManager.OnItemInfoChangedEvent += OnItemInfoChanged;
 
     }
