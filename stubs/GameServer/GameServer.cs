@@ -87,6 +87,12 @@ public class GameServer
         return true;
     }
 
+    /// <summary>Operators set the ten-draw discount (ten-thousandths) of TenGold or TenSoul; the players online are told.</summary>
+    public void SetLotteryTenDiscount(LotteryType type, int discount)
+    {
+        _state.SetLotteryTenDiscount(type, discount);
+    }
+
     /// <summary>ServerList.txt as LoginManager reads it (LitJson into ServerListInfo).</summary>
     private string GetServerListText()
     {

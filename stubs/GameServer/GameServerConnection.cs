@@ -161,13 +161,14 @@ public partial class GameServerConnection
         baseInfo.PlayerBaseInfo = player.ToBaseInfo();
         Send(baseInfo);
         SendItemList();
+        SendLotteryInfo();
         Send(new ResGameStartMessage());
     }
 
     // the areas of the game, each in its own file; true when one answered the message
     private bool HandlePlayer(Message message)
     {
-        return HandleItems(message);
+        return HandleItems(message) || HandleLottery(message);
     }
 
     /// <summary>Changes one attribute of the playing player's record and tells the client its new value.</summary>

@@ -222,6 +222,7 @@ public enum StartLevelResult {
 
 public enum StartLotteryResult {
     Success,
+    OK = Success,
     Free,
     NotGold,
     NotSoul,

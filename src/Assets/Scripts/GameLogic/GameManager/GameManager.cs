@@ -65,6 +65,8 @@ public class GameManager : Singleton<GameManager>
     private AdvanceTrialMgr _advanceTrialMgr;
     private AssistCharacterMgr _assistCharacterMgr;
     private BattlePrepareMgr _battlePrepareMgr;
+    private LotteryMgr _lottery;
+    private ReactorMgr _reactorMgr;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -118,6 +120,8 @@ public class GameManager : Singleton<GameManager>
     public AdvanceTrialMgr AdvanceTrialMgr { get { return _advanceTrialMgr; } }
     public AssistCharacterMgr AssistCharacterMgr { get { return _assistCharacterMgr; } }
     public BattlePrepareMgr BattlePrepareMgr { get { return _battlePrepareMgr; } }
+    public LotteryMgr Lottery { get { return _lottery; } }
+    public ReactorMgr ReactorMgr { get { return _reactorMgr; } }
 
     protected override void Awake()
     {
@@ -173,6 +177,8 @@ public class GameManager : Singleton<GameManager>
         // 辅助角色在构造时订阅魂能、主角、帮派、各战斗玩法(剧情、公会活动、宿命、记忆之路、无限、进阶试炼)和战斗的事件，要在它们之后创建
         _assistCharacterMgr = AddSystem(new AssistCharacterMgr());
         _battlePrepareMgr = AddSystem(new BattlePrepareMgr());
+        _lottery = AddSystem(new LotteryMgr());
+        _reactorMgr = AddSystem(new ReactorMgr());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();

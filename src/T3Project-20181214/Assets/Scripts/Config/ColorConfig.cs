@@ -23,6 +23,13 @@ public class ColorConfig : Singleton<ColorConfig>
     public const int RANK_OTHER_COLOR = 66;
     public const int RANK_SELF_COLOR = 67;
 
+    /// <summary>够用/不够用的颜色</summary>
+    public enum ColorType
+    {
+        CanUse = ENOUGH_COLOR,
+        CanNotUse = NOT_ENOUGH_COLOR,
+    }
+
     public Color[] colorConfigs;
 
     protected override void Awake()
@@ -51,6 +58,11 @@ public class ColorConfig : Singleton<ColorConfig>
         }
 
         return colorConfigs[colorId];
+    }
+
+    public Color GetColor(ColorType type)
+    {
+        return GetColor((int)type);
     }
 
     public Color GetStageColor(int quality)
