@@ -120,7 +120,7 @@ public class AchievementItem : MonoBehaviour {
 		AchievementMgr mgr = Singleton<GameManager>.Instance.AchievementMgr;
 		AchievementRewardCheck checkResult = mgr.CanReward(_achievementId);
 		
-		if(checkResult == AchievementRewardCheck.Can) {
+		if(checkResult == AchievementRewardCheck.CanReward) {
 			mgr.ReqAchievementRewardMsg(_achievementId);	
 		} else if(checkResult == AchievementRewardCheck.NotFinish) {
 			AchievementConfig config = Singleton<ConfigManager>.Instance.AchievementConfig.GetConfigById(_achievementId);

@@ -83,7 +83,7 @@ public class AchievementPanel : MonoBehaviour {
 		if(_openClose.IsOpened == false)
 			return;
 		
-		if(changeType == AchievementChange.Rewarded) {
+		if(changeType == AchievementChange.NewReward) {
 			this.UpdateAchievements();
             if (playRewardedEffect != null)
             {

@@ -68,6 +68,12 @@ public class GameServer
         return server;
     }
 
+    /// <summary>What the operators' clock does at midnight: the stand-in's day moves on (daily play rolls over).</summary>
+    public void NextDay()
+    {
+        _state.NextDay();
+    }
+
     public void Stop()
     {
         _http.Stop();

@@ -160,13 +160,15 @@ public partial class GameServerConnection
         ResPlayerBaseInfoMessage baseInfo = new ResPlayerBaseInfoMessage();
         baseInfo.PlayerBaseInfo = player.ToBaseInfo();
         Send(baseInfo);
+        StartDaily();
+        StartRanking();
         Send(new ResGameStartMessage());
     }
 
     // the areas of the game, each in its own file; true when one answered the message
     private bool HandlePlayer(Message message)
     {
-        return false;
+        return HandleDaily(message) || HandleRanking(message);
     }
 
     /// <summary>Changes one attribute of the playing player's record and tells the client its new value.</summary>

@@ -57,6 +57,24 @@ public class GameServerPlayer
         }
     }
 
+    /// <summary>One attribute of the record (those that SetAttribute sets; others are 0).</summary>
+    public int GetAttribute(PlayerAttributeType type)
+    {
+        switch (type)
+        {
+            case PlayerAttributeType.Level: return level;
+            case PlayerAttributeType.Exp: return exp;
+            case PlayerAttributeType.Gold: return gold;
+            case PlayerAttributeType.Soul: return soul;
+            case PlayerAttributeType.Health: return health;
+            case PlayerAttributeType.Butterfly: return butterflyCount;
+            case PlayerAttributeType.VipLevel: return vipLevel;
+            case PlayerAttributeType.ChargeSoul: return charge;
+            case PlayerAttributeType.IchigoCurrency: return ichigoCurrency;
+            default: return 0;
+        }
+    }
+
     /// <summary>The player's own record as ResPlayerBaseInfoMessage carries it.</summary>
     public PlayerBaseInfo ToBaseInfo()
     {

@@ -75,7 +75,7 @@ public class ExchangeMgr : GameSystem
         {
             return 0;
         }
-        return type == ExchangeType.ExchangeGold ? config.GoldNeedSoul : config.HealthNeedSoul;
+        return type == ExchangeType.ExchangeGold ? config.GoldNeedSoul : config.AddEnergyNeedSoul;
     }
 
     /// <summary>请求兑换</summary>

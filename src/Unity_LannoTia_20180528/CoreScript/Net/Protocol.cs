@@ -192,6 +192,16 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResLoginResultMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResLoginRewardInfoMessage {
+		add { AddEvent(typeof(ResLoginRewardInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResLoginRewardInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResLoginRewardMessage {
+		add { AddEvent(typeof(ResLoginRewardMessage), value); }
+		remove { RemoveEvent(typeof(ResLoginRewardMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResMopSoulTrialMessage {
 		add { AddEvent(typeof(ResMopSoulTrialMessage), value); }
 		remove { RemoveEvent(typeof(ResMopSoulTrialMessage), value); }
@@ -300,6 +310,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResResourceUpdateRewardInitMessage {
 		add { AddEvent(typeof(ResResourceUpdateRewardInitMessage), value); }
 		remove { RemoveEvent(typeof(ResResourceUpdateRewardInitMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResRetrieveInfoMessage {
+		add { AddEvent(typeof(ResRetrieveInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResRetrieveInfoMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResRewardResultMessage {

@@ -15,7 +15,7 @@ public class ExchangeConfig
     private int _gold;                  // 兑换得到的金币
 
     [SerializeField]
-    private int _healthNeedSoul;        // 兑换体力花费的魂石
+    private int _addEnergyNeedSoul;     // 兑换体力花费的魂石(资源找回按已找回的次数取这一行)
 
     [SerializeField]
     private int _health;                // 兑换得到的体力
@@ -56,15 +56,15 @@ public class ExchangeConfig
         }
     }
 
-    public int HealthNeedSoul
+    public int AddEnergyNeedSoul
     {
         get
         {
-            return _healthNeedSoul;
+            return _addEnergyNeedSoul;
         }
         set
         {
-            _healthNeedSoul = value;
+            _addEnergyNeedSoul = value;
         }
     }
 

@@ -65,6 +65,9 @@ public class GameManager : Singleton<GameManager>
     private AdvanceTrialMgr _advanceTrialMgr;
     private AssistCharacterMgr _assistCharacterMgr;
     private BattlePrepareMgr _battlePrepareMgr;
+    private AchievementMgr _achievementMgr;
+    private LoginRewardMgr _loginRewardMgr;
+    private RetrieveMgr _retrieveMgr;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -118,6 +121,9 @@ public class GameManager : Singleton<GameManager>
     public AdvanceTrialMgr AdvanceTrialMgr { get { return _advanceTrialMgr; } }
     public AssistCharacterMgr AssistCharacterMgr { get { return _assistCharacterMgr; } }
     public BattlePrepareMgr BattlePrepareMgr { get { return _battlePrepareMgr; } }
+    public AchievementMgr AchievementMgr { get { return _achievementMgr; } }
+    public LoginRewardMgr LoginRewardMgr { get { return _loginRewardMgr; } }
+    public RetrieveMgr RetrieveMgr { get { return _retrieveMgr; } }
 
     protected override void Awake()
     {
@@ -173,6 +179,9 @@ public class GameManager : Singleton<GameManager>
         // 辅助角色在构造时订阅魂能、主角、帮派、各战斗玩法(剧情、公会活动、宿命、记忆之路、无限、进阶试炼)和战斗的事件，要在它们之后创建
         _assistCharacterMgr = AddSystem(new AssistCharacterMgr());
         _battlePrepareMgr = AddSystem(new BattlePrepareMgr());
+        _achievementMgr = AddSystem(new AchievementMgr());
+        _loginRewardMgr = AddSystem(new LoginRewardMgr());
+        _retrieveMgr = AddSystem(new RetrieveMgr());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();
