@@ -61,12 +61,17 @@ public class GameServer
             serverIds.Add(serverInfo.id);
         }
         server._state = new GameServerState(serverIds);
-        server._state.LoadConfig();
         server._http = new GameServerHttp(address, httpPort, server.GetServerListText);
         server._socket.Start(server._state);
         server._http.Start();
         Console.WriteLine("[GameServer] server list at {0}ServerList.txt, game server at {1}:{2}", server.ServerListUrl, host, server.SocketPort);
         return server;
+    }
+
+    /// <summary>What the operators' clock does at midnight: the stand-in's day moves on (daily play rolls over).</summary>
+    public void NextDay()
+    {
+        _state.NextDay();
     }
 
     public void Stop()

@@ -162,13 +162,15 @@ public partial class GameServerConnection
         Send(baseInfo);
         SendItemList();
         SendLotteryInfo();
+        StartDaily();
+        StartRanking();
         Send(new ResGameStartMessage());
     }
 
     // the areas of the game, each in its own file; true when one answered the message
     private bool HandlePlayer(Message message)
     {
-        return HandleItems(message) || HandleLottery(message);
+        return HandleItems(message) || HandleLottery(message) || HandleDaily(message) || HandleRanking(message);
     }
 
     /// <summary>Changes one attribute of the playing player's record and tells the client its new value.</summary>

@@ -14,7 +14,7 @@ public class GameServerLottery
     public int soulCount;
     public int goldFreeUsed;          // free gold draws taken on goldFreeDay
     public DateTime goldFreeDay;
-    public DateTime nextGoldFree;     // UTC
+    public DateTime nextGoldFree;     // on the stand-in's clock (GameServerState.Now)
     public DateTime nextSoulFree;
     public bool soulFirst = true;
     public bool soulTenFirst = true;
@@ -57,7 +57,7 @@ public partial class GameServerState
         {
             GameServerLottery lottery = Lottery(playerId);
             LotterySetting setting = _config.lotterySettings.FindConfigById(1);
-            DateTime now = DateTime.UtcNow;
+            DateTime now = Now;
             LotteryInfo info = new LotteryInfo();
             info.ALotteryCount = lottery.goldCount;
             info.BLotteryCount = lottery.soulCount;
@@ -80,7 +80,7 @@ public partial class GameServerState
         {
             GameServerLottery lottery = Lottery(playerId);
             LotterySetting setting = _config.lotterySettings.FindConfigById(1);
-            DateTime now = DateTime.UtcNow;
+            DateTime now = Now;
             isGold = type == LotteryType.Gold || type == LotteryType.TenGold;
             switch (type)
             {

@@ -67,6 +67,9 @@ public class GameManager : Singleton<GameManager>
     private BattlePrepareMgr _battlePrepareMgr;
     private LotteryMgr _lottery;
     private ReactorMgr _reactorMgr;
+    private AchievementMgr _achievementMgr;
+    private LoginRewardMgr _loginRewardMgr;
+    private RetrieveMgr _retrieveMgr;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -122,6 +125,9 @@ public class GameManager : Singleton<GameManager>
     public BattlePrepareMgr BattlePrepareMgr { get { return _battlePrepareMgr; } }
     public LotteryMgr Lottery { get { return _lottery; } }
     public ReactorMgr ReactorMgr { get { return _reactorMgr; } }
+    public AchievementMgr AchievementMgr { get { return _achievementMgr; } }
+    public LoginRewardMgr LoginRewardMgr { get { return _loginRewardMgr; } }
+    public RetrieveMgr RetrieveMgr { get { return _retrieveMgr; } }
 
     protected override void Awake()
     {
@@ -179,6 +185,9 @@ public class GameManager : Singleton<GameManager>
         _battlePrepareMgr = AddSystem(new BattlePrepareMgr());
         _lottery = AddSystem(new LotteryMgr());
         _reactorMgr = AddSystem(new ReactorMgr());
+        _achievementMgr = AddSystem(new AchievementMgr());
+        _loginRewardMgr = AddSystem(new LoginRewardMgr());
+        _retrieveMgr = AddSystem(new RetrieveMgr());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();

@@ -27,6 +27,6 @@ public class ReqEquipLevelUpMessage : Message {
 	}
 
 	public override int GetId() {
-		return 133201;
+		return 216201;
 	}
 }

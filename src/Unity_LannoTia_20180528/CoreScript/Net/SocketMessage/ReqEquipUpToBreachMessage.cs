@@ -27,6 +27,6 @@ public class ReqEquipUpToBreachMessage : Message {
 	}
 
 	public override int GetId() {
-		return 133202;
+		return 216202;
 	}
 }

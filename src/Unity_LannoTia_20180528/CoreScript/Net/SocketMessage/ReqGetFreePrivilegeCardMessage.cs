@@ -11,6 +11,6 @@ public class ReqGetFreePrivilegeCardMessage : Message {
 	}
 
 	public override int GetId() {
-		return 134201;
+		return 256201;
 	}
 }

@@ -27,6 +27,6 @@ public class ReqSellItemMessage : Message {
 	}
 
 	public override int GetId() {
-		return 131201;
+		return 129201;
 	}
 }

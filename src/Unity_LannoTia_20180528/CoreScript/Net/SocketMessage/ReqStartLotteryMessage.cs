@@ -19,6 +19,6 @@ public class ReqStartLotteryMessage : Message {
 	}
 
 	public override int GetId() {
-		return 132201;
+		return 207201;
 	}
 }

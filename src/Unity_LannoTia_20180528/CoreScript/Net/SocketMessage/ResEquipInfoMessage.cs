@@ -36,6 +36,6 @@ public class ResEquipInfoMessage : Message {
 	}
 
 	public override int GetId() {
-		return 133101;
+		return 216101;
 	}
 }

@@ -35,6 +35,6 @@ public class ResFreePrivilegeCardMessage : Message {
 	}
 
 	public override int GetId() {
-		return 134101;
+		return 256101;
 	}
 }

@@ -28,6 +28,6 @@ public class ResItemChangeMessage : Message {
 	}
 
 	public override int GetId() {
-		return 131102;
+		return 129102;
 	}
 }

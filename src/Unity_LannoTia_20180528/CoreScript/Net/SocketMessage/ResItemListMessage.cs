@@ -28,6 +28,6 @@ public class ResItemListMessage : Message {
 	}
 
 	public override int GetId() {
-		return 131101;
+		return 129101;
 	}
 }

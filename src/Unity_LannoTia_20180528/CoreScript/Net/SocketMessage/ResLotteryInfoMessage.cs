@@ -19,6 +19,6 @@ public class ResLotteryInfoMessage : Message {
 	}
 
 	public override int GetId() {
-		return 132101;
+		return 207101;
 	}
 }

@@ -36,6 +36,6 @@ public class ResLotteryRewardMessage : Message {
 	}
 
 	public override int GetId() {
-		return 132102;
+		return 207102;
 	}
 }
