@@ -47,6 +47,11 @@ namespace Game.Tests
             Assert.True(PlayerLoop.RunUntil(() => itemMgr.GetItemCount(itemId) == before + count, 300));
         }
 
+        static int[] Shown(ItemGroup row)
+        {
+            return System.Array.ConvertAll(row.GetComponentsInChildren<ItemIconInfo>(), icon => icon.ItemId);
+        }
+
         // the bag job: the bag lists the items of the chosen type, an item's tip offers it for sale, the sale takes it for gold
         [Fact]
         public void TheBagListsItemsByTypeAndSellsOne()
@@ -62,12 +67,13 @@ namespace Game.Tests
 
                 Assert.True(Singleton<UIManager>.Instance.OpenPanel(PanelType.BagPanel));
                 Assert.True(TestGame.Opened(bag));
-                Assert.Equal(0, bag.wrapItemGroup.MaxIndex); // one row of soul pieces
+                ItemGroup row = bag.wrapItemGroup.GetComponentInChildren<ItemGroup>();
+                Assert.Equal(new[] { Piece }, Shown(row)); // the soul pieces first
                 bag.soulChipToggle.value = false;
                 bag.breachToggle.value = true;
-                Assert.Equal(2, gameMgr.ItemMgr.GetItemListByType(ItemBaseType.Strengthen).Count);
+                Assert.Equal(new[] { Ore, Iron }, Shown(row));
 
-                ItemIconInfo.ShowTipsPanel(ItemTipsType.BagItemTips, Ore); // a bag item's click
+                TestGame.Click(row.GetComponentsInChildren<ItemIconInfo>()[0]); // the ore's tip
                 Assert.True(TestGame.Opened(tips));
                 Assert.Equal("5", tips.sellPriceLable.text);
                 TestGame.Click(tips.sellBtn);
@@ -79,6 +85,78 @@ namespace Game.Tests
                 Assert.True(PlayerLoop.RunUntil(() => gameMgr.ItemMgr.GetItemCount(Ore) == 2, 300));
                 Assert.True(PlayerLoop.RunUntil(() => gameMgr.MainPlayer.PlayerInfo.Gold == gold + 10, 300));
                 Assert.True(PlayerLoop.RunUntil(() => !tips.GetComponent<OpenClosePanel>().IsOpened, 300)); // the tip closes with the sale
+            });
+        }
+
+        // the reactor job: compose an item from its materials and decompose it into its parts, each shown as a reward
+        [Fact]
+        public void TheReactorComposesAndDecomposesAnItem()
+        {
+            Play("alchemist", (gameMgr, server) =>
+            {
+                ReactorPanel reactor = CreatePanel<ReactorPanel>();
+                RewardPanel reward = CreatePanel<RewardPanel>();
+                ItemMgr items = gameMgr.ItemMgr;
+                Give(server, Ore, 4);
+
+                Assert.True(Singleton<UIManager>.Instance.OpenPanel(PanelType.ReactorPanel));
+                Assert.True(TestGame.Opened(reactor));
+                ItemComposePanel compose = reactor.composePanel.GetComponent<ItemComposePanel>();
+                Assert.Equal(Iron, compose.ComposeItemId); // the first recipe
+                TestGame.Click(compose.composeBtn);
+                Assert.True(PlayerLoop.RunUntil(() => items.GetItemCount(Iron) == 1 && items.GetItemCount(Ore) == 1, 300));
+                Assert.True(TestGame.Opened(reward));
+                Assert.Equal(Iron, reward.GetComponentInChildren<ItemIconInfo>().ItemId);
+
+                reactor.decomposeToggle.value = true;
+                ItemDecomposePanel decompose = reactor.decomposePanel.GetComponent<ItemDecomposePanel>();
+                Assert.Equal(Iron, decompose.DecomposeItemId);
+                TestGame.Click(decompose.decomposeBtn);
+                Assert.True(PlayerLoop.RunUntil(() => items.GetItemCount(Iron) == 0 && items.GetItemCount(Ore) == 3, 300));
+            });
+        }
+
+        // the lottery job: a free gold draw, a paid one, ten soul draws at the operators' discount and the box's
+        // special character; the rewards show and reach the bag, and with too little soul the draw is refused
+        [Fact]
+        public void DrawsWithGoldAndSoulAndTheRewardsReachTheBag()
+        {
+            Play("lucky", (gameMgr, server) =>
+            {
+                CreatePanel<LotteryCharacter>();
+                LotteryRewardPanel rewardPanel = CreatePanel<LotteryRewardPanel>();
+                LotteryMgr lottery = gameMgr.Lottery;
+                PlayerBaseInfo player = gameMgr.MainPlayer.PlayerInfo;
+                int gold = player.Gold, soul = player.Soul;
+
+                Assert.Equal(StartLotteryResult.Free, lottery.StartLottery(LotteryType.Gold)); // the day's first is free
+                Assert.True(PlayerLoop.RunUntil(() => lottery.RewardItems.Count == 1, 300));
+                Assert.Equal(gold, player.Gold);
+                Assert.True(lottery.NextGoldCD > 0f); // the next free one cools down
+                Assert.Equal(StartLotteryResult.OK, lottery.StartLottery(LotteryType.Gold));
+                Assert.True(PlayerLoop.RunUntil(() => player.Gold == gold - lottery.GoldCost, 300));
+
+                server.SetLotteryTenDiscount(LotteryType.TenSoul, 5000);
+                Assert.True(PlayerLoop.RunUntil(() => lottery.SoulTenDiscountNum == 5000, 300));
+                int tenCost = lottery.SoulTenCost;
+                Assert.Equal(StartLotteryResult.OK, lottery.StartLottery(LotteryType.TenSoul));
+                Assert.True(PlayerLoop.RunUntil(() => lottery.RewardItems.Count == 10 && player.Soul == soul - tenCost, 300));
+                Assert.True(Singleton<UIManager>.Instance.OpenPanel(PanelType.LotteryRewardPanel)); // as LotteryPanel shows them
+                rewardPanel.UpdateReward(lottery.RewardItems);
+                Assert.True(TestGame.Opened(rewardPanel));
+                Assert.Equal(10, rewardPanel.itemGrid.GetComponentsInChildren<CharacterPause>().Length);
+                foreach (LotteryRewardItem item in lottery.RewardItems)
+                {
+                    Assert.True(gameMgr.ItemMgr.GetItemCount(item.ItemId) >= item.ItemCount);
+                }
+
+                Assert.True(lottery.GoldSpecialRewardStatus);
+                int special = Singleton<ConfigManager>.Instance.Lottery.GetConfigById(1).GoldBoxSpecialCharacter;
+                Assert.Equal(StartLotteryResult.OK, lottery.StartLottery(LotteryType.Special));
+                Assert.True(PlayerLoop.RunUntil(() => lottery.LastType == LotteryType.Special && !lottery.GoldSpecialRewardStatus, 300));
+                Assert.Equal(Singleton<ConfigManager>.Instance.Character.GetConfigById(special).PiecesId, lottery.RewardItems[0].ItemId);
+
+                Assert.Equal(StartLotteryResult.NotSoul, lottery.StartLottery(LotteryType.TenSoul));
             });
         }
     }
