@@ -92,6 +92,18 @@ public class GameServer
         return true;
     }
 
+    /// <summary>An operator sets one attribute of an online player's record (the client is told at once); false when he is offline.</summary>
+    public bool SetPlayerAttribute(long playerId, PlayerAttributeType type, int value)
+    {
+        GameServerConnection connection = _state.FindOnline(playerId);
+        if (connection == null)
+        {
+            return false;
+        }
+        connection.ChangeAttribute(type, value);
+        return true;
+    }
+
     /// <summary>Operators set the ten-draw discount (ten-thousandths) of TenGold or TenSoul; the players online are told.</summary>
     public void SetLotteryTenDiscount(LotteryType type, int discount)
     {

@@ -162,6 +162,8 @@ public partial class GameServerConnection
         Send(baseInfo);
         SendItemList();
         SendLotteryInfo();
+        SendEquips();
+        SendFreePrivilegeCard();
         StartDaily();
         StartRanking();
         Send(new ResGameStartMessage());
@@ -170,7 +172,7 @@ public partial class GameServerConnection
     // the areas of the game, each in its own file; true when one answered the message
     private bool HandlePlayer(Message message)
     {
-        return HandleItems(message) || HandleLottery(message) || HandleDaily(message) || HandleRanking(message);
+        return HandleItems(message) || HandleLottery(message) || HandleEquipment(message) || HandleMonthCard(message) || HandleDaily(message) || HandleRanking(message);
     }
 
     /// <summary>Changes one attribute of the playing player's record and tells the client its new value.</summary>

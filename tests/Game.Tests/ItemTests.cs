@@ -13,15 +13,18 @@ namespace Game.Tests
 
         const string UIRoot = "UI Root Items";
 
-        // a new player in the Main scene; the job's screens (CreatePanel) go under a UI root there, which goes at the end
+        // a new player in the Main scene, who logs out at the end; the job's screens (CreatePanel) go under a UI root there, which goes too
         static void Play(string name, System.Action<GameManager, GameServer> job)
         {
             TestGame.Boot((init, login, server) =>
             {
                 try
                 {
+                    // the server list comes over HTTP: a login before it has no server to go to
+                    Assert.True(PlayerLoop.RunUntil(() => Singleton<LoginManager>.Instance.CurServer != null, 300));
                     TestGame.EnterMainAsNewPlayer(login, name, name);
                     job(Singleton<GameManager>.Instance, server);
+                    TestGame.Logout(); // off the server before it stops, so that the next game starts clean
                 }
                 finally
                 {
@@ -157,6 +160,113 @@ namespace Game.Tests
                 Assert.Equal(Singleton<ConfigManager>.Instance.Character.GetConfigById(special).PiecesId, lottery.RewardItems[0].ItemId);
 
                 Assert.Equal(StartLotteryResult.NotSoul, lottery.StartLottery(LotteryType.TenSoul));
+            });
+        }
+
+        static void SetAttribute(GameServer server, PlayerAttributeType type, int value)
+        {
+            MainPlayer player = Singleton<GameManager>.Instance.MainPlayer;
+            Assert.True(server.SetPlayerAttribute(player.PlayerInfo.PlayerId, type, value));
+            Assert.True(PlayerLoop.RunUntil(() => player.GetPlayerAttribute(type) == value, 300));
+        }
+
+        // the equipment job: a character's weapon levels up for its gold, its attributes grow with the level; without the gold it is refused
+        [Fact]
+        public void UpgradesACharactersEquipmentForItsCost()
+        {
+            Play("smith", (gameMgr, server) =>
+            {
+                EquipUpgradePanel panel = CreatePanel<EquipUpgradePanel>();
+                PlayerBaseInfo player = gameMgr.MainPlayer.PlayerInfo;
+                SetAttribute(server, PlayerAttributeType.Level, 5);
+                int charId = gameMgr.Mission.FightingCharacter;
+                Character character = gameMgr.MainPlayer.GetCharacterById(charId);
+                float atk = character.FinalAttributes.atk;
+                Assert.True(atk > 0f); // the weapon's
+
+                Assert.True(Singleton<UIManager>.Instance.OpenPanel(PanelType.CharacterEquipStrengthen, false, charId));
+                Assert.True(TestGame.Opened(panel));
+                Assert.True(panel.btnUpgrade.isEnabled);
+                int gold = player.Gold;
+                int cost = Singleton<ConfigManager>.Instance.EquipUpgrade.GetUpgradeNeededMoney(1);
+                TestGame.Click(panel.btnUpgrade);
+                Assert.True(PlayerLoop.RunUntil(() => character.EquipmentList[0].Level == 2, 300));
+                Assert.Equal(gold - cost, player.Gold);
+                Assert.Equal(2 * atk, character.FinalAttributes.atk);
+                Assert.Equal(string.Format(LanUtil.GetLanStr(2419), 2), panel.labNowLevel.text);
+
+                SetAttribute(server, PlayerAttributeType.Gold, 0);
+                Assert.Equal(EquipUpgradeResult.MoneyNotEnough, gameMgr.Equipment.ReqEquipLevelUp(charId, character.EquipmentList[0]));
+                TestGame.Click(panel.btnUpgrade);
+                for (int i = 0; i < 30; i++) PlayerLoop.Update();
+                Assert.Equal(2, character.EquipmentList[0].Level);
+            });
+        }
+
+        // the rules the jobs rest on: what the player lacks is refused, by the managers before asking and by the server when asked anyway
+        [Fact]
+        public void RefusesWhatThePlayerLacks()
+        {
+            Play("pauper", (gameMgr, server) =>
+            {
+                ItemMgr items = gameMgr.ItemMgr;
+                Give(server, Ore, 2);
+                Assert.Equal(SellItemResult.InvalidItemId, items.ReqSellItem(Iron, 1));
+                Assert.Equal(SellItemResult.SellAmountTooSmall, items.ReqSellItem(Ore, 0));
+                Assert.Equal(SellItemResult.SellAmountTooLarge, items.ReqSellItem(Ore, 3));
+
+                Assert.False(gameMgr.ReactorMgr.ReqReactor(ReactorType.Compose, Iron, 1)); // three ores make one iron
+                int? refused = null;
+                MessageEvent.MessageDelegate onFusion = message => refused = ((ResNuclearFusionMessage)message).ReturnInfo;
+                Protocol protocol = Singleton<UnityNetWork>.Instance.Protocol;
+                protocol.OnResNuclearFusionMessage += onFusion;
+                try
+                {
+                    ReqNuclearFusionMessage compose = new ReqNuclearFusionMessage();
+                    compose.ParticleId = Iron;
+                    compose.OperateType = (byte)ReactorType.Compose;
+                    compose.Num = 1;
+                    Singleton<UnityNetWork>.Instance.SendMessage(compose);
+                    Assert.True(PlayerLoop.RunUntil(() => refused != null, 300));
+                    Assert.NotEqual(0, refused.Value);
+                    Assert.Equal(2, items.GetItemCount(Ore));
+                }
+                finally
+                {
+                    protocol.OnResNuclearFusionMessage -= onFusion;
+                }
+
+                SetAttribute(server, PlayerAttributeType.Gold, 50);
+                Assert.Equal(StartLotteryResult.NotGold, gameMgr.Lottery.StartLottery(LotteryType.TenGold));
+                Assert.Equal(StartLotteryResult.Free, gameMgr.Lottery.CanStartLottery(LotteryType.Gold)); // free draws cost nothing
+
+                // equipment: no higher than the player's level; at the breach level the breach items too, then the next stage
+                Character character = gameMgr.MainPlayer.GetCharacterById(gameMgr.Mission.FightingCharacter);
+                Assert.Equal(EquipUpgradeResult.LevelNotPermit, EquipMgr.IsEquipmentCanUpgrade(character.EquipmentList[0], false));
+                SetAttribute(server, PlayerAttributeType.Level, 5);
+                SetAttribute(server, PlayerAttributeType.Gold, 10000);
+                for (int level = 2; level <= 3; level++)
+                {
+                    Assert.Equal(EquipUpgradeResult.Success, gameMgr.Equipment.ReqEquipLevelUp(character.CharId, character.EquipmentList[0]));
+                    Assert.True(PlayerLoop.RunUntil(() => character.EquipmentList[0].Level == level, 300));
+                }
+                Assert.True(EquipMgr.IsEquipmentNeedBreach(character.EquipmentList[0]));
+                Assert.Equal(EquipUpgradeResult.ItemNotEnough, gameMgr.Equipment.ReqEquipLevelUp(character.CharId, character.EquipmentList[0]));
+                Give(server, Iron, 1);
+                EquipmentAttributeType? changed = null;
+                Callback<int, Equipment, EquipmentAttributeType> onChanged = (charId, equip, type) => changed = type;
+                gameMgr.Equipment.OnEquipInfoChangedEvent += onChanged;
+                try
+                {
+                    Assert.Equal(EquipUpgradeResult.Success, gameMgr.Equipment.ReqEquipLevelUp(character.CharId, character.EquipmentList[0]));
+                    Assert.True(PlayerLoop.RunUntil(() => changed == EquipmentAttributeType.Breach, 300));
+                }
+                finally
+                {
+                    gameMgr.Equipment.OnEquipInfoChangedEvent -= onChanged;
+                }
+                Assert.Equal(1, character.EquipmentList[0].Stage);
+                Assert.Equal(0, items.GetItemCount(Iron));
             });
         }
     }

@@ -134,6 +134,21 @@ public class Character
         get { return _fightAbilityDelta; }
     }
 
+    /// <summary>装备变了(服务器发来的装备信息)：换上新的装备，重算属性</summary>
+    public void UpdateEquips(List<EquipInfo> equips)
+    {
+        List<EquipInfo> infos = _info.GetEquips();
+        infos.Clear();
+        infos.AddRange(equips);
+        _equipmentList.Clear();
+        for (int i = 0; i < infos.Count; i++)
+        {
+            _equipmentList.Add(new Equipment(infos[i], _info.GrowthLevel));
+        }
+
+        UpdateAttributes();
+    }
+
     /// <summary>成长率(百分数)</summary>
     public static float GetGrowthRatio(int stage, int growthLevel)
     {

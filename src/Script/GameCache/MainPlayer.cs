@@ -207,6 +207,17 @@ public class MainPlayer : GameSystem
         return character != null && character.IsUnlocked;
     }
 
+    /// <summary>武将的装备变了：重算武将属性和玩家战力，reason 为变化原因(AttributionChangeReason 的组合，0 为同步来的)</summary>
+    public void UpdateCharacterEquips(Character character, List<EquipInfo> equips, int reason)
+    {
+        character.UpdateEquips(equips);
+        if (OnCharacterAttributeChangedEvent != null)
+        {
+            OnCharacterAttributeChangedEvent(character, reason);
+        }
+        UpdateFightAbility(reason);
+    }
+
     /// <summary>战力最高的已解锁武将，没有时为 null</summary>
     public Character GetMaxFightAbilityCharacter()
     {

@@ -1,5 +1,5 @@
 /// <summary>
-/// 玩家的一张月卡(充值商品)：普通月卡或特权卡；有期限的卡剩余 Validity 天
+/// 玩家的一张月卡(充值商品 CommodityId)：普通月卡或特权卡；有期限的卡剩余 Validity 天
 /// </summary>
 public class MonthCard
 {
@@ -9,14 +9,21 @@ public class MonthCard
         Privilege = 2,
     }
 
+    private int _commodityId;
     private MonthCardType _type;
     private bool _isValidityCard;
     private int _validity;
 
-    public MonthCard(MonthCardType type, bool isValidityCard)
+    public MonthCard(int commodityId, MonthCardType type, bool isValidityCard)
     {
+        _commodityId = commodityId;
         _type = type;
         _isValidityCard = isValidityCard;
+    }
+
+    public int CommodityId
+    {
+        get { return _commodityId; }
     }
 
     public MonthCardType Type

@@ -2,7 +2,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// 月卡：服务器确认购买月卡类商品(RechargeMgr.OnPurchaseCommodityEvent)后记下这张卡(按商品 id)，
-/// 有期限的卡加上一个月的天数，并发出 OnPurchasedMonthCardEvent / OnMonthCardValidityChangedEvent。登出时清空。
+/// 有期限的卡加上一个月的天数，并发出 OnPurchasedMonthCardEvent / OnMonthCardValidityChangedEvent。
+/// 每个玩家可以免费领一次特权卡(有期限)：服务器发来是否领过和领到的卡(ResFreePrivilegeCardMessage)。登出时清空。
 /// </summary>
 public class MonthCardMgr : GameSystem
 {
@@ -14,6 +15,7 @@ public class MonthCardMgr : GameSystem
     private const int MONTH_DAYS = 30;
 
     private Dictionary<int, MonthCard> _monthCardDic = new Dictionary<int, MonthCard>();
+    private bool _isUsedFreePrivilegeCard;
 
     public event Callback<int, ValidityChangedType, int> OnMonthCardValidityChangedEvent;   // 商品 id, 变化类型, 剩余天数
     public event Callback<int, bool> OnPurchasedMonthCardEvent;                            // 商品 id, 购买前是否已过期
@@ -21,10 +23,17 @@ public class MonthCardMgr : GameSystem
     public override void Init()
     {
         Singleton<GameManager>.Instance.RechargeMgr.OnPurchaseCommodityEvent += OnPurchaseCommodity;
+        Singleton<UnityNetWork>.Instance.Protocol.OnResFreePrivilegeCardMessage += OnResFreePrivilegeCard;
     }
 
     public override void Destroy()
     {
+        UnityNetWork net = Singleton<UnityNetWork>.Instance;
+        if (net != null)
+        {
+            net.Protocol.OnResFreePrivilegeCardMessage -= OnResFreePrivilegeCard;
+        }
+
         GameManager gameMgr = Singleton<GameManager>.Instance;
         if (gameMgr != null)
         {
@@ -35,6 +44,37 @@ public class MonthCardMgr : GameSystem
     public override void OnLogout()
     {
         _monthCardDic.Clear();
+        _isUsedFreePrivilegeCard = false;
+    }
+
+    /// <summary>是否领过免费特权卡</summary>
+    public bool IsUsedFreePrivilegeCard
+    {
+        get { return _isUsedFreePrivilegeCard; }
+    }
+
+    /// <summary>领免费特权卡</summary>
+    public void ReqGetFreePrivilegeCard()
+    {
+        Singleton<UnityNetWork>.Instance.SendMessage(new ReqGetFreePrivilegeCardMessage());
+    }
+
+    private void OnResFreePrivilegeCard(Message message)
+    {
+        ResFreePrivilegeCardMessage msg = (ResFreePrivilegeCardMessage)message;
+        _isUsedFreePrivilegeCard = msg.IsUsed == 1;
+        if (msg.CommodityId == 0)
+        {
+            return;
+        }
+
+        MonthCard card = null;
+        if (!_monthCardDic.TryGetValue(msg.CommodityId, out card))
+        {
+            card = new MonthCard(msg.CommodityId, MonthCard.MonthCardType.Privilege, true);
+            _monthCardDic.Add(msg.CommodityId, card);
+        }
+        card.Validity = msg.Validity;
     }
 
     public bool HasMonthCard(MonthCard.MonthCardType type)
@@ -56,6 +96,19 @@ public class MonthCardMgr : GameSystem
         return card;
     }
 
+    /// <summary>某种卡(第一张)，没有时为 null</summary>
+    public MonthCard GetMonthCard(MonthCard.MonthCardType type)
+    {
+        foreach (MonthCard card in _monthCardDic.Values)
+        {
+            if (card.Type == type)
+            {
+                return card;
+            }
+        }
+        return null;
+    }
+
     private void OnPurchaseCommodity(int commodityId, CommodityType type, int purchaseCount)
     {
         if (type == CommodityType.Normal)
@@ -67,7 +120,7 @@ public class MonthCardMgr : GameSystem
         if (!_monthCardDic.TryGetValue(commodityId, out card))
         {
             MonthCard.MonthCardType cardType = type == CommodityType.Privilege ? MonthCard.MonthCardType.Privilege : MonthCard.MonthCardType.Normal;
-            card = new MonthCard(cardType, type != CommodityType.PermanentMonthCard);
+            card = new MonthCard(commodityId, cardType, type != CommodityType.PermanentMonthCard);
             _monthCardDic.Add(commodityId, card);
         }
 

@@ -3,6 +3,7 @@ public enum SelectCharacterShowType {
     ShowUnlockHideUsedLimit,
     ShowUnlockUsedHideLimit,
     ShowUnlockUsedLimit,
+    UpgradeEquipOrOptionalGift,
 }
 
 public enum SelectState {

@@ -67,6 +67,8 @@ public class GameManager : Singleton<GameManager>
     private BattlePrepareMgr _battlePrepareMgr;
     private LotteryMgr _lottery;
     private ReactorMgr _reactorMgr;
+    private EquipMgr _equipment;
+    private SelectCharacterMgr _selectCharacterMgr;
     private AchievementMgr _achievementMgr;
     private LoginRewardMgr _loginRewardMgr;
     private RetrieveMgr _retrieveMgr;
@@ -125,6 +127,8 @@ public class GameManager : Singleton<GameManager>
     public BattlePrepareMgr BattlePrepareMgr { get { return _battlePrepareMgr; } }
     public LotteryMgr Lottery { get { return _lottery; } }
     public ReactorMgr ReactorMgr { get { return _reactorMgr; } }
+    public EquipMgr Equipment { get { return _equipment; } }
+    public SelectCharacterMgr SelectCharacterMgr { get { return _selectCharacterMgr; } }
     public AchievementMgr AchievementMgr { get { return _achievementMgr; } }
     public LoginRewardMgr LoginRewardMgr { get { return _loginRewardMgr; } }
     public RetrieveMgr RetrieveMgr { get { return _retrieveMgr; } }
@@ -185,6 +189,8 @@ public class GameManager : Singleton<GameManager>
         _battlePrepareMgr = AddSystem(new BattlePrepareMgr());
         _lottery = AddSystem(new LotteryMgr());
         _reactorMgr = AddSystem(new ReactorMgr());
+        _equipment = AddSystem(new EquipMgr());
+        _selectCharacterMgr = AddSystem(new SelectCharacterMgr());
         _achievementMgr = AddSystem(new AchievementMgr());
         _loginRewardMgr = AddSystem(new LoginRewardMgr());
         _retrieveMgr = AddSystem(new RetrieveMgr());

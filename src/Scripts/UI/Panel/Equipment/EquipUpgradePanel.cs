@@ -444,7 +444,7 @@ public class EquipUpgradePanel : MonoBehaviour
         {
             return;
         }
-        if (GameManager.Instance.SelectCharacterMgr.ShowType != SelectCharacterType.UpgradeEquipOrOptionalGift)
+        if (GameManager.Instance.SelectCharacterMgr.ShowType != SelectCharacterShowType.UpgradeEquipOrOptionalGift)
         {
             return;
         }
