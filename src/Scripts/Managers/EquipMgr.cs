@@ -164,43 +164,38 @@ public class EquipMgr : GameSystem
     public int GetAllEquipUpMoney()
     {
         int money = 0;
-        List<Character> characters = Singleton<GameManager>.Instance.MainPlayer.CharacterList;
-        for (int i = 0; i < characters.Count; i++)
+        foreach (KeyValuePair<int, Equipment> equip in GetEquipsUpToBreach())
         {
-            if (!characters[i].IsUnlocked)
-            {
-                continue;
-            }
-            List<Equipment> equips = characters[i].EquipmentList;
-            for (int j = 0; j < equips.Count; j++)
-            {
-                if (CanUpToBreach(equips[j]))
-                {
-                    money += GetUpToBreachMoney(equips[j]);
-                }
-            }
+            money += GetUpToBreachMoney(equip.Value);
         }
         return money;
     }
 
     public void UpAllEquipToBreach()
     {
+        foreach (KeyValuePair<int, Equipment> equip in GetEquipsUpToBreach())
+        {
+            ReqUpToBreach(equip.Key, equip.Value);
+        }
+    }
+
+    // 已解锁武将能一键升级的装备：武将 id, 装备
+    private List<KeyValuePair<int, Equipment>> GetEquipsUpToBreach()
+    {
+        List<KeyValuePair<int, Equipment>> list = new List<KeyValuePair<int, Equipment>>();
         List<Character> characters = Singleton<GameManager>.Instance.MainPlayer.CharacterList;
         for (int i = 0; i < characters.Count; i++)
         {
-            if (!characters[i].IsUnlocked)
-            {
-                continue;
-            }
             List<Equipment> equips = characters[i].EquipmentList;
             for (int j = 0; j < equips.Count; j++)
             {
-                if (CanUpToBreach(equips[j]))
+                if (characters[i].IsUnlocked && CanUpToBreach(equips[j]))
                 {
-                    ReqUpToBreach(characters[i].CharId, equips[j]);
+                    list.Add(new KeyValuePair<int, Equipment>(characters[i].CharId, equips[j]));
                 }
             }
         }
+        return list;
     }
 
     /// <summary>一键把一件装备升到进阶等级(要有特权卡)</summary>
