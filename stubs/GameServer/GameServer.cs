@@ -80,34 +80,57 @@ public class GameServer
         _socket.Stop();
     }
 
-    /// <summary>An operator gives an online player items (the client is told at once); false when he is offline.</summary>
-    public bool GiveItems(long playerId, int itemId, int count)
+    /// <summary>The operators give a player items: kept, and told to the player when online.</summary>
+    public void GiveItems(int serverId, string playerName, int itemId, int count)
     {
-        GameServerConnection connection = _state.FindOnline(playerId);
-        if (connection == null)
+        GameServerPlayer player = _state.FindPlayer(serverId, playerName);
+        List<ItemInfo> items = new List<ItemInfo> { GameServerState.NewItemInfo(itemId, count) };
+        GameServerConnection connection = _state.FindOnline(player.playerId);
+        if (connection != null)
         {
-            return false;
+            connection.GiveItems(items);
         }
-        connection.GiveItems(new List<ItemInfo> { GameServerState.NewItemInfo(itemId, count) });
-        return true;
+        else
+        {
+            _state.ChangeItems(player.playerId, items, 1);
+        }
     }
 
-    /// <summary>An operator sets one attribute of an online player's record (the client is told at once); false when he is offline.</summary>
-    public bool SetPlayerAttribute(long playerId, PlayerAttributeType type, int value)
-    {
-        GameServerConnection connection = _state.FindOnline(playerId);
-        if (connection == null)
-        {
-            return false;
-        }
-        connection.ChangeAttribute(type, value);
-        return true;
-    }
-
-    /// <summary>Operators set the ten-draw discount (ten-thousandths) of TenGold or TenSoul; the players online are told.</summary>
+    /// <summary>The operators' ten-draw discount (ten-thousandths) of TenGold or TenSoul: told to every player online.</summary>
     public void SetLotteryTenDiscount(LotteryType type, int discount)
     {
         _state.SetLotteryTenDiscount(type, discount);
+    }
+
+    /// <summary>The operators' change to a player's record (a level, a currency): kept, and told to the player when online.</summary>
+    public void SetPlayerAttribute(int serverId, string playerName, PlayerAttributeType type, int value)
+    {
+        GameServerPlayer player = _state.FindPlayer(serverId, playerName);
+        GameServerConnection connection = _state.FindOnline(player.playerId);
+        if (connection != null)
+        {
+            connection.ChangeAttribute(type, value);
+        }
+        else
+        {
+            player.SetAttribute(type, value);
+        }
+    }
+
+    /// <summary>The operators' server announcement: players get it at game start.</summary>
+    public void AddServerAnnouncement(string content)
+    {
+        _state.AddServerAnnouncement(content);
+    }
+
+    /// <summary>The operators' rolling announcement to every player online.</summary>
+    public void Announce(string content)
+    {
+        ResGMAnnouncementIMMessage message = new ResGMAnnouncementIMMessage();
+        message.Content = content;
+        message.Prompting = 1;
+        message.Socroll = 1;
+        _state.SendToAllOnline(message);
     }
 
     /// <summary>ServerList.txt as LoginManager reads it (LitJson into ServerListInfo).</summary>

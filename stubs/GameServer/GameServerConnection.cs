@@ -166,6 +166,7 @@ public partial class GameServerConnection
         SendFreePrivilegeCard();
         StartDaily();
         StartRanking();
+        Send(_state.GetServerAnnouncements());
         Send(new ResGameStartMessage());
     }
 

@@ -46,7 +46,8 @@ namespace Game.Tests
         {
             ItemMgr itemMgr = Singleton<GameManager>.Instance.ItemMgr;
             int before = itemMgr.GetItemCount(itemId);
-            Assert.True(server.GiveItems(Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.PlayerId, itemId, count));
+            PlayerBaseInfo player = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo;
+            server.GiveItems(player.ServerId, player.PlayerName, itemId, count);
             Assert.True(PlayerLoop.RunUntil(() => itemMgr.GetItemCount(itemId) == before + count, 300));
         }
 
@@ -130,6 +131,8 @@ namespace Game.Tests
                 LotteryRewardPanel rewardPanel = CreatePanel<LotteryRewardPanel>();
                 LotteryMgr lottery = gameMgr.Lottery;
                 PlayerBaseInfo player = gameMgr.MainPlayer.PlayerInfo;
+                Assert.Equal(StartLotteryResult.NotOpen, lottery.StartLottery(LotteryType.Gold));
+                SetAttribute(server, PlayerAttributeType.Level, Singleton<ConfigManager>.Instance.Lottery.GetConfigById(1).NeedLevel);
                 int gold = player.Gold, soul = player.Soul;
 
                 Assert.Equal(StartLotteryResult.Free, lottery.StartLottery(LotteryType.Gold)); // the day's first is free
@@ -166,7 +169,7 @@ namespace Game.Tests
         static void SetAttribute(GameServer server, PlayerAttributeType type, int value)
         {
             MainPlayer player = Singleton<GameManager>.Instance.MainPlayer;
-            Assert.True(server.SetPlayerAttribute(player.PlayerInfo.PlayerId, type, value));
+            server.SetPlayerAttribute(player.PlayerInfo.ServerId, player.PlayerInfo.PlayerName, type, value);
             Assert.True(PlayerLoop.RunUntil(() => player.GetPlayerAttribute(type) == value, 300));
         }
 
@@ -178,13 +181,13 @@ namespace Game.Tests
             {
                 EquipUpgradePanel panel = CreatePanel<EquipUpgradePanel>();
                 PlayerBaseInfo player = gameMgr.MainPlayer.PlayerInfo;
-                SetAttribute(server, PlayerAttributeType.Level, 5);
+                SetAttribute(server, PlayerAttributeType.Level, 10); // the equipment opens at level 10
                 int charId = gameMgr.Mission.FightingCharacter;
                 Character character = gameMgr.MainPlayer.GetCharacterById(charId);
                 float atk = character.FinalAttributes.atk;
                 Assert.True(atk > 0f); // the weapon's
 
-                Assert.True(Singleton<UIManager>.Instance.OpenPanel(PanelType.CharacterEquipStrengthen, false, charId));
+                Assert.True(Singleton<UIManager>.Instance.OpenPanel(PanelType.EquipEnhancePanel, false, charId));
                 Assert.True(TestGame.Opened(panel));
                 Assert.True(panel.btnUpgrade.isEnabled);
                 int gold = player.Gold;
@@ -236,14 +239,15 @@ namespace Game.Tests
                     protocol.OnResNuclearFusionMessage -= onFusion;
                 }
 
+                // equipment: no higher than the player's level; at the breach level the breach items too, then the next stage
+                Character character = gameMgr.MainPlayer.GetCharacterById(gameMgr.Mission.FightingCharacter);
+                Assert.Equal(EquipUpgradeResult.LevelNotPermit, EquipMgr.IsEquipmentCanUpgrade(character.EquipmentList[0], false));
+                SetAttribute(server, PlayerAttributeType.Level, 10);
+
                 SetAttribute(server, PlayerAttributeType.Gold, 50);
                 Assert.Equal(StartLotteryResult.NotGold, gameMgr.Lottery.StartLottery(LotteryType.TenGold));
                 Assert.Equal(StartLotteryResult.Free, gameMgr.Lottery.CanStartLottery(LotteryType.Gold)); // free draws cost nothing
 
-                // equipment: no higher than the player's level; at the breach level the breach items too, then the next stage
-                Character character = gameMgr.MainPlayer.GetCharacterById(gameMgr.Mission.FightingCharacter);
-                Assert.Equal(EquipUpgradeResult.LevelNotPermit, EquipMgr.IsEquipmentCanUpgrade(character.EquipmentList[0], false));
-                SetAttribute(server, PlayerAttributeType.Level, 5);
                 SetAttribute(server, PlayerAttributeType.Gold, 10000);
                 for (int level = 2; level <= 3; level++)
                 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// 背包道具：玩家拥有的道具(ItemInfo，按道具 id 计数量)。
 /// 道具只来自服务器：开始游戏前收到整个背包(ResItemListMessage)，之后收到数量变化了的道具(ResItemChangeMessage)。
-/// 出售道具换铜钱(道具表的单价)，由服务器扣道具加铜钱。登出时清空。
+/// 出售道具换铜钱(道具表的单价)，由服务器扣道具加铜钱。背包一开始就开启。登出时清空。
 /// </summary>
 public class ItemMgr : GameSystem
 {
@@ -29,6 +29,14 @@ public class ItemMgr : GameSystem
         {
             net.Protocol.OnResItemListMessage -= OnResItemList;
             net.Protocol.OnResItemChangeMessage -= OnResItemChange;
+        }
+    }
+
+    public override void OnStart(bool isInit)
+    {
+        if (isInit)
+        {
+            Singleton<GameManager>.Instance.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Bag, true);
         }
     }
 

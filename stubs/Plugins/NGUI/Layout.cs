@@ -30,7 +30,7 @@ public class UIGrid : MonoBehaviour
     }
 
     /// <summary>Places the (active) children in cells, line by line, after sorting them.</summary>
-    public void Reposition()
+    public virtual void Reposition()
     {
         repositionNow = false;
         List<Transform> list = UILayout.Children(transform, hideInactive, (int)sorting, onCustomSort);
@@ -442,7 +442,7 @@ public class UICenterOnChild : MonoBehaviour
 public class UITextList : MonoBehaviour
 {
     public UILabel textLabel;
-    public UIProgressBar scrollBar;
+    public UIScrollBar scrollBar;
     public int paragraphHistory = 100;
 
     readonly List<string> _paragraphs = new List<string>();
