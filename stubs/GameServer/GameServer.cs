@@ -68,10 +68,38 @@ public class GameServer
         return server;
     }
 
+    /// <summary>What the operators' clock does at midnight: the stand-in's day moves on (daily play rolls over).</summary>
+    public void NextDay()
+    {
+        _state.NextDay();
+    }
+
     public void Stop()
     {
         _http.Stop();
         _socket.Stop();
+    }
+
+    /// <summary>The operators give a player items: kept, and told to the player when online.</summary>
+    public void GiveItems(int serverId, string playerName, int itemId, int count)
+    {
+        GameServerPlayer player = _state.FindPlayer(serverId, playerName);
+        List<ItemInfo> items = new List<ItemInfo> { GameServerState.NewItemInfo(itemId, count) };
+        GameServerConnection connection = _state.FindOnline(player.playerId);
+        if (connection != null)
+        {
+            connection.GiveItems(items);
+        }
+        else
+        {
+            _state.ChangeItems(player.playerId, items, 1);
+        }
+    }
+
+    /// <summary>The operators' ten-draw discount (ten-thousandths) of TenGold or TenSoul: told to every player online.</summary>
+    public void SetLotteryTenDiscount(LotteryType type, int discount)
+    {
+        _state.SetLotteryTenDiscount(type, discount);
     }
 
     /// <summary>The operators' change to a player's record (a level, a currency): kept, and told to the player when online.</summary>

@@ -77,7 +77,6 @@ public partial class GameServerState
 
     private Dictionary<long, CampRecord> _campRecords = new Dictionary<long, CampRecord>();
     private HashSet<string> _usedExchangeCodes = new HashSet<string>();
-    private Random _random = new Random();
 
     public static PopExchangeInfo CrushCommodity(int id, int price, int count, int exchangedTimes, List<ItemInfo> items)
     {

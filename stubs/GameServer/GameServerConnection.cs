@@ -161,6 +161,12 @@ public partial class GameServerConnection
         ResPlayerBaseInfoMessage baseInfo = new ResPlayerBaseInfoMessage();
         baseInfo.PlayerBaseInfo = player.ToBaseInfo();
         Send(baseInfo);
+        SendItemList();
+        SendLotteryInfo();
+        SendEquips();
+        SendFreePrivilegeCard();
+        StartDaily();
+        StartRanking();
         Send(_state.GetServerAnnouncements());
         StartFriends();
         SendMailbox();
@@ -171,7 +177,7 @@ public partial class GameServerConnection
     // the areas of the game, each in its own file; true when one answered the message
     private bool HandlePlayer(Message message)
     {
-        return HandleChat(message) || HandleFriends(message) || HandleMail(message) || HandleCamp(message);
+        return HandleChat(message) || HandleFriends(message) || HandleMail(message) || HandleCamp(message) || HandleItems(message) || HandleLottery(message) || HandleEquipment(message) || HandleMonthCard(message) || HandleDaily(message) || HandleRanking(message);
     }
 
     /// <summary>Changes one attribute of the playing player's record and tells the client its new value.</summary>

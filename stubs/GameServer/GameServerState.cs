@@ -112,6 +112,7 @@ public partial class GameServerState
     private long _nextPlayerId = 1000001;
     private int _guestCount;
     private long _openTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+    private Random _random = new Random(); // the server's own draws (lottery, crush ...)
     private Dictionary<long, GameServerConnection> _online = new Dictionary<long, GameServerConnection>(); // by player id
 
     public GameServerState(List<int> serverIds)

@@ -3,6 +3,7 @@ public enum SelectCharacterShowType {
     ShowUnlockHideUsedLimit,
     ShowUnlockUsedHideLimit,
     ShowUnlockUsedLimit,
+    UpgradeEquipOrOptionalGift,
 }
 
 public enum SelectState {
@@ -222,6 +223,7 @@ public enum StartLevelResult {
 
 public enum StartLotteryResult {
     Success,
+    OK = Success,
     Free,
     NotGold,
     NotSoul,

@@ -157,6 +157,16 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResExchangeCodeRewardMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResEquipInfoMessage {
+		add { AddEvent(typeof(ResEquipInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResEquipInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResFreePrivilegeCardMessage {
+		add { AddEvent(typeof(ResFreePrivilegeCardMessage), value); }
+		remove { RemoveEvent(typeof(ResFreePrivilegeCardMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResGMAnnouncementIMMessage {
 		add { AddEvent(typeof(ResGMAnnouncementIMMessage), value); }
 		remove { RemoveEvent(typeof(ResGMAnnouncementIMMessage), value); }
@@ -207,6 +217,16 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResInvestResultMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResItemChangeMessage {
+		add { AddEvent(typeof(ResItemChangeMessage), value); }
+		remove { RemoveEvent(typeof(ResItemChangeMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResItemListMessage {
+		add { AddEvent(typeof(ResItemListMessage), value); }
+		remove { RemoveEvent(typeof(ResItemListMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResKnifeInfoMessage {
 		add { AddEvent(typeof(ResKnifeInfoMessage), value); }
 		remove { RemoveEvent(typeof(ResKnifeInfoMessage), value); }
@@ -235,6 +255,26 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResMailListMessage {
 		add { AddEvent(typeof(ResMailListMessage), value); }
 		remove { RemoveEvent(typeof(ResMailListMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResLoginRewardInfoMessage {
+		add { AddEvent(typeof(ResLoginRewardInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResLoginRewardInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResLoginRewardMessage {
+		add { AddEvent(typeof(ResLoginRewardMessage), value); }
+		remove { RemoveEvent(typeof(ResLoginRewardMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResLotteryInfoMessage {
+		add { AddEvent(typeof(ResLotteryInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResLotteryInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResLotteryRewardMessage {
+		add { AddEvent(typeof(ResLotteryRewardMessage), value); }
+		remove { RemoveEvent(typeof(ResLotteryRewardMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResMopSoulTrialMessage {
@@ -350,6 +390,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResResourceUpdateRewardInitMessage {
 		add { AddEvent(typeof(ResResourceUpdateRewardInitMessage), value); }
 		remove { RemoveEvent(typeof(ResResourceUpdateRewardInitMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResRetrieveInfoMessage {
+		add { AddEvent(typeof(ResRetrieveInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResRetrieveInfoMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResRewardResultMessage {

@@ -70,6 +70,13 @@ public class GameManager : Singleton<GameManager>
     private AdvanceTrialMgr _advanceTrialMgr;
     private AssistCharacterMgr _assistCharacterMgr;
     private BattlePrepareMgr _battlePrepareMgr;
+    private LotteryMgr _lottery;
+    private ReactorMgr _reactorMgr;
+    private EquipMgr _equipment;
+    private SelectCharacterMgr _selectCharacterMgr;
+    private AchievementMgr _achievementMgr;
+    private LoginRewardMgr _loginRewardMgr;
+    private RetrieveMgr _retrieveMgr;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -128,6 +135,13 @@ public class GameManager : Singleton<GameManager>
     public AdvanceTrialMgr AdvanceTrialMgr { get { return _advanceTrialMgr; } }
     public AssistCharacterMgr AssistCharacterMgr { get { return _assistCharacterMgr; } }
     public BattlePrepareMgr BattlePrepareMgr { get { return _battlePrepareMgr; } }
+    public LotteryMgr Lottery { get { return _lottery; } }
+    public ReactorMgr ReactorMgr { get { return _reactorMgr; } }
+    public EquipMgr Equipment { get { return _equipment; } }
+    public SelectCharacterMgr SelectCharacterMgr { get { return _selectCharacterMgr; } }
+    public AchievementMgr AchievementMgr { get { return _achievementMgr; } }
+    public LoginRewardMgr LoginRewardMgr { get { return _loginRewardMgr; } }
+    public RetrieveMgr RetrieveMgr { get { return _retrieveMgr; } }
 
     protected override void Awake()
     {
@@ -188,6 +202,13 @@ public class GameManager : Singleton<GameManager>
         // 辅助角色在构造时订阅魂能、主角、帮派、各战斗玩法(剧情、公会活动、宿命、记忆之路、无限、进阶试炼)和战斗的事件，要在它们之后创建
         _assistCharacterMgr = AddSystem(new AssistCharacterMgr());
         _battlePrepareMgr = AddSystem(new BattlePrepareMgr());
+        _lottery = AddSystem(new LotteryMgr());
+        _reactorMgr = AddSystem(new ReactorMgr());
+        _equipment = AddSystem(new EquipMgr());
+        _selectCharacterMgr = AddSystem(new SelectCharacterMgr());
+        _achievementMgr = AddSystem(new AchievementMgr());
+        _loginRewardMgr = AddSystem(new LoginRewardMgr());
+        _retrieveMgr = AddSystem(new RetrieveMgr());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();
