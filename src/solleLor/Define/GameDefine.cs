@@ -98,6 +98,8 @@ public enum GangAttribute
 {
     GangExp,
     GangBuildPoint,
+    Level,//帮派等级
+    Exp = GangExp,
 }
 
 public enum GangBagGetBagResult
@@ -233,6 +235,7 @@ public enum GangOperationResult
 	ActivityChallengeCdNotEnough, 	//挑战冷却未到期
 	WorshipTimesExceeded,			//帮定膜拜领取帮派贡献次数达上限
 	ViceCaptainJoinTimeNotEnough,	//副帮主入帮时间不足，无法担当帮主
+	OK = Success,
 }
 
 [System.Serializable]

@@ -502,6 +502,7 @@ public enum WorshipOpertaionResult {
     JobHigherThanPlayer,
     InvalidMember,
     Success,
+    MemberNotInGang = InvalidMember,
 }
 
 public enum chongwuType {

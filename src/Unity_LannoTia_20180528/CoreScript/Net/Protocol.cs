@@ -132,6 +132,11 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResGameStartMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResGangApplyerListMessage {
+		add { AddEvent(typeof(ResGangApplyerListMessage), value); }
+		remove { RemoveEvent(typeof(ResGangApplyerListMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResGangBattleRankDataMessage {
 		add { AddEvent(typeof(ResGangBattleRankDataMessage), value); }
 		remove { RemoveEvent(typeof(ResGangBattleRankDataMessage), value); }
@@ -140,6 +145,56 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResGangBattleScoreAndRankMessage {
 		add { AddEvent(typeof(ResGangBattleScoreAndRankMessage), value); }
 		remove { RemoveEvent(typeof(ResGangBattleScoreAndRankMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGangChangeNameMessage {
+		add { AddEvent(typeof(ResGangChangeNameMessage), value); }
+		remove { RemoveEvent(typeof(ResGangChangeNameMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGangDetailMessage {
+		add { AddEvent(typeof(ResGangDetailMessage), value); }
+		remove { RemoveEvent(typeof(ResGangDetailMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGangJoinableListMessage {
+		add { AddEvent(typeof(ResGangJoinableListMessage), value); }
+		remove { RemoveEvent(typeof(ResGangJoinableListMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGangLogMessage {
+		add { AddEvent(typeof(ResGangLogMessage), value); }
+		remove { RemoveEvent(typeof(ResGangLogMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGangMemberCharactersMessage {
+		add { AddEvent(typeof(ResGangMemberCharactersMessage), value); }
+		remove { RemoveEvent(typeof(ResGangMemberCharactersMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGangOperationResultMessage {
+		add { AddEvent(typeof(ResGangOperationResultMessage), value); }
+		remove { RemoveEvent(typeof(ResGangOperationResultMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGangPrayListMessage {
+		add { AddEvent(typeof(ResGangPrayListMessage), value); }
+		remove { RemoveEvent(typeof(ResGangPrayListMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGangSearchMessage {
+		add { AddEvent(typeof(ResGangSearchMessage), value); }
+		remove { RemoveEvent(typeof(ResGangSearchMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGangSelfActivityMessage {
+		add { AddEvent(typeof(ResGangSelfActivityMessage), value); }
+		remove { RemoveEvent(typeof(ResGangSelfActivityMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGangWorshipRewardMessage {
+		add { AddEvent(typeof(ResGangWorshipRewardMessage), value); }
+		remove { RemoveEvent(typeof(ResGangWorshipRewardMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResGetResourceUpdateRewardMessage {

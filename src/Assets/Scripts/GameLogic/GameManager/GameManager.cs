@@ -59,6 +59,8 @@ public class GameManager : Singleton<GameManager>
     private SignMgr _sign;
     private SoulAbilityMgr _soulAbilityMgr;
     private GangActivityMgr _gangActivityMgr;
+    private GangLevelMgr _gangLevelMgr;
+    private GangWishMgr _gangWishMgr;
     private DestinyMgr _destinyMgr;
     private MemoryRoadMgr _memoryRoadMgr;
     private UnlimitMgr _unlimitMgr;
@@ -112,6 +114,8 @@ public class GameManager : Singleton<GameManager>
     public SignMgr Sign { get { return _sign; } }
     public SoulAbilityMgr SoulAbilityMgr { get { return _soulAbilityMgr; } }
     public GangActivityMgr GangActivityMgr { get { return _gangActivityMgr; } }
+    public GangLevelMgr GangLevelMgr { get { return _gangLevelMgr; } }
+    public GangWishMgr GangWishMgr { get { return _gangWishMgr; } }
     public DestinyMgr DestinyMgr { get { return _destinyMgr; } }
     public MemoryRoadMgr MemoryRoadMgr { get { return _memoryRoadMgr; } }
     public UnlimitMgr UnlimitMgr { get { return _unlimitMgr; } }
@@ -166,6 +170,8 @@ public class GameManager : Singleton<GameManager>
         _worlBossMgr = AddSystem(new WorldBossMgr());
         _soulAbilityMgr = AddSystem(new SoulAbilityMgr());
         _gangActivityMgr = AddSystem(new GangActivityMgr());
+        _gangLevelMgr = AddSystem(new GangLevelMgr());
+        _gangWishMgr = AddSystem(new GangWishMgr());
         _destinyMgr = AddSystem(new DestinyMgr());
         _memoryRoadMgr = AddSystem(new MemoryRoadMgr());
         _unlimitMgr = AddSystem(new UnlimitMgr());

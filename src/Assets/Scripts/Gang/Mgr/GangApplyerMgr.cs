@@ -2,7 +2,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// 入帮申请：申请者列表、申请者详情(按玩家 id 缓存)、帮主批准/拒绝申请，登出时清空。
-/// 列表、详情、处理申请都要问服务器，项目里还没有这些 socket 消息，所以数据在服务器发来之前一直为空。
+/// 申请者列表由服务器发给能处理申请的成员(GangManager 收到后交给这里)；处理申请问服务器。
+/// 申请者详情要另问服务器，项目里没有这条消息，所以详情一直为空。
 /// </summary>
 public class GangApplyerMgr
 {
@@ -23,14 +24,35 @@ public class GangApplyerMgr
         return detail;
     }
 
-    /// <summary>批准或拒绝申请，playerId 为 -1 时处理全部申请(项目里没有这条消息)，结果在 OnDealApplyResultEvent</summary>
+    /// <summary>批准或拒绝申请，playerId 为 -1 时处理全部申请，结果在 OnDealApplyResultEvent</summary>
     public void DealApplyer(bool isApproved, long playerId)
     {
+        ReqGangDealApplyMessage req = new ReqGangDealApplyMessage();
+        req.Approved = isApproved ? 1 : 0;
+        req.PlayerId = playerId;
+        Singleton<UnityNetWork>.Instance.SendMessage(req, false);
+    }
+
+    public void OnApplyerList(List<GangApplyerInfo> applyerList)
+    {
+        _applyerInfoList = applyerList;
+        if (OnApplyerListChangeEvent != null)
+        {
+            OnApplyerListChangeEvent();
+        }
+    }
+
+    public void OnDealApplyResult(GangOperationResult result, long gangId)
+    {
+        if (OnDealApplyResultEvent != null)
+        {
+            OnDealApplyResultEvent(result, gangId);
+        }
     }
 
     public void OnLogout()
     {
-        _applyerInfoList.Clear();
+        _applyerInfoList = new List<GangApplyerInfo>();
         _applyerDetailDic.Clear();
     }
 }

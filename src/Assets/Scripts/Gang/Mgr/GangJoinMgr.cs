@@ -2,8 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// 入帮与建帮：可加入的帮派列表、搜索结果、当前选中(申请)的帮派，登出时清空。
-/// 列表、搜索、申请、建帮、验名都要问服务器，项目里还没有这些 socket 消息，所以数据在服务器发来之前一直为空，
-/// 请求发不出去时 ApplyJoinGang 返回 false。
+/// 列表、搜索、申请、建帮、验名都问服务器，回复由 GangManager 收到后交给这里。
 /// </summary>
 public class GangJoinMgr
 {
@@ -30,6 +29,8 @@ public class GangJoinMgr
     public event Callback<GangOperationResult> OnCreateGangResultEvent;      // 建帮的结果
     public event Callback<GangOperationResult> OnCheckGangNameResultEvent;   // 服务器验名的结果
 
+    private GangInfo _searchedGang;
+
     public List<GangInfo> JoinableGangList { get { return _joinableGangList; } }
 
     /// <summary>最近一次申请加入的帮派</summary>
@@ -44,17 +45,25 @@ public class GangJoinMgr
                 return _joinableGangList[i];
             }
         }
+        if (_searchedGang != null && _searchedGang.GangId == gangId)
+        {
+            return _searchedGang;
+        }
         return null;
     }
 
-    /// <summary>向服务器要可加入的帮派列表(项目里没有这条消息)</summary>
+    /// <summary>向服务器要可加入的帮派列表</summary>
     public void RequestJoinableGangList()
     {
+        Singleton<UnityNetWork>.Instance.SendMessage(new ReqGangJoinableListMessage(), false);
     }
 
-    /// <summary>向服务器按帮派 id 搜索(项目里没有这条消息)</summary>
+    /// <summary>向服务器按帮派的查询 id(QueryId) 搜索，结果在 OnJoinableGangSearchResultEvent</summary>
     public void ReqJoinableGangInfoById(long gangId)
     {
+        ReqGangSearchMessage req = new ReqGangSearchMessage();
+        req.QueryId = gangId;
+        Singleton<UnityNetWork>.Instance.SendMessage(req, false);
     }
 
     /// <summary>申请加入帮派，请求发出时返回 true</summary>
@@ -66,14 +75,20 @@ public class GangJoinMgr
         }
 
         _curSelectedGang = GetJoinableGangInfo(gangId);
+        if (_curSelectedGang == null && _searchedGang != null && _searchedGang.GangId == gangId)
+        {
+            _curSelectedGang = _searchedGang;
+        }
         if (_curSelectedGang == null)
         {
             // 从聊天链接等列表外的地方申请
             _curSelectedGang = new GangInfo();
             _curSelectedGang.GangId = gangId;
         }
-        // 项目里没有申请入帮的 socket 消息，请求发不出去
-        return false;
+        ReqGangApplyMessage req = new ReqGangApplyMessage();
+        req.GangId = gangId;
+        Singleton<UnityNetWork>.Instance.SendMessage(req, false);
+        return true;
     }
 
     public CreateGangResult CanCreateGang()
@@ -86,19 +101,78 @@ public class GangJoinMgr
         return CreateGangResult.OK;
     }
 
-    /// <summary>本地检查帮派名字；通过后由服务器验名(项目里没有这条消息)，结果在 OnCheckGangNameResultEvent</summary>
+    /// <summary>本地检查帮派名字；通过后由服务器验名，结果在 OnCheckGangNameResultEvent</summary>
     public CheckGangNameResult CheckGangName(string gangName)
     {
         if (string.IsNullOrEmpty(gangName) || gangName.Trim().Length == 0)
         {
             return CheckGangNameResult.GangNameTooShort;
         }
+        ReqGangVerifyNameMessage req = new ReqGangVerifyNameMessage();
+        req.Name = gangName.Trim();
+        Singleton<UnityNetWork>.Instance.SendMessage(req, false);
         return CheckGangNameResult.OK;
     }
 
-    /// <summary>建帮(项目里没有这条消息)，结果在 OnCreateGangResultEvent</summary>
+    /// <summary>建帮，结果在 OnCreateGangResultEvent</summary>
     public void CreateGang(int flagId, string gangName)
     {
+        ReqCreateGangMessage req = new ReqCreateGangMessage();
+        req.Flag = flagId;
+        req.Name = gangName.Trim();
+        Singleton<UnityNetWork>.Instance.SendMessage(req, false);
+    }
+
+    public void OnJoinableGangList(List<GangInfo> gangList)
+    {
+        _joinableGangList = gangList;
+        if (OnJoinableGangInfoListChangeEvent != null)
+        {
+            OnJoinableGangInfoListChangeEvent();
+        }
+    }
+
+    public void OnSearchResult(GangInfo gangInfo)
+    {
+        _searchedGang = gangInfo;
+        if (OnJoinableGangSearchResultEvent != null)
+        {
+            OnJoinableGangSearchResultEvent(gangInfo);
+        }
+    }
+
+    /// <summary>申请的结果：成功时列表或搜索结果中的该帮派标为已申请</summary>
+    public void OnApplyJoinResult(GangOperationResult result, long gangId)
+    {
+        GangInfo gangInfo = GetJoinableGangInfo(gangId);
+        if (result == GangOperationResult.Success && gangInfo != null && gangInfo.ApplyFlag == (int)GangJoinNeedApplyFlag.Need)
+        {
+            gangInfo.Applyed = 1;
+            if (OnJoinableGangInfoChangedEvent != null && _joinableGangList.Contains(gangInfo))
+            {
+                OnJoinableGangInfoChangedEvent(gangInfo);
+            }
+        }
+        if (OnJoinGangResultEvent != null)
+        {
+            OnJoinGangResultEvent(result);
+        }
+    }
+
+    public void OnCreateGangResult(GangOperationResult result)
+    {
+        if (OnCreateGangResultEvent != null)
+        {
+            OnCreateGangResultEvent(result);
+        }
+    }
+
+    public void OnCheckGangNameResult(GangOperationResult result)
+    {
+        if (OnCheckGangNameResultEvent != null)
+        {
+            OnCheckGangNameResultEvent(result);
+        }
     }
 
     /// <summary>帮派成员的离线时间文字，与好友的一样</summary>
@@ -109,7 +183,8 @@ public class GangJoinMgr
 
     public void OnLogout()
     {
-        _joinableGangList.Clear();
+        _joinableGangList = new List<GangInfo>();
         _curSelectedGang = null;
+        _searchedGang = null;
     }
 }

@@ -12,6 +12,7 @@ public class GangInfo : IMessageSerialize {
 	private string _notice;
 	private int _applyFlag;
 	private int _applyed;
+	private int _active; // 帮派活跃度
 	public GangInfo() {
 	}
 
@@ -26,6 +27,7 @@ public class GangInfo : IMessageSerialize {
 		SerializeUtils.WriteString(stream, _notice);
 		SerializeUtils.WriteInt(stream, _applyFlag);
 		SerializeUtils.WriteInt(stream, _applyed);
+		SerializeUtils.WriteInt(stream, _active);
 	}
 
 	public void Deserialize(System.IO.Stream stream) {
@@ -39,6 +41,7 @@ public class GangInfo : IMessageSerialize {
 		_notice = SerializeUtils.ReadString(stream);
 		_applyFlag = SerializeUtils.ReadInt(stream);
 		_applyed = SerializeUtils.ReadInt(stream);
+		_active = SerializeUtils.ReadInt(stream);
 	}
 
 	public long GangId {
@@ -89,5 +92,10 @@ public class GangInfo : IMessageSerialize {
 	public int Applyed {
 		get { return _applyed; }
 		set { _applyed = value; }
+	}
+
+	public int Active {
+		get { return _active; }
+		set { _active = value; }
 	}
 }

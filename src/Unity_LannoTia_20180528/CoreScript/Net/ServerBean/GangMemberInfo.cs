@@ -7,7 +7,7 @@ public class GangMemberInfo : IMessageSerialize {
 	private string _name;
 	private int _level;
 	private int _vip;
-	private int _job;
+	private byte _job; // 职位，1 为帮主，数字越小职位越高
 	private int _fightPower;
 	private int _character;
 	private int _stageLevel;
@@ -27,7 +27,7 @@ public class GangMemberInfo : IMessageSerialize {
 		SerializeUtils.WriteString(stream, _name);
 		SerializeUtils.WriteInt(stream, _level);
 		SerializeUtils.WriteInt(stream, _vip);
-		SerializeUtils.WriteInt(stream, _job);
+		SerializeUtils.WriteByte(stream, _job);
 		SerializeUtils.WriteInt(stream, _fightPower);
 		SerializeUtils.WriteInt(stream, _character);
 		SerializeUtils.WriteInt(stream, _stageLevel);
@@ -49,7 +49,7 @@ public class GangMemberInfo : IMessageSerialize {
 		_name = SerializeUtils.ReadString(stream);
 		_level = SerializeUtils.ReadInt(stream);
 		_vip = SerializeUtils.ReadInt(stream);
-		_job = SerializeUtils.ReadInt(stream);
+		_job = SerializeUtils.ReadByte(stream);
 		_fightPower = SerializeUtils.ReadInt(stream);
 		_character = SerializeUtils.ReadInt(stream);
 		_stageLevel = SerializeUtils.ReadInt(stream);
@@ -86,7 +86,7 @@ public class GangMemberInfo : IMessageSerialize {
 		set { _vip = value; }
 	}
 
-	public int Job {
+	public byte Job {
 		get { return _job; }
 		set { _job = value; }
 	}
