@@ -111,5 +111,49 @@ namespace Game.Tests
                 Assert.Equal(new[] { "LinFeng" }, Gangs.GangDetail.GetMembers().Select(member => member.Name).ToArray());
             });
         }
+
+        // only a high job (GangSetting.DealApplyer) deals with applications, and a member kicks only lower jobs
+        [Fact]
+        public void OnlyAHighJobDealsWithApplicationsAndKicksLowerJobs()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                LevelTo10(server, "LinFeng");
+                Gangs.GangJoinMgr.CreateGang(1, "Azure");
+                Assert.True(PlayerLoop.RunUntil(() => Gangs.HasGang, 300));
+                int queryId = Gangs.GangDetail.Info.QueryId;
+                long linFengId = Gangs.SelfMemberInfo.PlayerId;
+                login = TestGame.Logout();
+
+                TestGame.EnterMainAsNewPlayer(login, "meilan", "MeiLan");
+                LevelTo10(server, "MeiLan");
+                GangInfo found = null;
+                Gangs.GangJoinMgr.OnJoinableGangSearchResultEvent += gang => found = gang;
+                Gangs.GangJoinMgr.ReqJoinableGangInfoById(queryId);
+                Assert.True(PlayerLoop.RunUntil(() => found != null, 300));
+                Gangs.GangJoinMgr.ApplyJoinGang(found.GangId);
+                login = TestGame.Logout();
+
+                EnterMain(login, "linfeng");
+                Assert.True(Gangs.CanDealApplyer());
+                Assert.True(PlayerLoop.RunUntil(() => Gangs.GangApplyerMgr.ApplyerInfoList.Count == 1, 300));
+                Gangs.GangApplyerMgr.DealApplyer(true, -1); // all applications
+                Assert.True(PlayerLoop.RunUntil(() => Gangs.GangDetail.GetMembers().Count == 2, 300));
+                login = TestGame.Logout();
+
+                // MeiLan, a plain member, may not deal with applications nor kick her captain
+                EnterMain(login, "meilan");
+                Assert.True(PlayerLoop.RunUntil(() => Gangs.HasGang, 300));
+                Assert.False(Gangs.CanDealApplyer());
+                GangOperationResult dealResult = GangOperationResult.Success, kickResult = GangOperationResult.Success;
+                Gangs.GangApplyerMgr.OnDealApplyResultEvent += (result, gangId) => dealResult = result;
+                Gangs.OnKickPlayerResultEvent += result => kickResult = result;
+                Gangs.GangApplyerMgr.DealApplyer(true, -1);
+                Gangs.KickOutMember(linFengId);
+                Assert.True(PlayerLoop.RunUntil(() => dealResult == GangOperationResult.NoLimit && kickResult == GangOperationResult.NoLimit, 300));
+                Assert.Equal(2, Gangs.GangDetail.GetMembers().Count);
+            });
+        }
     }
 }
