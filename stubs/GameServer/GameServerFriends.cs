@@ -157,24 +157,6 @@ public partial class GameServerState
     private Dictionary<long, Dictionary<RelationshipType, Dictionary<long, long>>> _relationships = new Dictionary<long, Dictionary<RelationshipType, Dictionary<long, long>>>();
     private Dictionary<long, long> _offlineTimes = new Dictionary<long, long>(); // by player id, s since 1970
 
-    public GameServerPlayer FindPlayerById(long playerId)
-    {
-        lock (_lock)
-        {
-            foreach (GameServerAccount account in _accounts.Values)
-            {
-                foreach (GameServerPlayer player in account.players.Values)
-                {
-                    if (player.playerId == playerId)
-                    {
-                        return player;
-                    }
-                }
-            }
-            return null;
-        }
-    }
-
     private Dictionary<long, long> Relationships(long playerId, RelationshipType type)
     {
         Dictionary<RelationshipType, Dictionary<long, long>> lists;

@@ -255,6 +255,25 @@ public partial class GameServerState
         }
     }
 
+    /// <summary>A player by id, on whichever server; null when none has it.</summary>
+    public GameServerPlayer FindPlayerById(long playerId)
+    {
+        lock (_lock)
+        {
+            foreach (GameServerAccount account in _accounts.Values)
+            {
+                foreach (GameServerPlayer player in account.players.Values)
+                {
+                    if (player.playerId == playerId)
+                    {
+                        return player;
+                    }
+                }
+            }
+            return null;
+        }
+    }
+
     /// <summary>The players of a server, found by name; null when none has it.</summary>
     public GameServerPlayer FindPlayer(int serverId, string name)
     {

@@ -504,6 +504,7 @@ public enum WorshipOpertaionResult {
     JobHigherThanPlayer,
     InvalidMember,
     Success,
+    MemberNotInGang = InvalidMember,
 }
 
 public enum chongwuType {

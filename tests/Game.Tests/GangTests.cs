@@ -1,0 +1,159 @@
+using System.Linq;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+namespace Game.Tests
+{
+    // gangs as two players on one stand-in server play them, one after the other on the same device
+    public class GangTests
+    {
+        static GangManager Gangs { get { return Singleton<GameManager>.Instance.GangMgr; } }
+
+        // logs an existing character in again, to the Main scene (through the first level when the game sends him there)
+        static void EnterMain(LoginPanel login, string account)
+        {
+            login.userName.value = account;
+            login.passWord.value = "secret";
+            TestGame.Click(login.loginButton);
+            Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<MainScenePanel>() != null || Object.FindObjectOfType<ScenePause>() != null, 600));
+            if (Object.FindObjectOfType<MainScenePanel>() == null)
+            {
+                TestGame.LeaveFirstLevel();
+            }
+            Assert.True(TestGame.Until(() => Gangs.HasGang || Object.FindObjectOfType<MainScenePanel>() != null));
+            PlayerLoop.Update();
+        }
+
+        static void LevelTo10(GameServer server, string name)
+        {
+            server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, name, PlayerAttributeType.Level, 10);
+            Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.SystemUnLockMgr.IsSystemUnlock(SystemType.Gang)));
+        }
+
+        [Fact]
+        public void TwoPlayersMakeAGangJoinItRenameItWorshipAndLeaveIt()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                // LinFeng: the gang button opens the join panel; an empty name is refused before asking the server
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                LevelTo10(server, "LinFeng");
+                SystemButton gangButton = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.systemType == SystemType.Gang);
+                Assert.True(TestGame.Until(() => gangButton.gameObject.activeSelf));
+                TestGame.Click(gangButton);
+                GangJoinPanel joinPanel = null;
+                Assert.True(TestGame.Until(() => (joinPanel = Object.FindObjectOfType<GangJoinPanel>()) != null));
+                Assert.True(TestGame.Opened(joinPanel));
+                GangJoinMgr join = Gangs.GangJoinMgr;
+                Assert.Equal(GangJoinMgr.CheckGangNameResult.GangNameTooShort, join.CheckGangName(" "));
+                GangOperationResult checkResult = GangOperationResult.SystemError;
+                join.OnCheckGangNameResultEvent += result => checkResult = result;
+                Assert.Equal(GangJoinMgr.CheckGangNameResult.OK, join.CheckGangName("Azure"));
+                Assert.True(TestGame.Until(() => checkResult == GangOperationResult.Success));
+                join.CreateGang(1, "Azure");
+                Assert.True(TestGame.Until(() => Gangs.HasGang));
+                Assert.True(TestGame.Opened(Object.FindObjectOfType<GangDetailPanel>())); // the gang's main panel shows the gang now
+                Assert.True(Gangs.SelfIsCaptain());
+                Assert.Equal(GameServerState.NewPlayerSoul - GameServerState.GangCreateSoul, Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Soul);
+                int queryId = Gangs.GangDetail.Info.QueryId;
+                login = TestGame.Logout();
+
+                // MeiLan finds it by its number and applies
+                TestGame.EnterMainAsNewPlayer(login, "meilan", "MeiLan");
+                LevelTo10(server, "MeiLan");
+                GangInfo found = null;
+                join = Gangs.GangJoinMgr;
+                join.OnJoinableGangSearchResultEvent += gang => found = gang;
+                join.ReqJoinableGangInfoById(queryId);
+                Assert.True(TestGame.Until(() => found != null));
+                Assert.Equal("Azure", found.Name);
+                GangOperationResult applyResult = GangOperationResult.SystemError;
+                join.OnJoinGangResultEvent += result => applyResult = result;
+                Assert.True(join.ApplyJoinGang(found.GangId));
+                Assert.True(TestGame.Until(() => applyResult == GangOperationResult.Success));
+                login = TestGame.Logout();
+
+                // LinFeng accepts her, renames the gang and makes her an elder; the log tells it
+                EnterMain(login, "linfeng");
+                Assert.True(TestGame.Until(() => Gangs.GangApplyerMgr.ApplyerInfoList.Count == 1));
+                long meiLanId = Gangs.GangApplyerMgr.ApplyerInfoList[0].PlayerId;
+                Gangs.GangApplyerMgr.DealApplyer(true, meiLanId);
+                Assert.True(TestGame.Until(() => Gangs.IsGangMemberExist(meiLanId)));
+                Assert.Equal(ChangeGangNameResult.Success, Gangs.ChangeGangName("Azure Dragons"));
+                Gangs.SetMemberJob(meiLanId, 3);
+                Assert.True(TestGame.Until(() => Gangs.GangDetail.Info.Name == "Azure Dragons" && Gangs.GetGangMemberInfoByPlayerID(meiLanId).Job == 3));
+                string[] log = Gangs.GangLogMgr.GangLogList.Select(info => Gangs.GangLogMgr.GetLogString(info)).ToArray();
+                Assert.Equal(new[] { "LinFeng founded the gang Azure.", "MeiLan joined the gang.", "LinFeng renamed the gang from Azure to Azure Dragons.", "LinFeng made MeiLan job 3." }, log);
+                login = TestGame.Logout();
+
+                // MeiLan sees both of them, worships LinFeng (once) and leaves
+                EnterMain(login, "meilan");
+                Assert.True(TestGame.Until(() => Gangs.HasGang));
+                Assert.Equal(new[] { "LinFeng", "MeiLan" }, Gangs.GangDetail.GetMembers().Select(member => member.Name).ToArray());
+                long linFengId = Gangs.GangDetail.GetMembers().First(member => member.Name == "LinFeng").PlayerId;
+                Assert.Equal(WorshipOpertaionResult.Success, Gangs.WorshipGangMember(linFengId));
+                Assert.True(TestGame.Until(() => Gangs.CurWorshipedList.Contains(linFengId)));
+                Assert.Equal(WorshipOpertaionResult.AlreadyWorshiped, Gangs.WorshipGangMember(linFengId));
+                GangOperationResult quitResult = GangOperationResult.SystemError;
+                Gangs.OnQuitGangResultEvent += (result, gangId) => quitResult = result;
+                Gangs.ExitGang();
+                Assert.True(TestGame.Until(() => quitResult == GangOperationResult.Success && !Gangs.HasGang));
+                login = TestGame.Logout();
+
+                // LinFeng takes the worship reward; MeiLan is gone from his gang
+                EnterMain(login, "linfeng");
+                Assert.True(TestGame.Until(() => Gangs.HasBeWorshipedReward));
+                int gold = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold;
+                Gangs.GetBeWorshipedReward();
+                Assert.True(TestGame.Until(() => !Gangs.HasBeWorshipedReward));
+                Assert.Equal(gold + GameServerState.GangWorshipRewardGold, Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold);
+                Assert.Equal(new[] { "LinFeng" }, Gangs.GangDetail.GetMembers().Select(member => member.Name).ToArray());
+            });
+        }
+
+        // only a high job (GangSetting.DealApplyer) deals with applications, and a member kicks only lower jobs
+        [Fact]
+        public void OnlyAHighJobDealsWithApplicationsAndKicksLowerJobs()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                LevelTo10(server, "LinFeng");
+                Gangs.GangJoinMgr.CreateGang(1, "Azure");
+                Assert.True(TestGame.Until(() => Gangs.HasGang));
+                int queryId = Gangs.GangDetail.Info.QueryId;
+                long linFengId = Gangs.SelfMemberInfo.PlayerId;
+                login = TestGame.Logout();
+
+                TestGame.EnterMainAsNewPlayer(login, "meilan", "MeiLan");
+                LevelTo10(server, "MeiLan");
+                GangInfo found = null;
+                Gangs.GangJoinMgr.OnJoinableGangSearchResultEvent += gang => found = gang;
+                Gangs.GangJoinMgr.ReqJoinableGangInfoById(queryId);
+                Assert.True(TestGame.Until(() => found != null));
+                Gangs.GangJoinMgr.ApplyJoinGang(found.GangId);
+                login = TestGame.Logout();
+
+                EnterMain(login, "linfeng");
+                Assert.True(Gangs.CanDealApplyer());
+                Assert.True(TestGame.Until(() => Gangs.GangApplyerMgr.ApplyerInfoList.Count == 1));
+                Gangs.GangApplyerMgr.DealApplyer(true, -1); // all applications
+                Assert.True(TestGame.Until(() => Gangs.GangDetail.GetMembers().Count == 2));
+                login = TestGame.Logout();
+
+                // MeiLan, a plain member, may not deal with applications nor kick her captain
+                EnterMain(login, "meilan");
+                Assert.True(TestGame.Until(() => Gangs.HasGang));
+                Assert.False(Gangs.CanDealApplyer());
+                GangOperationResult dealResult = GangOperationResult.Success, kickResult = GangOperationResult.Success;
+                Gangs.GangApplyerMgr.OnDealApplyResultEvent += (result, gangId) => dealResult = result;
+                Gangs.OnKickPlayerResultEvent += result => kickResult = result;
+                Gangs.GangApplyerMgr.DealApplyer(true, -1);
+                Gangs.KickOutMember(linFengId);
+                Assert.True(TestGame.Until(() => dealResult == GangOperationResult.NoLimit && kickResult == GangOperationResult.NoLimit));
+                Assert.Equal(2, Gangs.GangDetail.GetMembers().Count);
+            });
+        }
+    }
+}
