@@ -194,7 +194,7 @@ public partial class GameServerConnection
     }
 
     // a past day's missed play: the day's health exchanges (the stand-in has no exchange, so all of them) and
-    // the exp of the daily missions whose reward was not taken
+    // the exp of the daily missions not finished
     private HealthData MissedOf(GameServerDaily daily)
     {
         HealthData missed = new HealthData();
@@ -202,9 +202,9 @@ public partial class GameServerConnection
         missed.HealthTimes = _state.Config.exchangeConfig.ConfigList.Count;
         foreach (DailyMissionInfo mission in daily.missions.Values)
         {
-            if (mission.Status == (int)CondtionRewardMissionStatus.Rewarded)
+            if (mission.Status != (int)CondtionRewardMissionStatus.NotComplete)
             {
-                continue;
+                continue; // rewarded, or finished and still to take
             }
             foreach (RewardItem reward in _state.Config.dailyConfig.GetConfigById(mission.MissionId).RewardItem)
             {

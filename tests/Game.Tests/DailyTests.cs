@@ -1,0 +1,162 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // daily play through the game's own managers against the stand-in server: sign-in, the login reward,
+    // daily missions, achievements, the quiz and the retrieve of a missed day
+    public class DailyTests
+    {
+        static bool Until(System.Func<bool> condition)
+        {
+            return PlayerLoop.RunUntil(condition, 300);
+        }
+
+        static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++) PlayerLoop.Update();
+        }
+
+        static MainPlayer Player { get { return Singleton<GameManager>.Instance.MainPlayer; } }
+
+        // sign in today, once; take the first day's login reward, once; the next day both open again
+        [Fact]
+        public void SignsInAndTakesTheLoginRewardOnceADay()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "signer", "Signer");
+                GameManager gameMgr = Singleton<GameManager>.Instance;
+                SignMgr sign = gameMgr.Sign;
+                LoginRewardMgr loginReward = gameMgr.LoginRewardMgr;
+                Assert.False(sign.IsSignedToday);
+                Assert.Equal(1, loginReward.CurLoginDay);
+                int gold = Player.PlayerInfo.Gold;
+
+                sign.ReqSignMessage(true);
+                Assert.True(Until(() => sign.IsSignedToday));
+                Assert.True(Until(() => Player.PlayerInfo.Gold == gold + 100)); // the first sign-in's reward
+                sign.ReqSignMessage(true);
+                Frames(30);
+                Assert.Equal(1, sign.SignedDays); // refused: already signed today
+
+                Assert.True(loginReward.CanGetReward(1));
+                Assert.False(loginReward.CanGetReward(2)); // not logged in on two days yet
+                LoginRewardInfo rewarded = null;
+                loginReward.OnLoginRewardedEvent += info => rewarded = info;
+                loginReward.ReqLoginReward(1);
+                Assert.True(Until(() => rewarded != null && Player.PlayerInfo.Gold == gold + 200));
+                Assert.False(loginReward.CanGetReward(1));
+
+                server.NextDay();
+                Assert.True(Until(() => !sign.IsSignedToday && loginReward.CurLoginDay == 2));
+                Assert.True(loginReward.CanGetReward(2));
+                sign.ReqSignMessage(true);
+                Assert.True(Until(() => sign.IsSignedToday && sign.SignedDays == (sign.CurDate.Day == 1 ? 1 : 2))); // a new month starts again
+            });
+        }
+
+        // a daily mission's reward only once it is finished (signing in finishes the sign-in mission), once;
+        // the achievement of the first level is reached at once, its reward taken once brings the second level,
+        // which reaches the next achievement
+        [Fact]
+        public void TakesTheRewardsOfFinishedDailyMissionsAndReachedAchievementsOnce()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "achiever", "Achiever");
+                GameManager gameMgr = Singleton<GameManager>.Instance;
+                DailyMgr daily = gameMgr.DailyMgr;
+                AchievementMgr achievements = gameMgr.AchievementMgr;
+                Assert.Equal(new[] { 1, 2 }, daily.DailyMissionInfosList.ConvertAll(info => info.MissionId).ToArray());
+                int failed = 0;
+                int rewarded = 0;
+                Protocol protocol = Singleton<UnityNetWork>.Instance.Protocol;
+                MessageEvent.MessageDelegate onReward = message => { if (((ResDailyMissionRewardMessage)message).Result == 0) rewarded++; else failed++; };
+                protocol.OnResDailyMissionRewardMessage += onReward;
+                try
+                {
+                    daily.ReqDailyMissionReward(1);
+                    Assert.True(Until(() => failed == 1)); // not finished yet
+                    gameMgr.Sign.ReqSignMessage(true);
+                    Assert.True(Until(() => daily.FinishedDailyMissions.Contains(1)));
+                    daily.ReqDailyMissionReward(1);
+                    Assert.True(Until(() => rewarded == 1 && Player.PlayerInfo.Exp == 60));
+                    Assert.Equal((int)CondtionRewardMissionStatus.Rewarded, daily.GetDailyMissionInfo(1).Status);
+                    daily.ReqDailyMissionReward(1);
+                    Assert.True(Until(() => failed == 2)); // rewarded already
+                }
+                finally
+                {
+                    protocol.OnResDailyMissionRewardMessage -= onReward;
+                }
+
+                Assert.Equal(AchievementRewardCheck.CanReward, achievements.CanReward(1));
+                Assert.Equal(AchievementRewardCheck.NotFinish, achievements.CanReward(2));
+                Assert.Equal(new[] { 1 }, achievements.CurShowAchievementList.ConvertAll(info => info.AchieveId).ToArray()); // the next one shows once this one is rewarded
+                achievements.ReqAchievementRewardMsg(1);
+                Assert.True(Until(() => Player.PlayerInfo.PlayerLevel == 2 && achievements.CanReward(2) == AchievementRewardCheck.CanReward));
+                Assert.Equal(10, Player.PlayerInfo.Exp); // 60 + 50 exp, 100 of them for the second level
+                Assert.Equal(AchievementRewardCheck.Rewarded, achievements.CanReward(1));
+                int soul = Player.PlayerInfo.Soul;
+                achievements.ReqAchievementRewardMsg(1);
+                achievements.ReqAchievementRewardMsg(2);
+                Assert.True(Until(() => Player.PlayerInfo.Soul == soul + 20));
+                Frames(30);
+                Assert.Equal(2, Player.PlayerInfo.PlayerLevel); // the first one's exp came once
+            });
+        }
+
+        // the quiz: a right and a wrong answer, the reward the right one reaches; the next day the missed sign-in
+        // mission's exp is retrieved in part for its soul, and one of the day's health exchanges
+        [Fact]
+        public void AnswersTheQuizAndRetrievesTheMissedDay()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "quizzer", "Quizzer");
+                GameManager gameMgr = Singleton<GameManager>.Instance;
+                AnswerMgr answer = gameMgr.AnswerMgr;
+                Assert.True(answer.CanAnswer);
+                int first = answer.AnswerId;
+                Assert.True(answer.ReqAnswer(answer.GetRightKey(first)));
+                Assert.True(Until(() => answer.AnswerNumber == 1 && answer.AnswerId != first));
+                Assert.Equal(1, answer.RightNum);
+                int wrong = answer.AnswerKeyList.Find(key => key != answer.GetRightKey(answer.AnswerId));
+                answer.ReqAnswer(wrong);
+                Assert.True(Until(() => answer.AnswerNumber == 2 && answer.LastKey == wrong));
+                Assert.Equal(1, answer.RightNum);
+                Assert.Contains(2, gameMgr.DailyMgr.FinishedDailyMissions); // answering twice finishes it
+
+                Assert.True(answer.CanGetRewardById(1));
+                Assert.False(answer.CanGetRewardById(2)); // three right answers
+                System.Collections.Generic.List<ItemInfo> reward = null;
+                answer.AnswerRewardEvent += items => reward = items;
+                int gold = Player.PlayerInfo.Gold;
+                answer.ReqAnswerReward(1);
+                Assert.True(Until(() => reward != null && Player.PlayerInfo.Gold == gold + 100));
+                Assert.Equal(AnswerMgr.RewardState.Rewarded, answer.GetRewardState(1));
+
+                RetrieveMgr retrieve = gameMgr.RetrieveMgr;
+                Assert.Empty(retrieve.RetrieveInfo);
+                server.NextDay();
+                Assert.True(Until(() => retrieve.RetrieveInfo.Count == 1));
+                HealthData missed = retrieve.GetRetrieveInfo(0);
+                Assert.Equal(60, missed.Exp); // the sign-in mission's; the finished quiz mission's reward waits
+                Assert.Equal(2, missed.HealthTimes);
+                int price = retrieve.GetExpPriceByIndex(0, RetrieveMgr.RetrieveExpMode.Cheap);
+                int soul = Player.PlayerInfo.Soul;
+                Assert.Equal(RetrieveMgr.RetrieveResult.Success, retrieve.ReqBuyHealth(RetrieveMgr.RetrieveType.Exp, 0, RetrieveMgr.RetrieveExpMode.Cheap));
+                Assert.True(Until(() => retrieve.GetRetrieveInfo(0).Exp == 0));
+                Assert.Equal(30, Player.PlayerInfo.Exp);
+                Assert.Equal(soul - price, Player.PlayerInfo.Soul);
+                Assert.Equal(RetrieveMgr.RetrieveResult.NothingToRetrieve, retrieve.CanRetrieveExp(0, RetrieveMgr.RetrieveExpMode.Expensive));
+
+                int health = Player.PlayerInfo.Health;
+                retrieve.ReqBuyHealth(RetrieveMgr.RetrieveType.Health, 0, RetrieveMgr.RetrieveExpMode.Cheap);
+                Assert.True(Until(() => retrieve.GetRetrieveInfo(0).HealthTimes == 1));
+                Assert.Equal(health + RetrieveMgr.GetExchangeSetting().AddEnergy, Player.PlayerInfo.Health);
+            });
+        }
+    }
+}
