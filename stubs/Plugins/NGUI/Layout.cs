@@ -30,7 +30,7 @@ public class UIGrid : MonoBehaviour
     }
 
     /// <summary>Places the (active) children in cells, line by line, after sorting them.</summary>
-    public void Reposition()
+    public virtual void Reposition()
     {
         repositionNow = false;
         List<Transform> list = UILayout.Children(transform, hideInactive, (int)sorting, onCustomSort);
@@ -469,6 +469,12 @@ public class UITextList : MonoBehaviour
         _paragraphs.Add(text ?? "");
         while (paragraphHistory > 0 && _paragraphs.Count > paragraphHistory) _paragraphs.RemoveAt(0);
         UpdateVisibleText();
+    }
+
+    /// <summary>Adds each text as a paragraph (the game's NGUI takes a list, as ServerAnnouncementPanel calls it).</summary>
+    public void Add(List<string> texts)
+    {
+        foreach (string text in texts) Add(text);
     }
 
     public void Clear()
