@@ -1,4 +1,5 @@
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Game.Tests
@@ -19,6 +20,18 @@ namespace Game.Tests
 
         static MainPlayer Player { get { return Singleton<GameManager>.Instance.MainPlayer; } }
 
+        // the system's button on the Main scene opens its panel
+        static T OpenSystem<T>(SystemType system) where T : Component
+        {
+            SystemButton button = System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true), b => b.systemType == system);
+            Assert.True(button.gameObject.activeSelf);
+            TestGame.Click(button);
+            T panel = null;
+            Assert.True(Until(() => (panel = Object.FindObjectOfType<T>()) != null));
+            Assert.True(TestGame.Opened(panel));
+            return panel;
+        }
+
         // sign in today, once; take the first day's login reward, once; the next day both open again
         [Fact]
         public void SignsInAndTakesTheLoginRewardOnceADay()
@@ -33,8 +46,10 @@ namespace Game.Tests
                 Assert.Equal(1, loginReward.CurLoginDay);
                 int gold = Player.PlayerInfo.Gold;
 
-                sign.ReqSignMessage(true);
-                Assert.True(Until(() => sign.IsSignedToday));
+                SignPanel signPanel = OpenSystem<SignPanel>(SystemType.Sign);
+                Assert.True(signPanel.btnSign.isEnabled);
+                TestGame.Click(signPanel.btnSign);
+                Assert.True(Until(() => sign.IsSignedToday && !signPanel.btnSign.isEnabled));
                 Assert.True(Until(() => Player.PlayerInfo.Gold == gold + 100)); // the first sign-in's reward
                 sign.ReqSignMessage(true);
                 Frames(30);

@@ -251,6 +251,7 @@ public class UIWrapContent : MonoBehaviour
 /// Scrolls its content by moving its own transform and moving its panel's clip area the other way,
 /// so that the clip area stays in place while the content moves under it.
 /// </summary>
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
     public enum Movement { Horizontal, Vertical, Unrestricted }
