@@ -15,6 +15,8 @@ public enum CharacterUseState
 	/// 每一个类型只能选择3个角色，选择第四个角色的时候所有头像将处于限制模式
 	/// </summary>
 	Limit,
+	InTeam = None,
+	CanUse = UnUsed,
 }
 
 public class UnlockHead: MonoBehaviour

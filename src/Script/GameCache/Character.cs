@@ -39,9 +39,17 @@ public class Character
 
     public Character(CharacterBaseInfo info, bool isUnlocked)
     {
+        UpdateAttributesExtras();
+        UpdateInfo(info, isUnlocked);
+    }
+
+    /// <summary>服务器发来的新信息(解锁、升阶)：按它重建装备，重算技能和属性</summary>
+    public void UpdateInfo(CharacterBaseInfo info, bool isUnlocked)
+    {
         _info = info;
         _isUnlocked = isUnlocked;
 
+        _equipmentList.Clear();
         List<EquipInfo> equips = info.GetEquips();
         for (int i = 0; i < equips.Count; i++)
         {
@@ -49,7 +57,6 @@ public class Character
         }
 
         UpdateSkills();
-        UpdateAttributesExtras();
         UpdateAttributes();
     }
 

@@ -5,6 +5,8 @@ using UnityEngine;
 /// 当前登录的玩家：基础信息(PlayerInfo，开始游戏前由服务器发来，之后按属性变化更新并发出事件)和武将列表。登出时清空。
 /// 登录时按武将配置表建出全部武将，默认出战武将(CharacterSetting.DefaultFightCharacter)已解锁；
 /// 玩家战力为已解锁武将的战力之和。
+/// 服务器在开始游戏前发来已解锁的武将(ResCharacterListMessage)，之后发来武将的变化(解锁、升阶：ResCharacterInfoMessage)。
+/// 升阶的花费是当前阶级的升阶道具(武将进阶表)，其中的金币不足为 MoneyNotEnough，其余道具不足为 ItemNotEnough。
 /// </summary>
 public class MainPlayer : GameSystem
 {
@@ -14,6 +16,7 @@ public class MainPlayer : GameSystem
     private float _fightAbility;
     private float _fightAbilityDelta;
     private float _nextRecoverHealthTime; // 下次恢复体力的时刻(Time.realtimeSinceStartup)
+    private CharacterAttributes _preStageUpAttributes = new CharacterAttributes(); // 最近一次请求升阶的武将升阶前的属性
 
     public event Callback<PlayerAttributeType, int> OnPlayerAttributeChangedEvent;
     public event Callback<Character, CharacterChangedType> OnCharacterInfoChangedEvent;
@@ -30,6 +33,12 @@ public class MainPlayer : GameSystem
     public List<Character> CharacterList
     {
         get { return _characterList; }
+    }
+
+    /// <summary>最近一次升阶的武将升阶前的属性</summary>
+    public CharacterAttributes PreStageUpAttributes
+    {
+        get { return _preStageUpAttributes; }
     }
 
     public float FightAbility
@@ -54,6 +63,8 @@ public class MainPlayer : GameSystem
         Protocol protocol = Singleton<UnityNetWork>.Instance.Protocol;
         protocol.OnResPlayerBaseInfoMessage += ResPlayerBaseInfo;
         protocol.OnResPlayerAttributeChangeMessage += ResPlayerAttributeChange;
+        protocol.OnResCharacterListMessage += ResCharacterList;
+        protocol.OnResCharacterInfoMessage += ResCharacterInfo;
     }
 
     public override void Destroy()
@@ -63,6 +74,8 @@ public class MainPlayer : GameSystem
         {
             net.Protocol.OnResPlayerBaseInfoMessage -= ResPlayerBaseInfo;
             net.Protocol.OnResPlayerAttributeChangeMessage -= ResPlayerAttributeChange;
+            net.Protocol.OnResCharacterListMessage -= ResCharacterList;
+            net.Protocol.OnResCharacterInfoMessage -= ResCharacterInfo;
         }
     }
 
@@ -118,6 +131,79 @@ public class MainPlayer : GameSystem
         {
             UpdateFightAbility((int)FightAbilityChangeType.Level);
         }
+    }
+
+    private void ResCharacterList(Message message)
+    {
+        List<CharacterBaseInfo> infoList = ((ResCharacterListMessage)message).GetCharacterList();
+        for (int i = 0; i < infoList.Count; i++)
+        {
+            Character character = FindCharacterById(infoList[i].CharId);
+            if (character != null)
+            {
+                character.UpdateInfo(infoList[i], true);
+            }
+        }
+        UpdateFightAbility(0);
+    }
+
+    private void ResCharacterInfo(Message message)
+    {
+        ResCharacterInfoMessage msg = (ResCharacterInfoMessage)message;
+        Character character = GetCharacterById(msg.Character.CharId);
+        if (character == null)
+        {
+            return;
+        }
+        character.UpdateInfo(msg.Character, true);
+        CharacterChangedType type = (CharacterChangedType)msg.ChangeType;
+        if (OnCharacterInfoChangedEvent != null)
+        {
+            OnCharacterInfoChangedEvent(character, type);
+        }
+        if (OnCharacterAttributeChangedEvent != null)
+        {
+            OnCharacterAttributeChangedEvent(character, (int)AttributionChangeReason.ATTRIBUTION_CHANGE_REASON_STAGE_UPGRADE);
+        }
+        UpdateFightAbility((int)AttributionChangeReason.ATTRIBUTION_CHANGE_REASON_STAGE_UPGRADE);
+    }
+
+    /// <summary>
+    /// 武将升阶：检查是否已到最高阶、当前阶级的升阶道具(金币另算)是否足够，足够时记下升阶前的属性并请求升阶
+    /// </summary>
+    public CharacterStageUpResult CharacterStageUp(Character character)
+    {
+        CharacterRankupConfigs stageConfigs = Singleton<ConfigManager>.Instance.CharacterStage;
+        if (stageConfigs.FindConfigById(CharacterRankupConfig.GetConfigId(character.CharId, character.Stage + 1)) == null)
+        {
+            return CharacterStageUpResult.ExceedMaxStageLevel;
+        }
+        CharacterRankupConfig config = stageConfigs.GetConfigById(CharacterRankupConfig.GetConfigId(character.CharId, character.Stage));
+        ItemNeed[] needs = config.RankupItem;
+        for (int i = 0; i < needs.Length; i++)
+        {
+            if (ItemUtil.GetItemCount(needs[i].id) < needs[i].count)
+            {
+                return needs[i].id == (int)PlayerAttributeType.Gold ? CharacterStageUpResult.MoneyNotEnough : CharacterStageUpResult.ItemNotEnough;
+            }
+        }
+
+        _preStageUpAttributes.Set(character.FinalAttributes);
+        ReqCharacterStageUpMessage req = new ReqCharacterStageUpMessage();
+        req.CharId = character.CharId;
+        Singleton<UnityNetWork>.Instance.SendMessage(req, false);
+        return CharacterStageUpResult.Success;
+    }
+
+    /// <summary>武将解锁所需碎片的收集进度：背包里的碎片数 / 解锁所需的碎片数</summary>
+    public static float GetCollectedPiecesPercent(int charId)
+    {
+        CharacterConfig config = Singleton<ConfigManager>.Instance.Character.GetConfigById(charId);
+        if (config == null || config.PiecesCount <= 0)
+        {
+            return 0f;
+        }
+        return (float)ItemUtil.GetItemCount(config.PiecesId) / config.PiecesCount;
     }
 
     public override void OnLogin(bool isInit)

@@ -3,6 +3,13 @@ public enum SelectCharacterShowType {
     ShowUnlockHideUsedLimit,
     ShowUnlockUsedHideLimit,
     ShowUnlockUsedLimit,
+    // 各玩法选武将时的显示方式
+    ShowAll = ShowAllHideUsedLimit,
+    CharacterStore = ShowAllHideUsedLimit,      // 武将库：全部武将，未解锁的显示碎片
+    CharacterList = ShowAllHideUsedLimit,       // 主场景的武将列表(升阶、解锁)
+    SoulAbility = ShowUnlockHideUsedLimit,      // 魂能：已解锁的武将
+    BattlePrepare = ShowUnlockUsedHideLimit,    // 战前准备：已解锁的武将，用过的置灰
+    BattlePrepareCancelGayStyle = ShowUnlockHideUsedLimit, // 战前准备(魂之试炼、世界BOSS)：用过的不能再选
 }
 
 public enum SelectState {
@@ -483,6 +490,7 @@ public enum UpgradeSoulAbilityResult {
     SkillPointNotEngough,
     NoPriviligeCard,
     None,
+    Valid = Success,
 }
 
 public enum ValueChangeType {

@@ -92,6 +92,16 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResCharacterFightingRankDataMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResCharacterInfoMessage {
+		add { AddEvent(typeof(ResCharacterInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResCharacterInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResCharacterListMessage {
+		add { AddEvent(typeof(ResCharacterListMessage), value); }
+		remove { RemoveEvent(typeof(ResCharacterListMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResCharacterRankingDataMessage {
 		add { AddEvent(typeof(ResCharacterRankingDataMessage), value); }
 		remove { RemoveEvent(typeof(ResCharacterRankingDataMessage), value); }

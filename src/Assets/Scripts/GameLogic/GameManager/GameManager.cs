@@ -68,6 +68,7 @@ public class GameManager : Singleton<GameManager>
     private AchievementMgr _achievementMgr;
     private LoginRewardMgr _loginRewardMgr;
     private RetrieveMgr _retrieveMgr;
+    private SelectCharacterMgr _selectCharacterMgr;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -124,6 +125,7 @@ public class GameManager : Singleton<GameManager>
     public AchievementMgr AchievementMgr { get { return _achievementMgr; } }
     public LoginRewardMgr LoginRewardMgr { get { return _loginRewardMgr; } }
     public RetrieveMgr RetrieveMgr { get { return _retrieveMgr; } }
+    public SelectCharacterMgr SelectCharacterMgr { get { return _selectCharacterMgr; } }
 
     protected override void Awake()
     {
@@ -182,6 +184,7 @@ public class GameManager : Singleton<GameManager>
         _achievementMgr = AddSystem(new AchievementMgr());
         _loginRewardMgr = AddSystem(new LoginRewardMgr());
         _retrieveMgr = AddSystem(new RetrieveMgr());
+        _selectCharacterMgr = AddSystem(new SelectCharacterMgr());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();

@@ -1,0 +1,113 @@
+// Stand-in for the game server's characters: each player's unlocked characters (stage, growth level, their
+// weapon), kept from character creation (the default fighting character of CharacterSetting, with its weapon)
+// and sent before game start (ResCharacterListMessage); a stage up takes the cost of the character's current
+// stage row (CharacterRankupConfig.RankupItem: attribute items below 10 from the player's record) and tells the
+// new stage (ResCharacterInfoMessage). Refused requests (a locked character, the highest stage, a cost not
+// met) change nothing and are logged.
+using System;
+using System.Collections.Generic;
+
+public partial class GameServerState
+{
+    // the weapon each character starts with: its equipment id, level and stage (EquipmentRankupConfig id = id * 100 + stage)
+    public const int StartWeaponId = 1;
+    public const int StartWeaponLevel = 10;
+
+    private Dictionary<long, Dictionary<int, CharacterBaseInfo>> _characters = new Dictionary<long, Dictionary<int, CharacterBaseInfo>>(); // by player id, then character id
+
+    /// <summary>The player's unlocked characters by id (each connection locks it while it works on it); a new player has the default fighting character.</summary>
+    public Dictionary<int, CharacterBaseInfo> GetCharacters(GameServerPlayer player)
+    {
+        lock (_lock)
+        {
+            Dictionary<int, CharacterBaseInfo> characters;
+            if (!_characters.TryGetValue(player.playerId, out characters))
+            {
+                characters = new Dictionary<int, CharacterBaseInfo>();
+                int charId = _config.characterSetting.GetConfigById(1).DefaultFightCharacter;
+                characters.Add(charId, NewCharacter(charId));
+                _characters.Add(player.playerId, characters);
+            }
+            return characters;
+        }
+    }
+
+    private CharacterBaseInfo NewCharacter(int charId)
+    {
+        CharacterBaseInfo info = new CharacterBaseInfo();
+        info.CharId = charId;
+        info.GrowthLevel = _config.characterConfig.GetConfigById(charId).GrowthLevel;
+        EquipInfo weapon = new EquipInfo();
+        weapon.EquipmentId = StartWeaponId;
+        weapon.Level = StartWeaponLevel;
+        info.GetEquips().Add(weapon);
+        return info;
+    }
+}
+
+public partial class GameServerConnection
+{
+    private void StartCharacter()
+    {
+        ResCharacterListMessage list = new ResCharacterListMessage();
+        lock (_player)
+        {
+            list.SetCharacterList(new List<CharacterBaseInfo>(_state.GetCharacters(_player).Values));
+        }
+        Send(list);
+    }
+
+    private bool HandleCharacter(Message message)
+    {
+        if (message is ReqCharacterStageUpMessage)
+        {
+            StageUp(((ReqCharacterStageUpMessage)message).CharId);
+            return true;
+        }
+        return false;
+    }
+
+    private void StageUp(int charId)
+    {
+        lock (_player)
+        {
+            CharacterBaseInfo character;
+            CharacterRankupConfigs stages = _state.Config.characterStageConfigs;
+            if (!_state.GetCharacters(_player).TryGetValue(charId, out character)
+                || stages.FindConfigById(CharacterRankupConfig.GetConfigId(charId, character.StageLevel + 1)) == null)
+            {
+                Console.WriteLine("[GameServer] stage up of character {0} refused: locked or at the highest stage", charId);
+                return;
+            }
+            if (!TakeAttributeItems(stages.GetConfigById(CharacterRankupConfig.GetConfigId(charId, character.StageLevel)).RankupItem))
+            {
+                Console.WriteLine("[GameServer] stage up of character {0} refused: the cost is not met", charId);
+                return;
+            }
+            character.StageLevel++;
+            ResCharacterInfoMessage info = new ResCharacterInfoMessage();
+            info.ChangeType = (int)CharacterChangedType.StageUp;
+            info.Character = character;
+            Send(info);
+        }
+    }
+
+    /// <summary>Takes a cost of attribute items (ids below 10 are the PlayerAttributeType of the value) from the
+    /// player's record and tells the client; false, taking nothing, when one is short or not an attribute.</summary>
+    private bool TakeAttributeItems(ItemNeed[] needs)
+    {
+        foreach (ItemNeed need in needs)
+        {
+            if (need.id >= 10 || _player.GetAttribute((PlayerAttributeType)need.id) < need.count)
+            {
+                return false;
+            }
+        }
+        foreach (ItemNeed need in needs)
+        {
+            PlayerAttributeType type = (PlayerAttributeType)need.id;
+            ChangeAttribute(type, _player.GetAttribute(type) - need.count);
+        }
+        return true;
+    }
+}

@@ -1,0 +1,76 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // characters through the game's own managers against the stand-in server: the character list and its
+    // selection, rank up
+    public class CharacterTests
+    {
+        static bool Until(System.Func<bool> condition)
+        {
+            return PlayerLoop.RunUntil(condition, 300);
+        }
+
+        static GameManager Game { get { return Singleton<GameManager>.Instance; } }
+
+        // the list holds every character, sorted by id or by fight ability; the Main scene's list selects one
+        // at a time (the fighting character first); a battle's multi-select stops at its limit, the others limited
+        [Fact]
+        public void SortsTheListAndSelectsUpToTheShowTypesLimit()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "picker", "Picker");
+                SelectCharacterMgr select = Game.SelectCharacterMgr;
+                Assert.Equal(SelectCharacterShowType.CharacterList, select.ShowType);
+                Assert.Equal(new[] { 1001, 1002, 1003 }, select.CharacterList.ConvertAll(c => c.CharId));
+                Assert.Equal(1001, select.Selected);
+                Assert.True(select.CharacterList[0].IsUnlock);
+                Assert.False(select.CharacterList[1].IsUnlock);
+
+                select.CurSortingMode = SelectCharacterMgr.SortingMode.FightAbility;
+                Assert.Equal(1001, select.CharacterList[0].CharId); // the only one with a weapon
+                Assert.True(select.IsCharacterSelectable(1002)); // the list shows a locked one's pieces
+
+                select.Init(SelectCharacterShowType.ShowUnlockUsedLimit, new System.Collections.Generic.List<int>(), null, false, false, 1);
+                Assert.False(select.IsCharacterSelectable(1002)); // a battle takes unlocked characters only
+                select.SelectCharacter(1001);
+                Assert.True(select.IsExceedMultiSelectLimit);
+                Assert.Equal(SelectState.Limit, select.CharacterList.Find(c => c.CharId == 1002).State);
+                int confirmed = 0;
+                select.SelectionConfirmedEvent += id => confirmed = id;
+                select.ConfirmSelection();
+                Assert.Equal(1001, confirmed);
+                Assert.Equal(SelectCharacterShowType.CharacterList, select.ShowType); // back to the Main scene's list
+            });
+        }
+
+        // a stage up takes the cost of the current stage and raises the attributes; refused without the gold
+        [Fact]
+        public void RanksACharacterUpForItsCost()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "ranker", "Ranker");
+                MainPlayer player = Game.MainPlayer;
+                Character character = player.GetCharacterById(1001);
+                float atk = character.FinalAttributes.atk;
+                int gold = player.PlayerInfo.Gold;
+                Assert.True(atk > 0);
+
+                Assert.Equal(CharacterStageUpResult.Success, player.CharacterStageUp(character));
+                Assert.True(Until(() => character.Stage == 1 && player.PlayerInfo.Gold == gold - 500));
+                Assert.True(character.FinalAttributes.atk > atk);
+                Assert.Equal(atk, player.PreStageUpAttributes.atk);
+
+                Assert.Equal(CharacterStageUpResult.MoneyNotEnough, player.CharacterStageUp(character)); // 1000 gold, 500 left
+                server.SetPlayerAttribute(1, "Ranker", PlayerAttributeType.Gold, 5000);
+                server.SetPlayerAttribute(1, "Ranker", PlayerAttributeType.Soul, 0);
+                Assert.True(Until(() => player.PlayerInfo.Gold == 5000 && player.PlayerInfo.Soul == 0));
+                Assert.Equal(CharacterStageUpResult.ItemNotEnough, player.CharacterStageUp(character)); // 50 soul
+                Assert.Equal(1, character.Stage);
+            });
+        }
+    }
+}
