@@ -3,7 +3,7 @@
 // and sent before game start (ResCharacterListMessage); a stage up takes the cost of the character's current
 // stage row (CharacterRankupConfig.RankupItem: attribute items below 10 from the player's record) and tells the
 // new stage (ResCharacterInfoMessage). Refused requests (a locked character, the highest stage, a cost not
-// met) change nothing and are logged.
+// met) change nothing and are logged. A stage up may activate soul abilities (GameServerSoulAbility.cs).
 using System;
 using System.Collections.Generic;
 
@@ -89,6 +89,7 @@ public partial class GameServerConnection
             info.ChangeType = (int)CharacterChangedType.StageUp;
             info.Character = character;
             Send(info);
+            ActivateSoulAbilities(charId, false);
         }
     }
 

@@ -164,13 +164,14 @@ public partial class GameServerConnection
         StartDaily();
         StartRanking();
         StartCharacter();
+        StartSoulAbility();
         Send(new ResGameStartMessage());
     }
 
     // the areas of the game, each in its own file; true when one answered the message
     private bool HandlePlayer(Message message)
     {
-        return HandleDaily(message) || HandleRanking(message) || HandleCharacter(message);
+        return HandleDaily(message) || HandleRanking(message) || HandleCharacter(message) || HandleSoulAbility(message);
     }
 
     /// <summary>Changes one attribute of the playing player's record and tells the client its new value.</summary>

@@ -4,7 +4,7 @@ using Xunit;
 namespace Game.Tests
 {
     // characters through the game's own managers against the stand-in server: the character list and its
-    // selection, rank up
+    // selection, rank up, soul abilities and skill points
     public class CharacterTests
     {
         static bool Until(System.Func<bool> condition)
@@ -70,6 +70,42 @@ namespace Game.Tests
                 Assert.True(Until(() => player.PlayerInfo.Gold == 5000 && player.PlayerInfo.Soul == 0));
                 Assert.Equal(CharacterStageUpResult.ItemNotEnough, player.CharacterStageUp(character)); // 50 soul
                 Assert.Equal(1, character.Stage);
+            });
+        }
+    
+        // a soul ability upgrades for gold and a skill point up to what the weapon's level allows; the second
+        // activates at stage 1; spent points recover on the stand-in's clock; points are bought for soul while not full
+        [Fact]
+        public void UpgradesSoulAbilitiesWithSkillPointsThatRecoverAndAreBought()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "souler", "Souler");
+                SoulAbilityMgr soul = Game.SoulAbilityMgr;
+                MainPlayer player = Game.MainPlayer;
+                Assert.True(Until(() => soul.SkillPoint == 10 && soul.FindSoulAbilityInfo(1001, 1) != null));
+                Assert.Equal(UpgradeSoulAbilityResult.NotActive, soul.CanUpgradeSoulAbility(1001, 2));
+                Assert.Equal(BuySkillPointResult.ExceedMaxSkillPoint, soul.CanBuySkillPoint());
+
+                Assert.Equal(UpgradeSoulAbilityResult.Valid, soul.CanUpgradeSoulAbility(1001, 1));
+                soul.ReqUpgradeSoulAbility(1001, 1);
+                Assert.True(Until(() => soul.FindSoulAbilityInfo(1001, 1).SoulAbilityLevel == 2 && soul.SkillPoint == 9));
+                Assert.True(Until(() => player.PlayerInfo.Gold == 900));
+                Assert.True(soul.RefreshSkillPointCD > 0);
+                soul.ReqUpgradeSoulAbility(1001, 1);
+                Assert.True(Until(() => soul.FindSoulAbilityInfo(1001, 1).SoulAbilityLevel == 3 && soul.SkillPoint == 8));
+                Assert.Equal(UpgradeSoulAbilityResult.WeaponNotEnough, soul.CanUpgradeSoulAbility(1001, 1)); // level 15 > weapon 10
+
+                player.CharacterStageUp(player.GetCharacterById(1001));
+                Assert.True(Until(() => soul.FindSoulAbilityInfo(1001, 2) != null));
+
+                server.NextDay();
+                Assert.True(PlayerLoop.RunUntil(() => soul.SkillPoint == 10, 2000)); // asked when the count-down ends
+
+                soul.ReqUpgradeSoulAbility(1001, 2);
+                Assert.True(Until(() => soul.SkillPoint == 9));
+                Assert.Equal(BuySkillPointResult.Valid, soul.BuySkillPoint());
+                Assert.True(Until(() => soul.SkillPoint == 19 && player.PlayerInfo.Soul == 80));
             });
         }
     }

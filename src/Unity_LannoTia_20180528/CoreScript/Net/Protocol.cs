@@ -397,6 +397,16 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResSkillAssistSkillMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResSkillPointMessage {
+		add { AddEvent(typeof(ResSkillPointMessage), value); }
+		remove { RemoveEvent(typeof(ResSkillPointMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSoulAbilityMessage {
+		add { AddEvent(typeof(ResSoulAbilityMessage), value); }
+		remove { RemoveEvent(typeof(ResSoulAbilityMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResSoulCollaterNumMessage {
 		add { AddEvent(typeof(ResSoulCollaterNumMessage), value); }
 		remove { RemoveEvent(typeof(ResSoulCollaterNumMessage), value); }
