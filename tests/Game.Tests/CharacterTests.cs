@@ -1,10 +1,11 @@
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Game.Tests
 {
     // characters through the game's own managers against the stand-in server: the character list and its
-    // selection, rank up, soul abilities and skill points
+    // selection, rank up, soul abilities and skill points, the knife
     public class CharacterTests
     {
         static bool Until(System.Func<bool> condition)
@@ -106,6 +107,40 @@ namespace Game.Tests
                 Assert.True(Until(() => soul.SkillPoint == 9));
                 Assert.Equal(BuySkillPointResult.Valid, soul.BuySkillPoint());
                 Assert.True(Until(() => soul.SkillPoint == 19 && player.PlayerInfo.Soul == 80));
+            });
+        }
+    
+        // the Main scene's knife button opens the knife panel, whose upgrade button takes the gold of the level;
+        // a skin is bought for soul for some days and put in use
+        [Fact]
+        public void UpgradesTheKnifeFromItsPanelAndChangesItsSkin()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "blade", "Blade");
+                KnifeMgr knife = Game.KnifeMgr;
+                Assert.True(Until(() => knife.IsSystemUnlock));
+                SystemButton button = System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true), b => b.systemType == SystemType.Knife);
+                Assert.True(button.gameObject.activeSelf);
+                TestGame.Click(button);
+                KnifePanel panel = null;
+                Assert.True(Until(() => (panel = Object.FindObjectOfType<KnifePanel>()) != null));
+                Assert.True(TestGame.Opened(panel));
+
+                Assert.Equal(100, knife.CurKnifeId);
+                TestGame.Click(panel.btnUpgrade);
+                Assert.True(Until(() => knife.CurKnifeId == 101 && Game.MainPlayer.PlayerInfo.Gold == 700));
+                knife.UpgradeKnife();
+                Assert.True(Until(() => knife.CurKnifeId == 102 && Game.MainPlayer.PlayerInfo.Gold == 400));
+                Assert.Equal(KnifeUpResult.ItemNotEnough, knife.CanUpgradeKnife()); // 600 gold
+
+                Assert.Equal(1, knife.CurKnifeSkinId);
+                Assert.Equal(KnifeSkinChangeResult.NotActivated, knife.ChangeKnifeSkin(2));
+                Assert.Equal(KnifeSkinBuyResult.Success, knife.BuyKnifeSkin(2, knife.KnifeSkinConfigList[1].GetRewardItem()[0])); // 7 days, 30 soul
+                Assert.True(Until(() => knife.IsSkinActive(2) && Game.MainPlayer.PlayerInfo.Soul == 70));
+                Assert.Equal(KnifeMgr.TimeMode.TimeBond, knife.GetSkin(2).TimeMode);
+                Assert.Equal(KnifeSkinChangeResult.Success, knife.ChangeKnifeSkin(2));
+                Assert.True(Until(() => knife.CurKnifeSkinId == 2));
             });
         }
     }
