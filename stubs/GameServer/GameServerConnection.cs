@@ -166,13 +166,14 @@ public partial class GameServerConnection
         StartCharacter();
         StartSoulAbility();
         StartKnife();
+        StartShuluoling();
         Send(new ResGameStartMessage());
     }
 
     // the areas of the game, each in its own file; true when one answered the message
     private bool HandlePlayer(Message message)
     {
-        return HandleDaily(message) || HandleRanking(message) || HandleCharacter(message) || HandleSoulAbility(message) || HandleKnife(message);
+        return HandleDaily(message) || HandleRanking(message) || HandleCharacter(message) || HandleSoulAbility(message) || HandleKnife(message) || HandleShuluoling(message);
     }
 
     /// <summary>Changes one attribute of the playing player's record and tells the client its new value.</summary>

@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
     // characters through the game's own managers against the stand-in server: the character list and its
-    // selection, rank up, soul abilities and skill points, the knife
+    // selection, rank up, soul abilities and skill points, the knife, Shuluoling
     public class CharacterTests
     {
         static bool Until(System.Func<bool> condition)
@@ -141,6 +141,31 @@ namespace Game.Tests
                 Assert.Equal(KnifeMgr.TimeMode.TimeBond, knife.GetSkin(2).TimeMode);
                 Assert.Equal(KnifeSkinChangeResult.Success, knife.ChangeKnifeSkin(2));
                 Assert.True(Until(() => knife.CurKnifeSkinId == 2));
+            });
+        }
+    
+        // the Main scene's Shuluoling button opens its panel; a search rewards gold and cools down, a level up takes gold
+        [Fact]
+        public void SearchesAndLevelsUpShuluolingFromItsPanel()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "seeker", "Seeker");
+                ShuluolingMgr shuluoling = Game.ShuluolingMgr;
+                Assert.True(Until(() => shuluoling.LeftTimes == 5));
+                SystemButton button = System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true), b => b.systemType == SystemType.ShuLuoLing);
+                TestGame.Click(button);
+                ShuluolingPanel panel = null;
+                Assert.True(Until(() => (panel = Object.FindObjectOfType<ShuluolingPanel>()) != null));
+                Assert.True(TestGame.Opened(panel));
+
+                int gold = Game.MainPlayer.PlayerInfo.Gold;
+                Assert.Equal(ShuluoSerchResult.Success, shuluoling.CanSerch()); // asks the search
+                Assert.True(Until(() => shuluoling.LeftTimes == 4 && Game.MainPlayer.PlayerInfo.Gold > gold));
+                Assert.Equal(ShuluoSerchResult.TimeNotEnough, shuluoling.CanSerch()); // cooling down
+
+                Assert.Equal(ShuluolingUpResult.Success, shuluoling.UpgradeSoulPress());
+                Assert.True(Until(() => shuluoling.CurSoulPressId == 101));
             });
         }
     }
