@@ -20,15 +20,15 @@ namespace Game.Tests
                 Assert.Equal(string.Format(LanUtil.GetLanStr(4101), GameServerState.NewPlayerLevel), head.labLevel.text);
                 Assert.Equal(GameServerState.NewPlayerGold, Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold);
 
-                SystemButton ranking = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.systemType == SystemType.Ranking);
-                Assert.False(ranking.gameObject.activeSelf); // the rankings open at level 10
+                SystemButton gang = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.systemType == SystemType.Gang);
+                Assert.False(gang.gameObject.activeSelf); // the gangs open at level 10
                 server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", PlayerAttributeType.Level, 10);
                 Assert.True(TestGame.Until(() => head.labLevel.text == string.Format(LanUtil.GetLanStr(4101), 10)));
-                Assert.True(ranking.gameObject.activeSelf);
-                TestGame.Click(ranking);
-                RankingPanel rankingPanel = null;
-                Assert.True(TestGame.Until(() => (rankingPanel = Object.FindObjectOfType<RankingPanel>()) != null));
-                Assert.True(TestGame.Opened(rankingPanel));
+                Assert.True(gang.gameObject.activeSelf);
+                TestGame.Click(gang);
+                GangMainPanel gangPanel = null;
+                Assert.True(TestGame.Until(() => (gangPanel = Object.FindObjectOfType<GangMainPanel>()) != null));
+                Assert.True(TestGame.Opened(gangPanel));
             });
         }
 

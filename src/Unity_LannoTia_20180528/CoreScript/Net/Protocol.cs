@@ -117,6 +117,16 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResCharacterFightingRankDataMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResCharacterInfoMessage {
+		add { AddEvent(typeof(ResCharacterInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResCharacterInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResCharacterListMessage {
+		add { AddEvent(typeof(ResCharacterListMessage), value); }
+		remove { RemoveEvent(typeof(ResCharacterListMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResCharacterRankingDataMessage {
 		add { AddEvent(typeof(ResCharacterRankingDataMessage), value); }
 		remove { RemoveEvent(typeof(ResCharacterRankingDataMessage), value); }
@@ -520,6 +530,16 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResSkillAssistSkillMessage {
 		add { AddEvent(typeof(ResSkillAssistSkillMessage), value); }
 		remove { RemoveEvent(typeof(ResSkillAssistSkillMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSkillPointMessage {
+		add { AddEvent(typeof(ResSkillPointMessage), value); }
+		remove { RemoveEvent(typeof(ResSkillPointMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSoulAbilityMessage {
+		add { AddEvent(typeof(ResSoulAbilityMessage), value); }
+		remove { RemoveEvent(typeof(ResSoulAbilityMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResSoulCollaterNumMessage {

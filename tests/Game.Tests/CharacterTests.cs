@@ -1,0 +1,189 @@
+using System.Linq;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+namespace Game.Tests
+{
+    // characters through the game's own managers against the stand-in server: the character list and its
+    // selection, rank up, soul abilities and skill points, the knife, Shuluoling
+    public class CharacterTests
+    {
+        static bool Until(System.Func<bool> condition)
+        {
+            return TestGame.Until(condition);
+        }
+
+        static GameManager Game { get { return Singleton<GameManager>.Instance; } }
+
+        // the list holds every character, sorted by id or by fight ability; the Main scene's list selects one
+        // at a time (the fighting character first); a battle's multi-select stops at its limit, the others limited
+        [Fact]
+        public void SortsTheListAndSelectsUpToTheShowTypesLimit()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "picker", "Picker");
+                SelectCharacterMgr select = Game.SelectCharacterMgr;
+                Assert.Equal(SelectCharacterShowType.CharacterList, select.ShowType);
+                Assert.Equal(new[] { 1001, 1002, 1003 }, select.CharacterList.ConvertAll(c => c.CharId));
+                Assert.Equal(1001, select.Selected);
+                Assert.True(select.CharacterList[0].IsUnlock);
+                Assert.False(select.CharacterList[1].IsUnlock);
+
+                select.CurSortingMode = SelectCharacterMgr.SortingMode.FightAbility;
+                float[] fightAbilities = select.CharacterList.ConvertAll(c => Game.MainPlayer.GetCharacterById(c.CharId).FightAbility).ToArray();
+                Assert.Equal(fightAbilities.OrderByDescending(f => f), fightAbilities); // the strongest first
+                Assert.True(select.IsCharacterSelectable(1002)); // the list shows a locked one's pieces
+
+                select.Init(SelectCharacterShowType.ShowUnlockUsedLimit, new System.Collections.Generic.List<int>(), null, false, false, 1);
+                Assert.False(select.IsCharacterSelectable(1002)); // a battle takes unlocked characters only
+                select.SelectCharacter(1001);
+                Assert.True(select.IsExceedMultiSelectLimit);
+                Assert.Equal(SelectState.Limit, select.CharacterList.Find(c => c.CharId == 1002).State);
+                int confirmed = 0;
+                select.SelectionConfirmedEvent += id => confirmed = id;
+                select.ConfirmSelection();
+                Assert.Equal(1001, confirmed);
+                Assert.Equal(SelectCharacterShowType.CharacterList, select.ShowType); // back to the Main scene's list
+            });
+        }
+
+        // a stage up takes the cost of the current stage and raises the attributes; refused without the gold
+        [Fact]
+        public void RanksACharacterUpForItsCost()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "ranker", "Ranker");
+                MainPlayer player = Game.MainPlayer;
+                Character character = player.GetCharacterById(1001);
+                float atk = character.FinalAttributes.atk;
+                int gold = player.PlayerInfo.Gold;
+                Assert.True(atk > 0);
+
+                Assert.Equal(CharacterStageUpResult.Success, player.CharacterStageUp(character));
+                Assert.True(Until(() => character.Stage == 1 && player.PlayerInfo.Gold == gold - 500));
+                Assert.True(character.FinalAttributes.atk > atk);
+                Assert.Equal(atk, player.PreStageUpAttributes.atk);
+
+                Assert.Equal(CharacterStageUpResult.MoneyNotEnough, player.CharacterStageUp(character)); // 1000 gold, 500 left
+                server.SetPlayerAttribute(1, "Ranker", PlayerAttributeType.Gold, 5000);
+                server.SetPlayerAttribute(1, "Ranker", PlayerAttributeType.Soul, 0);
+                Assert.True(Until(() => player.PlayerInfo.Gold == 5000 && player.PlayerInfo.Soul == 0));
+                Assert.Equal(CharacterStageUpResult.ItemNotEnough, player.CharacterStageUp(character)); // 50 soul
+                Assert.Equal(1, character.Stage);
+            });
+        }
+    
+        // a soul ability upgrades for gold and a skill point up to what the weapon's level allows; the second
+        // activates at stage 1; spent points recover on the stand-in's clock; points are bought for soul while not full
+        [Fact]
+        public void UpgradesSoulAbilitiesWithSkillPointsThatRecoverAndAreBought()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "souler", "Souler");
+                SoulAbilityMgr soul = Game.SoulAbilityMgr;
+                MainPlayer player = Game.MainPlayer;
+                Assert.True(Until(() => soul.SkillPoint == 10 && soul.FindSoulAbilityInfo(1001, 1) != null));
+                Assert.Equal(UpgradeSoulAbilityResult.NotActive, soul.CanUpgradeSoulAbility(1001, 2));
+                Assert.Equal(BuySkillPointResult.ExceedMaxSkillPoint, soul.CanBuySkillPoint());
+                Assert.Equal(UpgradeSoulAbilityResult.WeaponNotEnough, soul.CanUpgradeSoulAbility(1001, 1)); // a new weapon is level 1
+
+                // the weapon to level 10 (its breach at level 3 with the breach item), then 1000 gold left
+                int serverId = Singleton<LoginManager>.Instance.CurServer.id;
+                server.SetPlayerAttribute(serverId, "Souler", PlayerAttributeType.Level, 10);
+                server.SetPlayerAttribute(serverId, "Souler", PlayerAttributeType.Gold, 100000);
+                server.GiveItems(serverId, "Souler", 31002, 1);
+                Assert.True(Until(() => player.PlayerInfo.PlayerLevel == 10 && player.PlayerInfo.Gold == 100000 && Game.ItemMgr.GetItemCount(31002) == 1));
+                for (int level = 1; level < 10; level++)
+                {
+                    Assert.Equal(EquipUpgradeResult.Success, Game.Equipment.ReqEquipLevelUp(1001, player.GetCharacterById(1001).EquipmentList[0]));
+                    Assert.True(Until(() => player.GetCharacterById(1001).EquipmentList[0].Level == level + 1));
+                }
+                server.SetPlayerAttribute(serverId, "Souler", PlayerAttributeType.Gold, 1000);
+                Assert.True(Until(() => player.PlayerInfo.Gold == 1000));
+
+                Assert.Equal(UpgradeSoulAbilityResult.Valid, soul.CanUpgradeSoulAbility(1001, 1));
+                soul.ReqUpgradeSoulAbility(1001, 1);
+                Assert.True(Until(() => soul.FindSoulAbilityInfo(1001, 1).SoulAbilityLevel == 2 && soul.SkillPoint == 9));
+                Assert.True(Until(() => player.PlayerInfo.Gold == 900));
+                Assert.True(soul.RefreshSkillPointCD > 0);
+                soul.ReqUpgradeSoulAbility(1001, 1);
+                Assert.True(Until(() => soul.FindSoulAbilityInfo(1001, 1).SoulAbilityLevel == 3 && soul.SkillPoint == 8));
+                Assert.Equal(UpgradeSoulAbilityResult.WeaponNotEnough, soul.CanUpgradeSoulAbility(1001, 1)); // level 15 > weapon 10
+
+                player.CharacterStageUp(player.GetCharacterById(1001));
+                Assert.True(Until(() => soul.FindSoulAbilityInfo(1001, 2) != null));
+
+                server.NextDay();
+                Assert.True(PlayerLoop.RunUntil(() => soul.SkillPoint == 10, 2000)); // asked when the count-down ends
+
+                soul.ReqUpgradeSoulAbility(1001, 2);
+                Assert.True(Until(() => soul.SkillPoint == 9));
+                Assert.Equal(BuySkillPointResult.Valid, soul.BuySkillPoint());
+                Assert.True(Until(() => soul.SkillPoint == 19 && player.PlayerInfo.Soul == 80));
+            });
+        }
+    
+        // the Main scene's knife button opens the knife panel, whose upgrade button takes the gold of the level;
+        // a skin is bought for soul for some days and put in use
+        [Fact]
+        public void UpgradesTheKnifeFromItsPanelAndChangesItsSkin()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "blade", "Blade");
+                KnifeMgr knife = Game.KnifeMgr;
+                Assert.True(Until(() => knife.IsSystemUnlock));
+                SystemButton button = System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true), b => b.systemType == SystemType.Knife);
+                Assert.True(button.gameObject.activeSelf);
+                TestGame.Click(button);
+                KnifePanel panel = null;
+                Assert.True(Until(() => (panel = Object.FindObjectOfType<KnifePanel>()) != null));
+                Assert.True(TestGame.Opened(panel));
+
+                Assert.Equal(100, knife.CurKnifeId);
+                TestGame.Click(panel.btnUpgrade);
+                Assert.True(Until(() => knife.CurKnifeId == 101 && Game.MainPlayer.PlayerInfo.Gold == 700));
+                knife.UpgradeKnife();
+                Assert.True(Until(() => knife.CurKnifeId == 102 && Game.MainPlayer.PlayerInfo.Gold == 400));
+                Assert.Equal(KnifeUpResult.ItemNotEnough, knife.CanUpgradeKnife()); // 600 gold
+
+                Assert.Equal(1, knife.CurKnifeSkinId);
+                Assert.Equal(KnifeSkinChangeResult.NotActivated, knife.ChangeKnifeSkin(2));
+                Assert.Equal(KnifeSkinBuyResult.Success, knife.BuyKnifeSkin(2, knife.KnifeSkinConfigList[1].GetRewardItem()[0])); // 7 days, 30 soul
+                Assert.True(Until(() => knife.IsSkinActive(2) && Game.MainPlayer.PlayerInfo.Soul == 70));
+                Assert.Equal(KnifeMgr.TimeMode.TimeBond, knife.GetSkin(2).TimeMode);
+                Assert.Equal(KnifeSkinChangeResult.Success, knife.ChangeKnifeSkin(2));
+                Assert.True(Until(() => knife.CurKnifeSkinId == 2));
+            });
+        }
+    
+        // the Main scene's Shuluoling button opens its panel; a search rewards gold and cools down, a level up takes gold
+        [Fact]
+        public void SearchesAndLevelsUpShuluolingFromItsPanel()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "seeker", "Seeker");
+                ShuluolingMgr shuluoling = Game.ShuluolingMgr;
+                Assert.True(Until(() => shuluoling.LeftTimes == 5));
+                SystemButton button = System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true), b => b.systemType == SystemType.ShuLuoLing);
+                TestGame.Click(button);
+                ShuluolingPanel panel = null;
+                Assert.True(Until(() => (panel = Object.FindObjectOfType<ShuluolingPanel>()) != null));
+                Assert.True(TestGame.Opened(panel));
+
+                int gold = Game.MainPlayer.PlayerInfo.Gold;
+                Assert.Equal(ShuluoSerchResult.Success, shuluoling.CanSerch()); // asks the search
+                Assert.True(Until(() => shuluoling.LeftTimes == 4 && Game.MainPlayer.PlayerInfo.Gold > gold));
+                Assert.Equal(ShuluoSerchResult.TimeNotEnough, shuluoling.CanSerch()); // cooling down
+
+                Assert.Equal(ShuluolingUpResult.Success, shuluoling.UpgradeSoulPress());
+                Assert.True(Until(() => shuluoling.CurSoulPressId == 101));
+            });
+        }
+    }
+}
