@@ -10,6 +10,8 @@ using System.Diagnostics;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 public static class Program
 {
@@ -149,19 +151,64 @@ public static class Program
         return main;
     }
 
-    /// <summary>A story level: its finish conditions and battle HUD: the pause button, the pause panel and the win/lose settlement.</summary>
+    /// <summary>A story level: the characters' art (resource config), the spawn manager, the level's own objects (spawners,
+    /// finish conditions) and battle HUD: the pause button, the auto battle switch, the pause panel and the win/lose settlement.</summary>
     public static ScenePause CreateMissionScene()
     {
-        Create<LevelFinishConditions>(null);
+        Create<CharacterResourceConfig>(null);
+        if (UnityEngine.Object.FindObjectOfType<SpawnManager>() == null)
+        {
+            Create<SpawnManager>(null);
+        }
+        if (!CreateLevelObjects(Singleton<LevelManager>.Instance.CurLevel))
+        {
+            Create<LevelFinishConditions>(null);
+        }
         GameObject root = new GameObject("UI Root Battle");
         root.SetActive(false);
         ScenePause pause = Create<ScenePause>(root.transform);
         pause.isOpenPausePanel = true;
         EventDelegate.Add(pause.gameObject.AddComponent<UIButton>().onClick, pause.Pause);
+        Create<AutoBattlePanel>(root.transform);
         Create<LevelPausePanel>(root.transform);
         Create<MissionWinController>(root.transform);
         root.SetActive(true);
         return pause;
+    }
+
+    /// <summary>A level's own objects as its scene holds them, from src/Resources/Prefabs/&lt;level&gt;.json: each object's name, parent,
+    /// position and, under a component's type name, that component's inspector values. False when the level has no such data.</summary>
+    static bool CreateLevelObjects(string level)
+    {
+        TextAsset data = Resources.Load<TextAsset>("Prefabs/" + level);
+        if (data == null)
+        {
+            return false;
+        }
+        GameObject root = new GameObject(level);
+        root.SetActive(false);
+        Dictionary<string, Transform> objects = new Dictionary<string, Transform>();
+        foreach (JObject item in JObject.Parse(data.text)["objects"])
+        {
+            GameObject go = new GameObject((string)item["name"]);
+            string parent = (string)item["parent"];
+            go.transform.SetParent(parent != null ? objects[parent] : root.transform);
+            if (item["position"] != null)
+            {
+                go.transform.position = item["position"].ToObject<Vector3>();
+            }
+            foreach (JProperty component in item.Properties())
+            {
+                Type type = Type.GetType(component.Name + ", Assembly-CSharp");
+                if (type != null && typeof(Component).IsAssignableFrom(type))
+                {
+                    JsonConvert.PopulateObject(component.Value.ToString(), go.AddComponent(type));
+                }
+            }
+            objects[go.name] = go.transform;
+        }
+        root.SetActive(true);
+        return true;
     }
 
     /// <summary>The Login scene: LoginMainPanel with the login, server list and create character screens, bound to each other.</summary>

@@ -175,6 +175,8 @@ public class MissionMgr : GameSystem
         {
             return StartLevelResult.InMissionIgnored;
         }
+        // 己方为出战武将，对手为关卡的敌人(关卡配置的 EnemyId)
+        Singleton<GameManager>.Instance.BattlePrepareMgr.ResetPrepareBattle(BattleSystemType.Mission, _fightingCharacter, configMgr.Level.GetConfigById(_curLevel).EnemyId, null);
         if (!battleMgr.StartBattle(BattleSystemType.Mission, _curLevel, _fightingCharacter, 0f, null, 1))
         {
             return StartLevelResult.InvalidLevel;

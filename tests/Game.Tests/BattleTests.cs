@@ -1,0 +1,39 @@
+using System.Linq;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+namespace Game.Tests
+{
+    // a story level as a player plays it: its spawners bring in the actors, auto battle fights it out, the level is won or lost
+    public class BattleTests
+    {
+        [Fact]
+        public void ANewPlayerWinsTheFirstLevelWithAutoBattle()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                login.userName.value = "linfeng";
+                login.passWord.value = "secret";
+                TestGame.Click(login.loginButton);
+                CreateCharacterPanel creator = login.loginMainPanel.createCharacterPanel.GetComponent<CreateCharacterPanel>();
+                Assert.True(TestGame.Opened(creator));
+                creator.nameInput.value = "LinFeng";
+                TestGame.Click(creator.createCharacterButton);
+                AutoBattlePanel auto = null;
+                Assert.True(PlayerLoop.RunUntil(() => (auto = Object.FindObjectOfType<AutoBattlePanel>()) != null, 300));
+                LevelManager levelMgr = Singleton<LevelManager>.Instance;
+                Assert.True(PlayerLoop.RunUntil(() => levelMgr.GetLiveActorCount(Camp.Player) == 1 && levelMgr.GetLiveActorCount(Camp.Enemy) == 2, 300));
+                TestGame.Click(auto.autoSwitchButton);
+                MissionMgr mission = Singleton<GameManager>.Instance.Mission;
+                bool? won = null;
+                Callback<bool> onFinished = isSuccess => won = isSuccess;
+                mission.OnLevelFinishedEvent += onFinished;
+                Assert.True(PlayerLoop.RunUntil(() => won != null, 600));
+                mission.OnLevelFinishedEvent -= onFinished;
+                Assert.True(won.Value);
+                System.Console.WriteLine("frames " + Time.frameCount);
+            });
+        }
+    }
+}
