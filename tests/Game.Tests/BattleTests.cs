@@ -33,6 +33,15 @@ namespace Game.Tests
                 mission.OnLevelFinishedEvent -= onFinished;
                 Assert.True(won.Value);
                 System.Console.WriteLine("frames " + Time.frameCount);
+                MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
+                Assert.True(TestGame.Opened(settlement.starsPanel));
+                TestGame.Click(settlement.starsPanel.closeTrigger);
+                Assert.True(TestGame.Opened(settlement.rewardExpPanel));
+                Assert.True(TestGame.Opened(settlement.buttonAreaPanel));
+                TestGame.Click(settlement.buttonAreaPanel.homeBtn);
+                MainScenePanel main = null;
+                Assert.True(PlayerLoop.RunUntil(() => (main = Object.FindObjectOfType<MainScenePanel>()) != null, 300));
+                Assert.True(mission.IsCompleteFirstLevel());
             });
         }
     }
