@@ -170,8 +170,21 @@ public static class Program
         pause.isOpenPausePanel = true;
         EventDelegate.Add(pause.gameObject.AddComponent<UIButton>().onClick, pause.Pause);
         Create<AutoBattlePanel>(root.transform);
-        Create<LevelPausePanel>(root.transform);
-        Create<MissionWinController>(root.transform);
+        LevelPausePanel pausePanel = Create<LevelPausePanel>(root.transform);
+        MissionWinController settlement = Create<MissionWinController>(root.transform);
+        // the three stars a level gives, in the pause panel and the settlement's stars panel
+        StarsPanel stars = settlement.starsPanel;
+        stars.starTweens = new UIPlayTween[LEVEL_STARS];
+        stars.starDesLabels = new UILabel[LEVEL_STARS];
+        stars.grayStars = new UISprite[LEVEL_STARS];
+        for (int i = 0; i < LEVEL_STARS; i++)
+        {
+            pausePanel.starList.Add(CreateChild<UISprite>(pausePanel.transform, "Star" + i));
+            pausePanel.starDesList.Add(CreateChild<UILabel>(pausePanel.transform, "StarDes" + i));
+            stars.starTweens[i] = CreateChild<UIPlayTween>(stars.transform, "StarTween" + i);
+            stars.starDesLabels[i] = CreateChild<UILabel>(stars.transform, "StarDes" + i);
+            stars.grayStars[i] = CreateChild<UISprite>(stars.transform, "GrayStar" + i);
+        }
         root.SetActive(true);
         return pause;
     }
@@ -237,6 +250,15 @@ public static class Program
         servers.stopServerStateIco = "server_stop";
         root.SetActive(true);
         return login;
+    }
+
+    const int LEVEL_STARS = 3;
+
+    static T CreateChild<T>(Transform parent, string name) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent);
+        return go.AddComponent<T>();
     }
 
     static T Create<T>(Transform parent) where T : Component

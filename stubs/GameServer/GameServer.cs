@@ -89,6 +89,12 @@ public class GameServer
         }
     }
 
+    /// <summary>The operators' look at a player's record of a story level: the stars won on a level difficulty, null when never won.</summary>
+    public List<int> GetLevelStars(int serverId, string playerName, int levelDifficultId)
+    {
+        return _state.GetLevelStars(_state.FindPlayer(serverId, playerName).playerId, levelDifficultId);
+    }
+
     /// <summary>The operators' server announcement: players get it at game start.</summary>
     public void AddServerAnnouncement(string content)
     {

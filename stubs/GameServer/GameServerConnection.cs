@@ -167,7 +167,7 @@ public partial class GameServerConnection
     // the areas of the game, each in its own file; true when one answered the message
     private bool HandlePlayer(Message message)
     {
-        return false;
+        return HandleBattle(message);
     }
 
     /// <summary>Changes one attribute of the playing player's record and tells the client its new value.</summary>

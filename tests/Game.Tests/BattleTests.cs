@@ -35,6 +35,8 @@ namespace Game.Tests
                 System.Console.WriteLine("frames " + Time.frameCount);
                 MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
                 Assert.True(TestGame.Opened(settlement.starsPanel));
+                Assert.Equal(new[] { 0, 1, 2 }, mission.GetLevelClearInfo(101, LevelDifficulty.Normal).GetEvaluateStars()); // won quickly, little hurt
+                Assert.Equal("Clear the level within 60 seconds", settlement.starsPanel.starDesLabels[1].text);
                 TestGame.Click(settlement.starsPanel.closeTrigger);
                 Assert.True(TestGame.Opened(settlement.rewardExpPanel));
                 Assert.True(TestGame.Opened(settlement.buttonAreaPanel));
@@ -42,6 +44,11 @@ namespace Game.Tests
                 MainScenePanel main = null;
                 Assert.True(PlayerLoop.RunUntil(() => (main = Object.FindObjectOfType<MainScenePanel>()) != null, 300));
                 Assert.True(mission.IsCompleteFirstLevel());
+                Assert.Equal(101, mission.GetLastLevel(LevelDifficulty.Normal)); // the next level is open
+                int serverId = Singleton<LoginManager>.Instance.CurServer.id;
+                Assert.Equal(new[] { 0, 1, 2 }, server.GetLevelStars(serverId, "LinFeng", 1011));
+                Assert.True(PlayerLoop.RunUntil(() => Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold == GameServerState.NewPlayerGold + mission.LevelPassedReward.FixedRewardInfo.Money, 300));
+                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
             });
         }
     }

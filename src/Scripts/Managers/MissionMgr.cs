@@ -4,7 +4,8 @@ using System.Collections.Generic;
 /// <summary>
 /// 剧情关卡(实验室)：选中的关卡和难度(PrepareLevel)，开始关卡(StartLevel)，每种难度通关到的最后一关(关卡难度 id)，
 /// 出战武将(FightingCharacter，登录时为默认出战武将 CharacterSetting.DefaultFightCharacter)。
-/// 关卡作为剧情玩法(BattleSystemType.Mission)的战斗开始；剧情战斗结束时记下结果(胜负、通关记录、通关奖励)并发出 OnLevelFinishedEvent。
+/// 关卡作为剧情玩法(BattleSystemType.Mission)的战斗开始；剧情战斗结束时记下结果(胜负、通关记录、得到的星、通关奖励)，
+/// 把结果发给服务器(ReqLevelFinishMessage，胜利时服务器发放奖励)并发出 OnLevelFinishedEvent。
 /// 关卡的场景名字来自 LevelResourceConfig。
 /// </summary>
 public class MissionMgr : GameSystem
@@ -245,6 +246,7 @@ public class MissionMgr : GameSystem
         _isLastLevelChanged = false;
         ClearanceInfo clearInfo = GetLevelClearInfo(_preLevel, _difficulty);
         _lastLevelStarList = clearInfo != null ? new List<int>(clearInfo.GetEvaluateStars()) : new List<int>();
+        List<int> stars = new List<int>();
         if (isSuccess)
         {
             ConfigManager configMgr = Singleton<ConfigManager>.Instance;
@@ -256,10 +258,22 @@ public class MissionMgr : GameSystem
             }
             if (clearInfo == null)
             {
-                _clearInfos[levelDifficultId] = new ClearanceInfo();
+                clearInfo = new ClearanceInfo();
+                _clearInfos[levelDifficultId] = clearInfo;
             }
 
             LevelDifficultyConfig config = configMgr.LevelDifficulty.FindConfigById(levelDifficultId);
+            stars = EvaluateStars(config);
+            List<int> allStars = new List<int>(_lastLevelStarList);
+            for (int i = 0; i < stars.Count; i++)
+            {
+                if (!allStars.Contains(stars[i]))
+                {
+                    allStars.Add(stars[i]);
+                }
+            }
+            allStars.Sort();
+            clearInfo.SetEvaluateStars(allStars);
             _levelPassedReward = new LevelRewardInfo();
             _levelPassedReward.FixedRewardInfo = new FixedRewardInfo() { Exp = config.Exp, Money = config.Money };
             if (OnLevelRecordChangedEvent != null)
@@ -268,9 +282,42 @@ public class MissionMgr : GameSystem
             }
         }
 
+        // 服务器记下关卡结果(胜利时发放通关奖励)
+        ReqLevelFinishMessage req = new ReqLevelFinishMessage();
+        req.LevelDifficultId = Singleton<ConfigManager>.Instance.Level.GetLevelDifficultId(_preLevel, _difficulty);
+        req.IsSuccess = isSuccess ? 1 : 0;
+        req.SetEvaluateStars(stars);
+        Singleton<UnityNetWork>.Instance.SendMessage(req, false);
+
         if (OnLevelFinishedEvent != null)
         {
             OnLevelFinishedEvent(isSuccess);
         }
+    }
+
+    // 本次通关得到的星(星的下标)：条件 1 为通关，2 为 count 秒内通关，3 为出战角色剩余生命不低于 count%
+    private List<int> EvaluateStars(LevelDifficultyConfig config)
+    {
+        List<int> stars = new List<int>();
+        EvaluateCondition[] conditions = config.EvaluateStar;
+        if (conditions == null)
+        {
+            return stars;
+        }
+        float passTime = Singleton<GameManager>.Instance.Battle.FightPassTime;
+        ActorBasicState player = Singleton<LevelManager>.Instance.MainPlayer;
+        float hpPct = player != null && player.MaxHealth > 0f ? player.Health * 100f / player.MaxHealth : 0f;
+        for (int i = 0; i < conditions.Length; i++)
+        {
+            EvaluateCondition condition = conditions[i];
+            bool isReached = condition.type == 1
+                || (condition.type == 2 && passTime <= condition.count)
+                || (condition.type == 3 && hpPct >= condition.count);
+            if (isReached)
+            {
+                stars.Add(i);
+            }
+        }
+        return stars;
     }
 }
