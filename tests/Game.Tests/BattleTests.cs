@@ -51,5 +51,34 @@ namespace Game.Tests
                 Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
             });
         }
+
+        // the second level lends the player a character too weak for its boss: he falls, the level is lost and the lose panel shows
+        [Fact]
+        public void AStoryLevelIsLostWhenThePlayersCharacterFalls()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                MissionMgr mission = Singleton<GameManager>.Instance.Mission;
+                bool? won = null;
+                Callback<bool> onFinished = isSuccess => won = isSuccess;
+                mission.OnLevelFinishedEvent += onFinished;
+                mission.PrepareLevel(102, LevelDifficulty.Normal);
+                Assert.Equal(StartLevelResult.Success, mission.StartLevel());
+                LevelManager levelMgr = Singleton<LevelManager>.Instance;
+                Assert.True(PlayerLoop.RunUntil(() => levelMgr.CurLevel == "Level102" && levelMgr.MainPlayer != null, 300));
+                ActorBasicState player = levelMgr.MainPlayer;
+                Assert.Equal(100f, player.MaxHealth); // the level's temporary character
+                Assert.True(PlayerLoop.RunUntil(() => won != null, 600));
+                mission.OnLevelFinishedEvent -= onFinished;
+                Assert.False(won.Value);
+                Assert.False(player.IsAlive);
+                Assert.Equal(0f, player.Health);
+                Assert.Equal(0, mission.GetLastLevel(LevelDifficulty.Normal)); // the record stays
+                MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
+                Assert.True(TestGame.Opened(settlement.losePanel));
+                Assert.Null(server.GetLevelStars(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", 1021));
+            });
+        }
     }
 }
