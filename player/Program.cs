@@ -10,6 +10,8 @@ using System.Diagnostics;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 public static class Program
 {
@@ -156,19 +158,77 @@ public static class Program
         return main;
     }
 
-    /// <summary>A story level: its finish conditions and battle HUD: the pause button, the pause panel and the win/lose settlement.</summary>
+    /// <summary>A story level: the characters' art (resource config), the spawn manager, the level's own objects (spawners,
+    /// finish conditions) and battle HUD: the pause button, the auto battle switch, the pause panel and the win/lose settlement.</summary>
     public static ScenePause CreateMissionScene()
     {
-        Create<LevelFinishConditions>(null);
+        Create<CharacterResourceConfig>(null);
+        if (UnityEngine.Object.FindObjectOfType<SpawnManager>() == null)
+        {
+            Create<SpawnManager>(null);
+        }
+        if (!CreateLevelObjects(Singleton<LevelManager>.Instance.CurLevel))
+        {
+            Create<LevelFinishConditions>(null);
+        }
         GameObject root = new GameObject("UI Root Battle");
         root.SetActive(false);
         ScenePause pause = Create<ScenePause>(root.transform);
         pause.isOpenPausePanel = true;
         EventDelegate.Add(pause.gameObject.AddComponent<UIButton>().onClick, pause.Pause);
-        Create<LevelPausePanel>(root.transform);
-        Create<MissionWinController>(root.transform);
+        Create<AutoBattlePanel>(root.transform);
+        LevelPausePanel pausePanel = Create<LevelPausePanel>(root.transform);
+        MissionWinController settlement = Create<MissionWinController>(root.transform);
+        // the three stars a level gives, in the pause panel and the settlement's stars panel
+        StarsPanel stars = settlement.starsPanel;
+        stars.starTweens = new UIPlayTween[LEVEL_STARS];
+        stars.starDesLabels = new UILabel[LEVEL_STARS];
+        stars.grayStars = new UISprite[LEVEL_STARS];
+        for (int i = 0; i < LEVEL_STARS; i++)
+        {
+            pausePanel.starList.Add(CreateChild<UISprite>(pausePanel.transform, "Star" + i));
+            pausePanel.starDesList.Add(CreateChild<UILabel>(pausePanel.transform, "StarDes" + i));
+            stars.starTweens[i] = CreateChild<UIPlayTween>(stars.transform, "StarTween" + i);
+            stars.starDesLabels[i] = CreateChild<UILabel>(stars.transform, "StarDes" + i);
+            stars.grayStars[i] = CreateChild<UISprite>(stars.transform, "GrayStar" + i);
+        }
         root.SetActive(true);
         return pause;
+    }
+
+    /// <summary>A level's own objects as its scene holds them, from src/Resources/Prefabs/&lt;level&gt;.json: each object's name, parent,
+    /// position and, under a component's type name, that component's inspector values. False when the level has no such data.</summary>
+    static bool CreateLevelObjects(string level)
+    {
+        TextAsset data = Resources.Load<TextAsset>("Prefabs/" + level);
+        if (data == null)
+        {
+            return false;
+        }
+        GameObject root = new GameObject(level);
+        root.SetActive(false);
+        Dictionary<string, Transform> objects = new Dictionary<string, Transform>();
+        foreach (JObject item in JObject.Parse(data.text)["objects"])
+        {
+            GameObject go = new GameObject((string)item["name"]);
+            string parent = (string)item["parent"];
+            go.transform.SetParent(parent != null ? objects[parent] : root.transform);
+            if (item["position"] != null)
+            {
+                go.transform.position = item["position"].ToObject<Vector3>();
+            }
+            foreach (JProperty component in item.Properties())
+            {
+                Type type = Type.GetType(component.Name + ", Assembly-CSharp");
+                if (type != null && typeof(Component).IsAssignableFrom(type))
+                {
+                    JsonConvert.PopulateObject(component.Value.ToString(), go.AddComponent(type));
+                }
+            }
+            objects[go.name] = go.transform;
+        }
+        root.SetActive(true);
+        return true;
     }
 
     /// <summary>The Login scene: LoginMainPanel with the login, server list and create character screens, bound to each other.</summary>
@@ -197,6 +257,15 @@ public static class Program
         servers.stopServerStateIco = "server_stop";
         root.SetActive(true);
         return login;
+    }
+
+    const int LEVEL_STARS = 3;
+
+    static T CreateChild<T>(Transform parent, string name) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent);
+        return go.AddComponent<T>();
     }
 
     static T Create<T>(Transform parent) where T : Component

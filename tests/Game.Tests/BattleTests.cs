@@ -1,0 +1,84 @@
+using System.Linq;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+namespace Game.Tests
+{
+    // a story level as a player plays it: its spawners bring in the actors, auto battle fights it out, the level is won or lost
+    public class BattleTests
+    {
+        [Fact]
+        public void ANewPlayerWinsTheFirstLevelWithAutoBattle()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                login.userName.value = "linfeng";
+                login.passWord.value = "secret";
+                TestGame.Click(login.loginButton);
+                CreateCharacterPanel creator = login.loginMainPanel.createCharacterPanel.GetComponent<CreateCharacterPanel>();
+                Assert.True(TestGame.Opened(creator));
+                creator.nameInput.value = "LinFeng";
+                TestGame.Click(creator.createCharacterButton);
+                AutoBattlePanel auto = null;
+                Assert.True(TestGame.Until(() => (auto = Object.FindObjectOfType<AutoBattlePanel>()) != null));
+                LevelManager levelMgr = Singleton<LevelManager>.Instance;
+                Assert.True(TestGame.Until(() => levelMgr.GetLiveActorCount(Camp.Player) == 1 && levelMgr.GetLiveActorCount(Camp.Enemy) == 2));
+                TestGame.Click(auto.autoSwitchButton);
+                MissionMgr mission = Singleton<GameManager>.Instance.Mission;
+                bool? won = null;
+                Callback<bool> onFinished = isSuccess => won = isSuccess;
+                mission.OnLevelFinishedEvent += onFinished;
+                Assert.True(PlayerLoop.RunUntil(() => won != null, 600));
+                mission.OnLevelFinishedEvent -= onFinished;
+                Assert.True(won.Value);
+                System.Console.WriteLine("frames " + Time.frameCount);
+                MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
+                Assert.True(TestGame.Opened(settlement.starsPanel));
+                Assert.Equal(new[] { 0, 1, 2 }, mission.GetLevelClearInfo(101, LevelDifficulty.Normal).GetEvaluateStars()); // won quickly, little hurt
+                Assert.Equal("Clear the level within 60 seconds", settlement.starsPanel.starDesLabels[1].text);
+                TestGame.Click(settlement.starsPanel.closeTrigger);
+                Assert.True(TestGame.Opened(settlement.rewardExpPanel));
+                Assert.True(TestGame.Opened(settlement.buttonAreaPanel));
+                TestGame.Click(settlement.buttonAreaPanel.homeBtn);
+                MainScenePanel main = null;
+                Assert.True(TestGame.Until(() => (main = Object.FindObjectOfType<MainScenePanel>()) != null));
+                Assert.True(mission.IsCompleteFirstLevel());
+                Assert.Equal(101, mission.GetLastLevel(LevelDifficulty.Normal)); // the next level is open
+                int serverId = Singleton<LoginManager>.Instance.CurServer.id;
+                Assert.Equal(new[] { 0, 1, 2 }, server.GetLevelStars(serverId, "LinFeng", 1011));
+                Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold == GameServerState.NewPlayerGold + mission.LevelPassedReward.FixedRewardInfo.Money));
+                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
+            });
+        }
+
+        // the second level lends the player a character too weak for its boss: he falls, the level is lost and the lose panel shows
+        [Fact]
+        public void AStoryLevelIsLostWhenThePlayersCharacterFalls()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                MissionMgr mission = Singleton<GameManager>.Instance.Mission;
+                bool? won = null;
+                Callback<bool> onFinished = isSuccess => won = isSuccess;
+                mission.OnLevelFinishedEvent += onFinished;
+                mission.PrepareLevel(102, LevelDifficulty.Normal);
+                Assert.Equal(StartLevelResult.Success, mission.StartLevel());
+                LevelManager levelMgr = Singleton<LevelManager>.Instance;
+                Assert.True(TestGame.Until(() => levelMgr.CurLevel == "Level102" && levelMgr.MainPlayer != null));
+                ActorBasicState player = levelMgr.MainPlayer;
+                Assert.Equal(100f, player.MaxHealth); // the level's temporary character
+                Assert.True(PlayerLoop.RunUntil(() => won != null, 600));
+                mission.OnLevelFinishedEvent -= onFinished;
+                Assert.False(won.Value);
+                Assert.False(player.IsAlive);
+                Assert.Equal(0f, player.Health);
+                Assert.Equal(0, mission.GetLastLevel(LevelDifficulty.Normal)); // the record stays
+                MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
+                Assert.True(TestGame.Opened(settlement.losePanel));
+                Assert.Null(server.GetLevelStars(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", 1021));
+            });
+        }
+    }
+}
