@@ -74,6 +74,19 @@ public class GameServer
         _state.NextDay();
     }
 
+    /// <summary>What the payment platform's confirmation does (only a test marks a payment paid): the player of
+    /// that name on the server recharged the money (1/100 yuan); online, he hears of his new total.</summary>
+    public void Recharge(int serverId, string playerName, int money)
+    {
+        GameServerPlayer player = _state.FindPlayer(serverId, playerName);
+        _state.Recharge(player, money);
+        GameServerConnection connection = _state.FindOnline(player.playerId);
+        if (connection != null)
+        {
+            connection.ChangeAttribute(PlayerAttributeType.ChargeSoul, player.charge);
+        }
+    }
+
     public void Stop()
     {
         _http.Stop();

@@ -6,9 +6,36 @@
 // client never asks for (character wins, gang battle) come at game start.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 public partial class GameServerState
 {
+    public const int RechargeRankDays = 7;
+    public const int RechargeRankSize = 20; // the names a recharge ranking lists
+
+    private Dictionary<long, KeyValuePair<DateTime, int>> _todayRecharges = new Dictionary<long, KeyValuePair<DateTime, int>>(); // by player id: the day, its recharge
+
+    /// <summary>A paid recharge of the player (money in 1/100 yuan): its total grows, and the day's.</summary>
+    public void Recharge(GameServerPlayer player, int money)
+    {
+        DateTime today = Now.Date;
+        lock (_lock)
+        {
+            player.charge += money;
+            _todayRecharges[player.playerId] = new KeyValuePair<DateTime, int>(today, TodayRecharge(player, today) + money);
+        }
+    }
+
+    /// <summary>What the player recharged on the day.</summary>
+    public int TodayRecharge(GameServerPlayer player, DateTime today)
+    {
+        lock (_lock)
+        {
+            KeyValuePair<DateTime, int> recharge;
+            return _todayRecharges.TryGetValue(player.playerId, out recharge) && recharge.Key == today ? recharge.Value : 0;
+        }
+    }
+
     /// <summary>The players of a server, best first by level then exp (the earlier made first among equals).</summary>
     public List<GameServerPlayer> RankPlayersByLevel(int serverId)
     {
@@ -48,6 +75,17 @@ public partial class GameServerConnection
         ResGangBattleRankDataMessage gangBattle = new ResGangBattleRankDataMessage();
         gangBattle.LuckyGang = new GangBattleRankBean();
         Send(gangBattle);
+
+        ResSyncRechargeRankMessage recharge = new ResSyncRechargeRankMessage();
+        DateTime start = DateTimeOffset.FromUnixTimeMilliseconds(_state.OpenTime).LocalDateTime.Date;
+        DateTime now = _state.Now;
+        recharge.Recharge = new RechargeRankDate();
+        recharge.Recharge.Type = now < start.AddDays(GameServerState.RechargeRankDays) ? (int)RechargeRankMgr.OpenType.Open : (int)RechargeRankMgr.OpenType.Close;
+        recharge.Recharge.StartTime = start.ToString(RetrieveMgr.DATE_FORMAT);
+        recharge.Recharge.EndTime = start.AddDays(GameServerState.RechargeRankDays - 1).ToString(RetrieveMgr.DATE_FORMAT);
+        recharge.Recharge.TodayLeftTime = (int)(now.Date.AddDays(1) - now).TotalSeconds;
+        recharge.Consume = new RechargeRankDate();
+        Send(recharge);
     }
 
     private bool HandleRanking(Message message)
@@ -59,6 +97,10 @@ public partial class GameServerConnection
         else if (message is ReqRankPlayerInfoMessage)
         {
             OnRankPlayerInfo(((ReqRankPlayerInfoMessage)message).PlayerId);
+        }
+        else if (message is ReqRechargeRankListMessage)
+        {
+            OnRechargeRankList();
         }
         else
         {
@@ -144,5 +186,37 @@ public partial class GameServerConnection
         reply.PlayerSyncInfo = found.ToSyncInfo();
         reply.PlayerSyncInfo.OfflineTime = _state.FindOnline(playerId) != null ? -1 : 0;
         Send(reply);
+    }
+
+    // the recharge ranking of the day and of the whole ranking: the names of those who recharged, most first
+    private void OnRechargeRankList()
+    {
+        DateTime today = _state.Now.Date;
+        List<GameServerPlayer> players = _state.RankPlayersByLevel(_player.serverId);
+        ResRechargeRankListMessage reply = new ResRechargeRankListMessage();
+        reply.GetRankInfo().Add(NewRechargeRank(RechargeRankMgr.ContentType.RechargeOneDay, players, player => _state.TodayRecharge(player, today)));
+        reply.GetRankInfo().Add(NewRechargeRank(RechargeRankMgr.ContentType.RechargeAll, players, player => player.charge));
+        Send(reply);
+    }
+
+    // the ranking by the money; the asking player's rank, and his money (when not listed: what he lacks to be)
+    private RechargeRankBean NewRechargeRank(RechargeRankMgr.ContentType type, List<GameServerPlayer> players, Func<GameServerPlayer, int> money)
+    {
+        List<GameServerPlayer> ranked = players.Where(player => money(player) > 0).OrderByDescending(money).ToList(); // among equals, as they rank by level
+        if (ranked.Count > GameServerState.RechargeRankSize)
+        {
+            ranked.RemoveRange(GameServerState.RechargeRankSize, ranked.Count - GameServerState.RechargeRankSize);
+        }
+        RechargeRankBean bean = new RechargeRankBean();
+        bean.Type = (int)type;
+        bean.MyRank = ranked.FindIndex(player => player.playerId == _player.playerId) + 1;
+        int mine = money(_player);
+        bool isFull = ranked.Count == GameServerState.RechargeRankSize;
+        bean.ImproveMoney = bean.MyRank > 0 ? mine : (isFull ? money(ranked[ranked.Count - 1]) - mine + 1 : 1);
+        foreach (GameServerPlayer player in ranked)
+        {
+            bean.GetRankNameList().Add(player.name);
+        }
+        return bean;
     }
 }

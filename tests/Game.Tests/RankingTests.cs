@@ -20,7 +20,8 @@ namespace Game.Tests
         }
 
         // one player reaches the second level (a daily mission's and an achievement's exp); the other, at the first,
-        // opens the rankings: level and fight power (equal for both: the level decides) list the first player first
+        // opens the rankings: level and fight power (equal for both: the level decides) list the first player first;
+        // the recharge ranking lists them by what they paid
         [Fact]
         public void RankingsListBothPlayersInTheStandInsOrder()
         {
@@ -72,6 +73,24 @@ namespace Game.Tests
                 GangBattleRankPanel gangs = ranking.gangBattlePanel.GetComponent<GangBattleRankPanel>();
                 Assert.True(TestGame.Opened(gangs));
                 Assert.True(gangs.noContentObj.activeSelf);
+                ranking.ClosePanel();
+
+                // the recharge ranking of the day: both paid (the test marks their payments paid), the leader more
+                int serverId = Singleton<LoginManager>.Instance.CurServer.id;
+                server.Recharge(serverId, "Follower", 300);
+                server.Recharge(serverId, "Leader", 600);
+                Assert.True(Until(() => gameMgr.MainPlayer.PlayerInfo.Charge == 300));
+                TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>().First(b => b.systemType == SystemType.RechargeRank));
+                RechargeRankPanel recharge = null;
+                Assert.True(Until(() => (recharge = Object.FindObjectOfType<RechargeRankPanel>()) != null));
+                Assert.True(TestGame.Opened(recharge));
+                RechargeRankMgr rechargeRank = gameMgr.RechargeRankMgr;
+                Assert.True(Until(() => rechargeRank.GetRankListByTypeAndShowType(RechargeRankMgr.RankType.Recharge, RechargeRankMgr.ShowType.OneDay) != null));
+                Assert.Equal(2, rechargeRank.GetRankListByTypeAndShowType(RechargeRankMgr.RankType.Recharge, RechargeRankMgr.ShowType.OneDay).MyRank);
+                TestGame.Click(recharge.RankContentBtn);
+                RechargeRankListItem list = recharge.rankListOpenClose.GetComponent<RechargeRankListItem>();
+                Assert.True(TestGame.Opened(list));
+                Assert.Equal(new[] { "Leader", "Follower" }, Rows<RechargeRankItem>(list.rankContent).Select(row => row.labelPlayerName.text));
             });
         }
     }
