@@ -68,6 +68,7 @@ namespace Game.Tests
                 Assert.True(loginReward.CanGetReward(2));
                 sign.ReqSignMessage(true);
                 Assert.True(Until(() => sign.IsSignedToday && sign.SignedDays == (sign.CurDate.Day == 1 ? 1 : 2))); // a new month starts again
+                TestGame.Logout(); // leaves the game as a player does, so nothing of it runs on
             });
         }
 
@@ -93,10 +94,25 @@ namespace Game.Tests
                 {
                     daily.ReqDailyMissionReward(1);
                     Assert.True(Until(() => failed == 1)); // not finished yet
-                    gameMgr.Sign.ReqSignMessage(true);
+
+                    DailyMissionPanel missionPanel = OpenSystem<DailyMissionPanel>(SystemType.DailyTask);
+                    DailyMissionItem[] rows = missionPanel.dailyMissionContent.GetComponentsInChildren<DailyMissionItem>();
+                    Assert.Equal(new[] { 1, 2 }, System.Array.ConvertAll(rows, row => row.DailyMissionId));
+                    Assert.True(rows[0].goBtn.gameObject.activeSelf);
+                    rows[0].OnGetReward(); // an unfinished mission's button goes to its system: the sign-in
+                    SignPanel signPanel = null;
+                    Assert.True(Until(() => (signPanel = Object.FindObjectOfType<SignPanel>()) != null));
+                    Assert.True(TestGame.Opened(signPanel));
+                    TestGame.Click(signPanel.btnSign);
                     Assert.True(Until(() => daily.FinishedDailyMissions.Contains(1)));
-                    daily.ReqDailyMissionReward(1);
+                    signPanel.OnOpenMainPanel();
+                    missionPanel = OpenSystem<DailyMissionPanel>(SystemType.DailyTask);
+                    DailyMissionItem signRow = missionPanel.dailyMissionContent.GetComponentsInChildren<DailyMissionItem>()[0]; // the finished first
+                    Assert.Equal(1, signRow.DailyMissionId);
+                    Assert.True(signRow.receiveBtn.gameObject.activeSelf);
+                    signRow.OnGetReward(); // its receive button
                     Assert.True(Until(() => rewarded == 1 && Player.PlayerInfo.Exp == 60));
+                    missionPanel.OnOpenMainPanel();
                     Assert.Equal((int)CondtionRewardMissionStatus.Rewarded, daily.GetDailyMissionInfo(1).Status);
                     daily.ReqDailyMissionReward(1);
                     Assert.True(Until(() => failed == 2)); // rewarded already
@@ -109,16 +125,22 @@ namespace Game.Tests
                 Assert.Equal(AchievementRewardCheck.CanReward, achievements.CanReward(1));
                 Assert.Equal(AchievementRewardCheck.NotFinish, achievements.CanReward(2));
                 Assert.Equal(new[] { 1 }, achievements.CurShowAchievementList.ConvertAll(info => info.AchieveId).ToArray()); // the next one shows once this one is rewarded
-                achievements.ReqAchievementRewardMsg(1);
-                Assert.True(Until(() => Player.PlayerInfo.PlayerLevel == 2 && achievements.CanReward(2) == AchievementRewardCheck.CanReward));
+                AchievementPanel achievementPanel = OpenSystem<AchievementPanel>(SystemType.Achievement);
+                AchievementItem levelOne = achievementPanel.achievementContent.GetComponentsInChildren<AchievementItem>()[0];
+                Assert.Equal(1, levelOne.AchievementId);
+                Assert.True(levelOne.receiveBtn.gameObject.activeSelf);
+                levelOne.OnGetReward(); // its receive button
+                Assert.True(Until(() => achievements.CanReward(1) == AchievementRewardCheck.Rewarded));
+                Assert.Equal(2, Player.PlayerInfo.PlayerLevel);
                 Assert.Equal(10, Player.PlayerInfo.Exp); // 60 + 50 exp, 100 of them for the second level
-                Assert.Equal(AchievementRewardCheck.Rewarded, achievements.CanReward(1));
+                Assert.Equal(AchievementRewardCheck.CanReward, achievements.CanReward(2));
                 int soul = Player.PlayerInfo.Soul;
                 achievements.ReqAchievementRewardMsg(1);
                 achievements.ReqAchievementRewardMsg(2);
                 Assert.True(Until(() => Player.PlayerInfo.Soul == soul + 20));
                 Frames(30);
                 Assert.Equal(2, Player.PlayerInfo.PlayerLevel); // the first one's exp came once
+                TestGame.Logout(); // leaves the game as a player does, so nothing of it runs on
             });
         }
 
@@ -149,8 +171,8 @@ namespace Game.Tests
                 answer.AnswerRewardEvent += items => reward = items;
                 int gold = Player.PlayerInfo.Gold;
                 answer.ReqAnswerReward(1);
-                Assert.True(Until(() => reward != null && Player.PlayerInfo.Gold == gold + 100));
-                Assert.Equal(AnswerMgr.RewardState.Rewarded, answer.GetRewardState(1));
+                Assert.True(Until(() => reward != null && answer.GetRewardState(1) == AnswerMgr.RewardState.Rewarded));
+                Assert.Equal(gold + 100, Player.PlayerInfo.Gold);
 
                 RetrieveMgr retrieve = gameMgr.RetrieveMgr;
                 Assert.Empty(retrieve.RetrieveInfo);
@@ -161,7 +183,13 @@ namespace Game.Tests
                 Assert.Equal(2, missed.HealthTimes);
                 int price = retrieve.GetExpPriceByIndex(0, RetrieveMgr.RetrieveExpMode.Cheap);
                 int soul = Player.PlayerInfo.Soul;
-                Assert.Equal(RetrieveMgr.RetrieveResult.Success, retrieve.ReqBuyHealth(RetrieveMgr.RetrieveType.Exp, 0, RetrieveMgr.RetrieveExpMode.Cheap));
+                RetrievePanel retrievePanel = OpenSystem<RetrievePanel>(SystemType.Retrieve);
+                TestGame.Click(retrievePanel.btnExp);
+                Assert.True(retrievePanel.expItem.gameObject.activeSelf);
+                TestGame.Click(retrievePanel.expItem.buyBtn); // the cheap way, confirmed
+                AlertMessage alert = Object.FindObjectOfType<AlertMessage>();
+                Assert.True(TestGame.Opened(alert));
+                TestGame.Click(alert.btnYesChoice);
                 Assert.True(Until(() => retrieve.GetRetrieveInfo(0).Exp == 0));
                 Assert.Equal(30, Player.PlayerInfo.Exp);
                 Assert.Equal(soul - price, Player.PlayerInfo.Soul);
@@ -171,6 +199,7 @@ namespace Game.Tests
                 retrieve.ReqBuyHealth(RetrieveMgr.RetrieveType.Health, 0, RetrieveMgr.RetrieveExpMode.Cheap);
                 Assert.True(Until(() => retrieve.GetRetrieveInfo(0).HealthTimes == 1));
                 Assert.Equal(health + RetrieveMgr.GetExchangeSetting().AddEnergy, Player.PlayerInfo.Health);
+                TestGame.Logout(); // leaves the game as a player does, so nothing of it runs on
             });
         }
     }

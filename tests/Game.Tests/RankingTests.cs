@@ -91,6 +91,7 @@ namespace Game.Tests
                 RechargeRankListItem list = recharge.rankListOpenClose.GetComponent<RechargeRankListItem>();
                 Assert.True(TestGame.Opened(list));
                 Assert.Equal(new[] { "Leader", "Follower" }, Rows<RechargeRankItem>(list.rankContent).Select(row => row.labelPlayerName.text));
+                TestGame.Logout(); // leaves the game as a player does, so nothing of it runs on
             });
         }
     }

@@ -60,6 +60,8 @@ namespace Game.Tests
         /// level as a new player does, leaving it from the pause panel, to the Main scene's main panel.</summary>
         public static MainScenePanel EnterMainAsNewPlayer(LoginPanel login, string account, string playerName)
         {
+            // the server list comes over HTTP; a login before it has a server to connect to fails
+            Assert.True(PlayerLoop.RunUntil(() => Singleton<LoginManager>.Instance.CurServer != null, 300));
             login.userName.value = account;
             login.passWord.value = "secret";
             Click(login.loginButton);

@@ -20,7 +20,20 @@ namespace Game.Tests
             uiMgr.mainPreloadPanelList = new List<PanelType>();
             uiMgr.mainOtherPanelList = new List<PanelType>();
             uiObject.SetActive(true);
+            try
+            {
+                OpensAndClosesAPanel(uiMgr, uiRoot);
+            }
+            finally
+            {
+                // the UIManager made here goes, so that the next game's own is the one
+                Object.DestroyImmediate(uiObject);
+                Object.DestroyImmediate(uiRoot);
+            }
+        }
 
+        static void OpensAndClosesAPanel(UIManager uiMgr, GameObject uiRoot)
+        {
             // a screen in the UI group: registers itself with the UIManager on Awake, closes on Start
             GameObject panelObject = new GameObject("AchievementPanel");
             panelObject.SetActive(false);
