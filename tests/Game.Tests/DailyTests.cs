@@ -55,13 +55,19 @@ namespace Game.Tests
                 Frames(30);
                 Assert.Equal(1, sign.SignedDays); // refused: already signed today
 
+                signPanel.OnOpenMainPanel();
                 Assert.True(loginReward.CanGetReward(1));
                 Assert.False(loginReward.CanGetReward(2)); // not logged in on two days yet
                 LoginRewardInfo rewarded = null;
                 loginReward.OnLoginRewardedEvent += info => rewarded = info;
-                loginReward.ReqLoginReward(1);
+                LoginRewardPanel rewardPanel = OpenSystem<LoginRewardPanel>(SystemType.LoginReward);
+                LoginRewardItem firstDay = rewardPanel.templateRewardItem; // the first day's
+                Assert.Equal(1, firstDay.Day);
+                Assert.True(firstDay.rewardBtn.isEnabled);
+                firstDay.GetReward(); // its reward button
                 Assert.True(Until(() => rewarded != null && Player.PlayerInfo.Gold == gold + 200));
                 Assert.False(loginReward.CanGetReward(1));
+                rewardPanel.ClosePanel();
 
                 server.NextDay();
                 Assert.True(Until(() => !sign.IsSignedToday && loginReward.CurLoginDay == 2));
@@ -144,8 +150,9 @@ namespace Game.Tests
             });
         }
 
-        // the quiz: a right and a wrong answer, the reward the right one reaches; the next day the missed sign-in
-        // mission's exp is retrieved in part for its soul, and one of the day's health exchanges
+        // the quiz: a right and a wrong answer, the reward the right one reaches; sharing, which shares nothing;
+        // the next day the missed sign-in mission's exp is retrieved in part for its soul, and one of the day's
+        // health exchanges
         [Fact]
         public void AnswersTheQuizAndRetrievesTheMissedDay()
         {
@@ -155,13 +162,16 @@ namespace Game.Tests
                 GameManager gameMgr = Singleton<GameManager>.Instance;
                 AnswerMgr answer = gameMgr.AnswerMgr;
                 Assert.True(answer.CanAnswer);
+                AnswerPanel answerPanel = OpenSystem<AnswerPanel>(SystemType.Answer);
+                Assert.True(answerPanel.answerRoot.activeSelf); // the quiz is open
                 int first = answer.AnswerId;
-                Assert.True(answer.ReqAnswer(answer.GetRightKey(first)));
+                TestGame.Click(answerPanel.answerList.Find(item => item.Key == answer.GetRightKey(first)).btnAnswer);
                 Assert.True(Until(() => answer.AnswerNumber == 1 && answer.AnswerId != first));
                 Assert.Equal(1, answer.RightNum);
-                int wrong = answer.AnswerKeyList.Find(key => key != answer.GetRightKey(answer.AnswerId));
-                answer.ReqAnswer(wrong);
-                Assert.True(Until(() => answer.AnswerNumber == 2 && answer.LastKey == wrong));
+                Assert.True(Until(() => answerPanel.answerList[0].Key == answer.AnswerKeyList[0])); // the next question, once the result has shown
+                AnswerItem wrong = answerPanel.answerList.Find(item => item.Key != answer.GetRightKey(answer.AnswerId));
+                TestGame.Click(wrong.btnAnswer);
+                Assert.True(Until(() => answer.AnswerNumber == 2 && answer.LastKey == wrong.Key));
                 Assert.Equal(1, answer.RightNum);
                 Assert.Contains(2, gameMgr.DailyMgr.FinishedDailyMissions); // answering twice finishes it
 
@@ -170,9 +180,24 @@ namespace Game.Tests
                 System.Collections.Generic.List<ItemInfo> reward = null;
                 answer.AnswerRewardEvent += items => reward = items;
                 int gold = Player.PlayerInfo.Gold;
-                answer.ReqAnswerReward(1);
+                AnswerRewardItem firstReward = answerPanel.rewardItemList[0];
+                Assert.True(Until(() => firstReward.btnReward.isEnabled));
+                TestGame.Click(firstReward.btnReward);
                 Assert.True(Until(() => reward != null && answer.GetRewardState(1) == AnswerMgr.RewardState.Rewarded));
                 Assert.Equal(gold + 100, Player.PlayerInfo.Gold);
+                answerPanel.ClosePanel();
+
+                // sharing the game: this device has none of the platforms' apps, nothing is shared
+                SceneSingleton<MainSceneUIManager>.Instance.OpenPanel(PanelType.SharePanel, false);
+                SharePanel share = null;
+                Assert.True(Until(() => (share = Object.FindObjectOfType<SharePanel>()) != null));
+                Assert.True(TestGame.Opened(share));
+                TestGame.Click(share.btnQQfriend);
+                AlertMessage shareAlert = Object.FindObjectOfType<AlertMessage>();
+                Assert.True(TestGame.Opened(shareAlert));
+                Assert.Contains("not installed", Singleton<AlertMgr>.Instance.AlertTips);
+                TestGame.Click(shareAlert.btnYesChoice);
+                share.ClosePanel();
 
                 RetrieveMgr retrieve = gameMgr.RetrieveMgr;
                 Assert.Empty(retrieve.RetrieveInfo);
