@@ -8,11 +8,6 @@ namespace Game.Tests
     // the rankings as the stand-in server computes them from its players, shown in RankingPanel's tabs
     public class RankingTests
     {
-        static bool Until(System.Func<bool> condition)
-        {
-            return PlayerLoop.RunUntil(condition, 300);
-        }
-
         // the rows a rank panel shows, in order
         static T[] Rows<T>(UIWrapContent content) where T : Component
         {
@@ -30,17 +25,17 @@ namespace Game.Tests
                 TestGame.EnterMainAsNewPlayer(login, "leader", "Leader");
                 GameManager gameMgr = Singleton<GameManager>.Instance;
                 gameMgr.Sign.ReqSignMessage(true);
-                Assert.True(Until(() => gameMgr.DailyMgr.FinishedDailyMissions.Contains(1)));
+                Assert.True(PlayerLoop.RunUntil(() => gameMgr.DailyMgr.FinishedDailyMissions.Contains(1), 300));
                 gameMgr.DailyMgr.ReqDailyMissionReward(1);
                 gameMgr.AchievementMgr.ReqAchievementRewardMsg(1);
-                Assert.True(Until(() => gameMgr.MainPlayer.PlayerInfo.PlayerLevel == 2));
+                Assert.True(PlayerLoop.RunUntil(() => gameMgr.MainPlayer.PlayerInfo.PlayerLevel == 2, 300));
                 login = TestGame.Logout();
 
                 TestGame.EnterMainAsNewPlayer(login, "follower", "Follower");
                 SystemButton button = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>().First(b => b.systemType == SystemType.Ranking);
                 TestGame.Click(button);
                 RankingPanel ranking = null;
-                Assert.True(Until(() => (ranking = Object.FindObjectOfType<RankingPanel>()) != null));
+                Assert.True(PlayerLoop.RunUntil(() => (ranking = Object.FindObjectOfType<RankingPanel>()) != null, 300));
                 Assert.True(TestGame.Opened(ranking));
 
                 PlayerPowerRankPanel power = ranking.playerPowerPanel.GetComponent<PlayerPowerRankPanel>(); // the first tab
@@ -79,13 +74,13 @@ namespace Game.Tests
                 int serverId = Singleton<LoginManager>.Instance.CurServer.id;
                 server.Recharge(serverId, "Follower", 300);
                 server.Recharge(serverId, "Leader", 600);
-                Assert.True(Until(() => gameMgr.MainPlayer.PlayerInfo.Charge == 300));
+                Assert.True(PlayerLoop.RunUntil(() => gameMgr.MainPlayer.PlayerInfo.Charge == 300, 300));
                 TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>().First(b => b.systemType == SystemType.RechargeRank));
                 RechargeRankPanel recharge = null;
-                Assert.True(Until(() => (recharge = Object.FindObjectOfType<RechargeRankPanel>()) != null));
+                Assert.True(PlayerLoop.RunUntil(() => (recharge = Object.FindObjectOfType<RechargeRankPanel>()) != null, 300));
                 Assert.True(TestGame.Opened(recharge));
                 RechargeRankMgr rechargeRank = gameMgr.RechargeRankMgr;
-                Assert.True(Until(() => rechargeRank.GetRankListByTypeAndShowType(RechargeRankMgr.RankType.Recharge, RechargeRankMgr.ShowType.OneDay) != null));
+                Assert.True(PlayerLoop.RunUntil(() => rechargeRank.GetRankListByTypeAndShowType(RechargeRankMgr.RankType.Recharge, RechargeRankMgr.ShowType.OneDay) != null, 300));
                 Assert.Equal(2, rechargeRank.GetRankListByTypeAndShowType(RechargeRankMgr.RankType.Recharge, RechargeRankMgr.ShowType.OneDay).MyRank);
                 TestGame.Click(recharge.RankContentBtn);
                 RechargeRankListItem list = recharge.rankListOpenClose.GetComponent<RechargeRankListItem>();
