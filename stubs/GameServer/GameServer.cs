@@ -93,6 +93,36 @@ public class GameServer
         _socket.Stop();
     }
 
+    /// <summary>The operators' change to a player's record (a level, a currency): kept, and told to the player when online.</summary>
+    public void SetPlayerAttribute(int serverId, string playerName, PlayerAttributeType type, int value)
+    {
+        GameServerPlayer player = _state.FindPlayer(serverId, playerName);
+        GameServerConnection connection = _state.FindOnline(player.playerId);
+        if (connection != null)
+        {
+            connection.ChangeAttribute(type, value);
+        }
+        else
+        {
+            player.SetAttribute(type, value);
+        }
+    }
+
+    /// <summary>The operators' record of a player's charge that billing accepted (paid): the charge activities count it.</summary>
+    public void RecordPaidCharge(int serverId, string playerName, int amount)
+    {
+        GameServerPlayer player = _state.FindPlayer(serverId, playerName);
+        lock (_state.CampLock)
+        {
+            _state.GetCampRecord(player.playerId).paidCharges.Add(amount);
+        }
+        GameServerConnection connection = _state.FindOnline(player.playerId);
+        if (connection != null)
+        {
+            connection.OnPaidCharge();
+        }
+    }
+
     /// <summary>The operators' server announcement: players get it at game start.</summary>
     public void AddServerAnnouncement(string content)
     {
@@ -107,6 +137,33 @@ public class GameServer
         message.Prompting = 1;
         message.Socroll = 1;
         _state.SendToAllOnline(message);
+    }
+
+    /// <summary>The operators silence a player for a while (ms): his chat lines are refused until then.</summary>
+    public void Silence(int serverId, string playerName, long durationMs)
+    {
+        GameServerPlayer player = _state.FindPlayer(serverId, playerName);
+        _state.Silence(player.playerId, durationMs);
+        GameServerConnection connection = _state.FindOnline(player.playerId);
+        if (connection != null)
+        {
+            ResSilenceMessage message = new ResSilenceMessage();
+            message.SilenceDuration = durationMs;
+            connection.Send(message);
+        }
+    }
+
+    /// <summary>The operators put a mail in a player's box (he sees it at once when online); its id.</summary>
+    public long PutMail(int serverId, string playerName, string subject, string senderName, string content, List<ItemInfo> attachments)
+    {
+        GameServerPlayer player = _state.FindPlayer(serverId, playerName);
+        long mailId = _state.PutMail(player.playerId, subject, senderName, content, attachments);
+        GameServerConnection connection = _state.FindOnline(player.playerId);
+        if (connection != null)
+        {
+            connection.SendMailbox();
+        }
+        return mailId;
     }
 
     /// <summary>ServerList.txt as LoginManager reads it (LitJson into ServerListInfo).</summary>

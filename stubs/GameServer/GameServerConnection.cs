@@ -64,6 +64,7 @@ public partial class GameServerConnection
         if (_player != null)
         {
             _state.SetOffline(_player, this);
+            StopFriends();
         }
         _client.Close();
     }
@@ -161,6 +162,9 @@ public partial class GameServerConnection
         baseInfo.PlayerBaseInfo = player.ToBaseInfo();
         Send(baseInfo);
         Send(_state.GetServerAnnouncements());
+        StartFriends();
+        SendMailbox();
+        SendCamps();
         StartDaily();
         StartRanking();
         Send(new ResGameStartMessage());
@@ -169,7 +173,7 @@ public partial class GameServerConnection
     // the areas of the game, each in its own file; true when one answered the message
     private bool HandlePlayer(Message message)
     {
-        return HandleDaily(message) || HandleRanking(message);
+        return HandleChat(message) || HandleFriends(message) || HandleMail(message) || HandleCamp(message) || HandleDaily(message) || HandleRanking(message);
     }
 
     /// <summary>Changes one attribute of the playing player's record and tells the client its new value.</summary>

@@ -28,6 +28,7 @@ public class GameServerPlayer
     public int ichigoCurrency;
     public int butterflyCount;
     public long createTime; // ms since 1970
+    public long gangId; // 0: in no gang
 
     /// <summary>The player as ResPlayerSyncMessage carries it.</summary>
     public PlayerSyncInfo ToSyncInfo()
@@ -57,7 +58,7 @@ public class GameServerPlayer
         }
     }
 
-    /// <summary>One attribute of the record (those that SetAttribute sets; others are 0).</summary>
+    /// <summary>One attribute of the record (those that SetAttribute sets), 0 for the others.</summary>
     public int GetAttribute(PlayerAttributeType type)
     {
         switch (type)

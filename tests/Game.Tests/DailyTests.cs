@@ -8,11 +8,6 @@ namespace Game.Tests
     // daily missions, achievements, the quiz and the retrieve of a missed day
     public class DailyTests
     {
-        static bool Until(System.Func<bool> condition)
-        {
-            return PlayerLoop.RunUntil(condition, 300);
-        }
-
         static void Frames(int count)
         {
             for (int i = 0; i < count; i++) PlayerLoop.Update();
@@ -27,7 +22,7 @@ namespace Game.Tests
             Assert.True(button.gameObject.activeSelf);
             TestGame.Click(button);
             T panel = null;
-            Assert.True(Until(() => (panel = Object.FindObjectOfType<T>()) != null));
+            Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<T>()) != null));
             Assert.True(TestGame.Opened(panel));
             return panel;
         }
@@ -49,8 +44,8 @@ namespace Game.Tests
                 SignPanel signPanel = OpenSystem<SignPanel>(SystemType.Sign);
                 Assert.True(signPanel.btnSign.isEnabled);
                 TestGame.Click(signPanel.btnSign);
-                Assert.True(Until(() => sign.IsSignedToday && !signPanel.btnSign.isEnabled));
-                Assert.True(Until(() => Player.PlayerInfo.Gold == gold + 100)); // the first sign-in's reward
+                Assert.True(TestGame.Until(() => sign.IsSignedToday && !signPanel.btnSign.isEnabled));
+                Assert.True(TestGame.Until(() => Player.PlayerInfo.Gold == gold + 100)); // the first sign-in's reward
                 sign.ReqSignMessage(true);
                 Frames(30);
                 Assert.Equal(1, sign.SignedDays); // refused: already signed today
@@ -65,15 +60,15 @@ namespace Game.Tests
                 Assert.Equal(1, firstDay.Day);
                 Assert.True(firstDay.rewardBtn.isEnabled);
                 firstDay.GetReward(); // its reward button
-                Assert.True(Until(() => rewarded != null && Player.PlayerInfo.Gold == gold + 200));
+                Assert.True(TestGame.Until(() => rewarded != null && Player.PlayerInfo.Gold == gold + 200));
                 Assert.False(loginReward.CanGetReward(1));
                 rewardPanel.ClosePanel();
 
                 server.NextDay();
-                Assert.True(Until(() => !sign.IsSignedToday && loginReward.CurLoginDay == 2));
+                Assert.True(TestGame.Until(() => !sign.IsSignedToday && loginReward.CurLoginDay == 2));
                 Assert.True(loginReward.CanGetReward(2));
                 sign.ReqSignMessage(true);
-                Assert.True(Until(() => sign.IsSignedToday && sign.SignedDays == (sign.CurDate.Day == 1 ? 1 : 2))); // a new month starts again
+                Assert.True(TestGame.Until(() => sign.IsSignedToday && sign.SignedDays == (sign.CurDate.Day == 1 ? 1 : 2))); // a new month starts again
                 TestGame.Logout(); // leaves the game as a player does, so nothing of it runs on
             });
         }
@@ -99,7 +94,7 @@ namespace Game.Tests
                 try
                 {
                     daily.ReqDailyMissionReward(1);
-                    Assert.True(Until(() => failed == 1)); // not finished yet
+                    Assert.True(TestGame.Until(() => failed == 1)); // not finished yet
 
                     DailyMissionPanel missionPanel = OpenSystem<DailyMissionPanel>(SystemType.DailyTask);
                     DailyMissionItem[] rows = missionPanel.dailyMissionContent.GetComponentsInChildren<DailyMissionItem>();
@@ -107,21 +102,21 @@ namespace Game.Tests
                     Assert.True(rows[0].goBtn.gameObject.activeSelf);
                     rows[0].OnGetReward(); // an unfinished mission's button goes to its system: the sign-in
                     SignPanel signPanel = null;
-                    Assert.True(Until(() => (signPanel = Object.FindObjectOfType<SignPanel>()) != null));
+                    Assert.True(TestGame.Until(() => (signPanel = Object.FindObjectOfType<SignPanel>()) != null));
                     Assert.True(TestGame.Opened(signPanel));
                     TestGame.Click(signPanel.btnSign);
-                    Assert.True(Until(() => daily.FinishedDailyMissions.Contains(1)));
+                    Assert.True(TestGame.Until(() => daily.FinishedDailyMissions.Contains(1)));
                     signPanel.OnOpenMainPanel();
                     missionPanel = OpenSystem<DailyMissionPanel>(SystemType.DailyTask);
                     DailyMissionItem signRow = missionPanel.dailyMissionContent.GetComponentsInChildren<DailyMissionItem>()[0]; // the finished first
                     Assert.Equal(1, signRow.DailyMissionId);
                     Assert.True(signRow.receiveBtn.gameObject.activeSelf);
                     signRow.OnGetReward(); // its receive button
-                    Assert.True(Until(() => rewarded == 1 && Player.PlayerInfo.Exp == 60));
+                    Assert.True(TestGame.Until(() => rewarded == 1 && Player.PlayerInfo.Exp == 60));
                     missionPanel.OnOpenMainPanel();
                     Assert.Equal((int)CondtionRewardMissionStatus.Rewarded, daily.GetDailyMissionInfo(1).Status);
                     daily.ReqDailyMissionReward(1);
-                    Assert.True(Until(() => failed == 2)); // rewarded already
+                    Assert.True(TestGame.Until(() => failed == 2)); // rewarded already
                 }
                 finally
                 {
@@ -136,14 +131,14 @@ namespace Game.Tests
                 Assert.Equal(1, levelOne.AchievementId);
                 Assert.True(levelOne.receiveBtn.gameObject.activeSelf);
                 levelOne.OnGetReward(); // its receive button
-                Assert.True(Until(() => achievements.CanReward(1) == AchievementRewardCheck.Rewarded));
+                Assert.True(TestGame.Until(() => achievements.CanReward(1) == AchievementRewardCheck.Rewarded));
                 Assert.Equal(2, Player.PlayerInfo.PlayerLevel);
                 Assert.Equal(10, Player.PlayerInfo.Exp); // 60 + 50 exp, 100 of them for the second level
                 Assert.Equal(AchievementRewardCheck.CanReward, achievements.CanReward(2));
                 int soul = Player.PlayerInfo.Soul;
                 achievements.ReqAchievementRewardMsg(1);
                 achievements.ReqAchievementRewardMsg(2);
-                Assert.True(Until(() => Player.PlayerInfo.Soul == soul + 20));
+                Assert.True(TestGame.Until(() => Player.PlayerInfo.Soul == soul + 20));
                 Frames(30);
                 Assert.Equal(2, Player.PlayerInfo.PlayerLevel); // the first one's exp came once
                 TestGame.Logout(); // leaves the game as a player does, so nothing of it runs on
@@ -166,12 +161,12 @@ namespace Game.Tests
                 Assert.True(answerPanel.answerRoot.activeSelf); // the quiz is open
                 int first = answer.AnswerId;
                 TestGame.Click(answerPanel.answerList.Find(item => item.Key == answer.GetRightKey(first)).btnAnswer);
-                Assert.True(Until(() => answer.AnswerNumber == 1 && answer.AnswerId != first));
+                Assert.True(TestGame.Until(() => answer.AnswerNumber == 1 && answer.AnswerId != first));
                 Assert.Equal(1, answer.RightNum);
-                Assert.True(Until(() => answerPanel.answerList[0].Key == answer.AnswerKeyList[0])); // the next question, once the result has shown
+                Assert.True(TestGame.Until(() => answerPanel.answerList[0].Key == answer.AnswerKeyList[0])); // the next question, once the result has shown
                 AnswerItem wrong = answerPanel.answerList.Find(item => item.Key != answer.GetRightKey(answer.AnswerId));
                 TestGame.Click(wrong.btnAnswer);
-                Assert.True(Until(() => answer.AnswerNumber == 2 && answer.LastKey == wrong.Key));
+                Assert.True(TestGame.Until(() => answer.AnswerNumber == 2 && answer.LastKey == wrong.Key));
                 Assert.Equal(1, answer.RightNum);
                 Assert.Contains(2, gameMgr.DailyMgr.FinishedDailyMissions); // answering twice finishes it
 
@@ -181,16 +176,16 @@ namespace Game.Tests
                 answer.AnswerRewardEvent += items => reward = items;
                 int gold = Player.PlayerInfo.Gold;
                 AnswerRewardItem firstReward = answerPanel.rewardItemList[0];
-                Assert.True(Until(() => firstReward.btnReward.isEnabled));
+                Assert.True(TestGame.Until(() => firstReward.btnReward.isEnabled));
                 TestGame.Click(firstReward.btnReward);
-                Assert.True(Until(() => reward != null && answer.GetRewardState(1) == AnswerMgr.RewardState.Rewarded));
+                Assert.True(TestGame.Until(() => reward != null && answer.GetRewardState(1) == AnswerMgr.RewardState.Rewarded));
                 Assert.Equal(gold + 100, Player.PlayerInfo.Gold);
                 answerPanel.ClosePanel();
 
                 // sharing the game: this device has none of the platforms' apps, nothing is shared
                 SceneSingleton<MainSceneUIManager>.Instance.OpenPanel(PanelType.SharePanel, false);
                 SharePanel share = null;
-                Assert.True(Until(() => (share = Object.FindObjectOfType<SharePanel>()) != null));
+                Assert.True(TestGame.Until(() => (share = Object.FindObjectOfType<SharePanel>()) != null));
                 Assert.True(TestGame.Opened(share));
                 TestGame.Click(share.btnQQfriend);
                 AlertMessage shareAlert = Object.FindObjectOfType<AlertMessage>();
@@ -202,7 +197,7 @@ namespace Game.Tests
                 RetrieveMgr retrieve = gameMgr.RetrieveMgr;
                 Assert.Empty(retrieve.RetrieveInfo);
                 server.NextDay();
-                Assert.True(Until(() => retrieve.RetrieveInfo.Count == 1));
+                Assert.True(TestGame.Until(() => retrieve.RetrieveInfo.Count == 1));
                 HealthData missed = retrieve.GetRetrieveInfo(0);
                 Assert.Equal(60, missed.Exp); // the sign-in mission's; the finished quiz mission's reward waits
                 Assert.Equal(2, missed.HealthTimes);
@@ -215,14 +210,14 @@ namespace Game.Tests
                 AlertMessage alert = Object.FindObjectOfType<AlertMessage>();
                 Assert.True(TestGame.Opened(alert));
                 TestGame.Click(alert.btnYesChoice);
-                Assert.True(Until(() => retrieve.GetRetrieveInfo(0).Exp == 0));
+                Assert.True(TestGame.Until(() => retrieve.GetRetrieveInfo(0).Exp == 0));
                 Assert.Equal(30, Player.PlayerInfo.Exp);
                 Assert.Equal(soul - price, Player.PlayerInfo.Soul);
                 Assert.Equal(RetrieveMgr.RetrieveResult.NothingToRetrieve, retrieve.CanRetrieveExp(0, RetrieveMgr.RetrieveExpMode.Expensive));
 
                 int health = Player.PlayerInfo.Health;
                 retrieve.ReqBuyHealth(RetrieveMgr.RetrieveType.Health, 0, RetrieveMgr.RetrieveExpMode.Cheap);
-                Assert.True(Until(() => retrieve.GetRetrieveInfo(0).HealthTimes == 1));
+                Assert.True(TestGame.Until(() => retrieve.GetRetrieveInfo(0).HealthTimes == 1));
                 Assert.Equal(health + RetrieveMgr.GetExchangeSetting().AddEnergy, Player.PlayerInfo.Health);
                 TestGame.Logout(); // leaves the game as a player does, so nothing of it runs on
             });

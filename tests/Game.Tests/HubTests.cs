@@ -8,8 +8,9 @@ namespace Game.Tests
     // the Main scene's hub as a player reaches it after login: his own record in the head, the system buttons and the announcements
     public class HubTests
     {
+        // the record shows after login; a change to it on the server reaches the head and the systems that wait for it
         [Fact]
-        public void ThePlayersOwnRecordShowsInTheHeadAfterLogin()
+        public void ThePlayersOwnRecordShowsInTheHeadAfterLoginAndFollowsItsChanges()
         {
             TestGame.Boot((init, login, server) =>
             {
@@ -18,6 +19,16 @@ namespace Game.Tests
                 Assert.Equal("LinFeng", head.labPlayerName.text);
                 Assert.Equal(string.Format(LanUtil.GetLanStr(4101), GameServerState.NewPlayerLevel), head.labLevel.text);
                 Assert.Equal(GameServerState.NewPlayerGold, Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold);
+
+                SystemButton ranking = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.systemType == SystemType.Ranking);
+                Assert.False(ranking.gameObject.activeSelf); // the rankings open at level 10
+                server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", PlayerAttributeType.Level, 10);
+                Assert.True(TestGame.Until(() => head.labLevel.text == string.Format(LanUtil.GetLanStr(4101), 10)));
+                Assert.True(ranking.gameObject.activeSelf);
+                TestGame.Click(ranking);
+                RankingPanel rankingPanel = null;
+                Assert.True(TestGame.Until(() => (rankingPanel = Object.FindObjectOfType<RankingPanel>()) != null));
+                Assert.True(TestGame.Opened(rankingPanel));
             });
         }
 
@@ -30,21 +41,33 @@ namespace Game.Tests
                 server.AddServerAnnouncement("Maintenance at midnight");
                 MainScenePanel main = TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
                 ServerAnnouncementPanel notice = null;
-                Assert.True(PlayerLoop.RunUntil(() => (notice = Object.FindObjectOfType<ServerAnnouncementPanel>()) != null, 300));
+                Assert.True(TestGame.Until(() => (notice = Object.FindObjectOfType<ServerAnnouncementPanel>()) != null));
                 Assert.True(TestGame.Opened(notice));
                 Assert.Contains("Maintenance at midnight", notice.serverAnnounceText.textLabel.text);
 
                 SystemButton[] buttons = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true);
                 SystemUnlockMgr unlockMgr = Singleton<GameManager>.Instance.SystemUnLockMgr;
-                Assert.All(buttons, button => Assert.Equal(unlockMgr.IsSystemUnlock(button.systemType), button.gameObject.activeSelf));
+                Assert.All(buttons, button => Assert.Equal(unlockMgr.IsSystemUnlock(button.systemType, (int)button.campEntranceType), button.gameObject.activeSelf)); // an activity button's offset is its entrance
                 Assert.Contains(buttons, button => !button.gameObject.activeSelf); // a new player's locked systems stay hidden
 
+                // every system the new player has: its button opens its panel, closing it leaves the main panel
+                MainSceneUIManager systems = SceneSingleton<MainSceneUIManager>.Instance;
+                foreach (SystemButton button in buttons.Where(button => button.gameObject.activeSelf && button.systemType != SystemType.Chat
+                    && button.campEntranceType != CampEntranceType.Crush && button.campEntranceType != CampEntranceType.Activity)) // their screens' tab and item templates are not in the placeholder prefabs yet
+                {
+                    PanelType panelType = button.systemType == SystemType.Camp ? CampMgr.GetPanelType(button.campEntranceType) : systems.GetSystemInfo(button.systemType).panelType;
+                    TestGame.Click(button);
+                    OpenClosePanel panel = null;
+                    Assert.True(TestGame.Until(() => (panel = Singleton<UIManager>.Instance.GetPanel(panelType)) != null && panel.IsOpened), button.systemType + " opens " + panelType);
+                    systems.ClosePanel(panelType);
+                    Assert.True(TestGame.Until(() => !panel.IsOpened));
+                }
                 TestGame.Click(buttons.First(button => button.systemType == SystemType.FriendRelationship));
                 FriendsRelationshipPanel friends = null;
-                Assert.True(PlayerLoop.RunUntil(() => (friends = Object.FindObjectOfType<FriendsRelationshipPanel>()) != null, 300));
+                Assert.True(TestGame.Until(() => (friends = Object.FindObjectOfType<FriendsRelationshipPanel>()) != null));
                 Assert.True(TestGame.Opened(friends));
                 friends.ClosePanel();
-                Assert.True(PlayerLoop.RunUntil(() => !friends.GetComponent<OpenClosePanel>().IsOpened, 300));
+                Assert.True(TestGame.Until(() => !friends.GetComponent<OpenClosePanel>().IsOpened));
                 Assert.True(main.GetComponent<OpenClosePanel>().IsOpened);
 
                 // the operators' rolling announcement reaches the player online

@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Threading;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using UnityEngine.SceneManagement;
@@ -21,20 +23,21 @@ namespace Game.Tests
             LoginPanel login = null;
             try
             {
-                Assert.True(PlayerLoop.RunUntil(() =>
+                Assert.True(Until(() =>
                 {
                     login = Object.FindObjectOfType<LoginPanel>();
                     return login != null && login.GetComponent<OpenClosePanel>().IsOpened;
-                }, 300));
+                }));
                 test(init, login, server);
             }
             finally
             {
                 // the game ends: what outlives a scene goes too (the network listener and the screens' manager), so later tests start clean
                 SceneManager.sceneLoaded -= Program.OnSceneLoaded;
+                UnityNetWork net = Object.FindObjectOfType<UnityNetWork>();
+                if (net != null) net.StopNetWork(); // the game leaves the server before it stops, so the next game hears nothing of it
                 Object.DestroyImmediate(init.gameObject);
-                for (LoginPanel screen; (screen = Object.FindObjectOfType<LoginPanel>()) != null;) // the Login scene after a logout
-                    Object.DestroyImmediate(screen.transform.root.gameObject);
+                SceneManager.LoadScene("TestEnd"); // the last scene's objects go
                 GameObject shared = GameObject.Find(Program.SHARED_ROOT);
                 if (shared != null) Object.DestroyImmediate(shared);
                 foreach (MonoBehaviour mgr in new MonoBehaviour[] { Object.FindObjectOfType<LoginManager>(), Object.FindObjectOfType<UIManager>() })
@@ -44,9 +47,22 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>Runs frames until the condition holds, for some seconds of real time at most: the stand-in server answers on its own threads.</summary>
+        public static bool Until(Func<bool> condition, double seconds = 20)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (clock.Elapsed.TotalSeconds > seconds) return false;
+                PlayerLoop.Update();
+                Thread.Sleep(1);
+            }
+            return true;
+        }
+
         public static bool Opened(Component screen)
         {
-            bool opened = PlayerLoop.RunUntil(() => screen.GetComponent<OpenClosePanel>().IsOpened, 300);
+            bool opened = Until(() => screen.GetComponent<OpenClosePanel>().IsOpened);
             PlayerLoop.Update(); // the screen shows before the player clicks
             return opened;
         }
@@ -61,7 +77,7 @@ namespace Game.Tests
         public static MainScenePanel EnterMainAsNewPlayer(LoginPanel login, string account, string playerName)
         {
             // the server list comes over HTTP; a login before it has a server to connect to fails
-            Assert.True(PlayerLoop.RunUntil(() => Singleton<LoginManager>.Instance.CurServer != null, 300));
+            Assert.True(Until(() => Singleton<LoginManager>.Instance.CurServer != null));
             login.userName.value = account;
             login.passWord.value = "secret";
             Click(login.loginButton);
@@ -76,21 +92,21 @@ namespace Game.Tests
         public static MainScenePanel LeaveFirstLevel()
         {
             ScenePause pause = null;
-            Assert.True(PlayerLoop.RunUntil(() => (pause = Object.FindObjectOfType<ScenePause>()) != null, 300));
+            Assert.True(Until(() => (pause = Object.FindObjectOfType<ScenePause>()) != null));
             PlayerLoop.Update();
             Click(pause.GetComponent<UIButton>());
             LevelPausePanel pausePanel = pause.transform.root.GetComponentInChildren<LevelPausePanel>(true); // the battle HUD's panels wait hidden
             Assert.True(Opened(pausePanel));
             Click(pausePanel.btnExit);
             AlertMessage alert = null;
-            Assert.True(PlayerLoop.RunUntil(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null, 300));
+            Assert.True(Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null));
             Assert.True(Opened(alert));
             Click(alert.btnYesChoice);
             ButtonAreaPanel buttons = pause.transform.root.GetComponentInChildren<ButtonAreaPanel>(true);
             Assert.True(Opened(buttons));
             Click(buttons.homeBtn);
             MainScenePanel main = null;
-            Assert.True(PlayerLoop.RunUntil(() => (main = Object.FindObjectOfType<MainScenePanel>()) != null, 300));
+            Assert.True(Until(() => (main = Object.FindObjectOfType<MainScenePanel>()) != null));
             Assert.True(Opened(main));
             return main;
         }
@@ -100,7 +116,7 @@ namespace Game.Tests
         {
             Singleton<LoginManager>.Instance.Logout("test");
             LoginPanel login = null;
-            Assert.True(PlayerLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Login" && (login = Object.FindObjectOfType<LoginPanel>()) != null, 300));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "Login" && (login = Object.FindObjectOfType<LoginPanel>()) != null));
             Assert.True(Opened(login));
             return login;
         }

@@ -20,20 +20,7 @@ namespace Game.Tests
             uiMgr.mainPreloadPanelList = new List<PanelType>();
             uiMgr.mainOtherPanelList = new List<PanelType>();
             uiObject.SetActive(true);
-            try
-            {
-                OpensAndClosesAPanel(uiMgr, uiRoot);
-            }
-            finally
-            {
-                // the UIManager made here goes, so that the next game's own is the one
-                Object.DestroyImmediate(uiObject);
-                Object.DestroyImmediate(uiRoot);
-            }
-        }
 
-        static void OpensAndClosesAPanel(UIManager uiMgr, GameObject uiRoot)
-        {
             // a screen in the UI group: registers itself with the UIManager on Awake, closes on Start
             GameObject panelObject = new GameObject("AchievementPanel");
             panelObject.SetActive(false);
@@ -74,6 +61,8 @@ namespace Game.Tests
 
             Object.DestroyImmediate(panelObject);
             Assert.Null(uiMgr.GetPanel(PanelType.AchievementPanel));
+            Object.DestroyImmediate(uiObject); // the game's own UIManager comes from its prefab in later tests
+            Object.DestroyImmediate(uiRoot);
         }
     }
 }

@@ -87,6 +87,31 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResAnswerInfoMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResCampExtendInfoChangeMessage {
+		add { AddEvent(typeof(ResCampExtendInfoChangeMessage), value); }
+		remove { RemoveEvent(typeof(ResCampExtendInfoChangeMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResCampExtendListMessage {
+		add { AddEvent(typeof(ResCampExtendListMessage), value); }
+		remove { RemoveEvent(typeof(ResCampExtendListMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResCampInfoChangeMessage {
+		add { AddEvent(typeof(ResCampInfoChangeMessage), value); }
+		remove { RemoveEvent(typeof(ResCampInfoChangeMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResCampListMessage {
+		add { AddEvent(typeof(ResCampListMessage), value); }
+		remove { RemoveEvent(typeof(ResCampListMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResCampRewardResultMessage {
+		add { AddEvent(typeof(ResCampRewardResultMessage), value); }
+		remove { RemoveEvent(typeof(ResCampRewardResultMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResCharacterFightingRankDataMessage {
 		add { AddEvent(typeof(ResCharacterFightingRankDataMessage), value); }
 		remove { RemoveEvent(typeof(ResCharacterFightingRankDataMessage), value); }
@@ -122,6 +147,16 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResDailyMissionRewardMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResErrorMessage {
+		add { AddEvent(typeof(ResErrorMessage), value); }
+		remove { RemoveEvent(typeof(ResErrorMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResExchangeCodeRewardMessage {
+		add { AddEvent(typeof(ResExchangeCodeRewardMessage), value); }
+		remove { RemoveEvent(typeof(ResExchangeCodeRewardMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResGMAnnouncementIMMessage {
 		add { AddEvent(typeof(ResGMAnnouncementIMMessage), value); }
 		remove { RemoveEvent(typeof(ResGMAnnouncementIMMessage), value); }
@@ -140,6 +175,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResGangBattleScoreAndRankMessage {
 		add { AddEvent(typeof(ResGangBattleScoreAndRankMessage), value); }
 		remove { RemoveEvent(typeof(ResGangBattleScoreAndRankMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGetMailAttachMessage {
+		add { AddEvent(typeof(ResGetMailAttachMessage), value); }
+		remove { RemoveEvent(typeof(ResGetMailAttachMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResGetResourceUpdateRewardMessage {
@@ -200,6 +240,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResLoginRewardMessage {
 		add { AddEvent(typeof(ResLoginRewardMessage), value); }
 		remove { RemoveEvent(typeof(ResLoginRewardMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResMailListMessage {
+		add { AddEvent(typeof(ResMailListMessage), value); }
+		remove { RemoveEvent(typeof(ResMailListMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResMopSoulTrialMessage {
@@ -270,6 +315,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResRankRewardMessage {
 		add { AddEvent(typeof(ResRankRewardMessage), value); }
 		remove { RemoveEvent(typeof(ResRankRewardMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResReadMailMessage {
+		add { AddEvent(typeof(ResReadMailMessage), value); }
+		remove { RemoveEvent(typeof(ResReadMailMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResRechargeRankListMessage {

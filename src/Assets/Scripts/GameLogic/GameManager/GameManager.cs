@@ -51,8 +51,13 @@ public class GameManager : Singleton<GameManager>
     private GirlMgr _girlMgr;
     private AssistSkillMgr _assist;
     private ChatMgr _chatMgr;
+    private MailMgr _mailMgr;
     private EscortMgr _escortMgr;
     private CampSpecialMgr _campSpecialMgr;
+    private CampMgr _campMgr;
+    private BaseCampMgr _baseCampMgr;
+    private CrushMgr _crushMgr;
+    private NewContinueChargeDayMgr _newContinueChargeDayMgr;
     private RechargeWelfareMgr _rechargeWelfareMgr;
     private CharacterRankMgr _characterRankMgr;
     private WorldBossMgr _worlBossMgr;
@@ -107,8 +112,13 @@ public class GameManager : Singleton<GameManager>
     public GirlMgr GirlMgr { get { return _girlMgr; } }
     public AssistSkillMgr Assist { get { return _assist; } }
     public ChatMgr ChatMgr { get { return _chatMgr; } }
+    public MailMgr MailMgr { get { return _mailMgr; } }
     public EscortMgr EscortMgr { get { return _escortMgr; } }
     public CampSpecialMgr CampSpecialMgr { get { return _campSpecialMgr; } }
+    public CampMgr CampMgr { get { return _campMgr; } }
+    public BaseCampMgr BaseCampMgr { get { return _baseCampMgr; } }
+    public CrushMgr CrushMgr { get { return _crushMgr; } }
+    public NewContinueChargeDayMgr NewContinueChargeDayMgr { get { return _newContinueChargeDayMgr; } }
     public RechargeWelfareMgr RechargeWelfareMgr { get { return _rechargeWelfareMgr; } }
     public CharacterRankMgr CharacterRankMgr { get { return _characterRankMgr; } }
     public WorldBossMgr WorlBossMgr { get { return _worlBossMgr; } }
@@ -134,7 +144,7 @@ public class GameManager : Singleton<GameManager>
 
         // 先全部创建，各系统的 Init 会用到别的系统。
         // 树中其它的 GameSystem(ShopMgr……)还用到缺少的系统，能编译时再在这里创建并提供出来
-        _errorMgr = new ErrorMgr();
+        _errorMgr = AddSystem(new ErrorMgr());
         // 系统解锁在最前：登录时它先清空，别的系统再报告各自的解锁状态
         _systemUnlockMgr = AddSystem(new SystemUnlockMgr());
         _mainPlayer = AddSystem(new MainPlayer());
@@ -164,8 +174,13 @@ public class GameManager : Singleton<GameManager>
         _girlMgr = AddSystem(new GirlMgr());
         _assist = AddSystem(new AssistSkillMgr());
         _chatMgr = AddSystem(new ChatMgr());
+        _mailMgr = AddSystem(new MailMgr());
         _escortMgr = AddSystem(new EscortMgr());
         _campSpecialMgr = AddSystem(new CampSpecialMgr());
+        _campMgr = AddSystem(new CampMgr());
+        _baseCampMgr = AddSystem(new BaseCampMgr());
+        _crushMgr = AddSystem(new CrushMgr()); // 构造时订阅 CampMgr 的事件
+        _newContinueChargeDayMgr = AddSystem(new NewContinueChargeDayMgr());
         // 充值福利在构造时订阅 CampSpecialMgr 的事件，要在它之后创建
         _rechargeWelfareMgr = AddSystem(new RechargeWelfareMgr());
         _characterRankMgr = AddSystem(new CharacterRankMgr());

@@ -1,0 +1,211 @@
+using System.Collections.Generic;
+using System.Threading;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+namespace Game.Tests
+{
+    // chat, friends and mail: LinFeng plays the game; MeiLan is another player on the same server, on a device of her own
+    public class SocialTests
+    {
+        static GameManager Game { get { return Singleton<GameManager>.Instance; } }
+
+        static int ServerId { get { return Singleton<LoginManager>.Instance.CurServer.id; } }
+
+        static SocketPlayer EnterMeiLan(GameServer server)
+        {
+            return SocketPlayer.Enter(server, ServerId, "meilan", "MeiLan");
+        }
+
+        // a screen of the Main scene from its prefab, opened by its panel type
+        static T OpenScreen<T>(MainScenePanel main, PanelType type) where T : Component
+        {
+            T screen = FindScreen<T>() ?? Object.Instantiate(Resources.Load<T>(typeof(T).Name), main.transform.parent);
+            Assert.True(Singleton<UIManager>.Instance.OpenPanel(type));
+            Assert.True(TestGame.Opened(screen));
+            return screen;
+        }
+
+        static T FindScreen<T>() where T : Component
+        {
+            return Object.FindObjectOfType<T>();
+        }
+
+        static void Confirm()
+        {
+            AlertMessage alert = Object.FindObjectOfType<AlertMessage>();
+            Assert.True(TestGame.Opened(alert));
+            TestGame.Click(alert.btnYesChoice);
+        }
+
+        // the chat job: MeiLan's world line shows in LinFeng's chat preview and chat panel; his world line (for its cost) and his private line reach her, not to a name no player has
+        [Fact]
+        public void WorldAndPrivateLinesReachThePlayersOfTheServer()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                MainScenePanel main = TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                ChatMgr chatMgr = Game.ChatMgr;
+                using (SocketPlayer meiLan = EnterMeiLan(server))
+                {
+                    meiLan.Send(new ReqSendWorldMessage { Content = "Welcome to the server" });
+                    MainSceneChatPreview preview = main.chatView.GetComponent<MainSceneChatPreview>();
+                    Assert.True(TestGame.Until(() => main.chatView.IsOpened && preview.labelPoolRewardInfo.text.Contains("Welcome to the server")));
+
+                    ChatPanel chat = OpenScreen<ChatPanel>(main, PanelType.ChatPanel);
+                    Assert.Contains("Welcome to the server", chat.chatContent.GetComponentInChildren<ChatContentItem>().textLab.Text);
+
+                    int soul = Game.MainPlayer.PlayerInfo.Soul;
+                    chat.worldMsgContentInput.value = "Hello MeiLan";
+                    chat.SendMsg();
+                    meiLan.WaitFor<ResSendWorldMessage>(m => m.PlayerName == "LinFeng" && m.Content == "Hello MeiLan");
+                    int cost = Singleton<ConfigManager>.Instance.GlobalSetting.GetConfigById(1).SpeakConsume;
+                    Assert.True(TestGame.Until(() => Game.MainPlayer.PlayerInfo.Soul == soul - cost && chatMgr.GetChatMsgList(ChatChannel.World).Count == 2));
+
+                    chat.OnSelectWhisperPlayer("MeiLan");
+                    chat.whisperMsgContentInput.value = "See you at the spring";
+                    chat.SendMsg();
+                    ResSendPrivateChatMessage whisper = meiLan.WaitFor<ResSendPrivateChatMessage>(m => m.Content == "See you at the spring");
+                    Assert.Equal("LinFeng", whisper.FromPlayerName);
+                    List<ChatMsg> whispers = chatMgr.GetChatMsgList(ChatChannel.Whisper);
+                    Assert.True(TestGame.Until(() => whispers.Count == 1)); // the line back to him
+                    Assert.Contains("See you at the spring", whispers[0].Content);
+
+                    // a private line to a name no player has is answered with the tip that he is not online or not there
+                    chat.whisperMsgPlayerInput.value = "Nobody";
+                    chat.whisperMsgContentInput.value = "Are you there?";
+                    chat.SendMsg();
+                    AlertMessage alert = null;
+                    Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && alert.labMessage.text == LanUtil.GetLanStr(5017)));
+                }
+            });
+        }
+
+        // an empty line, or any line of a silenced player, is never sent
+        [Fact]
+        public void AnEmptyOrSilencedLineIsNotSent()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                MainScenePanel main = TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                ChatPanel chat = OpenScreen<ChatPanel>(main, PanelType.ChatPanel);
+                int soul = Game.MainPlayer.PlayerInfo.Soul;
+                chat.worldMsgContentInput.value = "";
+                chat.SendMsg();
+
+                server.Silence(ServerId, "LinFeng", 60000);
+                Assert.True(TestGame.Until(() => Game.ChatMgr.IsSilence));
+                chat.worldMsgContentInput.value = "Is anyone there?";
+                chat.SendMsg();
+                Assert.Equal("Is anyone there?", chat.worldMsgContentInput.value);
+                TestGame.Until(() => false, 0.5); // half a second for a line that would come back
+                Assert.Empty(Game.ChatMgr.GetChatMsgList(ChatChannel.World));
+                Assert.Equal(soul, Game.MainPlayer.PlayerInfo.Soul);
+            });
+        }
+
+        // the friends job: MeiLan added by name (an unknown name refused), listed, viewed, moved to the blacklist and back
+        [Fact]
+        public void AddsAFriendByNameViewsHerAndMovesHerToTheBlacklistAndBack()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                MainScenePanel main = TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                FriendMgr friendMgr = Game.FriendMgr;
+                List<AddRelationshipResult> results = new List<AddRelationshipResult>();
+                friendMgr.OnAddRelationshipEvent += (type, result) => results.Add(result);
+                FriendsRelationshipPanel friends = OpenScreen<FriendsRelationshipPanel>(main, PanelType.FriendsRelationshipPanel);
+                long meiLanId;
+                using (SocketPlayer meiLan = EnterMeiLan(server))
+                {
+                    meiLanId = meiLan.PlayerId;
+                    friends.input.value = "MeiLan";
+                    TestGame.Click(friends.searchAddFriendBtn);
+                    Assert.True(TestGame.Until(() => results.Count == 1));
+                    meiLan.WaitFor<ResRelationshipPlayerNoticeMessage>(m => m.FromPlayerName == "LinFeng");
+                }
+                RelationshipPlayer friend = friendMgr.GetRelationshipPlayerList(RelationshipType.FriendsList)[0];
+                Assert.True(TestGame.Until(() => friend.OfflineTime != -1)); // she left
+                RelationshipPlayerItem item = friends.friendsListPanel.GetComponentInChildren<RelationshipPlayerItem>();
+                Assert.Equal("MeiLan", item.playerNameLab.text);
+
+                friends.input.value = "Nobody";
+                TestGame.Click(friends.searchAddFriendBtn);
+                Assert.True(TestGame.Until(() => results.Count == 2));
+                Assert.Equal(new[] { AddRelationshipResult.Success, AddRelationshipResult.InvalidOperation }, results);
+
+                OtherPlayerInfo info = Object.Instantiate(Resources.Load<OtherPlayerInfo>("OtherPlayerInfo"), main.transform.parent);
+                TestGame.Click(item.viewBtn);
+                Assert.True(TestGame.Until(() => info.GetComponent<OpenClosePanel>().IsOpened));
+                Assert.Equal("MeiLan", info.labName.text);
+                TestGame.Click(info.addBlackBtn);
+                Confirm();
+                Assert.True(TestGame.Until(() => friendMgr.IsInRelationshipList(RelationshipType.BlackList, meiLanId)));
+                Assert.Equal(0, friendMgr.GetCurrentPlayerCount(RelationshipType.FriendsList));
+
+                friends.blackToggle.value = true;
+                BlackListPanel blackList = friends.blackListPanel.GetComponent<BlackListPanel>();
+                Assert.True(TestGame.Opened(blackList));
+                blackList.GetComponentInChildren<RelationshipPlayerItem>().selectToggle.value = true;
+                TestGame.Click(blackList.removePlayerBtn);
+                Confirm();
+                Assert.True(TestGame.Until(() => friendMgr.GetCurrentPlayerCount(RelationshipType.BlackList) == 0));
+            });
+        }
+
+        static List<ItemInfo> Souls(int count)
+        {
+            return new List<ItemInfo> { new ItemInfo { ItemId = (int)PlayerAttributeType.Soul, ItemCount = count } };
+        }
+
+        // the mail job: a mail the operators put in LinFeng's box shows in the mail panel, is read, and its attachment taken
+        [Fact]
+        public void AMailInTheBoxIsReadAndItsAttachmentTaken()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                MainScenePanel main = TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                MailMgr mailMgr = Game.MailMgr;
+                long mailId = server.PutMail(ServerId, "LinFeng", "Welcome", "GM", "A gift for you", Souls(50));
+                Assert.True(TestGame.Until(() => mailMgr.MailInfo.Count == 1));
+                MailPanel mail = OpenScreen<MailPanel>(main, PanelType.MailPanel);
+                MailItem item = mail.wrapMail.GetComponentInChildren<MailItem>();
+                Assert.Equal("Welcome", item.labTitle.text);
+
+                TestGame.Click(item.btnBack);
+                MailContent content = mail.mailContent.GetComponent<MailContent>();
+                Assert.True(TestGame.Until(() => mail.mailContent.IsOpened));
+                Assert.Equal("A gift for you", content.labContent.text);
+                Assert.Equal(1, mailMgr.GetMailInfoById(mailId).Status);
+
+                int soul = Game.MainPlayer.PlayerInfo.Soul;
+                TestGame.Click(content.btnPick);
+                Assert.True(TestGame.Until(() => !mailMgr.HasAttachMail));
+                Assert.Equal(soul + 50, Game.MainPlayer.PlayerInfo.Soul);
+            });
+        }
+
+        // an attachment is given once: taking all takes each mail's, and nothing is left to take again
+        [Fact]
+        public void AnAttachmentIsTakenOnce()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                MailMgr mailMgr = Game.MailMgr;
+                long firstId = server.PutMail(ServerId, "LinFeng", "First", "GM", "", Souls(10));
+                server.PutMail(ServerId, "LinFeng", "Second", "GM", "", Souls(20));
+                Assert.True(TestGame.Until(() => mailMgr.MailInfo.Count == 2));
+                int soul = Game.MainPlayer.PlayerInfo.Soul;
+                ItemInfo lack;
+                Assert.Equal(MailMgr.GetAttachRsult.Success, mailMgr.ReqGetAllMailAttach(out lack));
+                Assert.True(TestGame.Until(() => !mailMgr.HasAttachMail));
+                Assert.Equal(MailMgr.GetAttachRsult.NoAttach, mailMgr.ReqGetMailAttach(firstId, out lack));
+                Assert.Equal(MailMgr.GetAttachRsult.NoAttach, mailMgr.ReqGetAllMailAttach(out lack));
+                TestGame.Until(() => false, 30);
+                Assert.Equal(soul + 30, Game.MainPlayer.PlayerInfo.Soul);
+            });
+        }
+    }
+}
