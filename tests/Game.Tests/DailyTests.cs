@@ -8,11 +8,6 @@ namespace Game.Tests
     // daily missions, achievements, the quiz and the retrieve of a missed day
     public class DailyTests
     {
-        static bool Until(System.Func<bool> condition)
-        {
-            return TestGame.Until(condition);
-        }
-
         static void Frames(int count)
         {
             for (int i = 0; i < count; i++) PlayerLoop.Update();
@@ -27,7 +22,7 @@ namespace Game.Tests
             Assert.True(button.gameObject.activeSelf);
             TestGame.Click(button);
             T panel = null;
-            Assert.True(Until(() => (panel = Object.FindObjectOfType<T>()) != null));
+            Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<T>()) != null));
             Assert.True(TestGame.Opened(panel));
             return panel;
         }
@@ -49,25 +44,32 @@ namespace Game.Tests
                 SignPanel signPanel = OpenSystem<SignPanel>(SystemType.Sign);
                 Assert.True(signPanel.btnSign.isEnabled);
                 TestGame.Click(signPanel.btnSign);
-                Assert.True(Until(() => sign.IsSignedToday && !signPanel.btnSign.isEnabled));
-                Assert.True(Until(() => Player.PlayerInfo.Gold == gold + 100)); // the first sign-in's reward
+                Assert.True(TestGame.Until(() => sign.IsSignedToday && !signPanel.btnSign.isEnabled));
+                Assert.True(TestGame.Until(() => Player.PlayerInfo.Gold == gold + 100)); // the first sign-in's reward
                 sign.ReqSignMessage(true);
                 Frames(30);
                 Assert.Equal(1, sign.SignedDays); // refused: already signed today
 
+                signPanel.OnOpenMainPanel();
                 Assert.True(loginReward.CanGetReward(1));
                 Assert.False(loginReward.CanGetReward(2)); // not logged in on two days yet
                 LoginRewardInfo rewarded = null;
                 loginReward.OnLoginRewardedEvent += info => rewarded = info;
-                loginReward.ReqLoginReward(1);
-                Assert.True(Until(() => rewarded != null && Player.PlayerInfo.Gold == gold + 200));
+                LoginRewardPanel rewardPanel = OpenSystem<LoginRewardPanel>(SystemType.LoginReward);
+                LoginRewardItem firstDay = rewardPanel.templateRewardItem; // the first day's
+                Assert.Equal(1, firstDay.Day);
+                Assert.True(firstDay.rewardBtn.isEnabled);
+                firstDay.GetReward(); // its reward button
+                Assert.True(TestGame.Until(() => rewarded != null && Player.PlayerInfo.Gold == gold + 200));
                 Assert.False(loginReward.CanGetReward(1));
+                rewardPanel.ClosePanel();
 
                 server.NextDay();
-                Assert.True(Until(() => !sign.IsSignedToday && loginReward.CurLoginDay == 2));
+                Assert.True(TestGame.Until(() => !sign.IsSignedToday && loginReward.CurLoginDay == 2));
                 Assert.True(loginReward.CanGetReward(2));
                 sign.ReqSignMessage(true);
-                Assert.True(Until(() => sign.IsSignedToday && sign.SignedDays == (sign.CurDate.Day == 1 ? 1 : 2))); // a new month starts again
+                Assert.True(TestGame.Until(() => sign.IsSignedToday && sign.SignedDays == (sign.CurDate.Day == 1 ? 1 : 2))); // a new month starts again
+                TestGame.Logout(); // leaves the game as a player does, so nothing of it runs on
             });
         }
 
@@ -92,14 +94,29 @@ namespace Game.Tests
                 try
                 {
                     daily.ReqDailyMissionReward(1);
-                    Assert.True(Until(() => failed == 1)); // not finished yet
-                    gameMgr.Sign.ReqSignMessage(true);
-                    Assert.True(Until(() => daily.FinishedDailyMissions.Contains(1)));
-                    daily.ReqDailyMissionReward(1);
-                    Assert.True(Until(() => rewarded == 1 && Player.PlayerInfo.Exp == 60));
+                    Assert.True(TestGame.Until(() => failed == 1)); // not finished yet
+
+                    DailyMissionPanel missionPanel = OpenSystem<DailyMissionPanel>(SystemType.DailyTask);
+                    DailyMissionItem[] rows = missionPanel.dailyMissionContent.GetComponentsInChildren<DailyMissionItem>();
+                    Assert.Equal(new[] { 1, 2 }, System.Array.ConvertAll(rows, row => row.DailyMissionId));
+                    Assert.True(rows[0].goBtn.gameObject.activeSelf);
+                    rows[0].OnGetReward(); // an unfinished mission's button goes to its system: the sign-in
+                    SignPanel signPanel = null;
+                    Assert.True(TestGame.Until(() => (signPanel = Object.FindObjectOfType<SignPanel>()) != null));
+                    Assert.True(TestGame.Opened(signPanel));
+                    TestGame.Click(signPanel.btnSign);
+                    Assert.True(TestGame.Until(() => daily.FinishedDailyMissions.Contains(1)));
+                    signPanel.OnOpenMainPanel();
+                    missionPanel = OpenSystem<DailyMissionPanel>(SystemType.DailyTask);
+                    DailyMissionItem signRow = missionPanel.dailyMissionContent.GetComponentsInChildren<DailyMissionItem>()[0]; // the finished first
+                    Assert.Equal(1, signRow.DailyMissionId);
+                    Assert.True(signRow.receiveBtn.gameObject.activeSelf);
+                    signRow.OnGetReward(); // its receive button
+                    Assert.True(TestGame.Until(() => rewarded == 1 && Player.PlayerInfo.Exp == 60));
+                    missionPanel.OnOpenMainPanel();
                     Assert.Equal((int)CondtionRewardMissionStatus.Rewarded, daily.GetDailyMissionInfo(1).Status);
                     daily.ReqDailyMissionReward(1);
-                    Assert.True(Until(() => failed == 2)); // rewarded already
+                    Assert.True(TestGame.Until(() => failed == 2)); // rewarded already
                 }
                 finally
                 {
@@ -109,21 +126,28 @@ namespace Game.Tests
                 Assert.Equal(AchievementRewardCheck.CanReward, achievements.CanReward(1));
                 Assert.Equal(AchievementRewardCheck.NotFinish, achievements.CanReward(2));
                 Assert.Equal(new[] { 1 }, achievements.CurShowAchievementList.ConvertAll(info => info.AchieveId).ToArray()); // the next one shows once this one is rewarded
-                achievements.ReqAchievementRewardMsg(1);
-                Assert.True(Until(() => Player.PlayerInfo.PlayerLevel == 2 && achievements.CanReward(2) == AchievementRewardCheck.CanReward));
+                AchievementPanel achievementPanel = OpenSystem<AchievementPanel>(SystemType.Achievement);
+                AchievementItem levelOne = achievementPanel.achievementContent.GetComponentsInChildren<AchievementItem>()[0];
+                Assert.Equal(1, levelOne.AchievementId);
+                Assert.True(levelOne.receiveBtn.gameObject.activeSelf);
+                levelOne.OnGetReward(); // its receive button
+                Assert.True(TestGame.Until(() => achievements.CanReward(1) == AchievementRewardCheck.Rewarded));
+                Assert.Equal(2, Player.PlayerInfo.PlayerLevel);
                 Assert.Equal(10, Player.PlayerInfo.Exp); // 60 + 50 exp, 100 of them for the second level
-                Assert.Equal(AchievementRewardCheck.Rewarded, achievements.CanReward(1));
+                Assert.Equal(AchievementRewardCheck.CanReward, achievements.CanReward(2));
                 int soul = Player.PlayerInfo.Soul;
                 achievements.ReqAchievementRewardMsg(1);
                 achievements.ReqAchievementRewardMsg(2);
-                Assert.True(Until(() => Player.PlayerInfo.Soul == soul + 20));
+                Assert.True(TestGame.Until(() => Player.PlayerInfo.Soul == soul + 20));
                 Frames(30);
                 Assert.Equal(2, Player.PlayerInfo.PlayerLevel); // the first one's exp came once
+                TestGame.Logout(); // leaves the game as a player does, so nothing of it runs on
             });
         }
 
-        // the quiz: a right and a wrong answer, the reward the right one reaches; the next day the missed sign-in
-        // mission's exp is retrieved in part for its soul, and one of the day's health exchanges
+        // the quiz: a right and a wrong answer, the reward the right one reaches; sharing, which shares nothing;
+        // the next day the missed sign-in mission's exp is retrieved in part for its soul, and one of the day's
+        // health exchanges
         [Fact]
         public void AnswersTheQuizAndRetrievesTheMissedDay()
         {
@@ -133,13 +157,16 @@ namespace Game.Tests
                 GameManager gameMgr = Singleton<GameManager>.Instance;
                 AnswerMgr answer = gameMgr.AnswerMgr;
                 Assert.True(answer.CanAnswer);
+                AnswerPanel answerPanel = OpenSystem<AnswerPanel>(SystemType.Answer);
+                Assert.True(answerPanel.answerRoot.activeSelf); // the quiz is open
                 int first = answer.AnswerId;
-                Assert.True(answer.ReqAnswer(answer.GetRightKey(first)));
-                Assert.True(Until(() => answer.AnswerNumber == 1 && answer.AnswerId != first));
+                TestGame.Click(answerPanel.answerList.Find(item => item.Key == answer.GetRightKey(first)).btnAnswer);
+                Assert.True(TestGame.Until(() => answer.AnswerNumber == 1 && answer.AnswerId != first));
                 Assert.Equal(1, answer.RightNum);
-                int wrong = answer.AnswerKeyList.Find(key => key != answer.GetRightKey(answer.AnswerId));
-                answer.ReqAnswer(wrong);
-                Assert.True(Until(() => answer.AnswerNumber == 2 && answer.LastKey == wrong));
+                Assert.True(TestGame.Until(() => answerPanel.answerList[0].Key == answer.AnswerKeyList[0])); // the next question, once the result has shown
+                AnswerItem wrong = answerPanel.answerList.Find(item => item.Key != answer.GetRightKey(answer.AnswerId));
+                TestGame.Click(wrong.btnAnswer);
+                Assert.True(TestGame.Until(() => answer.AnswerNumber == 2 && answer.LastKey == wrong.Key));
                 Assert.Equal(1, answer.RightNum);
                 Assert.Contains(2, gameMgr.DailyMgr.FinishedDailyMissions); // answering twice finishes it
 
@@ -148,29 +175,51 @@ namespace Game.Tests
                 System.Collections.Generic.List<ItemInfo> reward = null;
                 answer.AnswerRewardEvent += items => reward = items;
                 int gold = Player.PlayerInfo.Gold;
-                answer.ReqAnswerReward(1);
-                Assert.True(Until(() => reward != null && Player.PlayerInfo.Gold == gold + 100));
-                Assert.Equal(AnswerMgr.RewardState.Rewarded, answer.GetRewardState(1));
+                AnswerRewardItem firstReward = answerPanel.rewardItemList[0];
+                Assert.True(TestGame.Until(() => firstReward.btnReward.isEnabled));
+                TestGame.Click(firstReward.btnReward);
+                Assert.True(TestGame.Until(() => reward != null && answer.GetRewardState(1) == AnswerMgr.RewardState.Rewarded));
+                Assert.Equal(gold + 100, Player.PlayerInfo.Gold);
+                answerPanel.ClosePanel();
+
+                // sharing the game: this device has none of the platforms' apps, nothing is shared
+                SceneSingleton<MainSceneUIManager>.Instance.OpenPanel(PanelType.SharePanel, false);
+                SharePanel share = null;
+                Assert.True(TestGame.Until(() => (share = Object.FindObjectOfType<SharePanel>()) != null));
+                Assert.True(TestGame.Opened(share));
+                TestGame.Click(share.btnQQfriend);
+                AlertMessage shareAlert = Object.FindObjectOfType<AlertMessage>();
+                Assert.True(TestGame.Opened(shareAlert));
+                Assert.Contains("not installed", Singleton<AlertMgr>.Instance.AlertTips);
+                TestGame.Click(shareAlert.btnYesChoice);
+                share.ClosePanel();
 
                 RetrieveMgr retrieve = gameMgr.RetrieveMgr;
                 Assert.Empty(retrieve.RetrieveInfo);
                 server.NextDay();
-                Assert.True(Until(() => retrieve.RetrieveInfo.Count == 1));
+                Assert.True(TestGame.Until(() => retrieve.RetrieveInfo.Count == 1));
                 HealthData missed = retrieve.GetRetrieveInfo(0);
                 Assert.Equal(60, missed.Exp); // the sign-in mission's; the finished quiz mission's reward waits
                 Assert.Equal(2, missed.HealthTimes);
                 int price = retrieve.GetExpPriceByIndex(0, RetrieveMgr.RetrieveExpMode.Cheap);
                 int soul = Player.PlayerInfo.Soul;
-                Assert.Equal(RetrieveMgr.RetrieveResult.Success, retrieve.ReqBuyHealth(RetrieveMgr.RetrieveType.Exp, 0, RetrieveMgr.RetrieveExpMode.Cheap));
-                Assert.True(Until(() => retrieve.GetRetrieveInfo(0).Exp == 0));
+                RetrievePanel retrievePanel = OpenSystem<RetrievePanel>(SystemType.Retrieve);
+                TestGame.Click(retrievePanel.btnExp);
+                Assert.True(retrievePanel.expItem.gameObject.activeSelf);
+                TestGame.Click(retrievePanel.expItem.buyBtn); // the cheap way, confirmed
+                AlertMessage alert = Object.FindObjectOfType<AlertMessage>();
+                Assert.True(TestGame.Opened(alert));
+                TestGame.Click(alert.btnYesChoice);
+                Assert.True(TestGame.Until(() => retrieve.GetRetrieveInfo(0).Exp == 0));
                 Assert.Equal(30, Player.PlayerInfo.Exp);
                 Assert.Equal(soul - price, Player.PlayerInfo.Soul);
                 Assert.Equal(RetrieveMgr.RetrieveResult.NothingToRetrieve, retrieve.CanRetrieveExp(0, RetrieveMgr.RetrieveExpMode.Expensive));
 
                 int health = Player.PlayerInfo.Health;
                 retrieve.ReqBuyHealth(RetrieveMgr.RetrieveType.Health, 0, RetrieveMgr.RetrieveExpMode.Cheap);
-                Assert.True(Until(() => retrieve.GetRetrieveInfo(0).HealthTimes == 1));
+                Assert.True(TestGame.Until(() => retrieve.GetRetrieveInfo(0).HealthTimes == 1));
                 Assert.Equal(health + RetrieveMgr.GetExchangeSetting().AddEnergy, Player.PlayerInfo.Health);
+                TestGame.Logout(); // leaves the game as a player does, so nothing of it runs on
             });
         }
     }

@@ -8,19 +8,15 @@ namespace Game.Tests
     // the rankings as the stand-in server computes them from its players, shown in RankingPanel's tabs
     public class RankingTests
     {
-        static bool Until(System.Func<bool> condition)
-        {
-            return TestGame.Until(condition);
-        }
-
         // the rows a rank panel shows, in order
         static T[] Rows<T>(UIWrapContent content) where T : Component
         {
             return content.GetComponentsInChildren<T>().OrderBy(row => -row.transform.localPosition.y).ToArray();
         }
 
-        // one player reaches the second level (a daily mission's and an achievement's exp); the other, at the first,
-        // opens the rankings: level and fight power (equal for both: the level decides) list the first player first
+        // one player reaches the second level (a daily mission's and an achievement's exp); the other, raised to the
+        // tenth by the operators, opens the rankings: level and fight power (equal for both: the level decides) list him first;
+        // the recharge ranking lists them by what they paid
         [Fact]
         public void RankingsListBothPlayersInTheStandInsOrder()
         {
@@ -29,38 +25,43 @@ namespace Game.Tests
                 TestGame.EnterMainAsNewPlayer(login, "leader", "Leader");
                 GameManager gameMgr = Singleton<GameManager>.Instance;
                 gameMgr.Sign.ReqSignMessage(true);
-                Assert.True(Until(() => gameMgr.DailyMgr.FinishedDailyMissions.Contains(1)));
+                Assert.True(TestGame.Until(() => gameMgr.DailyMgr.FinishedDailyMissions.Contains(1)));
                 gameMgr.DailyMgr.ReqDailyMissionReward(1);
                 gameMgr.AchievementMgr.ReqAchievementRewardMsg(1);
-                Assert.True(Until(() => gameMgr.MainPlayer.PlayerInfo.PlayerLevel == 2));
+                Assert.True(TestGame.Until(() => gameMgr.MainPlayer.PlayerInfo.PlayerLevel == 2));
                 login = TestGame.Logout();
 
                 TestGame.EnterMainAsNewPlayer(login, "follower", "Follower");
-                SystemButton button = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>().First(b => b.systemType == SystemType.Ranking);
+                int serverId = Singleton<LoginManager>.Instance.CurServer.id;
+                server.SetPlayerAttribute(serverId, "Follower", PlayerAttributeType.Level, 10); // the rankings open at level 10
+                SystemButton button = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(b => b.systemType == SystemType.Ranking);
+                Assert.True(TestGame.Until(() => button.gameObject.activeSelf));
                 TestGame.Click(button);
                 RankingPanel ranking = null;
-                Assert.True(Until(() => (ranking = Object.FindObjectOfType<RankingPanel>()) != null));
+                Assert.True(TestGame.Until(() => (ranking = Object.FindObjectOfType<RankingPanel>()) != null));
                 Assert.True(TestGame.Opened(ranking));
 
                 PlayerPowerRankPanel power = ranking.playerPowerPanel.GetComponent<PlayerPowerRankPanel>(); // the first tab
                 Assert.True(TestGame.Opened(power));
-                Assert.Equal(new[] { "Leader VIP0", "Follower VIP0" }, Rows<PlayerPowerRankItem>(power.rankContent).Select(row => row.playerNameAndVipLab.text));
-                Assert.Equal(2, gameMgr.CharacterRankMgr.CurSelfPlayerPowerRank);
+                Assert.True(TestGame.Until(() => gameMgr.CharacterRankMgr.CurSelfPlayerPowerRank == 1)); // asked again at level 10
+                Assert.Equal(new[] { "Follower VIP0", "Leader VIP0" }, Rows<PlayerPowerRankItem>(power.rankContent).Select(row => row.playerNameAndVipLab.text));
 
                 TestGame.Click(ranking.playerLevelToggle);
                 PlayerLevelRankPanel level = ranking.playerLevelPanel.GetComponent<PlayerLevelRankPanel>();
                 Assert.True(TestGame.Opened(level));
-                Assert.Equal(new[] { "Leader VIP0", "Follower VIP0" }, Rows<PlayerLevelRankItem>(level.rankContent).Select(row => row.playerNameAndVipLab.text));
-                Assert.Equal(new[] { "Lv.2", "Lv.1" }, Rows<PlayerLevelRankItem>(level.rankContent).Select(row => row.levelLab.text));
+                Assert.True(TestGame.Until(() => gameMgr.CharacterRankMgr.CurSelfPlayerLevelRank == 1));
+                Assert.Equal(new[] { "Follower VIP0", "Leader VIP0" }, Rows<PlayerLevelRankItem>(level.rankContent).Select(row => row.playerNameAndVipLab.text));
+                Assert.Equal(new[] { "Lv.10", "Lv.2" }, Rows<PlayerLevelRankItem>(level.rankContent).Select(row => row.levelLab.text));
                 Assert.Equal("Follower VIP0", level.selfRankInfo.playerNameAndVipLab.text);
 
-                // each character's best player: the character both start with is the leader's
+                // each character's best player: the character both start with is the follower's, of the higher level
                 TestGame.Click(ranking.characterPowerToggle);
                 CharacterPowerRankPanel characterPower = ranking.characterPowerPanel.GetComponent<CharacterPowerRankPanel>();
                 Assert.True(TestGame.Opened(characterPower));
                 CharacterPowerRankItem[] characters = Rows<CharacterPowerRankItem>(characterPower.rankContent);
                 Assert.Equal(3, characters.Length); // the ranked characters of the ranking setting
-                Assert.Equal("Leader VIP0", characters[0].playerNameAndVipLab.text);
+                Assert.True(TestGame.Until(() => gameMgr.CharacterRankMgr.SelfCountInCharacterPowerRankList == 1));
+                Assert.Equal("Follower VIP0", characters[0].playerNameAndVipLab.text);
 
                 // no battles, no gangs on the stand-in: the characters are listed without wins, no gang ranks
                 TestGame.Click(ranking.characterWinToggle);
@@ -72,6 +73,24 @@ namespace Game.Tests
                 GangBattleRankPanel gangs = ranking.gangBattlePanel.GetComponent<GangBattleRankPanel>();
                 Assert.True(TestGame.Opened(gangs));
                 Assert.True(gangs.noContentObj.activeSelf);
+                ranking.ClosePanel();
+
+                // the recharge ranking of the day: both paid (the test marks their payments paid), the leader more
+                server.Recharge(serverId, "Follower", 300);
+                server.Recharge(serverId, "Leader", 600);
+                Assert.True(TestGame.Until(() => gameMgr.MainPlayer.PlayerInfo.Charge == 300));
+                TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>().First(b => b.systemType == SystemType.RechargeRank));
+                RechargeRankPanel recharge = null;
+                Assert.True(TestGame.Until(() => (recharge = Object.FindObjectOfType<RechargeRankPanel>()) != null));
+                Assert.True(TestGame.Opened(recharge));
+                RechargeRankMgr rechargeRank = gameMgr.RechargeRankMgr;
+                Assert.True(TestGame.Until(() => rechargeRank.GetRankListByTypeAndShowType(RechargeRankMgr.RankType.Recharge, RechargeRankMgr.ShowType.OneDay) != null));
+                Assert.Equal(2, rechargeRank.GetRankListByTypeAndShowType(RechargeRankMgr.RankType.Recharge, RechargeRankMgr.ShowType.OneDay).MyRank);
+                TestGame.Click(recharge.RankContentBtn);
+                RechargeRankListItem list = recharge.rankListOpenClose.GetComponent<RechargeRankListItem>();
+                Assert.True(TestGame.Opened(list));
+                Assert.Equal(new[] { "Leader", "Follower" }, Rows<RechargeRankItem>(list.rankContent).Select(row => row.labelPlayerName.text));
+                TestGame.Logout(); // leaves the game as a player does, so nothing of it runs on
             });
         }
     }

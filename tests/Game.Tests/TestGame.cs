@@ -76,6 +76,8 @@ namespace Game.Tests
         /// level as a new player does, leaving it from the pause panel, to the Main scene's main panel.</summary>
         public static MainScenePanel EnterMainAsNewPlayer(LoginPanel login, string account, string playerName)
         {
+            // the server list comes over HTTP; a login before it has a server to connect to fails
+            Assert.True(Until(() => Singleton<LoginManager>.Instance.CurServer != null));
             login.userName.value = account;
             login.passWord.value = "secret";
             Click(login.loginButton);
