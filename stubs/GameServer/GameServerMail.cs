@@ -42,7 +42,7 @@ public partial class GameServerConnection
         return false;
     }
 
-    // a currency's item id is the player attribute it adds to, as the client counts them (ItemUtil)
+    // a currency's item id is the player attribute it adds to, as the client counts them (ItemUtil); other items go into the bag
     private void GiveAttachment(ItemInfo attachment)
     {
         PlayerAttributeType type = (PlayerAttributeType)attachment.ItemId;
@@ -56,7 +56,7 @@ public partial class GameServerConnection
         }
         else if (attachment.ItemId >= 10)
         {
-            Console.WriteLine("[GameServer] attachment {0} is nothing the player keeps, dropped", attachment.ItemId);
+            GiveItems(new List<ItemInfo> { attachment }); // an item: into the bag
             return;
         }
         ChangeAttribute(type, _player.GetAttribute(type) + attachment.ItemCount);

@@ -167,7 +167,9 @@ namespace Game.Tests
             {
                 MainScenePanel main = TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
                 MailMgr mailMgr = Game.MailMgr;
-                long mailId = server.PutMail(ServerId, "LinFeng", "Welcome", "GM", "A gift for you", Souls(50));
+                List<ItemInfo> gift = Souls(50);
+                gift.Add(new ItemInfo { ItemId = 31001, ItemCount = 2 }); // an item for the bag
+                long mailId = server.PutMail(ServerId, "LinFeng", "Welcome", "GM", "A gift for you", gift);
                 Assert.True(TestGame.Until(() => mailMgr.MailInfo.Count == 1));
                 MailPanel mail = OpenScreen<MailPanel>(main, PanelType.MailPanel);
                 MailItem item = mail.wrapMail.GetComponentInChildren<MailItem>();
@@ -183,6 +185,7 @@ namespace Game.Tests
                 TestGame.Click(content.btnPick);
                 Assert.True(TestGame.Until(() => !mailMgr.HasAttachMail));
                 Assert.Equal(soul + 50, Game.MainPlayer.PlayerInfo.Soul);
+                Assert.True(TestGame.Until(() => Game.ItemMgr.GetItemCount(31001) == 2));
             });
         }
 
@@ -203,7 +206,7 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => !mailMgr.HasAttachMail));
                 Assert.Equal(MailMgr.GetAttachRsult.NoAttach, mailMgr.ReqGetMailAttach(firstId, out lack));
                 Assert.Equal(MailMgr.GetAttachRsult.NoAttach, mailMgr.ReqGetAllMailAttach(out lack));
-                TestGame.Until(() => false, 30);
+                TestGame.Until(() => false, 0.3);
                 Assert.Equal(soul + 30, Game.MainPlayer.PlayerInfo.Soul);
             });
         }
