@@ -122,7 +122,6 @@ public static class Program
     public static MainScenePanel CreateMainScene()
     {
         Create<CharacterResourceConfig>(null);
-        Create<ResourceConfig>(null); // the gang flags (ResourceConfig.json: GangIcon)
         Create<MainSceneManager>(null);
         Create<MainSceneActorUtil>(null);
         MainSceneUIManager systems = Create<MainSceneUIManager>(null);

@@ -57,9 +57,9 @@ namespace Game.Tests
                     Assert.Contains("Welcome to the server", chat.chatContent.GetComponentInChildren<ChatContentItem>().textLab.Text);
 
                     int soul = Game.MainPlayer.PlayerInfo.Soul;
-                    chat.worldMsgContentInput.value = "Hello MeiLan";
+                    chat.worldMsgContentInput.value = "Hello MeiLan #1$"; // with an emoji
                     chat.SendMsg();
-                    meiLan.WaitFor<ResSendWorldMessage>(m => m.PlayerName == "LinFeng" && m.Content == "Hello MeiLan");
+                    meiLan.WaitFor<ResSendWorldMessage>(m => m.PlayerName == "LinFeng" && m.Content == "Hello MeiLan #1$");
                     int cost = Singleton<ConfigManager>.Instance.GlobalSetting.GetConfigById(1).SpeakConsume;
                     Assert.True(TestGame.Until(() => Game.MainPlayer.PlayerInfo.Soul == soul - cost && chatMgr.GetChatMsgList(ChatChannel.World).Count == 2));
 
