@@ -29,6 +29,7 @@ public class GameServerPlayer
     public int butterflyCount;
     public long createTime; // ms since 1970
     public long gangId; // 0: in no gang
+    public int puyuanShoppingTimes; // purchases in the Puyuan shop
 
     /// <summary>The player as ResPlayerSyncMessage carries it.</summary>
     public PlayerSyncInfo ToSyncInfo()

@@ -268,6 +268,30 @@ public class MainPlayer : GameSystem
         }
     }
 
+    /// <summary>货币数量：商店价格的货币，取自玩家属性</summary>
+    public float GetCurrency(CurrencyType type)
+    {
+        switch (type)
+        {
+            case CurrencyType.Soul:
+                return GetPlayerAttribute(PlayerAttributeType.Soul);
+            case CurrencyType.Gold:
+                return GetPlayerAttribute(PlayerAttributeType.Gold);
+            case CurrencyType.ArenaPoint:
+                return GetPlayerAttribute(PlayerAttributeType.ArenaPoint);
+            case CurrencyType.SoulTrialPoint:
+                return GetPlayerAttribute(PlayerAttributeType.TrialPoint);
+            case CurrencyType.GangContributePoint:
+                return GetPlayerAttribute(PlayerAttributeType.Contribution);
+            case CurrencyType.RankPoint:
+                return GetPlayerAttribute(PlayerAttributeType.RankPoint);
+            case CurrencyType.WorldBossPoint:
+                return GetPlayerAttribute(PlayerAttributeType.WorldBossPoint);
+            default:
+                return 0;
+        }
+    }
+
     public Character GetCharacterById(int id)
     {
         Character character;

@@ -15,6 +15,8 @@ public class VipMgr : GameSystem
 
     private Dictionary<PrivilegeID, PrivilegeInfo> _privilegeDic = new Dictionary<PrivilegeID, PrivilegeInfo>();
 
+    private PrivilegeInfo _invalidPrivilegeInfo = new PrivilegeInfo(0);
+
     public event Callback OnVipPrivilegeChangeEvent;
     public event Callback<VipAttributeType> OnVipBaseInfoChangeEvent;
 
@@ -22,6 +24,12 @@ public class VipMgr : GameSystem
     public int CurVipLv
     {
         get { return Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.VipLevel; }
+    }
+
+    /// <summary>没有对应特权时用的特权信息(不开启)</summary>
+    public PrivilegeInfo InvalidPrivilegeInfo
+    {
+        get { return _invalidPrivilegeInfo; }
     }
 
     public override void Init()

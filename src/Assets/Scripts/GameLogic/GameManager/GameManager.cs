@@ -79,6 +79,7 @@ public class GameManager : Singleton<GameManager>
     private AchievementMgr _achievementMgr;
     private LoginRewardMgr _loginRewardMgr;
     private RetrieveMgr _retrieveMgr;
+    private ShopMgr _shop;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -146,6 +147,7 @@ public class GameManager : Singleton<GameManager>
     public AchievementMgr AchievementMgr { get { return _achievementMgr; } }
     public LoginRewardMgr LoginRewardMgr { get { return _loginRewardMgr; } }
     public RetrieveMgr RetrieveMgr { get { return _retrieveMgr; } }
+    public ShopMgr Shop { get { return _shop; } }
 
     protected override void Awake()
     {
@@ -215,6 +217,7 @@ public class GameManager : Singleton<GameManager>
         _achievementMgr = AddSystem(new AchievementMgr());
         _loginRewardMgr = AddSystem(new LoginRewardMgr());
         _retrieveMgr = AddSystem(new RetrieveMgr());
+        _shop = AddSystem(new ShopMgr());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();
