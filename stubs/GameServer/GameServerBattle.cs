@@ -1,7 +1,10 @@
 // Stand-in for the game server's story level results: the client reports each finished level
 // (ReqLevelFinishMessage); the server keeps, per player, the stars won on each level difficulty and
 // pays a won level's reward (its exp and money in the game's level difficulty table) into the
-// player's record, which reaches the client as ResPlayerAttributeChangeMessage.
+// player's record, which reaches the client as ResPlayerAttributeChangeMessage. At game start the player gets
+// back the stars of every level difficulty he won (ResLevelInfosMessage). A level won with the stars the global
+// setting's SweepNeed asks can be swept (ReqCleanLevelMessage): each time costs the level's health and one sweep
+// ticket (LevelSetting.SweepNeedItem; when asked, SweepNeedSoul soul for each missing ticket) and pays its reward.
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -49,6 +52,27 @@ public partial class GameServerState
         }
     }
 
+    /// <summary>Every level difficulty a player has won, with its stars.</summary>
+    public ResLevelInfosMessage GetLevelInfos(long playerId)
+    {
+        lock (_lock)
+        {
+            ResLevelInfosMessage infos = new ResLevelInfosMessage();
+            Dictionary<int, List<int>> levels;
+            if (_levelStars.TryGetValue(playerId, out levels))
+            {
+                foreach (KeyValuePair<int, List<int>> level in levels)
+                {
+                    ClearanceInfo info = new ClearanceInfo();
+                    info.SetEvaluateStars(new List<int>(level.Value));
+                    infos.GetLevelDifficultIds().Add(level.Key);
+                    infos.GetClearanceInfos().Add(info);
+                }
+            }
+            return infos;
+        }
+    }
+
     /// <summary>The stars a player has won on a level difficulty, null when he never won it.</summary>
     public List<int> GetLevelStars(long playerId, int levelDifficultId)
     {
@@ -67,8 +91,18 @@ public partial class GameServerState
 
 public partial class GameServerConnection
 {
+    private void SendLevelInfos()
+    {
+        Send(_state.GetLevelInfos(_player.playerId));
+    }
+
     private bool HandleBattle(Message message)
     {
+        if (message is ReqCleanLevelMessage)
+        {
+            Send(CleanLevel((ReqCleanLevelMessage)message));
+            return true;
+        }
         ReqLevelFinishMessage finish = message as ReqLevelFinishMessage;
         if (finish == null)
         {
@@ -85,5 +119,43 @@ public partial class GameServerConnection
             ChangeAttribute(PlayerAttributeType.Gold, _player.gold + (int)config["_money"]);
         }
         return true;
+    }
+
+    // a sweep: refused (0 times) when the level lacks the stars, the player the health, or the tickets (and the soul
+    // for the missing ones when he asked to pay it); else each time's reward, paid into his record
+    private ResCleanLevelMessage CleanLevel(ReqCleanLevelMessage request)
+    {
+        ResCleanLevelMessage res = new ResCleanLevelMessage();
+        List<int> stars = _state.GetLevelStars(_player.playerId, request.LevelDifficultId);
+        LevelDifficultyConfig config = _state.Config.levelDifficultyConfig.FindConfigById(request.LevelDifficultId);
+        LevelSetting setting = _state.Config.levelSetting.GetConfigById(1);
+        int times = request.Times;
+        if (times <= 0 || config == null || stars == null || stars.Count < _state.Config.globalSetting.GetConfigById(1).SweepNeed
+            || _player.health < times * config.Cost)
+        {
+            return res;
+        }
+        int tickets = Mathf.Min(times, _state.GetItemCount(_player.playerId, setting.SweepNeedItem));
+        int soul = (times - tickets) * setting.SweepNeedSoul;
+        if ((tickets < times && request.UseSoul == 0) || _player.soul < soul)
+        {
+            return res;
+        }
+        if (tickets > 0 && !TakeItems(new List<ItemInfo> { GameServerState.NewItemInfo(setting.SweepNeedItem, tickets) }))
+        {
+            return res;
+        }
+        ChangeAttribute(PlayerAttributeType.Soul, _player.soul - soul);
+        ChangeAttribute(PlayerAttributeType.Health, _player.health - times * config.Cost);
+        ChangeAttribute(PlayerAttributeType.Exp, _player.exp + times * config.Exp);
+        ChangeAttribute(PlayerAttributeType.Gold, _player.gold + times * config.Money);
+        res.Times = times;
+        for (int i = 0; i < times; i++)
+        {
+            LevelRewardInfo reward = new LevelRewardInfo();
+            reward.FixedRewardInfo = new FixedRewardInfo() { Exp = config.Exp, Money = config.Money };
+            res.GetRewards().Add(reward);
+        }
+        return res;
     }
 }

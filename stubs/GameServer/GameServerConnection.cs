@@ -175,6 +175,7 @@ public partial class GameServerConnection
         StartSoulAbility();
         StartKnife();
         StartShuluoling();
+        SendLevelInfos();
         Send(new ResGameStartMessage());
     }
 

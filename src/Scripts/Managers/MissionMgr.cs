@@ -7,6 +7,8 @@ using System.Collections.Generic;
 /// 关卡作为剧情玩法(BattleSystemType.Mission)的战斗开始；剧情战斗结束时记下结果(胜负、通关记录、得到的星、通关奖励)，
 /// 把结果发给服务器(ReqLevelFinishMessage，胜利时服务器发放奖励)并发出 OnLevelFinishedEvent。
 /// 关卡的场景名字来自 LevelResourceConfig。
+/// 登录时服务器发来各关卡难度的通关信息(ResLevelInfosMessage)。三星通关的关卡可以扫荡(ReqCleanLevel)：
+/// 每次消耗一张扫荡券(LevelSetting.SweepNeedItem，不足时可用魂补足)和关卡的体力，服务器发来每次的奖励(ResCleanLevelMessage)。
 /// </summary>
 public class MissionMgr : GameSystem
 {
@@ -20,12 +22,19 @@ public class MissionMgr : GameSystem
     private bool _isLastLevelChanged;
     private List<int> _lastLevelStarList = new List<int>(); // 本次结束前该关已得的星
     private LevelRewardInfo _levelPassedReward = new LevelRewardInfo();
+    private int _rewardMulitply = 1; // 关卡奖励倍数(活动)
+    private List<LevelRewardInfo> _levelCleanedReward = new List<LevelRewardInfo>(); // 最近一次扫荡每次的奖励
+    private List<ItemInfo> _hundredSweepRewardList = new List<ItemInfo>(); // 最近一次扫荡合起来的物品奖励
+    public const int HundredSweepTimes = 100;
 
     public event Callback OnCurLevelChangedEvent;
     public event Callback OnDifficultyChangedEvent;
     public event Callback OnLevelRecordChangedEvent; // 通关记录变化
     public event Callback<int> OnFightingCharacterChangedEvent; // 新的出战武将 id
     public event Callback<bool> OnLevelFinishedEvent; // 剧情关卡结束，是否胜利
+    public event Callback<int> OnLevelCleanedEvent; // 扫荡完成，扫荡次数
+    public event Callback OnSweepOpenEvent; // 扫荡开启(玩家等级变化)
+    public event Callback OnRewardMultiplyChangeEvent;
 
     public int CurLevel
     {
@@ -40,6 +49,43 @@ public class MissionMgr : GameSystem
     public LevelDifficulty Difficulty
     {
         get { return _difficulty; }
+        set { PrepareLevel(_curLevel, value); }
+    }
+
+    /// <summary>关卡奖励倍数</summary>
+    public int RewardMulitply
+    {
+        get { return _rewardMulitply; }
+    }
+
+    /// <summary>扫荡是否开启：玩家等级达到 LevelSetting.UnlockSweepLevel</summary>
+    public bool IsSweepOpen
+    {
+        get { return Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.PlayerLevel >= Singleton<ConfigManager>.Instance.LevelSetting.GetConfigById(1).UnlockSweepLevel; }
+    }
+
+    /// <summary>扫荡券的物品 id</summary>
+    public static int SweepTicketId
+    {
+        get { return Singleton<ConfigManager>.Instance.LevelSetting.GetConfigById(1).SweepNeedItem; }
+    }
+
+    /// <summary>拥有的扫荡券数量</summary>
+    public static int SweepTickeCount
+    {
+        get { return Singleton<GameManager>.Instance.ItemMgr.GetItemCount(SweepTicketId); }
+    }
+
+    /// <summary>最近一次扫荡每次的奖励</summary>
+    public List<LevelRewardInfo> LevelCleanedReward
+    {
+        get { return _levelCleanedReward; }
+    }
+
+    /// <summary>最近一次扫荡得到的物品合计</summary>
+    public List<ItemInfo> HundredSweepRewardList
+    {
+        get { return _hundredSweepRewardList; }
     }
 
     /// <summary>选中关卡当前难度的配置</summary>
@@ -92,6 +138,10 @@ public class MissionMgr : GameSystem
     public override void Init()
     {
         Singleton<GameManager>.Instance.Battle.OnBattleFinishedEvent += OnBattleFinished;
+        Singleton<GameManager>.Instance.MainPlayer.OnPlayerAttributeChangedEvent += OnPlayerAttributeChanged;
+        Protocol protocol = Singleton<UnityNetWork>.Instance.Protocol;
+        protocol.OnResLevelInfosMessage += OnResLevelInfos;
+        protocol.OnResCleanLevelMessage += OnResCleanLevel;
     }
 
     public override void Unit()
@@ -100,6 +150,13 @@ public class MissionMgr : GameSystem
         if (gameMgr != null)
         {
             gameMgr.Battle.OnBattleFinishedEvent -= OnBattleFinished;
+            gameMgr.MainPlayer.OnPlayerAttributeChangedEvent -= OnPlayerAttributeChanged;
+        }
+        UnityNetWork net = Singleton<UnityNetWork>.Instance;
+        if (net != null)
+        {
+            net.Protocol.OnResLevelInfosMessage -= OnResLevelInfos;
+            net.Protocol.OnResCleanLevelMessage -= OnResCleanLevel;
         }
     }
 
@@ -116,6 +173,101 @@ public class MissionMgr : GameSystem
         _lastLevelDifficultIds.Clear();
         _clearInfos.Clear();
         _fightingCharacter = Singleton<ConfigManager>.Instance.CharacterSetting.GetConfigById(1).DefaultFightCharacter;
+    }
+
+    // 登录时各关卡难度的通关信息：每种难度通关到的最后一关与各关得到的星
+    private void OnResLevelInfos(Message message)
+    {
+        ResLevelInfosMessage res = (ResLevelInfosMessage)message;
+        List<int> ids = res.GetLevelDifficultIds();
+        List<ClearanceInfo> infos = res.GetClearanceInfos();
+        LevelConfigs levels = Singleton<ConfigManager>.Instance.Level;
+        for (int i = 0; i < ids.Count && i < infos.Count; i++)
+        {
+            int levelId = LevelConfigs.GetLevelIdByDifficultId(ids[i]);
+            foreach (LevelDifficulty difficulty in System.Enum.GetValues(typeof(LevelDifficulty)))
+            {
+                if (levels.GetLevelDifficultId(levelId, difficulty) == ids[i] && ids[i] > GetLastLevelDifficultId(difficulty))
+                {
+                    _lastLevelDifficultIds[difficulty] = ids[i];
+                }
+            }
+            _clearInfos[ids[i]] = infos[i];
+        }
+        if (OnLevelRecordChangedEvent != null)
+        {
+            OnLevelRecordChangedEvent();
+        }
+    }
+
+    private void OnPlayerAttributeChanged(PlayerAttributeType type, int value)
+    {
+        if (type == PlayerAttributeType.Level && OnSweepOpenEvent != null)
+        {
+            OnSweepOpenEvent();
+        }
+    }
+
+    /// <summary>
+    /// 扫荡选中的关卡 times 次：百次扫荡要 VIP 特权；扫荡券不足时 useSoul 为 true 才用魂补足(每张 LevelSetting.SweepNeedSoul)。
+    /// 可以扫荡时请求服务器，结果由 OnLevelCleanedEvent 发出
+    /// </summary>
+    public SweepResult ReqCleanLevel(int times, bool useSoul = false)
+    {
+        GameManager gm = Singleton<GameManager>.Instance;
+        if (times >= HundredSweepTimes && !gm.VipMgr.GetVipInfo(PrivilegeID.HundredSweep).IsFunctionOpen())
+        {
+            return SweepResult.VipLvLess;
+        }
+        int lack = times - SweepTickeCount;
+        if (lack > 0)
+        {
+            if (!useSoul)
+            {
+                return SweepResult.SweepTicketNotEnough;
+            }
+            if (gm.MainPlayer.PlayerInfo.Soul < lack * Singleton<ConfigManager>.Instance.LevelSetting.GetConfigById(1).SweepNeedSoul)
+            {
+                return SweepResult.SoulNotEnough;
+            }
+        }
+        ReqCleanLevelMessage req = new ReqCleanLevelMessage();
+        req.LevelDifficultId = Singleton<ConfigManager>.Instance.Level.GetLevelDifficultId(_curLevel, _difficulty);
+        req.Times = times;
+        req.UseSoul = useSoul ? 1 : 0;
+        Singleton<UnityNetWork>.Instance.SendMessage(req, false);
+        return SweepResult.Success;
+    }
+
+    // 扫荡结果：每次的奖励，合计的物品
+    private void OnResCleanLevel(Message message)
+    {
+        ResCleanLevelMessage res = (ResCleanLevelMessage)message;
+        if (res.Times <= 0)
+        {
+            return;
+        }
+        _levelCleanedReward = res.GetRewards();
+        _hundredSweepRewardList = new List<ItemInfo>();
+        foreach (LevelRewardInfo reward in _levelCleanedReward)
+        {
+            foreach (ItemInfo item in reward.GetRandomRewardInfo())
+            {
+                ItemInfo sum = _hundredSweepRewardList.Find(x => x.ItemId == item.ItemId);
+                if (sum == null)
+                {
+                    _hundredSweepRewardList.Add(new ItemInfo() { ItemId = item.ItemId, ItemCount = item.ItemCount });
+                }
+                else
+                {
+                    sum.ItemCount += item.ItemCount;
+                }
+            }
+        }
+        if (OnLevelCleanedEvent != null)
+        {
+            OnLevelCleanedEvent(res.Times);
+        }
     }
 
     /// <summary>该难度通关到的最后一关的关卡难度 id，没有通关过返回 0</summary>
@@ -205,6 +357,43 @@ public class MissionMgr : GameSystem
         int levelDifficultId = Singleton<ConfigManager>.Instance.Level.GetLevelDifficultId(level, difficulty);
         int lastLevelDifficultId = GetLastLevelDifficultId(difficulty);
         return levelDifficultId != 0 && lastLevelDifficultId >= levelDifficultId;
+    }
+
+    /// <summary>关卡的状态：已通关；未通关但前置关卡已通关(新开启)；未开启</summary>
+    public LevelState GetLevelState(int levelId, LevelDifficulty difficulty)
+    {
+        if (IsLevelPassed(levelId, difficulty))
+        {
+            return LevelState.Passed;
+        }
+        int preLevel = Singleton<ConfigManager>.Instance.Level.GetConfigById(levelId).PreCondition.preLevel;
+        return preLevel == 0 || IsLevelPassed(preLevel, difficulty) ? LevelState.NewUnLocked : LevelState.Locked;
+    }
+
+    /// <summary>该难度是否通关了场景(场景的最后一关)</summary>
+    public bool IsScenePassed(LevelDifficulty difficulty, int sceneId)
+    {
+        return IsLevelPassed(Singleton<ConfigManager>.Instance.Scene.GetConfigById(sceneId).GetLastLevel().Id, difficulty);
+    }
+
+    /// <summary>精英难度在普通难度通关第一个场景后开启</summary>
+    public bool IsHardLevelOpen()
+    {
+        return IsScenePassed(LevelDifficulty.Normal, Singleton<ConfigManager>.Instance.Scene.GetFirstScene().SceneId);
+    }
+
+    /// <summary>该难度能进入的最后一个场景</summary>
+    public int GetNewestUnlockedScene(LevelDifficulty difficulty)
+    {
+        SceneConfigs scenes = Singleton<ConfigManager>.Instance.Scene;
+        int sceneId = scenes.GetFirstScene().SceneId;
+        int next = scenes.GetNextScene(sceneId);
+        while (next != sceneId && GetLevelSceneState(next, difficulty) == LevelSceneState.Unlocked)
+        {
+            sceneId = next;
+            next = scenes.GetNextScene(sceneId);
+        }
+        return sceneId;
     }
 
     /// <summary>场景某难度能否进入：第一关的前置关卡已通关、玩家等级足够、低一级难度已通关该场景</summary>

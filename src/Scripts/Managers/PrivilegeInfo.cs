@@ -4,10 +4,17 @@
 public class PrivilegeInfo
 {
     private int _value;
+    private int _needLv; // 开启特权要求的 VIP 等级
 
-    public PrivilegeInfo(int value)
+    public PrivilegeInfo(int value, int needLv = 0)
     {
         _value = value;
+        _needLv = needLv;
+    }
+
+    public int NeedLv
+    {
+        get { return _needLv; }
     }
 
     public int Value

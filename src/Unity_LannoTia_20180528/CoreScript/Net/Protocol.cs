@@ -132,6 +132,11 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResCharacterRankingDataMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResCleanLevelMessage {
+		add { AddEvent(typeof(ResCleanLevelMessage), value); }
+		remove { RemoveEvent(typeof(ResCleanLevelMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResCloseGameServerMessage {
 		add { AddEvent(typeof(ResCloseGameServerMessage), value); }
 		remove { RemoveEvent(typeof(ResCloseGameServerMessage), value); }
@@ -310,6 +315,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResKnifeUpgradeMessage {
 		add { AddEvent(typeof(ResKnifeUpgradeMessage), value); }
 		remove { RemoveEvent(typeof(ResKnifeUpgradeMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResLevelInfosMessage {
+		add { AddEvent(typeof(ResLevelInfosMessage), value); }
+		remove { RemoveEvent(typeof(ResLevelInfosMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResLoginResultMessage {

@@ -56,7 +56,7 @@ public class RewardPanel : MonoBehaviour
         }
     }
 
-    public void UpdateReward(List<ItemInfo> baseRewardList, List<ItemInfo> extraRewardList = null, string[] effectList = null, bool isUpdateMaxPerLine = false)
+    public void UpdateReward(List<ItemInfo> baseRewardList, List<ItemInfo> extraRewardList = null, string[] effectList = null, bool isUpdateMaxPerLine = false, bool isSweep = false)
     {
         _tmpBaseRewardList.Clear();
         for (int i = 0; i < baseRewardList.Count; ++i)
@@ -75,7 +75,7 @@ public class RewardPanel : MonoBehaviour
             }
         }
 
-        SetRewardInfo(_tmpBaseRewardList, _tmpExtraRewardList, effectList, isUpdateMaxPerLine);
+        SetRewardInfo(_tmpBaseRewardList, _tmpExtraRewardList, effectList, isUpdateMaxPerLine || isSweep); // 扫荡的奖励多，按数量排成两行
     }
 
     public void UpdateReward(List<RewardItem> baseRewardList, List<RewardItem> extraRewardList = null, string[] effectList = null, bool isUpdateMaxPerLine = false)
