@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
@@ -33,10 +34,21 @@ namespace Game.Tests
                 TestGame.Click(settlement.starsPanel.closeTrigger);
                 Assert.True(TestGame.Opened(settlement.buttonAreaPanel));
                 TestGame.Click(settlement.buttonAreaPanel.homeBtn);
-                Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
-                Assert.Equal(LevelState.Passed, mission.GetLevelState(101, LevelDifficulty.Normal));
-                Assert.Equal(LevelState.NewUnLocked, mission.GetLevelState(102, LevelDifficulty.Normal));
-                Assert.Equal(LevelState.Locked, mission.GetLevelState(103, LevelDifficulty.Normal));
+                MainScenePanel main = null;
+                Assert.True(TestGame.Until(() => (main = Object.FindObjectOfType<MainScenePanel>()) != null));
+                Assert.True(TestGame.Opened(main));
+
+                // the level panel lists the scene's levels: the won one with its stars, the next open, the last locked
+                TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.systemType == SystemType.Levels));
+                LevelPanel levels = null;
+                Assert.True(TestGame.Until(() => (levels = Object.FindObjectOfType<LevelPanel>()) != null));
+                Assert.True(TestGame.Opened(levels));
+                UIButton[] items = levels.levelList[0].levelGrid.GetComponentsInChildren<UIButton>(true);
+                Assert.Equal("3/3", items[0].transform.Find("stars").GetComponent<UILabel>().text);
+                Assert.Equal(new[] { true, true, false }, items.Select(item => item.isEnabled).ToArray());
+                TestGame.Click(items[1]);
+                Assert.Equal(102, mission.CurLevel);
+                Assert.Equal(BattleSystemType.Mission, Singleton<GameManager>.Instance.BattlePrepareMgr.SystemType);
 
                 // two sweeps with the two tickets the operators give; a third lacks its ticket, unless paid in soul
                 PlayerBaseInfo me = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo;

@@ -175,6 +175,16 @@ public class MissionMgr : GameSystem
         _fightingCharacter = Singleton<ConfigManager>.Instance.CharacterSetting.GetConfigById(1).DefaultFightCharacter;
     }
 
+    public override void OnStart(bool isInit)
+    {
+        if (!isInit)
+        {
+            return;
+        }
+        // 剧情关卡一直开启
+        Singleton<GameManager>.Instance.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Levels, true);
+    }
+
     // 登录时各关卡难度的通关信息：每种难度通关到的最后一关与各关得到的星
     private void OnResLevelInfos(Message message)
     {
