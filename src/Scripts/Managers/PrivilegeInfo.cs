@@ -22,6 +22,12 @@ public class PrivilegeInfo
         get { return _value; }
     }
 
+    /// <summary>数值型特权的值(次数/数量)</summary>
+    public int GetFunctionValue()
+    {
+        return _value;
+    }
+
     public bool IsFunctionOpen()
     {
         return _value > 0;

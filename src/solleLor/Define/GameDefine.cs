@@ -621,6 +621,7 @@ public enum MessageSpecialFlag
 public enum MopSoulTrialResult
 {
 	Success,
+	CanMop = Success, // 可以扫荡(界面里的名字)
 	VipNotEnough,
 	InReady,
 	InReward,

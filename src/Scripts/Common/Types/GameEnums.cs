@@ -176,6 +176,7 @@ public enum SoulTrialGlobalState {
 
 public enum SoulTrialState {
     Prepare,
+    FightPrep = Prepare, // 准备挑战(界面里的名字)
     Ready,
     Reward,
 }

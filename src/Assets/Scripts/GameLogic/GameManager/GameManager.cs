@@ -70,6 +70,7 @@ public class GameManager : Singleton<GameManager>
     private MemoryRoadMgr _memoryRoadMgr;
     private UnlimitMgr _unlimitMgr;
     private AdvanceTrialMgr _advanceTrialMgr;
+    private SoulTrialMgr _soulTrialMgr;
     private AssistCharacterMgr _assistCharacterMgr;
     private BattlePrepareMgr _battlePrepareMgr;
     private LotteryMgr _lottery;
@@ -96,6 +97,7 @@ public class GameManager : Singleton<GameManager>
     public ErrorMgr ErrorMgr { get { return _errorMgr; } }
     public MainPlayer MainPlayer { get { return _mainPlayer; } }
     public MissionMgr Mission { get { return _mission; } }
+    public SoulTrialMgr SoulTrialMgr { get { return _soulTrialMgr; } }
     public BattleMgr Battle { get { return _battle; } }
     public GlobalBuffManager BuffMgr { get { return _buffMgr; } }
     public MainSceneMgr MainSceneMgr { get { return _mainSceneMgr; } }
@@ -205,6 +207,7 @@ public class GameManager : Singleton<GameManager>
         _memoryRoadMgr = AddSystem(new MemoryRoadMgr());
         _unlimitMgr = AddSystem(new UnlimitMgr());
         _advanceTrialMgr = AddSystem(new AdvanceTrialMgr());
+        _soulTrialMgr = AddSystem(new SoulTrialMgr()); // 构造时订阅主角、战斗、VIP、活动的事件
         // 辅助角色在构造时订阅魂能、主角、帮派、各战斗玩法(剧情、公会活动、宿命、记忆之路、无限、进阶试炼)和战斗的事件，要在它们之后创建
         _assistCharacterMgr = AddSystem(new AssistCharacterMgr());
         _battlePrepareMgr = AddSystem(new BattlePrepareMgr());
