@@ -176,6 +176,7 @@ public partial class GameServerConnection
         StartKnife();
         StartShuluoling();
         StartShop();
+        SendLevelInfos();
         Send(new ResGameStartMessage());
     }
 

@@ -4,15 +4,28 @@
 public class PrivilegeInfo
 {
     private int _value;
+    private int _needLv; // 开启特权要求的 VIP 等级
 
-    public PrivilegeInfo(int value)
+    public PrivilegeInfo(int value, int needLv = 0)
     {
         _value = value;
+        _needLv = needLv;
+    }
+
+    public int NeedLv
+    {
+        get { return _needLv; }
     }
 
     public int Value
     {
         get { return _value; }
+    }
+
+    /// <summary>数值型特权的值(次数/数量)</summary>
+    public int GetFunctionValue()
+    {
+        return _value;
     }
 
     public bool IsFunctionOpen()

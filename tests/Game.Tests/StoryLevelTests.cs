@@ -1,0 +1,85 @@
+using System.Linq;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+namespace Game.Tests
+{
+    // story levels beyond the first fight: a level won with 3 stars is swept with sweep tickets, and the level record comes back at login
+    public class StoryLevelTests
+    {
+        [Fact]
+        public void AWonLevelIsSweptAndItsRecordComesBackAtLogin()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                Assert.True(TestGame.Until(() => Singleton<LoginManager>.Instance.CurServer != null));
+                login.userName.value = "linfeng";
+                login.passWord.value = "secret";
+                TestGame.Click(login.loginButton);
+                CreateCharacterPanel creator = login.loginMainPanel.createCharacterPanel.GetComponent<CreateCharacterPanel>();
+                Assert.True(TestGame.Opened(creator));
+                creator.nameInput.value = "LinFeng";
+                TestGame.Click(creator.createCharacterButton);
+                AutoBattlePanel auto = null;
+                Assert.True(TestGame.Until(() => (auto = Object.FindObjectOfType<AutoBattlePanel>()) != null));
+                LevelManager levelMgr = Singleton<LevelManager>.Instance;
+                Assert.True(TestGame.Until(() => levelMgr.GetLiveActorCount(Camp.Enemy) == 2));
+                TestGame.Click(auto.autoSwitchButton);
+                MissionMgr mission = Singleton<GameManager>.Instance.Mission;
+                Assert.True(PlayerLoop.RunUntil(() => mission.IsCompleteFirstLevel(), 600));
+                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
+                MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
+                Assert.True(TestGame.Opened(settlement.starsPanel));
+                TestGame.Click(settlement.starsPanel.closeTrigger);
+                Assert.True(TestGame.Opened(settlement.buttonAreaPanel));
+                TestGame.Click(settlement.buttonAreaPanel.homeBtn);
+                MainScenePanel main = null;
+                Assert.True(TestGame.Until(() => (main = Object.FindObjectOfType<MainScenePanel>()) != null));
+                Assert.True(TestGame.Opened(main));
+
+                // the level panel lists the scene's levels: the won one with its stars, the next open, the last locked
+                TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.systemType == SystemType.Levels));
+                LevelPanel levels = null;
+                Assert.True(TestGame.Until(() => (levels = Object.FindObjectOfType<LevelPanel>()) != null));
+                Assert.True(TestGame.Opened(levels));
+                UIButton[] items = levels.levelList[0].levelGrid.GetComponentsInChildren<UIButton>(true);
+                Assert.Equal("3/3", items[0].transform.Find("stars").GetComponent<UILabel>().text);
+                Assert.Equal(new[] { true, true, false }, items.Select(item => item.isEnabled).ToArray());
+                TestGame.Click(items[1]);
+                Assert.Equal(102, mission.CurLevel);
+                Assert.Equal(BattleSystemType.Mission, Singleton<GameManager>.Instance.BattlePrepareMgr.SystemType);
+
+                // two sweeps with the two tickets the operators give; a third lacks its ticket, unless paid in soul
+                PlayerBaseInfo me = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo;
+                server.GiveItems(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", MissionMgr.SweepTicketId, 2);
+                Assert.True(TestGame.Until(() => MissionMgr.SweepTickeCount == 2));
+                int health = me.Health;
+                int cleaned = 0;
+                Callback<int> onCleaned = times => cleaned = times;
+                mission.OnLevelCleanedEvent += onCleaned;
+                mission.PrepareLevel(101, LevelDifficulty.Normal);
+                Assert.True(mission.IsSweepOpen);
+                Assert.Equal(SweepResult.SweepTicketNotEnough, mission.ReqCleanLevel(3));
+                Assert.Equal(SweepResult.VipLvLess, mission.ReqCleanLevel(MissionMgr.HundredSweepTimes, true));
+                Assert.Equal(SweepResult.Success, mission.ReqCleanLevel(2));
+                Assert.True(TestGame.Until(() => cleaned == 2 && MissionMgr.SweepTickeCount == 0));
+                mission.OnLevelCleanedEvent -= onCleaned;
+                Assert.Equal(2, mission.LevelCleanedReward.Count);
+                Assert.Equal(mission.DifficultyConfig.Money, mission.LevelCleanedReward[0].FixedRewardInfo.Money);
+                Assert.True(TestGame.Until(() => me.Health == health - 2 * mission.DifficultyConfig.Cost));
+
+                // back in, the record is kept: no first level again, and the stars are there
+                login = TestGame.Logout();
+                login.userName.value = "linfeng";
+                login.passWord.value = "secret";
+                TestGame.Click(login.loginButton);
+                Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<MainScenePanel>() != null, 600));
+                Assert.Null(Object.FindObjectOfType<ScenePause>());
+                Assert.Equal(new[] { 0, 1, 2 }, mission.GetLevelClearInfo(101, LevelDifficulty.Normal).GetEvaluateStars());
+                Assert.Equal(101, mission.GetLastLevel(LevelDifficulty.Normal));
+                TestGame.Logout();
+            });
+        }
+    }
+}
