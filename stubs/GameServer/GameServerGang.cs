@@ -20,6 +20,7 @@ public class GameServerGang
     public List<long> applicants = new List<long>();
     public List<GangEventInfo> log = new List<GangEventInfo>();
     public List<GangPrayInfo> prayers = new List<GangPrayInfo>();
+    public List<GameServerGangBag> bags = new List<GameServerGangBag>();
 
     public GameServerGangMember Find(long playerId)
     {
@@ -125,6 +126,7 @@ public partial class GameServerState
         ResGangDetailMessage detail = new ResGangDetailMessage();
         detail.GangDetail = gang == null ? null : ToGangDetail(gang, playerId);
         SendToPlayer(playerId, detail);
+        SendGangBagList(playerId, gang);
         if (gang == null)
         {
             return;

@@ -31,6 +31,32 @@ namespace Game.Tests
             Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.SystemUnLockMgr.IsSystemUnlock(SystemType.Gang)));
         }
 
+        // LinFeng founds Azure, MeiLan applies and LinFeng accepts her (who stays logged in)
+        static LoginPanel MakeGangOfTwo(LoginPanel login, GameServer server)
+        {
+            TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+            LevelTo10(server, "LinFeng");
+            Gangs.GangJoinMgr.CreateGang(1, "Azure");
+            Assert.True(TestGame.Until(() => Gangs.HasGang));
+            int queryId = Gangs.GangDetail.Info.QueryId;
+            login = TestGame.Logout();
+
+            TestGame.EnterMainAsNewPlayer(login, "meilan", "MeiLan");
+            LevelTo10(server, "MeiLan");
+            GangInfo found = null;
+            Gangs.GangJoinMgr.OnJoinableGangSearchResultEvent += gang => found = gang;
+            Gangs.GangJoinMgr.ReqJoinableGangInfoById(queryId);
+            Assert.True(TestGame.Until(() => found != null));
+            Gangs.GangJoinMgr.ApplyJoinGang(found.GangId);
+            login = TestGame.Logout();
+
+            EnterMain(login, "linfeng");
+            Assert.True(TestGame.Until(() => Gangs.GangApplyerMgr.ApplyerInfoList.Count == 1));
+            Gangs.GangApplyerMgr.DealApplyer(true, -1); // all applications
+            Assert.True(TestGame.Until(() => Gangs.GangDetail.GetMembers().Count == 2));
+            return login;
+        }
+
         [Fact]
         public void TwoPlayersMakeAGangJoinItRenameItWorshipAndLeaveIt()
         {
@@ -118,28 +144,9 @@ namespace Game.Tests
         {
             TestGame.Boot((init, login, server) =>
             {
-                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
-                LevelTo10(server, "LinFeng");
-                Gangs.GangJoinMgr.CreateGang(1, "Azure");
-                Assert.True(TestGame.Until(() => Gangs.HasGang));
-                int queryId = Gangs.GangDetail.Info.QueryId;
+                login = MakeGangOfTwo(login, server);
                 long linFengId = Gangs.SelfMemberInfo.PlayerId;
-                login = TestGame.Logout();
-
-                TestGame.EnterMainAsNewPlayer(login, "meilan", "MeiLan");
-                LevelTo10(server, "MeiLan");
-                GangInfo found = null;
-                Gangs.GangJoinMgr.OnJoinableGangSearchResultEvent += gang => found = gang;
-                Gangs.GangJoinMgr.ReqJoinableGangInfoById(queryId);
-                Assert.True(TestGame.Until(() => found != null));
-                Gangs.GangJoinMgr.ApplyJoinGang(found.GangId);
-                login = TestGame.Logout();
-
-                EnterMain(login, "linfeng");
                 Assert.True(Gangs.CanDealApplyer());
-                Assert.True(TestGame.Until(() => Gangs.GangApplyerMgr.ApplyerInfoList.Count == 1));
-                Gangs.GangApplyerMgr.DealApplyer(true, -1); // all applications
-                Assert.True(TestGame.Until(() => Gangs.GangDetail.GetMembers().Count == 2));
                 login = TestGame.Logout();
 
                 // MeiLan, a plain member, may not deal with applications nor kick her captain
@@ -153,6 +160,49 @@ namespace Game.Tests
                 Gangs.KickOutMember(linFengId);
                 Assert.True(TestGame.Until(() => dealResult == GangOperationResult.NoLimit && kickResult == GangOperationResult.NoLimit));
                 Assert.Equal(2, Gangs.GangDetail.GetMembers().Count);
+            });
+        }
+    
+
+        // a gang bag is given once a type a day and each other member receives it once
+        [Fact]
+        public void AGangBagIsGivenAndReceivedOnce()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                login = MakeGangOfTwo(login, server);
+                GangBagMgr bags = Gangs.GangBagMgr;
+                Assert.True(TestGame.Until(() => bags.GetGangBagGiveInfo(1) != null));
+                Assert.Equal(GangBagGiveBagResult.Success, bags.RequestGiveGangBag(1));
+                Assert.True(TestGame.Until(() => bags.SelfGangBagInfoList.Count == 1));
+                Assert.Equal(GangBagGiveBagResult.AlreadySendBagType, bags.RequestGiveGangBag(1));
+                login = TestGame.Logout();
+
+                // MeiLan opens the gang bags from her gang's panel and receives LinFeng's bag
+                EnterMain(login, "meilan");
+                TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.systemType == SystemType.Gang));
+                GangDetailPanel detail = null;
+                Assert.True(TestGame.Until(() => (detail = Object.FindObjectOfType<GangDetailPanel>()) != null && TestGame.Opened(detail)));
+                TestGame.Click(detail.gangBagBtn);
+                BagInfoInstance bag = null;
+                Assert.True(TestGame.Until(() => (bag = Object.FindObjectsOfType<BagInfoInstance>().FirstOrDefault(each => each.gameObject.activeInHierarchy)) != null));
+                bags = Gangs.GangBagMgr;
+                int gold = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold;
+                TestGame.Click(bag.getBtn);
+                Assert.True(TestGame.Until(() => bags.IsCanReceiveGangBag(bag.BagId) == GangBagGetBagResult.AlreadyGetGangBag));
+                Assert.True(Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold > gold);
+                Assert.Equal(1, bags.OthersGangBagInfoList[0].BagInfo.ReceivedCopy);
+
+                // the server gives no bag twice: a second request is refused
+                GangBagErrorId error = 0;
+                Singleton<GameManager>.Instance.ErrorMgr.OnErrorEvent += (type, operation, errorId) => error = (GangBagErrorId)errorId;
+                ReqGangReceiveBagMessage again = new ReqGangReceiveBagMessage();
+                again.BagId = bag.BagId;
+                Singleton<UnityNetWork>.Instance.SendMessage(again, false);
+                Assert.True(TestGame.Until(() => error == GangBagErrorId.GetBag_OtherGetCompleted));
+                TestGame.Click(bag.getBtn); // now the bag's details: who received what
+                Assert.True(TestGame.Until(() => bags.FindGangBagGetInfoById(bag.BagId) != null));
+                Assert.Equal("MeiLan", bags.FindGangBagGetInfoById(bag.BagId).InfoList.Single().MemberName);
             });
         }
     }

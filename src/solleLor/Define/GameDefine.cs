@@ -110,6 +110,7 @@ public enum GangBagGetBagResult
     NoGangBagCopy,          //没有剩余份数的帮派福袋
     NoTimeLeft,				//帮派不存在或领取时间已过
 	QuitGangTimePenalty,		//退出帮派惩罚时间内
+    CanReceive,             //可以领取
 }
 
 public enum GangBagGetHealthResult
@@ -118,6 +119,7 @@ public enum GangBagGetHealthResult
 	NoHealthCanGet,     //没有可领取的桃子
 	GangBagNotExist,    //帮派福袋不存在
 	NoTimeLeft,			//帮派不存在或领取时间已过
+	CanGetHealth,		//可以领取桃子
 }
 
 public enum GangBagGiveBagResult
@@ -150,6 +152,7 @@ public enum GangBagTag
 {
     OthersGangBag,//别人的福袋
     SelfGangBag,//自己帮派的福袋
+    GangBag = OthersGangBag,
 }
 
 public enum GangBuildType

@@ -192,6 +192,16 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResGangApplyerListMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResGangBagGetInfoMessage {
+		add { AddEvent(typeof(ResGangBagGetInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResGangBagGetInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGangBagListMessage {
+		add { AddEvent(typeof(ResGangBagListMessage), value); }
+		remove { RemoveEvent(typeof(ResGangBagListMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResGangBattleRankDataMessage {
 		add { AddEvent(typeof(ResGangBattleRankDataMessage), value); }
 		remove { RemoveEvent(typeof(ResGangBattleRankDataMessage), value); }

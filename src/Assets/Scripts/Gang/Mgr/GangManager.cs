@@ -11,6 +11,7 @@ public class GangManager : GameSystem
     private GangJoinMgr _gangJoinMgr = new GangJoinMgr();
     private GangApplyerMgr _gangApplyerMgr = new GangApplyerMgr();
     private GangLogMgr _gangLogMgr = new GangLogMgr();
+    private GangBagMgr _gangBagMgr = new GangBagMgr();
     private List<GangSupportCharacterInfo> _supportCharacterList = new List<GangSupportCharacterInfo>(); // 帮派成员设置为支援的角色
     private List<long> _usedSupportPlayerList = new List<long>(); // 已用过其支援角色的成员
     private GangSelfActivityInfo _selfActivityInfo = new GangSelfActivityInfo();
@@ -21,6 +22,7 @@ public class GangManager : GameSystem
     public GangJoinMgr GangJoinMgr { get { return _gangJoinMgr; } }
     public GangApplyerMgr GangApplyerMgr { get { return _gangApplyerMgr; } }
     public GangLogMgr GangLogMgr { get { return _gangLogMgr; } }
+    public GangBagMgr GangBagMgr { get { return _gangBagMgr; } }
 
     public event Callback<long> OnQuitGangEvent;     // 退出帮派(帮派 id)
     public event Callback OnSupportCharacterInfoChangedEvent;    // 支援角色列表整体改变
@@ -86,6 +88,8 @@ public class GangManager : GameSystem
         protocol.OnResGangWorshipRewardMessage += OnResGangWorshipReward;
         protocol.OnResGangLogMessage += OnResGangLog;
         protocol.OnResGangMemberCharactersMessage += OnResGangMemberCharacters;
+        protocol.OnResGangBagListMessage += OnResGangBagList;
+        protocol.OnResGangBagGetInfoMessage += OnResGangBagGetInfo;
         Singleton<GameManager>.Instance.MainPlayer.OnPlayerAttributeChangedEvent += OnPlayerAttributeChanged;
     }
 
@@ -105,6 +109,8 @@ public class GangManager : GameSystem
             protocol.OnResGangWorshipRewardMessage -= OnResGangWorshipReward;
             protocol.OnResGangLogMessage -= OnResGangLog;
             protocol.OnResGangMemberCharactersMessage -= OnResGangMemberCharacters;
+            protocol.OnResGangBagListMessage -= OnResGangBagList;
+            protocol.OnResGangBagGetInfoMessage -= OnResGangBagGetInfo;
         }
         GameManager gameMgr = Singleton<GameManager>.Instance;
         if (gameMgr != null)
@@ -547,6 +553,16 @@ public class GangManager : GameSystem
         }
     }
 
+    private void OnResGangBagList(Message message)
+    {
+        _gangBagMgr.OnGangBagList((ResGangBagListMessage)message);
+    }
+
+    private void OnResGangBagGetInfo(Message message)
+    {
+        _gangBagMgr.OnGangBagGetInfo(((ResGangBagGetInfoMessage)message).GetInfo);
+    }
+
     public override void OnLogout()
     {
         _gangDetail = new GangDetailInfo();
@@ -562,5 +578,6 @@ public class GangManager : GameSystem
         _gangJoinMgr.OnLogout();
         _gangApplyerMgr.OnLogout();
         _gangLogMgr.OnLogout();
+        _gangBagMgr.OnLogout();
     }
 }
