@@ -87,6 +87,12 @@ public class GameServer
         }
     }
 
+    /// <summary>The operators finish the server's gang battle: the gangs that applied fight, their members hear the result.</summary>
+    public void FinishGangBattle(int serverId)
+    {
+        _state.FinishGangBattle(serverId);
+    }
+
     public void Stop()
     {
         _http.Stop();

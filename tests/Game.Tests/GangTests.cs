@@ -205,5 +205,52 @@ namespace Game.Tests
                 Assert.Equal("MeiLan", bags.FindGangBagGetInfoById(bag.BagId).InfoList.Single().MemberName);
             });
         }
+
+        // two gangs apply to the gang battle; the stand-in fights it out and each side sees its fighters, score, rank and result
+        [Fact]
+        public void TwoGangsApplyToTheGangBattleAndSeeTheResult()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                LevelTo10(server, "LinFeng");
+                Gangs.GangJoinMgr.CreateGang(1, "Azure");
+                Assert.True(TestGame.Until(() => Gangs.HasGang));
+                GangBattleMgr battle = Singleton<GameManager>.Instance.GangBattleMgr;
+                Assert.True(TestGame.Until(() => battle.IsOpen && battle.IsSystemUnlock));
+                Assert.Equal(GangBattleMgr.Period.Apply, battle.BattlePeriod);
+                battle.RequestApply();
+                Assert.True(TestGame.Until(() => battle.IsApplyed));
+                login = TestGame.Logout();
+
+                TestGame.EnterMainAsNewPlayer(login, "meilan", "MeiLan");
+                LevelTo10(server, "MeiLan");
+                Gangs.GangJoinMgr.CreateGang(1, "Jade");
+                Assert.True(TestGame.Until(() => Gangs.HasGang));
+                battle = Singleton<GameManager>.Instance.GangBattleMgr;
+                battle.RequestApply();
+                Assert.True(TestGame.Until(() => battle.IsApplyed));
+                bool? success = null;
+                battle.GangBattleFinishedEvent += isSuccess => success = isSuccess;
+                server.FinishGangBattle(Singleton<LoginManager>.Instance.CurServer.id);
+                Assert.True(TestGame.Until(() => success != null && battle.Rank > 0));
+
+                // MeiLan's gang fought LinFeng's: the scores decide the result and the rank
+                GangBattleSetting setting = GangBattleMgr.GetGangBattleSetting();
+                GangBattleFighterInfo self = battle.ApplyedInfos.Single(), opponent = battle.OppoApplyedInfos.Single();
+                Assert.Equal("Azure", battle.OpponentGangBaseInfo.GangName);
+                Assert.Equal(setting.ChallengeTimes, self.FightTimes); // her own challenges
+                Assert.Equal(self.FightTimes, opponent.FightTimes);
+                Assert.Equal(GangBattleMgr.GetFightScore(self), battle.Score);
+                Assert.Equal(GangBattleMgr.GetFightScore(self) > GangBattleMgr.GetFightScore(opponent), success.Value);
+                Assert.Equal(GangBattleMgr.GetFightScore(self) >= GangBattleMgr.GetFightScore(opponent) ? 1 : 2, battle.Rank);
+
+                // the applied list shows her as the gang's fighter
+                Singleton<UIManager>.Instance.OpenPanel(PanelType.GangBattleApplyedInfoPanel, false, true, null);
+                GangBattleApplyedItem item = null;
+                Assert.True(TestGame.Until(() => (item = Object.FindObjectsOfType<GangBattleApplyedItem>().FirstOrDefault(each => each.gameObject.activeInHierarchy && each.labelPlayerName.text.Length > 0)) != null));
+                Assert.Contains("MeiLan", item.labelPlayerName.text);
+            });
+        }
     }
 }

@@ -202,6 +202,11 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResGangBagListMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResGangBattleInfoMessage {
+		add { AddEvent(typeof(ResGangBattleInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResGangBattleInfoMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResGangBattleRankDataMessage {
 		add { AddEvent(typeof(ResGangBattleRankDataMessage), value); }
 		remove { RemoveEvent(typeof(ResGangBattleRankDataMessage), value); }

@@ -64,6 +64,7 @@ public class GameManager : Singleton<GameManager>
     private SignMgr _sign;
     private SoulAbilityMgr _soulAbilityMgr;
     private GangActivityMgr _gangActivityMgr;
+    private GangBattleMgr _gangBattleMgr;
     private GangLevelMgr _gangLevelMgr;
     private GangWishMgr _gangWishMgr;
     private DestinyMgr _destinyMgr;
@@ -131,6 +132,7 @@ public class GameManager : Singleton<GameManager>
     public SignMgr Sign { get { return _sign; } }
     public SoulAbilityMgr SoulAbilityMgr { get { return _soulAbilityMgr; } }
     public GangActivityMgr GangActivityMgr { get { return _gangActivityMgr; } }
+    public GangBattleMgr GangBattleMgr { get { return _gangBattleMgr; } }
     public GangLevelMgr GangLevelMgr { get { return _gangLevelMgr; } }
     public GangWishMgr GangWishMgr { get { return _gangWishMgr; } }
     public DestinyMgr DestinyMgr { get { return _destinyMgr; } }
@@ -199,6 +201,7 @@ public class GameManager : Singleton<GameManager>
         _worlBossMgr = AddSystem(new WorldBossMgr());
         _soulAbilityMgr = AddSystem(new SoulAbilityMgr());
         _gangActivityMgr = AddSystem(new GangActivityMgr());
+        _gangBattleMgr = AddSystem(new GangBattleMgr());
         _gangLevelMgr = AddSystem(new GangLevelMgr());
         _gangWishMgr = AddSystem(new GangWishMgr());
         _destinyMgr = AddSystem(new DestinyMgr());
