@@ -197,6 +197,21 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResGangApplyerListMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResGangBagGetInfoMessage {
+		add { AddEvent(typeof(ResGangBagGetInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResGangBagGetInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGangBagListMessage {
+		add { AddEvent(typeof(ResGangBagListMessage), value); }
+		remove { RemoveEvent(typeof(ResGangBagListMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGangBattleInfoMessage {
+		add { AddEvent(typeof(ResGangBattleInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResGangBattleInfoMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResGangBattleRankDataMessage {
 		add { AddEvent(typeof(ResGangBattleRankDataMessage), value); }
 		remove { RemoveEvent(typeof(ResGangBattleRankDataMessage), value); }
