@@ -167,6 +167,10 @@ public static class Program
         {
             Create<SpawnManager>(null);
         }
+        if (UnityEngine.Object.FindObjectOfType<BattleStatisticsManager>() == null)
+        {
+            Create<BattleStatisticsManager>(null);
+        }
         if (!CreateLevelObjects(Singleton<LevelManager>.Instance.CurLevel))
         {
             Create<LevelFinishConditions>(null);
@@ -179,6 +183,7 @@ public static class Program
         Create<AutoBattlePanel>(root.transform);
         LevelPausePanel pausePanel = Create<LevelPausePanel>(root.transform);
         MissionWinController settlement = Create<MissionWinController>(root.transform);
+        Create<DamageStatisticsPanel>(root.transform); // the settlement's damage statistics
         // the three stars a level gives, in the pause panel and the settlement's stars panel
         StarsPanel stars = settlement.starsPanel;
         stars.starTweens = new UIPlayTween[LEVEL_STARS];

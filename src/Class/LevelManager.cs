@@ -24,6 +24,7 @@ public class LevelManager : Singleton<LevelManager>
     public event Callback<bool> ActorPauseEvent;
     public event System.Func<bool, bool> ApplicationPauseEvent; // 战斗中切到后台(true)/回来(false)，返回是否暂停了场景
 
+    public event Callback<ActorBasicState> ActorAddEvent; // 角色加入关卡(两个阵营)
     public event Callback<ActorBasicState> PlayerSpawnEvent;
     public event Callback<ActorBasicState> PlayerDyingEvent;
     public event Callback<ActorBasicState, bool> BossAppearEvent; // 出现(true)，濒死或离开(false)
@@ -435,6 +436,10 @@ public class LevelManager : Singleton<LevelManager>
         }
         actorList.Add(actor);
         actor.OnDyingEvent += OnActorDying;
+        if (ActorAddEvent != null)
+        {
+            ActorAddEvent(actor);
+        }
         if (_isActorPaused && actor.Animator != null)
         {
             actor.Animator.enabled = false;

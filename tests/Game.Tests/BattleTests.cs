@@ -40,6 +40,15 @@ namespace Game.Tests
                 TestGame.Click(settlement.starsPanel.closeTrigger);
                 Assert.True(TestGame.Opened(settlement.rewardExpPanel));
                 Assert.True(TestGame.Opened(settlement.buttonAreaPanel));
+                // the damage statistics: what each side's actors dealt
+                ActorStatistics hero = BattleStatisticsManager.Instance.GetPlayerStatistics(levelMgr.MainPlayer.Id);
+                ActorStatistics enemy = BattleStatisticsManager.Instance.GetBossStatistics(2001);
+                Assert.True(hero.TotalDamage > enemy.Actor.MaxHealth && enemy.TotalDamage > 0); // he felled both
+                TestGame.Click(settlement.buttonAreaPanel.btnDamage);
+                DamageStatisticsPanel damage = Object.FindObjectOfType<DamageStatisticsPanel>();
+                Assert.True(TestGame.Opened(damage));
+                Assert.True(damage.playerWin.activeSelf);
+                Assert.True(TestGame.Until(() => damage.enemyList[0].damageSlider.value > 0.5f)); // the enemy's whole side's damage
                 TestGame.Click(settlement.buttonAreaPanel.homeBtn);
                 MainScenePanel main = null;
                 Assert.True(TestGame.Until(() => (main = Object.FindObjectOfType<MainScenePanel>()) != null));

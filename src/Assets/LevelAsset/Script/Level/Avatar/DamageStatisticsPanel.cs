@@ -305,6 +305,7 @@ public class DamageStatisticsPanel : MonoBehaviour
             Repressed = 0, //被压制
             Equally = 1, //持平
             Suppress = 2, //压制
+            Devour = 3, //吞噬
         }
 
         public void Clear()
