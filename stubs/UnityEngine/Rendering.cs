@@ -12,6 +12,7 @@ namespace UnityEngine
         public int cullingMask { get; set; } = -1;
         public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
         public Vector3 ViewportToWorldPoint(Vector3 position) { return position; }
+        public Vector3 WorldToViewportPoint(Vector3 position) { return position; }
     }
 
     public class Shader : Object
