@@ -84,6 +84,7 @@ public partial class GameServerConnection
             ChangeAttribute(PlayerAttributeType.Exp, _player.exp + (int)config["_exp"]);
             ChangeAttribute(PlayerAttributeType.Gold, _player.gold + (int)config["_money"]);
         }
+        SendDeathPower(); // the stars won pay for death power
         return true;
     }
 }

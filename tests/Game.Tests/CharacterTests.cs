@@ -185,5 +185,52 @@ namespace Game.Tests
                 Assert.True(Until(() => shuluoling.CurSoulPressId == 101));
             });
         }
+
+        // death power climbs a level for the stars won on the story levels; with too few stars the panel points at a
+        // level short of three stars; the fast upgrade first takes the free privilege card
+        [Fact]
+        public void UpgradesDeathPowerWithTheStarsOfTheStoryLevels()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "killer", "Killer");
+                DeathPowerMgr death = Game.DeathPowerMgr;
+                Assert.False(death.CanUpgradeDeathPower); // no stars yet
+                Game.Mission.PrepareLevel(101, LevelDifficulty.Normal);
+                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = true;
+                Assert.Equal(StartLevelResult.Success, Game.Mission.StartLevel());
+                Assert.True(PlayerLoop.RunUntil(() => death.Star == 3, 1200)); // won with three stars
+                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
+                MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
+                Assert.True(TestGame.Opened(settlement.starsPanel));
+                TestGame.Click(settlement.starsPanel.closeTrigger);
+                Assert.True(TestGame.Opened(settlement.buttonAreaPanel));
+                TestGame.Click(settlement.buttonAreaPanel.homeBtn);
+                SystemButton button = null;
+                Assert.True(Until(() => (button = Object.FindObjectsOfType<SystemButton>().FirstOrDefault(b => b.systemType == SystemType.DeathPower)) != null));
+                TestGame.Click(button);
+                DeathPowerPanel panel = null;
+                Assert.True(Until(() => (panel = Object.FindObjectOfType<DeathPowerPanel>()) != null));
+                Assert.True(TestGame.Opened(panel));
+
+                TestGame.Click(panel.upgradeBtn);
+                Assert.True(TestGame.Opened(panel.upgradeCompletePanel)); // after the stars fly
+                Assert.Equal(1, death.CurDeathPowerId);
+                Assert.Equal(1, death.Star);
+                Assert.Equal(10f, death.TotalAttributes.atk);
+                panel.upgradeCompletePanel.Close();
+                Assert.True(Until(() => !panel.upgradeCompletePanel.IsOpened));
+
+                TestGame.Click(panel.upgradeBtn); // the next level takes 3 stars
+                AlertMessage alert = null;
+                Assert.True(Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && alert.GetComponent<OpenClosePanel>().IsOpened));
+                Assert.Equal(102, Game.Mission.GetFirstNotReachThreeStarLevel());
+                TestGame.Click(alert.btnNoChoice);
+                Assert.Equal(1, death.CurDeathPowerId);
+
+                TestGame.Click(panel.btnFastUpgrade);
+                Assert.True(Until(() => Game.MonthCardMgr.IsUsedFreePrivilegeCard && death.CanFastUpgrade));
+            });
+        }
     }
 }

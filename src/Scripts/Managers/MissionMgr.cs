@@ -10,6 +10,7 @@ using System.Collections.Generic;
 /// </summary>
 public class MissionMgr : GameSystem
 {
+    private const int THREE_STAR = 3;
     private int _curLevel = 0;
     private int _preLevel = 0; // 最近一次开始的关卡
     private LevelDifficulty _difficulty = LevelDifficulty.Normal;
@@ -192,6 +193,25 @@ public class MissionMgr : GameSystem
         ClearanceInfo info = null;
         _clearInfos.TryGetValue(Singleton<ConfigManager>.Instance.Level.GetLevelDifficultId(level, difficulty), out info);
         return info;
+    }
+
+    /// <summary>按场景和关卡的顺序，第一个普通难度没有得到三星的关卡 id，全部三星时返回 0</summary>
+    public int GetFirstNotReachThreeStarLevel()
+    {
+        List<SceneConfig> sceneList = Singleton<ConfigManager>.Instance.Scene.GetSceneList();
+        for (int i = 0; i < sceneList.Count; i++)
+        {
+            List<int> levelList = sceneList[i].GetLevelList();
+            for (int j = 0; j < levelList.Count; j++)
+            {
+                ClearanceInfo clearInfo = GetLevelClearInfo(levelList[j], LevelDifficulty.Normal);
+                if (clearInfo == null || clearInfo.GetEvaluateStars().Count < THREE_STAR)
+                {
+                    return levelList[j];
+                }
+            }
+        }
+        return 0;
     }
 
     public ClearanceInfo GetCurLevelClearInfo()

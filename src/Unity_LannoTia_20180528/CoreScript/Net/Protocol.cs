@@ -157,6 +157,11 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResDailyMissionRewardMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResDeathPowerInfoMessage {
+		add { AddEvent(typeof(ResDeathPowerInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResDeathPowerInfoMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResErrorMessage {
 		add { AddEvent(typeof(ResErrorMessage), value); }
 		remove { RemoveEvent(typeof(ResErrorMessage), value); }

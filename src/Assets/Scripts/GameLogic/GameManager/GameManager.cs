@@ -76,6 +76,7 @@ public class GameManager : Singleton<GameManager>
     private ReactorMgr _reactorMgr;
     private EquipMgr _equipment;
     private SelectCharacterMgr _selectCharacterMgr;
+    private DeathPowerMgr _deathPowerMgr;
     private AchievementMgr _achievementMgr;
     private LoginRewardMgr _loginRewardMgr;
     private RetrieveMgr _retrieveMgr;
@@ -143,6 +144,7 @@ public class GameManager : Singleton<GameManager>
     public ReactorMgr ReactorMgr { get { return _reactorMgr; } }
     public EquipMgr Equipment { get { return _equipment; } }
     public SelectCharacterMgr SelectCharacterMgr { get { return _selectCharacterMgr; } }
+    public DeathPowerMgr DeathPowerMgr { get { return _deathPowerMgr; } }
     public AchievementMgr AchievementMgr { get { return _achievementMgr; } }
     public LoginRewardMgr LoginRewardMgr { get { return _loginRewardMgr; } }
     public RetrieveMgr RetrieveMgr { get { return _retrieveMgr; } }
@@ -212,6 +214,7 @@ public class GameManager : Singleton<GameManager>
         _reactorMgr = AddSystem(new ReactorMgr());
         _equipment = AddSystem(new EquipMgr());
         _selectCharacterMgr = AddSystem(new SelectCharacterMgr());
+        _deathPowerMgr = AddSystem(new DeathPowerMgr());
         _achievementMgr = AddSystem(new AchievementMgr());
         _loginRewardMgr = AddSystem(new LoginRewardMgr());
         _retrieveMgr = AddSystem(new RetrieveMgr());
