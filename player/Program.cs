@@ -97,6 +97,10 @@ public static class Program
         {
             CreateMissionScene();
         }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Arena)
+        {
+            Create<ArenaWinController>(CreateMissionScene().transform.parent); // the battle HUD with the arena's settlement
+        }
     }
 
     public const string SHARED_ROOT = "UI Root Shared";

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// 敌人出生点：在 SpawnManager 登记(预加载它的角色)，关卡开始时在自身位置生成 SpawnList 中的角色
-/// (怪物或武将，按 id 从武将/怪物配置找到资源)，作为敌方阵营初始化；每生成一个角色发出 OnActorSpawnedEvent(所属的 SpawnerGroup 据此计数)。
+/// (怪物或武将，按 id 从武将/怪物配置找到资源；SpawnList 为空时为战斗准备中敌方队伍的武将)，作为敌方阵营初始化；每生成一个角色发出 OnActorSpawnedEvent(所属的 SpawnerGroup 据此计数)。
 /// </summary>
 public class Spawner : MonoBehaviour
 {
@@ -76,9 +76,10 @@ public class Spawner : MonoBehaviour
             return;
         }
         _isSpawned = true;
-        for (int i = 0; i < spawnList.Count; i++)
+        List<Spawn> spawns = spawnList.Count > 0 ? spawnList : GetEnemyGroupSpawns();
+        for (int i = 0; i < spawns.Count; i++)
         {
-            Spawn spawn = spawnList[i];
+            Spawn spawn = spawns[i];
             ActorBasicState actor = SpawnActor(Camp.Enemy, spawn.id, spawn.stage, spawn.miscType, spawn.aiType, spawn.isFacingRight, transform.position);
             if (actor == null)
             {
@@ -90,6 +91,21 @@ public class Spawner : MonoBehaviour
                 OnActorSpawnedEvent(actor);
             }
         }
+    }
+
+    // 没有配置角色的出生点(玩家对战的关卡)生成战斗准备中敌方队伍的武将(对手的出战武将)
+    private static List<Spawn> GetEnemyGroupSpawns()
+    {
+        List<Spawn> spawns = new List<Spawn>();
+        List<FighterMin> fighters = Singleton<GameManager>.Instance.BattlePrepareMgr.EnemyGroup.FighterList;
+        for (int i = 0; i < fighters.Count; i++)
+        {
+            Spawn spawn = new Spawn();
+            spawn.id = fighters[i].Id;
+            spawn.stage = fighters[i].Stage;
+            spawns.Add(spawn);
+        }
+        return spawns;
     }
 
     /// <summary>在 position 生成角色 id 并按阵营初始化，资源找不到或生成失败时返回 null</summary>

@@ -87,6 +87,21 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResAnswerInfoMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResArenaChallengeMessage {
+		add { AddEvent(typeof(ResArenaChallengeMessage), value); }
+		remove { RemoveEvent(typeof(ResArenaChallengeMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResArenaFinishMessage {
+		add { AddEvent(typeof(ResArenaFinishMessage), value); }
+		remove { RemoveEvent(typeof(ResArenaFinishMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResArenaInfoMessage {
+		add { AddEvent(typeof(ResArenaInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResArenaInfoMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResCampExtendInfoChangeMessage {
 		add { AddEvent(typeof(ResCampExtendInfoChangeMessage), value); }
 		remove { RemoveEvent(typeof(ResCampExtendInfoChangeMessage), value); }

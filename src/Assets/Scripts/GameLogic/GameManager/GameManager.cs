@@ -72,6 +72,7 @@ public class GameManager : Singleton<GameManager>
     private AdvanceTrialMgr _advanceTrialMgr;
     private AssistCharacterMgr _assistCharacterMgr;
     private BattlePrepareMgr _battlePrepareMgr;
+    private ArenaMgr _arenaMgr;
     private LotteryMgr _lottery;
     private ReactorMgr _reactorMgr;
     private EquipMgr _equipment;
@@ -139,6 +140,7 @@ public class GameManager : Singleton<GameManager>
     public AdvanceTrialMgr AdvanceTrialMgr { get { return _advanceTrialMgr; } }
     public AssistCharacterMgr AssistCharacterMgr { get { return _assistCharacterMgr; } }
     public BattlePrepareMgr BattlePrepareMgr { get { return _battlePrepareMgr; } }
+    public ArenaMgr ArenaMgr { get { return _arenaMgr; } }
     public LotteryMgr Lottery { get { return _lottery; } }
     public ReactorMgr ReactorMgr { get { return _reactorMgr; } }
     public EquipMgr Equipment { get { return _equipment; } }
@@ -215,6 +217,7 @@ public class GameManager : Singleton<GameManager>
         _achievementMgr = AddSystem(new AchievementMgr());
         _loginRewardMgr = AddSystem(new LoginRewardMgr());
         _retrieveMgr = AddSystem(new RetrieveMgr());
+        _arenaMgr = AddSystem(new ArenaMgr());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();
