@@ -44,5 +44,61 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
             });
         }
+
+        // a won challenge against a better ranked player swaps the two ranks (a lost one keeps them); the challenges a day run
+        // out and the next is refused, as is one against a player who is no opponent; the next day brings the times back
+        [Fact]
+        public void ArenaRanksSwapOnAWinAndChallengesRunOut()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "xiaoyu", "XiaoYu");
+                ArenaMgr arena = Singleton<GameManager>.Instance.ArenaMgr;
+                arena.RequestArenaInfo();
+                Assert.True(TestGame.Until(() => arena.Rank == 1));
+                login = TestGame.Logout();
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                arena.RequestArenaInfo();
+                Assert.True(TestGame.Until(() => arena.Opponents.Count == 1));
+                long xiaoYu = arena.Opponents[0].PlayerId;
+                int refused = 0;
+                Callback<int> onRefused = result => refused = result;
+                arena.OnChallengeRefusedEvent += onRefused;
+                arena.Challenge(Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.PlayerId);
+                Assert.True(TestGame.Until(() => refused == 2));
+                bool[] results = { false, true, false, true, true };
+                for (int i = 0; i < results.Length; i++)
+                {
+                    Fight(arena, xiaoYu, results[i]);
+                    Assert.True(TestGame.Until(() => arena.LeftTimes == GameServerState.ArenaTimesADay - 1 - i));
+                    Assert.Equal(i == 0 ? 2 : 1, arena.Rank);
+                    Assert.Equal(i == 0 ? 1 : 2, arena.Opponents[0].Rank);
+                }
+                refused = 0;
+                arena.Challenge(xiaoYu);
+                Assert.True(TestGame.Until(() => refused == 1));
+                server.NextDay();
+                arena.RequestArenaInfo();
+                Assert.True(TestGame.Until(() => arena.LeftTimes == GameServerState.ArenaTimesADay));
+                arena.OnChallengeRefusedEvent -= onRefused;
+            });
+        }
+
+        // a challenge whose battle is decided at once (as the level's finish conditions decide it), back to the Main scene
+        static void Fight(ArenaMgr arena, long opponentId, bool win)
+        {
+            bool finished = false;
+            Callback<bool> onFinished = isSuccess => finished = true;
+            arena.OnArenaFinishedEvent += onFinished;
+            arena.Challenge(opponentId);
+            LevelManager levelMgr = Singleton<LevelManager>.Instance;
+            Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
+            BattleMgr battle = Singleton<GameManager>.Instance.Battle;
+            battle.FinishBattle(win);
+            Assert.True(TestGame.Until(() => finished));
+            arena.OnArenaFinishedEvent -= onFinished;
+            battle.EndBattle(true);
+            Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
+        }
     }
 }
