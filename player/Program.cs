@@ -101,6 +101,10 @@ public static class Program
         {
             Create<ArenaWinController>(CreateMissionScene().transform.parent); // the battle HUD with the arena's settlement
         }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Escort)
+        {
+            Create<EscortWinController>(CreateMissionScene().transform.parent); // the battle HUD with the robbery's settlement
+        }
     }
 
     public const string SHARED_ROOT = "UI Root Shared";

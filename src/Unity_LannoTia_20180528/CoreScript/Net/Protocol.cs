@@ -177,6 +177,21 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResErrorMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResEscortInfoMessage {
+		add { AddEvent(typeof(ResEscortInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResEscortInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResEscortRobFinishMessage {
+		add { AddEvent(typeof(ResEscortRobFinishMessage), value); }
+		remove { RemoveEvent(typeof(ResEscortRobFinishMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResEscortRobMessage {
+		add { AddEvent(typeof(ResEscortRobMessage), value); }
+		remove { RemoveEvent(typeof(ResEscortRobMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResExchangeCodeRewardMessage {
 		add { AddEvent(typeof(ResExchangeCodeRewardMessage), value); }
 		remove { RemoveEvent(typeof(ResExchangeCodeRewardMessage), value); }

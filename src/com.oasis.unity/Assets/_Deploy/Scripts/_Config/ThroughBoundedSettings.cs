@@ -4,24 +4,24 @@ using System.Collections.Generic;
 [System.Serializable]
 public class ThroughBoundedSettings
 {
-    private Dictionary<int, ThroughBoundedSetting> _configs;
+    private Dictionary<int, EscortBoundedSetting> _configs;
 
     [SerializeField]
-    private List<ThroughBoundedSetting> _configList;
+    private List<EscortBoundedSetting> _configList;
 
     public void LoadConfig(string path)
     {
-        _configs = ConfigLoader.Load<int, ThroughBoundedSetting>(path, "ConfigId");
+        _configs = ConfigLoader.Load<int, EscortBoundedSetting>(path, "ConfigId");
     }
 
-    public ThroughBoundedSetting GetConfigById(int id)
+    public EscortBoundedSetting GetConfigById(int id)
     {
-        ThroughBoundedSetting cfg = null;
+        EscortBoundedSetting cfg = null;
         _configs.TryGetValue(id, out cfg);
 
         if (Global.DEBUG && cfg == null)
         {
-            Debug.LogWarning("Failed to find ThroughBoundedSetting config for: " + id);
+            Debug.LogWarning("Failed to find EscortBoundedSetting config for: " + id);
         }
 
         return cfg;
@@ -29,7 +29,7 @@ public class ThroughBoundedSettings
 
     public void OnAfterDeserialize()
     {
-        _configs = new Dictionary<int, ThroughBoundedSetting>();
+        _configs = new Dictionary<int, EscortBoundedSetting>();
 
         for (int i = 0; i < _configList.Count; i++)
         {
@@ -39,7 +39,7 @@ public class ThroughBoundedSettings
 
     public void OnBeforeSerialize()
     {
-        _configList = new List<ThroughBoundedSetting>();
+        _configList = new List<EscortBoundedSetting>();
         _configList.AddRange(_configs.Values);
     }
 }

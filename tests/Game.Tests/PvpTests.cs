@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
     // the player-versus-player modes as two players on the stand-in play them
-    public class ArenaTests
+    public class PvpTests
     {
         // XiaoYu enters the arena first; LinFeng finds her as his opponent, fights her character with auto battle, and the
         // ranks, his times left and her defence record follow the result
@@ -81,6 +81,63 @@ namespace Game.Tests
                 arena.RequestArenaInfo();
                 Assert.True(TestGame.Until(() => arena.LeftTimes == GameServerState.ArenaTimesADay));
                 arena.OnChallengeRefusedEvent -= onRefused;
+            });
+        }
+
+        // XiaoYu picks her characters, refreshes her cart's stars and starts a transport that moves on the road; LinFeng robs
+        // it (the battle decided at once, as the level's finish conditions decide it) and takes the robbed share; a cart is robbed once
+        [Fact]
+        public void APlayersCartIsRobbedOnceOnTheEscortRoad()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "xiaoyu", "XiaoYu");
+                EscortMgr escort = Singleton<GameManager>.Instance.EscortMgr;
+                MainPlayer player = Singleton<GameManager>.Instance.MainPlayer;
+                escort.ReqEscortInfo();
+                Assert.True(TestGame.Until(() => escort.EscortMainDetailInfo.StarNum == 1));
+                Assert.True(escort.RandomSelectCharacters());
+                Assert.Equal(escort.EscortCharList, escort.SelectCharacters); // her one character
+                Assert.Equal(EscortMgr.LevelUpStarResult.Success, escort.ReqRefreshStar(false));
+                Assert.True(TestGame.Until(() => escort.EscortMainDetailInfo.StarNum > 1 && player.PlayerInfo.Soul == GameServerState.NewPlayerSoul - escort.EscortMainDetailInfo.OnceCost));
+                int star = escort.EscortMainDetailInfo.StarNum;
+                Assert.Equal(EscortMgr.EscortGo.Success, escort.ReqStartTransport(SystemType.Escort));
+                long xiaoYu = player.PlayerInfo.PlayerId;
+                Assert.True(TestGame.Until(() => escort.GetPlayerIndex(xiaoYu) == 0 && escort.EscortVitRestNum == 1));
+                Assert.False(escort.RandomSelectCharacters()); // her only character escorts already
+                float percent = escort.GetEscortPercent(xiaoYu);
+                PlayerLoop.RunUntil(() => false, 120);
+                Assert.True(escort.GetEscortPercent(xiaoYu) > percent);
+                login = TestGame.Logout();
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                escort.ReqEscortInfo();
+                Assert.True(TestGame.Until(() => escort.GetPlayerIndex(xiaoYu) == 0));
+                Assert.Equal(star, escort.CargoDetailInfo[0].Info.StarNum);
+                Assert.Equal(EscortMgr.RobCargo.NoTeam, escort.ReqCragoDetail(xiaoYu, true));
+                Assert.True(escort.RandomSelectCharacters());
+                bool? won = null;
+                Callback<bool> onFinished = isSuccess => won = isSuccess;
+                escort.EscortBattleFinishedEvent += onFinished;
+                Assert.Equal(EscortMgr.RobCargo.Success, escort.ReqCragoDetail(xiaoYu, true));
+                LevelManager levelMgr = Singleton<LevelManager>.Instance;
+                Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
+                BattleMgr battle = Singleton<GameManager>.Instance.Battle;
+                battle.FinishBattle(true);
+                Assert.True(TestGame.Until(() => won != null));
+                escort.EscortBattleFinishedEvent -= onFinished;
+                Assert.True(won.Value);
+                int gold = 1000 * (10000 + (star - 1) * GameServerState.EscortStarRatio) / 10000 * GameServerState.EscortRobbedShare / 10000;
+                Assert.Equal(gold, escort.RobReward[0].itemCount);
+                Assert.True(TestGame.Opened(Object.FindObjectOfType<EscortWinController>().winPanel));
+                Assert.True(TestGame.Until(() => player.PlayerInfo.Gold == GameServerState.NewPlayerGold + gold && escort.CargoDetailInfo[0].Info.IsRobbed == 1));
+                battle.EndBattle(true);
+                Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
+                int refused = 0;
+                Callback<int> onRefused = result => refused = result;
+                escort.OnRobRefusedEvent += onRefused;
+                escort.ReqCragoDetail(xiaoYu, true);
+                Assert.True(TestGame.Until(() => refused == 2));
+                escort.OnRobRefusedEvent -= onRefused;
             });
         }
 
