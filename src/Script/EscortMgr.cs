@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// 服务器未发来护送数据前为空。选好护送的角色(最多 3 个)、刷新星级后开始运送，镖车随时间走完路程(进度 GetEscortPercent)；
 /// 打劫别人的镖车以镖车护送的角色为敌方队伍开始护送战斗(BattleSystemType.Escort)，战斗结束时服务器结算抢到的奖励。
 /// </summary>
-public class EscortMgr : GameSystem
+public class EscortMgr : LevelUnlockSystem
 {
     public const int ESCORT_LEVEL = 9002; // 打劫的战斗关卡(LevelResourceConfig)
     public const int MAX_ESCORT_CHARACTER = 3;
@@ -123,8 +123,19 @@ public class EscortMgr : GameSystem
         return index % ROAD_LINE_COUNT;
     }
 
+    protected override SystemType UnlockSystemType
+    {
+        get { return SystemType.Escort; }
+    }
+
+    protected override int OpenLevel
+    {
+        get { return GetThroughBoundedSetting().OpenLevel; }
+    }
+
     public override void Init()
     {
+        base.Init();
         Protocol protocol = Singleton<UnityNetWork>.Instance.Protocol;
         protocol.OnResEscortInfoMessage += OnResEscortInfo;
         protocol.OnResEscortRobMessage += OnResEscortRob;
@@ -134,6 +145,7 @@ public class EscortMgr : GameSystem
 
     public override void Unit()
     {
+        base.Unit();
         UnityNetWork network = Singleton<UnityNetWork>.Instance;
         if (network != null)
         {

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// 战斗结束时把胜负发给服务器，服务器给出新排名(胜利且对手排名更高时交换排名)和奖励，随后发出 OnBestRankChangedEvent(历史最高排名提升时)
 /// 和 OnArenaFinishedEvent，由 ArenaWinController 显示结算。
 /// </summary>
-public class ArenaMgr : GameSystem
+public class ArenaMgr : LevelUnlockSystem
 {
     public const int ARENA_LEVEL = 9001; // 竞技场战斗的关卡(LevelResourceConfig)
 
@@ -91,18 +91,29 @@ public class ArenaMgr : GameSystem
         return ability;
     }
 
+    protected override SystemType UnlockSystemType
+    {
+        get { return SystemType.Arena; }
+    }
+
+    protected override int OpenLevel
+    {
+        get { return ArenaSetting.Level; }
+    }
+
     public override void Init()
     {
+        base.Init();
         Protocol protocol = Singleton<UnityNetWork>.Instance.Protocol;
         protocol.OnResArenaInfoMessage += OnResArenaInfo;
         protocol.OnResArenaChallengeMessage += OnResArenaChallenge;
         protocol.OnResArenaFinishMessage += OnResArenaFinish;
         Singleton<GameManager>.Instance.Battle.OnBattleFinishedEvent += OnBattleFinished;
-        Singleton<GameManager>.Instance.MainPlayer.OnPlayerAttributeChangedEvent += OnPlayerAttributeChanged;
     }
 
     public override void Unit()
     {
+        base.Unit();
         UnityNetWork network = Singleton<UnityNetWork>.Instance;
         if (network != null)
         {
@@ -115,28 +126,7 @@ public class ArenaMgr : GameSystem
         if (gameMgr != null)
         {
             gameMgr.Battle.OnBattleFinishedEvent -= OnBattleFinished;
-            gameMgr.MainPlayer.OnPlayerAttributeChangedEvent -= OnPlayerAttributeChanged;
         }
-    }
-
-    public override void OnStart(bool isInit)
-    {
-        UpdateOpenState();
-    }
-
-    private void OnPlayerAttributeChanged(PlayerAttributeType type, int value)
-    {
-        if (type == PlayerAttributeType.PlayerLevel)
-        {
-            UpdateOpenState();
-        }
-    }
-
-    // 玩家等级达到竞技场的开放等级时解锁
-    private void UpdateOpenState()
-    {
-        GameManager gameMgr = Singleton<GameManager>.Instance;
-        gameMgr.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Arena, gameMgr.MainPlayer.PlayerInfo.PlayerLevel >= ArenaSetting.Level);
     }
 
     public override void OnLogout()

@@ -6,6 +6,8 @@ public class DiscoverySetting
 {
     [SerializeField]
     private int _configId;
+    [SerializeField]
+    private int _needPlayerLevel;
 
     public int ConfigId
     {
@@ -16,6 +18,18 @@ public class DiscoverySetting
         set
         {
             _configId = value;
+        }
+    }
+
+    public int NeedPlayerLevel
+    {
+        get
+        {
+            return _needPlayerLevel;
+        }
+        set
+        {
+            _needPlayerLevel = value;
         }
     }
 }

@@ -73,6 +73,10 @@ public class GameManager : Singleton<GameManager>
     private AssistCharacterMgr _assistCharacterMgr;
     private BattlePrepareMgr _battlePrepareMgr;
     private ArenaMgr _arenaMgr;
+    private TopArenaMgr _topArenaMgr;
+    private LimitArenaMgr _limitArenaMgr;
+    private WarriorsMgr _warriorsMgr;
+    private ButterflyMgr _butterflyMgr;
     private LotteryMgr _lottery;
     private ReactorMgr _reactorMgr;
     private EquipMgr _equipment;
@@ -141,6 +145,10 @@ public class GameManager : Singleton<GameManager>
     public AssistCharacterMgr AssistCharacterMgr { get { return _assistCharacterMgr; } }
     public BattlePrepareMgr BattlePrepareMgr { get { return _battlePrepareMgr; } }
     public ArenaMgr ArenaMgr { get { return _arenaMgr; } }
+    public TopArenaMgr TopArenaMgr { get { return _topArenaMgr; } }
+    public LimitArenaMgr LimitArenaMgr { get { return _limitArenaMgr; } }
+    public WarriorsMgr WarriorsMgr { get { return _warriorsMgr; } }
+    public ButterflyMgr ButterflyMgr { get { return _butterflyMgr; } }
     public LotteryMgr Lottery { get { return _lottery; } }
     public ReactorMgr ReactorMgr { get { return _reactorMgr; } }
     public EquipMgr Equipment { get { return _equipment; } }
@@ -218,6 +226,11 @@ public class GameManager : Singleton<GameManager>
         _loginRewardMgr = AddSystem(new LoginRewardMgr());
         _retrieveMgr = AddSystem(new RetrieveMgr());
         _arenaMgr = AddSystem(new ArenaMgr());
+        _topArenaMgr = AddSystem(new TopArenaMgr());
+        _limitArenaMgr = AddSystem(new LimitArenaMgr());
+        _warriorsMgr = AddSystem(new WarriorsMgr());
+        _butterflyMgr = AddSystem(new ButterflyMgr());
+        AddSystem(new DiscoveryMgr());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();
