@@ -306,13 +306,7 @@ public class EscortMgr : LevelUnlockSystem
         MainPlayer mainPlayer = Singleton<GameManager>.Instance.MainPlayer;
         for (int i = 0; i < _selectCharacters.Count; i++)
         {
-            Character character = mainPlayer.FindCharacterById(_selectCharacters[i]);
-            ArenaFightCharacterInfo info = new ArenaFightCharacterInfo();
-            info.CharacterId = character.CharId;
-            info.CharacterStageLevel = character.Stage;
-            info.GrowthLevel = character.GrowthLevel;
-            info.Fighting = Mathf.CeilToInt(character.FightAbility);
-            infos.Add(info);
+            infos.Add(ArenaMgr.ToFightCharacterInfo(mainPlayer.FindCharacterById(_selectCharacters[i])));
         }
         return infos;
     }
@@ -371,15 +365,7 @@ public class EscortMgr : LevelUnlockSystem
         // 敌方队伍：镖车护送的角色
         GameManager gameMgr = Singleton<GameManager>.Instance;
         EscortCargoInfo cargo = res.Cargo;
-        FighterGroup enemyGroup = new FighterGroup(FighterGroupType.Enemy);
-        List<ArenaFightCharacterInfo> characters = cargo.GetCharacters();
-        for (int i = 0; i < characters.Count; i++)
-        {
-            FighterMin fighter = new FighterMin();
-            fighter.Set(characters[i].CharacterId, characters[i].CharacterStageLevel, characters[i].GrowthLevel, characters[i].Fighting);
-            enemyGroup.FighterList.Add(fighter);
-        }
-        enemyGroup.SetFigherInfo(cargo.PlayerLevel, cargo.PlayerName, 0);
+        FighterGroup enemyGroup = ArenaMgr.CreateEnemyGroup(cargo.PlayerName, cargo.PlayerLevel, cargo.GetCharacters());
         gameMgr.BattlePrepareMgr.ResetPrepareBattle(BattleSystemType.Escort, new List<int>(_selectCharacters), enemyGroup, null);
         gameMgr.Battle.StartBattle(BattleSystemType.Escort, ESCORT_LEVEL, _selectCharacters[0], 0f, null, 1);
     }

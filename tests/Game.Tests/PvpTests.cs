@@ -14,14 +14,7 @@ namespace Game.Tests
         {
             TestGame.Boot((init, login, server) =>
             {
-                TestGame.EnterMainAsNewPlayer(login, "xiaoyu", "XiaoYu");
-                ArenaMgr arena = Singleton<GameManager>.Instance.ArenaMgr;
-                arena.RequestArenaInfo();
-                Assert.True(TestGame.Until(() => arena.Rank == 1));
-                login = TestGame.Logout();
-                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
-                arena.RequestArenaInfo();
-                Assert.True(TestGame.Until(() => arena.Rank == 2 && arena.Opponents.Count == 1));
+                ArenaMgr arena = EnterArenaAfterXiaoYu(login);
                 ArenaOpponentInfo opponent = arena.Opponents[0];
                 Assert.Equal("XiaoYu", opponent.PlayerName);
                 Assert.Equal(1, opponent.Rank);
@@ -52,14 +45,7 @@ namespace Game.Tests
         {
             TestGame.Boot((init, login, server) =>
             {
-                TestGame.EnterMainAsNewPlayer(login, "xiaoyu", "XiaoYu");
-                ArenaMgr arena = Singleton<GameManager>.Instance.ArenaMgr;
-                arena.RequestArenaInfo();
-                Assert.True(TestGame.Until(() => arena.Rank == 1));
-                login = TestGame.Logout();
-                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
-                arena.RequestArenaInfo();
-                Assert.True(TestGame.Until(() => arena.Opponents.Count == 1));
+                ArenaMgr arena = EnterArenaAfterXiaoYu(login);
                 long xiaoYu = arena.Opponents[0].PlayerId;
                 int refused = 0;
                 Callback<int> onRefused = result => refused = result;
@@ -139,6 +125,20 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => refused == 2));
                 escort.OnRobRefusedEvent -= onRefused;
             });
+        }
+
+        // XiaoYu enters the arena first (rank 1), then LinFeng (rank 2), who plays on with her as his opponent
+        static ArenaMgr EnterArenaAfterXiaoYu(LoginPanel login)
+        {
+            TestGame.EnterMainAsNewPlayer(login, "xiaoyu", "XiaoYu");
+            ArenaMgr arena = Singleton<GameManager>.Instance.ArenaMgr;
+            arena.RequestArenaInfo();
+            Assert.True(TestGame.Until(() => arena.Rank == 1));
+            login = TestGame.Logout();
+            TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+            arena.RequestArenaInfo();
+            Assert.True(TestGame.Until(() => arena.Rank == 2 && arena.Opponents.Count == 1));
+            return arena;
         }
 
         // a challenge whose battle is decided at once (as the level's finish conditions decide it), back to the Main scene

@@ -101,6 +101,31 @@ public class ArenaMgr : LevelUnlockSystem
         get { return ArenaSetting.Level; }
     }
 
+    /// <summary>出战角色的信息(阶级、成长等级、战力)</summary>
+    public static ArenaFightCharacterInfo ToFightCharacterInfo(Character character)
+    {
+        ArenaFightCharacterInfo info = new ArenaFightCharacterInfo();
+        info.CharacterId = character.CharId;
+        info.CharacterStageLevel = character.Stage;
+        info.GrowthLevel = character.GrowthLevel;
+        info.Fighting = Mathf.CeilToInt(character.FightAbility);
+        return info;
+    }
+
+    /// <summary>其他玩家(名字、等级)的出战角色组成的敌方队伍</summary>
+    public static FighterGroup CreateEnemyGroup(string playerName, int playerLevel, List<ArenaFightCharacterInfo> characters)
+    {
+        FighterGroup enemyGroup = new FighterGroup(FighterGroupType.Enemy);
+        for (int i = 0; i < characters.Count; i++)
+        {
+            FighterMin fighter = new FighterMin();
+            fighter.Set(characters[i].CharacterId, characters[i].CharacterStageLevel, characters[i].GrowthLevel, characters[i].Fighting);
+            enemyGroup.FighterList.Add(fighter);
+        }
+        enemyGroup.SetFigherInfo(playerLevel, playerName, 0);
+        return enemyGroup;
+    }
+
     public override void Init()
     {
         base.Init();
@@ -147,12 +172,7 @@ public class ArenaMgr : LevelUnlockSystem
         ReqArenaInfoMessage req = new ReqArenaInfoMessage();
         if (character != null)
         {
-            ArenaFightCharacterInfo info = new ArenaFightCharacterInfo();
-            info.CharacterId = character.CharId;
-            info.CharacterStageLevel = character.Stage;
-            info.GrowthLevel = character.GrowthLevel;
-            info.Fighting = Mathf.CeilToInt(character.FightAbility);
-            req.GetDefendCharacterInfos().Add(info);
+            req.GetDefendCharacterInfos().Add(ToFightCharacterInfo(character));
         }
         Singleton<UnityNetWork>.Instance.SendMessage(req);
     }
@@ -197,15 +217,7 @@ public class ArenaMgr : LevelUnlockSystem
         _leftTimes--;
 
         // 敌方队伍：对手的出战武将
-        FighterGroup enemyGroup = new FighterGroup(FighterGroupType.Enemy);
-        List<ArenaFightCharacterInfo> oppoCharacters = _curOpponentInfo.GetOppoCharacterInfos();
-        for (int i = 0; i < oppoCharacters.Count; i++)
-        {
-            FighterMin fighter = new FighterMin();
-            fighter.Set(oppoCharacters[i].CharacterId, oppoCharacters[i].CharacterStageLevel, oppoCharacters[i].GrowthLevel, oppoCharacters[i].Fighting);
-            enemyGroup.FighterList.Add(fighter);
-        }
-        enemyGroup.SetFigherInfo(_curOpponentInfo.PlayerLevel, _curOpponentInfo.PlayerName, 0);
+        FighterGroup enemyGroup = CreateEnemyGroup(_curOpponentInfo.PlayerName, _curOpponentInfo.PlayerLevel, _curOpponentInfo.GetOppoCharacterInfos());
         int fightCharacter = gameMgr.Mission.FightingCharacter;
         gameMgr.BattlePrepareMgr.ResetPrepareBattle(BattleSystemType.Arena, new List<int> { fightCharacter }, enemyGroup, null);
         gameMgr.Battle.StartBattle(BattleSystemType.Arena, ARENA_LEVEL, fightCharacter, 0f, null, 1);
