@@ -87,6 +87,21 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResAnswerInfoMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResArenaChallengeMessage {
+		add { AddEvent(typeof(ResArenaChallengeMessage), value); }
+		remove { RemoveEvent(typeof(ResArenaChallengeMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResArenaFinishMessage {
+		add { AddEvent(typeof(ResArenaFinishMessage), value); }
+		remove { RemoveEvent(typeof(ResArenaFinishMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResArenaInfoMessage {
+		add { AddEvent(typeof(ResArenaInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResArenaInfoMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResCampExtendInfoChangeMessage {
 		add { AddEvent(typeof(ResCampExtendInfoChangeMessage), value); }
 		remove { RemoveEvent(typeof(ResCampExtendInfoChangeMessage), value); }
@@ -170,6 +185,21 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResErrorMessage {
 		add { AddEvent(typeof(ResErrorMessage), value); }
 		remove { RemoveEvent(typeof(ResErrorMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResEscortInfoMessage {
+		add { AddEvent(typeof(ResEscortInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResEscortInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResEscortRobFinishMessage {
+		add { AddEvent(typeof(ResEscortRobFinishMessage), value); }
+		remove { RemoveEvent(typeof(ResEscortRobFinishMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResEscortRobMessage {
+		add { AddEvent(typeof(ResEscortRobMessage), value); }
+		remove { RemoveEvent(typeof(ResEscortRobMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResExchangeCodeRewardMessage {

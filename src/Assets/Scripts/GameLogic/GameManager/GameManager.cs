@@ -74,6 +74,11 @@ public class GameManager : Singleton<GameManager>
     private SoulTrialMgr _soulTrialMgr;
     private AssistCharacterMgr _assistCharacterMgr;
     private BattlePrepareMgr _battlePrepareMgr;
+    private ArenaMgr _arenaMgr;
+    private TopArenaMgr _topArenaMgr;
+    private LimitArenaMgr _limitArenaMgr;
+    private WarriorsMgr _warriorsMgr;
+    private ButterflyMgr _butterflyMgr;
     private LotteryMgr _lottery;
     private ReactorMgr _reactorMgr;
     private EquipMgr _equipment;
@@ -145,6 +150,11 @@ public class GameManager : Singleton<GameManager>
     public AdvanceTrialMgr AdvanceTrialMgr { get { return _advanceTrialMgr; } }
     public AssistCharacterMgr AssistCharacterMgr { get { return _assistCharacterMgr; } }
     public BattlePrepareMgr BattlePrepareMgr { get { return _battlePrepareMgr; } }
+    public ArenaMgr ArenaMgr { get { return _arenaMgr; } }
+    public TopArenaMgr TopArenaMgr { get { return _topArenaMgr; } }
+    public LimitArenaMgr LimitArenaMgr { get { return _limitArenaMgr; } }
+    public WarriorsMgr WarriorsMgr { get { return _warriorsMgr; } }
+    public ButterflyMgr ButterflyMgr { get { return _butterflyMgr; } }
     public LotteryMgr Lottery { get { return _lottery; } }
     public ReactorMgr ReactorMgr { get { return _reactorMgr; } }
     public EquipMgr Equipment { get { return _equipment; } }
@@ -227,6 +237,12 @@ public class GameManager : Singleton<GameManager>
         _loginRewardMgr = AddSystem(new LoginRewardMgr());
         _retrieveMgr = AddSystem(new RetrieveMgr());
         _shop = AddSystem(new ShopMgr());
+        _arenaMgr = AddSystem(new ArenaMgr());
+        _topArenaMgr = AddSystem(new TopArenaMgr());
+        _limitArenaMgr = AddSystem(new LimitArenaMgr());
+        _warriorsMgr = AddSystem(new WarriorsMgr());
+        _butterflyMgr = AddSystem(new ButterflyMgr());
+        AddSystem(new DiscoveryMgr());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();
