@@ -31,6 +31,9 @@ public static class Program
         {
             server = GameServer.Start("127.0.0.1", 0, 0);
             serverListUrl = server.ServerListUrl;
+            server.SetLoginAnnouncement("Welcome! The stand-in server is open.\nServers 1 and 2 are up.");
+            server.SetAppLink(AppConst.LocalAppVersion, false, string.Empty, string.Empty); // no update out for this version
+            Environment.SetEnvironmentVariable("GAME_HTTP_HOSTS", DOWNLOAD_HOST + "=127.0.0.1:" + server.HttpPort);
         }
         JsonUtility.Save(Global.DEBUG_MODE, new DebugMode { serverlistUrl = serverListUrl });
 
@@ -53,6 +56,10 @@ public static class Program
         }
         return 0;
     }
+
+    /// <summary>The game's fixed download host (LoginManager's announcement and links), which the engine stand-in's
+    /// $GAME_HTTP_HOSTS sends to the stand-in server.</summary>
+    public const string DOWNLOAD_HOST = "www.downloads.example";
 
     /// <summary>The first scene: the screen resolution setter and GameInitializer with its inspector values.</summary>
     public static GameInitializer CreateFirstScene()
@@ -231,7 +238,7 @@ public static class Program
         return true;
     }
 
-    /// <summary>The Login scene: LoginMainPanel with the login, server list and create character screens, bound to each other.</summary>
+    /// <summary>The Login scene: LoginMainPanel with the login, server list, create character and announcement screens, bound to each other.</summary>
     public static LoginPanel CreateLoginScene()
     {
         GameObject root = new GameObject("UI Root Login");
@@ -240,6 +247,8 @@ public static class Program
         LoginPanel login = Create<LoginPanel>(main.transform);
         ServerListPanel servers = Create<ServerListPanel>(main.transform);
         CreateCharacterPanel creator = Create<CreateCharacterPanel>(main.transform);
+        LoginAnnouncementPanel announcement = Create<LoginAnnouncementPanel>(main.transform);
+        announcement.GetComponent<OpenClosePanel>().OnOpenFinishedEvent += () => UnityEngine.Debug.Log("LoginAnnouncementPanel opened: " + Singleton<LoginManager>.Instance.Announcement);
         login.GetComponent<OpenClosePanel>().isInitialOpened = true;
         login.GetComponent<OpenClosePanel>().OnOpenFinishedEvent += () => UnityEngine.Debug.Log("LoginPanel opened");
         Bind(ref main.loginPanel, login.GetComponent<OpenClosePanel>());

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net.Http;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
 using UnityEngine;
 
 /// <summary>
@@ -19,12 +17,10 @@ public class ResourceDownloadManager : Singleton<ResourceDownloadManager>
     {
         public string file;
         public long size;
-        public Task<byte[]> request;
+        public WWW request;
         public bool isFinished;
         public bool isSuccess;
     }
-
-    private static readonly HttpClient _httpClient = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
     public Regex httpsReg = new Regex("^https://", RegexOptions.IgnoreCase);
 
@@ -42,27 +38,17 @@ public class ResourceDownloadManager : Singleton<ResourceDownloadManager>
         DownloadTask task = new DownloadTask { file = file, size = size };
         if (string.IsNullOrEmpty(postContent))
         {
-            task.request = _httpClient.GetByteArrayAsync(fullUrl);
+            task.request = new WWW(fullUrl);
         }
         else
         {
-            task.request = PostAsync(fullUrl, postContent);
+            task.request = new WWW(fullUrl, Encoding.UTF8.GetBytes(postContent));
         }
         _downloadTaskDict[file] = task;
 
         if (Global.LOG)
         {
             Debug.Log(string.Format("Start download {0}", fullUrl));
-        }
-    }
-
-    private static async Task<byte[]> PostAsync(string url, string postContent)
-    {
-        StringContent content = new StringContent(postContent, Encoding.UTF8, "application/x-www-form-urlencoded");
-        using (HttpResponseMessage response = await _httpClient.PostAsync(url, content))
-        {
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadAsByteArrayAsync();
         }
     }
 
@@ -90,24 +76,22 @@ public class ResourceDownloadManager : Singleton<ResourceDownloadManager>
 
     private void CheckTask(DownloadTask task)
     {
-        if (task.isFinished || !task.request.IsCompleted)
+        if (task.isFinished || !task.request.isDone)
         {
             return;
         }
         task.isFinished = true;
 
-        if (task.request.IsFaulted || task.request.IsCanceled)
+        if (!string.IsNullOrEmpty(task.request.error))
         {
             if (Global.DEBUG)
             {
-                Exception e = task.request.Exception;
-                Debug.LogWarning(string.Format("Failed to download {0}: {1}", task.file,
-                    e != null ? e.GetBaseException().Message : "canceled"));
+                Debug.LogWarning(string.Format("Failed to download {0}: {1}", task.file, task.request.error));
             }
             return;
         }
 
-        byte[] bytes = task.request.Result;
+        byte[] bytes = task.request.bytes;
         if (task.size > 0 && bytes.LongLength != task.size)
         {
             if (Global.DEBUG)

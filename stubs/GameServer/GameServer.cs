@@ -9,7 +9,7 @@ using System.Net;
 /// GameServer.Start(host, httpPort, socketPort) listens on host (port 0 picks a free port; HttpPort and
 /// SocketPort tell the ports it got), Stop() ends it. The client's DebugMode.serverlistUrl is ServerListUrl.
 /// </summary>
-public class GameServer
+public partial class GameServer
 {
     // The list's version is the one under review: clients of that version or newer see only the review
     // group. The stand-in has no review build, so its version stands above any client's.
@@ -61,7 +61,7 @@ public class GameServer
             serverIds.Add(serverInfo.id);
         }
         server._state = new GameServerState(serverIds);
-        server._http = new GameServerHttp(address, httpPort, server.GetServerListText);
+        server._http = new GameServerHttp(address, httpPort, server.GetDownloadFile);
         server._socket.Start(server._state);
         server._http.Start();
         Console.WriteLine("[GameServer] server list at {0}ServerList.txt, game server at {1}:{2}", server.ServerListUrl, host, server.SocketPort);

@@ -1,5 +1,6 @@
-// Stand-in for the login server's file host: answers GET .../ServerList.txt (any query) with the server
-// list, anything else with 404. One request a connection (Connection: close).
+// Stand-in for the login server's file host and the game's download host: answers GET .../<file> (any
+// query) with the file that its caller gives for that name (ServerList.txt, announcement.txt, link_url.txt),
+// anything else with 404. One request a connection (Connection: close).
 using System;
 using System.IO;
 using System.Net;
@@ -10,11 +11,12 @@ using System.Threading;
 public class GameServerHttp
 {
     private TcpListener _listener;
-    private Func<string> _getServerList;
+    private Func<string, string> _getFile;
 
-    public GameServerHttp(IPAddress address, int port, Func<string> getServerList)
+    /// <summary>getFile gives a file's content by its name, null when there is no such file.</summary>
+    public GameServerHttp(IPAddress address, int port, Func<string, string> getFile)
     {
-        _getServerList = getServerList;
+        _getFile = getFile;
         _listener = new TcpListener(address, port);
         _listener.Start();
     }
@@ -72,9 +74,10 @@ public class GameServerHttp
                     path = path.Substring(0, query);
                 }
 
-                if (parts[0] == "GET" && path.EndsWith("/ServerList.txt", StringComparison.Ordinal))
+                string content = parts[0] == "GET" ? _getFile(path.Substring(path.LastIndexOf('/') + 1)) : null;
+                if (content != null)
                 {
-                    Write(stream, "200 OK", _getServerList());
+                    Write(stream, "200 OK", content);
                 }
                 else
                 {
