@@ -75,7 +75,8 @@ public static class Program
         init.allowDebugging = true;
         // the managers' prefabs, created before the game goes on
         init.firstLoadPrefabList = new List<TagNamePair>();
-        foreach (string name in new[] { "LevelLoader", "LevelManager", "UIManager", "LoginManager", "AlertMgr" })
+        foreach (string name in new[] { "LevelLoader", "LevelManager", "UIManager", "LoginManager", "AlertMgr",
+            "MemoryManager", "MemoryOptimizeManager", "AtlasUnloaderManager", "NotificationManager", "ReYunMananger", "AppleStoreManager" })
         {
             init.firstLoadPrefabList.Add(new TagNamePair { tag = "Untagged", Name = name });
         }
@@ -109,7 +110,7 @@ public static class Program
     public const string SHARED_ROOT = "UI Root Shared";
 
     /// <summary>The screens that every scene shares: the alert message box, found by UIManager under its panel type,
-    /// and what opens the server announcements when the Main level first starts.</summary>
+    /// what opens the server announcements when the Main level first starts, and the cheat detected screen.</summary>
     public static AlertMessage CreateSharedScreens()
     {
         GameObject root = new GameObject(SHARED_ROOT);
@@ -118,6 +119,7 @@ public static class Program
         AlertMessage alert = Create<AlertMessage>(root.transform);
         alert.GetComponent<OpenClosePanel>().panelType = PanelType.AlertMessage;
         root.AddComponent<ServerAnnouncePanelControl>();
+        Create<CheatDetectedPanel>(root.transform); // opens when the anti-cheat detects a cheat
         root.SetActive(true);
         return alert;
     }

@@ -48,7 +48,8 @@ namespace Game.Tests
                 SceneManager.LoadScene("TestEnd"); // the last scene's objects go
                 GameObject shared = GameObject.Find(Program.SHARED_ROOT);
                 if (shared != null) Object.DestroyImmediate(shared);
-                foreach (MonoBehaviour mgr in new MonoBehaviour[] { Object.FindObjectOfType<LoginManager>(), Object.FindObjectOfType<UIManager>() })
+                foreach (MonoBehaviour mgr in new MonoBehaviour[] { Object.FindObjectOfType<LoginManager>(), Object.FindObjectOfType<UIManager>(),
+                    Object.FindObjectOfType<AntiCheatManager>(), Object.FindObjectOfType<MemoryOptimizeManager>(), Object.FindObjectOfType<MemoryManager>() })
                     if (mgr != null) Object.DestroyImmediate(mgr.gameObject);
                 server.Stop();
                 Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);

@@ -11,6 +11,7 @@ public class GameManager : Singleton<GameManager>
     public string gameVersion = "1.0.0";
     // 开始游戏前要预加载的 Prefab(预制体上填的：战斗和主场景用到的配置与管理器)
     public List<TagNamePair> gameStartPreloadList = new List<TagNamePair>() {
+        new TagNamePair { tag = "Untagged", Name = "AntiCheatManager" },
         new TagNamePair { tag = "Untagged", Name = "ActorResourceManager" },
         new TagNamePair { tag = "Untagged", Name = "EffectManager" },
         new TagNamePair { tag = "Untagged", Name = "ColorConfig" },
