@@ -1,4 +1,5 @@
 using CodeStage.AntiCheat.Detectors;
+using DarkTonic.MasterAudio;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
@@ -43,6 +44,29 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => server.CheatsOf(1, "QianMian").Count == 2));
                 Assert.Equal(CheatType.ObscuredCheating, server.CheatsOf(1, "QianMian")[1]);
                 Assert.False(panel.GetComponent<OpenClosePanel>().IsOpened);
+            });
+        }
+    
+
+        // the settings a player saved (here on another device: music at half, sound at a quarter, notifications off)
+        // are given back at his next game start and applied: MasterAudio's volumes, the notification manager's switch
+        [Fact]
+        public void ThePlayersSavedSettingsAreAppliedAtTheNextStart()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                using (SocketPlayer device = SocketPlayer.Enter(server, 1, "yueer", "YueEr"))
+                {
+                    device.Send(new ReqPlayerSettingMessage { Operation = (int)GameSettingMgr.OperationType.Changed, BackgroundVolume = 5000, EffectVolume = 2500, ShowNotification = 1 });
+                }
+                Assert.True(TestGame.Until(() => Singleton<LoginManager>.Instance.CurServer != null));
+                login.userName.value = "yueer";
+                login.passWord.value = "secret";
+                TestGame.Click(login.loginButton);
+                TestGame.LeaveFirstLevel();
+                Assert.True(TestGame.Until(() => !Singleton<NotificationManager>.Instance.IsShowNotification));
+                Assert.Equal(0.5f, PersistentAudioSettings.MusicVolume);
+                Assert.Equal(0.25f, PersistentAudioSettings.MixerVolume);
             });
         }
     }
