@@ -31,6 +31,9 @@ public static class Program
         {
             server = GameServer.Start("127.0.0.1", 0, 0);
             serverListUrl = server.ServerListUrl;
+            server.SetLoginAnnouncement("Welcome! The stand-in server is open.\nServers 1 and 2 are up.");
+            server.SetAppLink(AppConst.LocalAppVersion, false, string.Empty, string.Empty); // no update out for this version
+            Environment.SetEnvironmentVariable("GAME_HTTP_HOSTS", DOWNLOAD_HOST + "=127.0.0.1:" + server.HttpPort);
         }
         JsonUtility.Save(Global.DEBUG_MODE, new DebugMode { serverlistUrl = serverListUrl });
 
@@ -54,6 +57,10 @@ public static class Program
         return 0;
     }
 
+    /// <summary>The game's fixed download host (LoginManager's announcement and links), which the engine stand-in's
+    /// $GAME_HTTP_HOSTS sends to the stand-in server.</summary>
+    public const string DOWNLOAD_HOST = "www.downloads.example";
+
     /// <summary>The first scene: the screen resolution setter and GameInitializer with its inspector values.</summary>
     public static GameInitializer CreateFirstScene()
     {
@@ -68,7 +75,8 @@ public static class Program
         init.allowDebugging = true;
         // the managers' prefabs, created before the game goes on
         init.firstLoadPrefabList = new List<TagNamePair>();
-        foreach (string name in new[] { "LevelLoader", "LevelManager", "UIManager", "LoginManager", "AlertMgr" })
+        foreach (string name in new[] { "LevelLoader", "LevelManager", "UIManager", "LoginManager", "AlertMgr",
+            "MemoryManager", "MemoryOptimizeManager", "AtlasUnloaderManager", "NotificationManager", "ReYunMananger", "AppleStoreManager" })
         {
             init.firstLoadPrefabList.Add(new TagNamePair { tag = "Untagged", Name = name });
         }
@@ -110,7 +118,7 @@ public static class Program
     public const string SHARED_ROOT = "UI Root Shared";
 
     /// <summary>The screens that every scene shares: the alert message box, found by UIManager under its panel type,
-    /// and what opens the server announcements when the Main level first starts.</summary>
+    /// what opens the server announcements when the Main level first starts, and the cheat detected screen.</summary>
     public static AlertMessage CreateSharedScreens()
     {
         GameObject root = new GameObject(SHARED_ROOT);
@@ -119,6 +127,7 @@ public static class Program
         AlertMessage alert = Create<AlertMessage>(root.transform);
         alert.GetComponent<OpenClosePanel>().panelType = PanelType.AlertMessage;
         root.AddComponent<ServerAnnouncePanelControl>();
+        Create<CheatDetectedPanel>(root.transform); // opens when the anti-cheat detects a cheat
         root.SetActive(true);
         return alert;
     }
@@ -243,7 +252,7 @@ public static class Program
         return true;
     }
 
-    /// <summary>The Login scene: LoginMainPanel with the login, server list and create character screens, bound to each other.</summary>
+    /// <summary>The Login scene: LoginMainPanel with the login, server list, create character and announcement screens, bound to each other.</summary>
     public static LoginPanel CreateLoginScene()
     {
         GameObject root = new GameObject("UI Root Login");
@@ -252,6 +261,8 @@ public static class Program
         LoginPanel login = Create<LoginPanel>(main.transform);
         ServerListPanel servers = Create<ServerListPanel>(main.transform);
         CreateCharacterPanel creator = Create<CreateCharacterPanel>(main.transform);
+        LoginAnnouncementPanel announcement = Create<LoginAnnouncementPanel>(main.transform);
+        announcement.GetComponent<OpenClosePanel>().OnOpenFinishedEvent += () => UnityEngine.Debug.Log("LoginAnnouncementPanel opened: " + Singleton<LoginManager>.Instance.Announcement);
         login.GetComponent<OpenClosePanel>().isInitialOpened = true;
         login.GetComponent<OpenClosePanel>().OnOpenFinishedEvent += () => UnityEngine.Debug.Log("LoginPanel opened");
         Bind(ref main.loginPanel, login.GetComponent<OpenClosePanel>());
