@@ -7,6 +7,7 @@
 // score and rank.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 public class GameServerGangBattle
 {
@@ -78,8 +79,7 @@ public partial class GameServerState
         SendToPlayer(playerId, info);
         if (finished)
         {
-            List<long> ranked = new List<long>(battle.gangIds);
-            ranked.Sort((a, b) => GangBattleScore(battle, b).CompareTo(GangBattleScore(battle, a)));
+            List<long> ranked = battle.gangIds.OrderByDescending(id => GangBattleScore(battle, id)).ToList(); // a tie: the earlier applicant first
             ResGangBattleScoreAndRankMessage scoreAndRank = new ResGangBattleScoreAndRankMessage();
             scoreAndRank.Score = GangBattleScore(battle, gangId);
             scoreAndRank.Rank = ranked.IndexOf(gangId) + 1;

@@ -243,7 +243,7 @@ namespace Game.Tests
                 Assert.Equal(self.FightTimes, opponent.FightTimes);
                 Assert.Equal(GangBattleMgr.GetFightScore(self), battle.Score);
                 Assert.Equal(GangBattleMgr.GetFightScore(self) > GangBattleMgr.GetFightScore(opponent), success.Value);
-                Assert.Equal(GangBattleMgr.GetFightScore(self) >= GangBattleMgr.GetFightScore(opponent) ? 1 : 2, battle.Rank);
+                Assert.Equal(GangBattleMgr.GetFightScore(self) > GangBattleMgr.GetFightScore(opponent) ? 1 : 2, battle.Rank); // a tie ranks the earlier applicant first
 
                 // the applied list shows her as the gang's fighter
                 Singleton<UIManager>.Instance.OpenPanel(PanelType.GangBattleApplyedInfoPanel, false, true, null);
