@@ -13,20 +13,15 @@ namespace Game.Tests
         {
             TestGame.Boot((init, login, server) =>
             {
-                Assert.True(TestGame.Until(() => Singleton<LoginManager>.Instance.CurServer != null));
-                login.userName.value = "linfeng";
-                login.passWord.value = "secret";
-                TestGame.Click(login.loginButton);
-                CreateCharacterPanel creator = login.loginMainPanel.createCharacterPanel.GetComponent<CreateCharacterPanel>();
-                Assert.True(TestGame.Opened(creator));
-                creator.nameInput.value = "LinFeng";
-                TestGame.Click(creator.createCharacterButton);
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng"); // the first level lost
+                MissionMgr mission = Singleton<GameManager>.Instance.Mission;
+                mission.PrepareLevel(101, LevelDifficulty.Normal);
+                Assert.Equal(StartLevelResult.Success, mission.StartLevel());
                 AutoBattlePanel auto = null;
                 Assert.True(TestGame.Until(() => (auto = Object.FindObjectOfType<AutoBattlePanel>()) != null));
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;
-                Assert.True(TestGame.Until(() => levelMgr.GetLiveActorCount(Camp.Enemy) == 2));
+                Assert.True(TestGame.Until(() => levelMgr.CurLevel == "Level101" && levelMgr.GetLiveActorCount(Camp.Enemy) == 2));
                 TestGame.Click(auto.autoSwitchButton);
-                MissionMgr mission = Singleton<GameManager>.Instance.Mission;
                 Assert.True(PlayerLoop.RunUntil(() => mission.IsCompleteFirstLevel(), 600));
                 Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
                 MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
