@@ -50,15 +50,18 @@ namespace Game.Tests
                 server.GiveItems(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", MissionMgr.SweepTicketId, 2);
                 Assert.True(TestGame.Until(() => MissionMgr.SweepTickeCount == 2));
                 int health = me.Health;
-                int cleaned = 0;
-                Callback<int> onCleaned = times => cleaned = times;
+                int cleaned = 0, sweeps = 0;
+                Callback<int> onCleaned = times => { cleaned = times; sweeps++; };
                 mission.OnLevelCleanedEvent += onCleaned;
+                mission.PrepareLevel(102, LevelDifficulty.Normal);
+                Assert.Equal(SweepResult.Success, mission.ReqCleanLevel(1)); // sent, but the server refuses a level without its 3 stars
                 mission.PrepareLevel(101, LevelDifficulty.Normal);
                 Assert.True(mission.IsSweepOpen);
                 Assert.Equal(SweepResult.SweepTicketNotEnough, mission.ReqCleanLevel(3));
                 Assert.Equal(SweepResult.VipLvLess, mission.ReqCleanLevel(MissionMgr.HundredSweepTimes, true));
                 Assert.Equal(SweepResult.Success, mission.ReqCleanLevel(2));
                 Assert.True(TestGame.Until(() => cleaned == 2 && MissionMgr.SweepTickeCount == 0));
+                Assert.Equal(1, sweeps);
                 mission.OnLevelCleanedEvent -= onCleaned;
                 Assert.Equal(2, mission.LevelCleanedReward.Count);
                 Assert.Equal(mission.DifficultyConfig.Money, mission.LevelCleanedReward[0].FixedRewardInfo.Money);
