@@ -13,20 +13,15 @@ namespace Game.Tests
         {
             TestGame.Boot((init, login, server) =>
             {
-                Assert.True(TestGame.Until(() => Singleton<LoginManager>.Instance.CurServer != null));
-                login.userName.value = "linfeng";
-                login.passWord.value = "secret";
-                TestGame.Click(login.loginButton);
-                CreateCharacterPanel creator = login.loginMainPanel.createCharacterPanel.GetComponent<CreateCharacterPanel>();
-                Assert.True(TestGame.Opened(creator));
-                creator.nameInput.value = "LinFeng";
-                TestGame.Click(creator.createCharacterButton);
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng"); // the first level lost
+                MissionMgr mission = Singleton<GameManager>.Instance.Mission;
+                mission.PrepareLevel(101, LevelDifficulty.Normal);
+                Assert.Equal(StartLevelResult.Success, mission.StartLevel());
                 AutoBattlePanel auto = null;
                 Assert.True(TestGame.Until(() => (auto = Object.FindObjectOfType<AutoBattlePanel>()) != null));
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;
-                Assert.True(TestGame.Until(() => levelMgr.GetLiveActorCount(Camp.Enemy) == 2));
+                Assert.True(TestGame.Until(() => levelMgr.CurLevel == "Level101" && levelMgr.GetLiveActorCount(Camp.Enemy) == 2));
                 TestGame.Click(auto.autoSwitchButton);
-                MissionMgr mission = Singleton<GameManager>.Instance.Mission;
                 Assert.True(PlayerLoop.RunUntil(() => mission.IsCompleteFirstLevel(), 600));
                 Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
                 MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
@@ -55,15 +50,18 @@ namespace Game.Tests
                 server.GiveItems(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", MissionMgr.SweepTicketId, 2);
                 Assert.True(TestGame.Until(() => MissionMgr.SweepTickeCount == 2));
                 int health = me.Health;
-                int cleaned = 0;
-                Callback<int> onCleaned = times => cleaned = times;
+                int cleaned = 0, sweeps = 0;
+                Callback<int> onCleaned = times => { cleaned = times; sweeps++; };
                 mission.OnLevelCleanedEvent += onCleaned;
+                mission.PrepareLevel(102, LevelDifficulty.Normal);
+                Assert.Equal(SweepResult.Success, mission.ReqCleanLevel(1)); // sent, but the server refuses a level without its 3 stars
                 mission.PrepareLevel(101, LevelDifficulty.Normal);
                 Assert.True(mission.IsSweepOpen);
                 Assert.Equal(SweepResult.SweepTicketNotEnough, mission.ReqCleanLevel(3));
                 Assert.Equal(SweepResult.VipLvLess, mission.ReqCleanLevel(MissionMgr.HundredSweepTimes, true));
                 Assert.Equal(SweepResult.Success, mission.ReqCleanLevel(2));
                 Assert.True(TestGame.Until(() => cleaned == 2 && MissionMgr.SweepTickeCount == 0));
+                Assert.Equal(1, sweeps);
                 mission.OnLevelCleanedEvent -= onCleaned;
                 Assert.Equal(2, mission.LevelCleanedReward.Count);
                 Assert.Equal(mission.DifficultyConfig.Money, mission.LevelCleanedReward[0].FixedRewardInfo.Money);
