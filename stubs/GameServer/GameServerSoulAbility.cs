@@ -3,7 +3,8 @@
 // start and after a stage up). Upgrading one takes a skill point and Cost * level gold, and needs the weapon at the
 // level limit after it (MaxLevel 1: level + 1, else level * MaxLevel). Skill points start full
 // (SoulAbilitySetting.RecoverMaxSkillpoint), recover one every SkillPointRecoverSeconds on the stand-in's clock up
-// to that, and can be bought for soul (RechargeSkillpoint for RechargeSkillpointCost) while not full. Refused
+// to that, and can be bought for soul (RechargeSkillpoint for RechargeSkillpointCost) while not full. With the
+// privilege card, every active ability that its weapon allows goes up a level at once (points short bought). Refused
 // requests change nothing and are logged.
 using System;
 using System.Collections.Generic;
@@ -63,6 +64,10 @@ public partial class GameServerConnection
         else if (message is ReqBuySkillPointMessage)
         {
             BuySkillPoint();
+        }
+        else if (message is ReqUpAllSoulAbilityMessage)
+        {
+            UpAllSoulAbility();
         }
         else if (message is ReqSkillPointMessage)
         {
@@ -138,6 +143,56 @@ public partial class GameServerConnection
             ChangeAttribute(PlayerAttributeType.Gold, _player.gold - gold);
             abilities[soulAbilityId] = level + 1;
             SendSoulAbility(charId, soulAbilityId, level + 1, SoulAbilityChange.LevelUp);
+            SendSkillPoint();
+        }
+    }
+
+    /// <summary>With the privilege card: every active soul ability that the weapon allows goes up a level, for their
+    /// gold and a skill point each; the points short are bought for soul first.</summary>
+    private void UpAllSoulAbility()
+    {
+        lock (_player)
+        {
+            GameServerSoul soul = _state.GetSoul(_player);
+            Recover(soul);
+            List<KeyValuePair<int, int>> ups = new List<KeyValuePair<int, int>>(); // character id, soul ability id
+            int gold = 0;
+            foreach (KeyValuePair<int, Dictionary<int, int>> character in soul.abilities)
+            {
+                int weaponLevel = _state.GetCharacterEquips(_player.playerId, character.Key)[0].Level;
+                foreach (KeyValuePair<int, int> ability in character.Value)
+                {
+                    SoulAbilityConfig config = _state.Config.soulAbilityConfigs.GetConfigById(ability.Key);
+                    if ((config.MaxLevel == 1 ? ability.Value + 1 : ability.Value * config.MaxLevel) <= weaponLevel)
+                    {
+                        ups.Add(new KeyValuePair<int, int>(character.Key, ability.Key));
+                        gold += config.Cost * ability.Value;
+                    }
+                }
+            }
+            SoulAbilitySetting setting = _state.Config.soulAbilitySetting.GetConfigById(1);
+            int buyTimes = Math.Max(0, (ups.Count - soul.skillPoint + setting.RechargeSkillpoint - 1) / setting.RechargeSkillpoint);
+            if (!_state.HasPrivilegeCard(_player.playerId) || ups.Count == 0 || _player.gold < gold || _player.soul < buyTimes * setting.RechargeSkillpointCost)
+            {
+                Console.WriteLine("[GameServer] upgrading all soul abilities refused: no privilege card, none to upgrade, gold or soul short");
+                return;
+            }
+            if (soul.skillPoint >= setting.RecoverMaxSkillpoint)
+            {
+                soul.recoverFrom = _state.Now;
+            }
+            if (buyTimes > 0)
+            {
+                ChangeAttribute(PlayerAttributeType.Soul, _player.soul - buyTimes * setting.RechargeSkillpointCost);
+            }
+            soul.skillPoint += buyTimes * setting.RechargeSkillpoint - ups.Count;
+            ChangeAttribute(PlayerAttributeType.Gold, _player.gold - gold);
+            foreach (KeyValuePair<int, int> up in ups)
+            {
+                int level = soul.abilities[up.Key][up.Value] + 1;
+                soul.abilities[up.Key][up.Value] = level;
+                SendSoulAbility(up.Key, up.Value, level, SoulAbilityChange.LevelUp);
+            }
             SendSkillPoint();
         }
     }

@@ -124,6 +124,25 @@ namespace Game.Tests
                 Assert.True(Until(() => soul.SkillPoint == 9));
                 Assert.Equal(BuySkillPointResult.Valid, soul.BuySkillPoint());
                 Assert.True(Until(() => soul.SkillPoint == 19 && player.PlayerInfo.Soul == 80));
+
+                // the panel's upgrade-all takes the free privilege card first; with it, what the weapon allows goes up a level
+                Singleton<UIManager>.Instance.OpenPanel(PanelType.CharacterSoulAbility, false, 1001, null);
+                SoulAbilityPanel panel = null;
+                Assert.True(Until(() => (panel = Object.FindObjectOfType<SoulAbilityPanel>()) != null));
+                Assert.True(TestGame.Opened(panel));
+                Assert.Equal(UpgradeSoulAbilityResult.NoPriviligeCard, soul.UpAllSoulAbility());
+                TestGame.Click(panel.allUpArrowBtn); // shows the upgrade-all button
+                TestGame.Click(panel.allUpBtn);
+                Assert.True(Until(() => soul.CanOneKeyUpAll));
+                server.SetPlayerAttribute(serverId, "Souler", PlayerAttributeType.Gold, 1000);
+                Assert.True(Until(() => player.PlayerInfo.Gold == 1000));
+                int requireSkillPoint = 0;
+                bool isWeaponEnough = true;
+                int gold = soul.GetAllSoulAllSoulAbilityUpMoney(ref requireSkillPoint, ref isWeaponEnough);
+                Assert.Equal(1, requireSkillPoint); // the second; the first waits for the weapon
+                Assert.False(isWeaponEnough);
+                Assert.Equal(UpgradeSoulAbilityResult.Valid, soul.UpAllSoulAbility());
+                Assert.True(Until(() => soul.FindSoulAbilityInfo(1001, 2).SoulAbilityLevel == 3 && soul.SkillPoint == 18 && player.PlayerInfo.Gold == 1000 - gold));
             });
         }
     

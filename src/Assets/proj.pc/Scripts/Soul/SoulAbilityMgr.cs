@@ -6,7 +6,8 @@ using UnityEngine;
 /// 服务器发来魂能的激活和升级(ResSoulAbilityMessage), 登录时清空; 开始游戏时初始化完成(SoulAbilityInitFinishEvent)
 /// 升级一个魂能花一个技能点和金币(魂能配置的 Cost * 当前等级), 武器等级要达到升级后的等级上限;
 /// 技能点由服务器发来(ResSkillPointMessage, 带距下次恢复的秒数), 倒计时到时向服务器取恢复后的技能点,
-/// 技能点不满时可用魂钻购买(魂能设置: 每次购买的数量和花费)
+/// 技能点不满时可用魂钻购买(魂能设置: 每次购买的数量和花费);
+/// 有特权卡时可一键升级全部魂能(武器等级允许的各升一级, 技能点不够时用魂钻补足)
 /// </summary>
 public class SoulAbilityMgr : GameSystem
 {
@@ -252,6 +253,86 @@ public class SoulAbilityMgr : GameSystem
             Singleton<UnityNetWork>.Instance.SendMessage(new ReqBuySkillPointMessage(), false);
         }
         return result;
+    }
+
+    /// <summary>
+    /// 能否一键升级全部魂能: 要有特权卡
+    /// </summary>
+    public bool CanOneKeyUpAll
+    {
+        get { return Singleton<GameManager>.Instance.MonthCardMgr.HasMonthCard(MonthCard.MonthCardType.Privilege); }
+    }
+
+    /// <summary>
+    /// 一键升级全部魂能(各角色武器等级允许的魂能各升一级)要花的金币; requireSkillPoint 为要花的技能点,
+    /// 有魂能因武器等级不够不能升级时 isWeaponEnough 为 false
+    /// </summary>
+    public int GetAllSoulAllSoulAbilityUpMoney(ref int requireSkillPoint, ref bool isWeaponEnough)
+    {
+        int gold = 0;
+        MainPlayer mainPlayer = Singleton<GameManager>.Instance.MainPlayer;
+        foreach (KeyValuePair<int, List<SoulAbilityInfo>> pair in _soulAbilityDic)
+        {
+            Character character = mainPlayer.GetCharacterById(pair.Key);
+            int equipLevel = character != null && character.EquipmentList.Count > 0 ? character.EquipmentList[0].Level : 0;
+            for (int i = 0; i < pair.Value.Count; i++)
+            {
+                SoulAbilityInfo info = pair.Value[i];
+                SoulAbilityConfig config = Singleton<ConfigManager>.Instance.SoulAbility.GetConfigById(info.Id);
+                if (GetLevelLimit(config, info.SoulAbilityLevel) > equipLevel)
+                {
+                    isWeaponEnough = false;
+                    continue;
+                }
+                gold += config.Cost * info.SoulAbilityLevel;
+                requireSkillPoint++;
+            }
+        }
+        return gold;
+    }
+
+    /// <summary>
+    /// 一键升级要花 requireSkillPoint 个技能点时, 补足不够的技能点要花的魂钻(按魂能设置每次购买的数量和花费)
+    /// </summary>
+    public int GetAllSoulAllSoulAbilityUpSoul(int requireSkillPoint)
+    {
+        int insufficient = requireSkillPoint - _skillPoint;
+        if (insufficient <= 0)
+        {
+            return 0;
+        }
+        SoulAbilitySetting setting = Singleton<ConfigManager>.Instance.SoulAbilitySetting.GetConfigById(1);
+        int times = (insufficient + setting.RechargeSkillpoint - 1) / setting.RechargeSkillpoint;
+        return times * setting.RechargeSkillpointCost;
+    }
+
+    /// <summary>
+    /// 一键升级全部魂能: 金币和补技能点的魂钻够时向服务器请求
+    /// </summary>
+    public UpgradeSoulAbilityResult UpAllSoulAbility()
+    {
+        if (!CanOneKeyUpAll)
+        {
+            return UpgradeSoulAbilityResult.NoPriviligeCard;
+        }
+        int requireSkillPoint = 0;
+        bool isWeaponEnough = true;
+        int gold = GetAllSoulAllSoulAbilityUpMoney(ref requireSkillPoint, ref isWeaponEnough);
+        PlayerBaseInfo playerInfo = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo;
+        if (requireSkillPoint == 0)
+        {
+            return UpgradeSoulAbilityResult.WeaponNotEnough;
+        }
+        if (playerInfo.Gold < gold)
+        {
+            return UpgradeSoulAbilityResult.GoldNotEnough;
+        }
+        if (playerInfo.Soul < GetAllSoulAllSoulAbilityUpSoul(requireSkillPoint))
+        {
+            return UpgradeSoulAbilityResult.SkillPointNotEngough;
+        }
+        Singleton<UnityNetWork>.Instance.SendMessage(new ReqUpAllSoulAbilityMessage(), false);
+        return UpgradeSoulAbilityResult.Valid;
     }
 
     /// <summary>
