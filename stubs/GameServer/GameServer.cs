@@ -75,15 +75,21 @@ public class GameServer
     }
 
     /// <summary>What the payment platform's confirmation does (only a test marks a payment paid): the player of
-    /// that name on the server recharged the money (1/100 yuan); online, he hears of his new total.</summary>
+    /// that name on the server recharged the money (1/100 yuan); his VIP level follows his total; online, he hears of both.</summary>
     public void Recharge(int serverId, string playerName, int money)
     {
         GameServerPlayer player = _state.FindPlayer(serverId, playerName);
         _state.Recharge(player, money);
+        int vipLevel = GameServerState.VipLevelOf(player.charge);
         GameServerConnection connection = _state.FindOnline(player.playerId);
         if (connection != null)
         {
             connection.ChangeAttribute(PlayerAttributeType.ChargeSoul, player.charge);
+            connection.ChangeAttribute(PlayerAttributeType.VipLevel, vipLevel);
+        }
+        else
+        {
+            player.vipLevel = vipLevel;
         }
     }
 

@@ -11,6 +11,7 @@ public class VipMgr : GameSystem
     public enum VipAttributeType
     {
         Level = 1,
+        ChargeSoul = 2,
     }
 
     private Dictionary<PrivilegeID, PrivilegeInfo> _privilegeDic = new Dictionary<PrivilegeID, PrivilegeInfo>();
@@ -19,6 +20,11 @@ public class VipMgr : GameSystem
 
     public event Callback OnVipPrivilegeChangeEvent;
     public event Callback<VipAttributeType> OnVipBaseInfoChangeEvent;
+    public event Callback OnVipGiftsRefreshEvent;
+    public event Callback<int> OnReceiveVipGiftEvent; // 领取了礼包的 VIP 等级
+
+    private List<int> _levelCharges = new List<int>(); // 达到各 VIP 等级(下标)所需的累计充值魂石，服务器下发
+    private List<int> _gotGifts = new List<int>();
 
     /// <summary>当前 VIP 等级(主角玩家信息里的 VipLevel)</summary>
     public int CurVipLv
@@ -32,9 +38,86 @@ public class VipMgr : GameSystem
         get { return _invalidPrivilegeInfo; }
     }
 
+    /// <summary>最高 VIP 等级(VIP 表的最大等级)</summary>
+    public int VipMaxLv
+    {
+        get
+        {
+            int maxLv = 0;
+            foreach (VipLevelConfig config in ConfigManager.Instance.VipLevelConfig.ConfigList)
+            {
+                maxLv = System.Math.Max(maxLv, config.Id);
+            }
+            return maxLv;
+        }
+    }
+
     public override void Init()
     {
         Singleton<GameManager>.Instance.MainPlayer.OnPlayerAttributeChangedEvent += OnPlayerAttributeChanged;
+        Protocol protocol = Singleton<UnityNetWork>.Instance.Protocol;
+        protocol.OnResVipInfoMessage += OnResVipInfo;
+        protocol.OnResReceiveVipGiftMessage += OnResReceiveVipGift;
+    }
+
+    private void OnResVipInfo(Message msg)
+    {
+        ResVipInfoMessage message = msg as ResVipInfoMessage;
+        _levelCharges = message.GetLevelCharges();
+        _gotGifts = message.GetGotGifts();
+        if (OnVipGiftsRefreshEvent != null)
+        {
+            OnVipGiftsRefreshEvent();
+        }
+    }
+
+    private void OnResReceiveVipGift(Message msg)
+    {
+        ResReceiveVipGiftMessage message = msg as ResReceiveVipGiftMessage;
+        if (!_gotGifts.Contains(message.VipLv))
+        {
+            _gotGifts.Add(message.VipLv);
+        }
+        if (OnReceiveVipGiftEvent != null)
+        {
+            OnReceiveVipGiftEvent(message.VipLv);
+        }
+    }
+
+    /// <summary>达到当前 VIP 等级后又充值的魂石</summary>
+    public int GetVipChargeSoulBalance()
+    {
+        return Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Charge - GetLevelCharge(CurVipLv);
+    }
+
+    /// <summary>从 fromLv 升到 toLv 要充值的魂石</summary>
+    public int GetRequiredChargeSoulToUpgrade(int fromLv, int toLv)
+    {
+        return GetLevelCharge(toLv) - GetLevelCharge(fromLv);
+    }
+
+    private int GetLevelCharge(int vipLv)
+    {
+        return vipLv < _levelCharges.Count ? _levelCharges[vipLv] : 0;
+    }
+
+    public bool CheckVipHasGift(int vipLv)
+    {
+        VipLevelConfig config = ConfigManager.Instance.VipLevelConfig.GetConfigById(vipLv);
+        return config != null && config.GiftItem.Length > 0;
+    }
+
+    public bool CheckVipGiftGetted(int vipLv)
+    {
+        return _gotGifts.Contains(vipLv);
+    }
+
+    /// <summary>领取 VIP 等级的礼包</summary>
+    public void ReqReceiveVipGift(int vipLv)
+    {
+        ReqReceiveVipGiftMessage message = new ReqReceiveVipGiftMessage();
+        message.VipLv = vipLv;
+        Singleton<UnityNetWork>.Instance.SendMessage(message, false);
     }
 
     public override void Destroy()
@@ -44,6 +127,12 @@ public class VipMgr : GameSystem
         {
             gameManager.MainPlayer.OnPlayerAttributeChangedEvent -= OnPlayerAttributeChanged;
         }
+        UnityNetWork network = Singleton<UnityNetWork>.Instance;
+        if (network != null)
+        {
+            network.Protocol.OnResVipInfoMessage -= OnResVipInfo;
+            network.Protocol.OnResReceiveVipGiftMessage -= OnResReceiveVipGift;
+        }
     }
 
     private void OnPlayerAttributeChanged(PlayerAttributeType type, int value)
@@ -52,11 +141,26 @@ public class VipMgr : GameSystem
         {
             OnVipBaseInfoChangeEvent(VipAttributeType.Level);
         }
+        else if (type == PlayerAttributeType.ChargeSoul && OnVipBaseInfoChangeEvent != null)
+        {
+            OnVipBaseInfoChangeEvent(VipAttributeType.ChargeSoul);
+        }
+    }
+
+    public override void OnStart(bool isInit)
+    {
+        if (isInit)
+        {
+            // VIP 面板对所有玩家开放
+            Singleton<GameManager>.Instance.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Vip, true);
+        }
     }
 
     public override void OnLogout()
     {
         _privilegeDic.Clear();
+        _levelCharges = new List<int>();
+        _gotGifts = new List<int>();
     }
 
     public PrivilegeInfo GetVipInfo(PrivilegeID id)

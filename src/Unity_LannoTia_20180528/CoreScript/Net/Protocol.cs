@@ -417,6 +417,11 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResReadMailMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResReceiveVipGiftMessage {
+		add { AddEvent(typeof(ResReceiveVipGiftMessage), value); }
+		remove { RemoveEvent(typeof(ResReceiveVipGiftMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResRechargeRankListMessage {
 		add { AddEvent(typeof(ResRechargeRankListMessage), value); }
 		remove { RemoveEvent(typeof(ResRechargeRankListMessage), value); }
@@ -610,6 +615,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResViewPlayerInfoMessage {
 		add { AddEvent(typeof(ResViewPlayerInfoMessage), value); }
 		remove { RemoveEvent(typeof(ResViewPlayerInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResVipInfoMessage {
+		add { AddEvent(typeof(ResVipInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResVipInfoMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResWorldBossHPLeftMessage {

@@ -27,6 +27,8 @@ public class VipLevelConfigs
         return cfg;
     }
 
+    public List<VipLevelConfig> ConfigList { get { return _configList; } }
+
     public void OnAfterDeserialize()
     {
         _configs = new Dictionary<int, VipLevelConfig>();

@@ -1,0 +1,49 @@
+using System.IO;
+using System.Collections.Generic;
+
+public class ResVipInfoMessage : Message {
+	private List<int> _levelCharges = new List<int>(); // 达到各VIP等级(下标)所需的累计充值魂石
+	private List<int> _gotGifts = new List<int>(); // 已领取礼包的VIP等级
+	public ResVipInfoMessage() {
+	}
+
+	public override void Serialize(System.IO.Stream stream) {
+		SerializeUtils.WriteShort(stream, (short)_levelCharges.Count);
+		foreach (int i__levelCharges in _levelCharges) {
+			SerializeUtils.WriteInt(stream, i__levelCharges);
+		}
+		SerializeUtils.WriteShort(stream, (short)_gotGifts.Count);
+		foreach (int i__gotGifts in _gotGifts) {
+			SerializeUtils.WriteInt(stream, i__gotGifts);
+		}
+	}
+
+	public override void Deserialize(System.IO.Stream stream) {
+		int _levelCharges_length = SerializeUtils.ReadShort(stream);
+		for (int i = 0; i < _levelCharges_length; i++) {
+			_levelCharges.Add(SerializeUtils.ReadInt(stream));
+		}
+		int _gotGifts_length = SerializeUtils.ReadShort(stream);
+		for (int i = 0; i < _gotGifts_length; i++) {
+			_gotGifts.Add(SerializeUtils.ReadInt(stream));
+		}
+	}
+
+	public List<int> GetLevelCharges() {
+		return _levelCharges;
+	}
+	public void SetLevelCharges(List<int> levelCharges) {
+		_levelCharges = levelCharges;
+	}
+
+	public List<int> GetGotGifts() {
+		return _gotGifts;
+	}
+	public void SetGotGifts(List<int> gotGifts) {
+		_gotGifts = gotGifts;
+	}
+
+	public override int GetId() {
+		return 257101;
+	}
+}

@@ -1,0 +1,92 @@
+// Stand-in for the game server's VIP: the charge (soul) each VIP level needs, the level a player's charge reaches,
+// and the VIP gifts each player took: a level's gift (VipLevelConfig.GiftItem) once, when he has reached the level.
+using System;
+using System.Collections.Generic;
+
+public partial class GameServerState
+{
+    // the charge (soul) that reaches each VIP level (index)
+    public static readonly List<int> VipLevelCharges = new List<int> { 0, 100, 500, 1000 };
+
+    private Dictionary<long, List<int>> _vipGifts = new Dictionary<long, List<int>>(); // by player id: the VIP levels whose gift he took
+
+    public static int VipLevelOf(int charge)
+    {
+        int level = 0;
+        while (level + 1 < VipLevelCharges.Count && charge >= VipLevelCharges[level + 1])
+        {
+            level++;
+        }
+        return level;
+    }
+
+    public ResVipInfoMessage GetVipInfo(long playerId)
+    {
+        lock (_lock)
+        {
+            ResVipInfoMessage info = new ResVipInfoMessage();
+            info.SetLevelCharges(new List<int>(VipLevelCharges));
+            info.SetGotGifts(new List<int>(VipGifts(playerId)));
+            return info;
+        }
+    }
+
+    /// <summary>Records the gift of the VIP level taken; false when he took it before.</summary>
+    public bool TakeVipGift(long playerId, int vipLv)
+    {
+        lock (_lock)
+        {
+            List<int> gifts = VipGifts(playerId);
+            if (gifts.Contains(vipLv))
+            {
+                return false;
+            }
+            gifts.Add(vipLv);
+            return true;
+        }
+    }
+
+    private List<int> VipGifts(long playerId)
+    {
+        List<int> gifts;
+        if (!_vipGifts.TryGetValue(playerId, out gifts))
+        {
+            gifts = new List<int>();
+            _vipGifts.Add(playerId, gifts);
+        }
+        return gifts;
+    }
+}
+
+public partial class GameServerConnection
+{
+    private bool HandleVip(Message message)
+    {
+        if (!(message is ReqReceiveVipGiftMessage))
+        {
+            return false;
+        }
+        int vipLv = ((ReqReceiveVipGiftMessage)message).VipLv;
+        VipLevelConfig config = _state.Config.vipLevelConfig.GetConfigById(vipLv);
+        if (config == null || config.GiftItem.Length == 0 || _player.vipLevel < vipLv || !_state.TakeVipGift(_player.playerId, vipLv))
+        {
+            Console.WriteLine("[GameServer] {0} can't take the gift of VIP {1}", _player.name, vipLv);
+            return true;
+        }
+        List<ItemInfo> items = new List<ItemInfo>();
+        foreach (Gift gift in config.GiftItem)
+        {
+            items.Add(GameServerState.NewItemInfo(gift.id, gift.count));
+        }
+        GiveItems(items);
+        ResReceiveVipGiftMessage reply = new ResReceiveVipGiftMessage();
+        reply.VipLv = vipLv;
+        Send(reply);
+        return true;
+    }
+
+    private void SendVipInfo()
+    {
+        Send(_state.GetVipInfo(_player.playerId));
+    }
+}

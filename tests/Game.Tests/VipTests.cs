@@ -1,0 +1,51 @@
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+namespace Game.Tests
+{
+    // VIP through VipMgr and VipPanel against the stand-in server: the levels, the charge to the next, the gifts
+    public class VipTests
+    {
+        static MainPlayer Player { get { return Singleton<GameManager>.Instance.MainPlayer; } }
+
+        // the VIP panel lists every level and the charge to the next; a reached level's gift is taken once
+        [Fact]
+        public void ShowsTheLevelsAndTakesAReachedGiftOnce()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "vip", "Vipper");
+                GameManager gameMgr = Singleton<GameManager>.Instance;
+                VipMgr vip = gameMgr.VipMgr;
+                server.Recharge(1, "Vipper", 150); // paid by the test: VIP 1, 50 on to VIP 2
+                Assert.True(TestGame.Until(() => vip.CurVipLv == 1 && Player.PlayerInfo.Charge == 150));
+
+                SystemButton button = System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true), b => b.systemType == SystemType.Vip);
+                TestGame.Click(button);
+                VipPanel panel = null;
+                Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<VipPanel>()) != null && TestGame.Opened(panel)));
+                Assert.Equal(vip.VipMaxLv + 1, panel.GetComponentsInChildren<VipPrivilegeDescItem>(true).Length);
+                Assert.Equal("1", panel.vipLab.text);
+                Assert.Equal(50, vip.GetVipChargeSoulBalance());
+                Assert.Equal(400, vip.GetRequiredChargeSoulToUpgrade(1, 2));
+
+                Assert.False(vip.CheckVipHasGift(0));
+                panel.OpenVipGiftPanel(2);
+                VipGiftPanel gift = panel.vipGiftPanel.GetComponent<VipGiftPanel>();
+                Assert.False(gift.btnGet.isEnabled); // VIP 2 not reached
+                panel.OpenVipGiftPanel(1);
+                Assert.True(gift.btnGet.isEnabled);
+                gift.OnGetGift();
+                Assert.True(TestGame.Until(() => vip.CheckVipGiftGetted(1) && gameMgr.ItemMgr.GetItemCount(31001) == 2));
+                Assert.False(gift.btnGet.isEnabled);
+                gift.OnGetGift(); // refused: taken once
+                vip.ReqReceiveVipGift(2); // refused: not reached
+                gameMgr.ItemMgr.ReqSellItem(31001, 1);
+                Assert.True(TestGame.Until(() => gameMgr.ItemMgr.GetItemCount(31001) == 1)); // the server answered in turn: no gift came
+                Assert.False(vip.CheckVipGiftGetted(2));
+                TestGame.Logout();
+            });
+        }
+    }
+}
