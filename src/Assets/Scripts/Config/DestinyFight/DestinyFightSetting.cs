@@ -8,6 +8,8 @@ public class DestinyFightSetting
     private int _configId;
     [SerializeField]
     private int[] _bossStage;
+    [SerializeField]
+    private int _needPlayerLevel; // 开启的玩家等级
 
     public int ConfigId
     {
@@ -18,6 +20,14 @@ public class DestinyFightSetting
         set
         {
             _configId = value;
+        }
+    }
+
+    public int NeedPlayerLevel
+    {
+        get
+        {
+            return _needPlayerLevel;
         }
     }
 

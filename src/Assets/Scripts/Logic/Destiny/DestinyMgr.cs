@@ -8,6 +8,11 @@ using UnityEngine;
 /// </summary>
 public class DestinyMgr : GameSystem
 {
+    public static DestinyFightSetting GetDestinyFightSetting()
+    {
+        return Singleton<ConfigManager>.Instance.DestinyFightSettings.GetConfigById(1);
+    }
+
     #region member
     private int _characterId;
     private int _fightDifficult = 1;

@@ -4,6 +4,11 @@
 /// </summary>
 public class MemoryRoadMgr : GameSystem
 {
+    public static MemoryRoadSetting GetMemoryRoadSetting()
+    {
+        return Singleton<ConfigManager>.Instance.MemoryRoadSetting.GetConfigById(1);
+    }
+
     private int _fightingCharacter;
 
     public event Callback<int> FightCharacterChangedEvent; // 新的出战角色 id

@@ -4,6 +4,11 @@
 /// </summary>
 public class UnlimitMgr : GameSystem
 {
+    public static UnlimitFightSetting GetUnlimitFightSetting()
+    {
+        return Singleton<ConfigManager>.Instance.UnlimitFightSetting.GetConfigById(1);
+    }
+
     private int _fightingCharacter;
 
     public event Callback<int> FightCharacterChangedEvent; // 新的出战角色 id
