@@ -80,12 +80,17 @@ public partial class GameServer
     {
         GameServerPlayer player = _state.FindPlayer(serverId, playerName);
         _state.Recharge(player, money);
+        lock (_state.CampLock)
+        {
+            _state.GetCampRecord(player.playerId).paidCharges.Add(money); // the charge activities count it
+        }
         int vipLevel = GameServerState.VipLevelOf(player.charge);
         GameServerConnection connection = _state.FindOnline(player.playerId);
         if (connection != null)
         {
             connection.ChangeAttribute(PlayerAttributeType.ChargeSoul, player.charge);
             connection.ChangeAttribute(PlayerAttributeType.VipLevel, vipLevel);
+            connection.OnPaidCharge();
         }
         else
         {
@@ -139,21 +144,6 @@ public partial class GameServer
         else
         {
             player.SetAttribute(type, value);
-        }
-    }
-
-    /// <summary>The operators' record of a player's charge that billing accepted (paid): the charge activities count it.</summary>
-    public void RecordPaidCharge(int serverId, string playerName, int amount)
-    {
-        GameServerPlayer player = _state.FindPlayer(serverId, playerName);
-        lock (_state.CampLock)
-        {
-            _state.GetCampRecord(player.playerId).paidCharges.Add(amount);
-        }
-        GameServerConnection connection = _state.FindOnline(player.playerId);
-        if (connection != null)
-        {
-            connection.OnPaidCharge();
         }
     }
 

@@ -2,7 +2,7 @@
 // (ResCampListMessage, ResCampExtendListMessage for the charge activities), their rewards and exchanges judged from
 // what the player has done (logins, level, items, paid charges, crush score), the exchange codes it knows (each used
 // once), and the crush mini-game (its map, swaps, score and score exchanges). Charges count only once the operators
-// record them as paid (GameServer.RecordPaidCharge): the billing stand-in answers unpaid.
+// record them as paid (GameServer.Recharge): the billing stand-in answers unpaid.
 using System;
 using System.Collections.Generic;
 

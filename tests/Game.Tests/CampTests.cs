@@ -110,7 +110,7 @@ namespace Game.Tests
                 Assert.Equal(new[] { 2 }, results);
                 Assert.Equal(soul, Soul);
 
-                server.RecordPaidCharge(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", 6);
+                server.Recharge(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", 6);
                 Assert.True(TestGame.Until(() => special.GetCampVo(5001, 101, 1).RewardState == CampRewardState.Reached));
                 special.ReqExchange(5001);
                 Assert.True(TestGame.Until(() => Soul == soul + 60 && special.RewardItems.Count == 1));
