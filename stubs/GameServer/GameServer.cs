@@ -19,6 +19,7 @@ public class GameServer
     private GameServerState _state;
     private GameServerSocket _socket;
     private GameServerHttp _http;
+    private GameServerHttp _updateHttp;
     private List<ServerGroupInfo> _serverGroups;
 
     public string Host
@@ -46,6 +47,28 @@ public class GameServer
     public List<ServerGroupInfo> ServerGroups
     {
         get { return _serverGroups; }
+    }
+
+    /// <summary>Where the update's files lie, ending with "/": the client's DebugMode.updateUrl (null until ServeUpdate).</summary>
+    public string UpdateUrl
+    {
+        get { return _updateHttp == null ? null : string.Format("http://{0}:{1}{2}", _host, _updateHttp.Port, GameServerHttp.UpdatePath); }
+    }
+
+    /// <summary>What the update's hosts do: serve the game version (the folder's GameVersion.txt), the resource list and
+    /// the files it names from the folder, on this host and the port given (0: a free one). Gives UpdateUrl.</summary>
+    public string ServeUpdate(string folder, int port)
+    {
+        _updateHttp = new GameServerHttp(ResolveAddress(_host), port, null);
+        _updateHttp.UpdateFolder = folder;
+        _updateHttp.Start();
+        return UpdateUrl;
+    }
+
+    /// <summary>The update's hosts go down (the game server stays).</summary>
+    public void StopUpdate()
+    {
+        _updateHttp.Stop();
     }
 
     public static GameServer Start(string host, int httpPort, int socketPort)
@@ -91,6 +114,16 @@ public class GameServer
     {
         _http.Stop();
         _socket.Stop();
+        if (_updateHttp != null)
+        {
+            _updateHttp.Stop();
+        }
+    }
+
+    /// <summary>The operators set what the resource update reward gives.</summary>
+    public void SetResourceUpdateReward(List<ItemInfo> items)
+    {
+        _state.SetResourceUpdateReward(items);
     }
 
     /// <summary>The operators give a player items: kept, and told to the player when online.</summary>

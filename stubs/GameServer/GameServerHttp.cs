@@ -1,5 +1,7 @@
 // Stand-in for the login server's file host: answers GET .../ServerList.txt (any query) with the server
-// list, anything else with 404. One request a connection (Connection: close).
+// list; and for the update's hosts, from the folder it is given (UpdateFolder): .../update/getChannelCache
+// (the game version interface) with the folder's GameVersion.txt as its data, .../update/<file> with the
+// folder's file; anything else with 404. One request a connection (Connection: close).
 using System;
 using System.IO;
 using System.Net;
@@ -11,6 +13,12 @@ public class GameServerHttp
 {
     private TcpListener _listener;
     private Func<string> _getServerList;
+
+    public const string UpdatePath = "/update/";
+    public const string GameVersionFile = "GameVersion.txt";
+
+    /// <summary>The folder the update's files are served from; null: none served.</summary>
+    public string UpdateFolder { get; set; }
 
     public GameServerHttp(IPAddress address, int port, Func<string> getServerList)
     {
@@ -63,7 +71,10 @@ public class GameServerHttp
             using (client)
             {
                 NetworkStream stream = client.GetStream();
-                string requestLine = ReadHead(stream);
+                string head = ReadHead(stream);
+                int lineEnd = head.IndexOf("\r\n", StringComparison.Ordinal);
+                string requestLine = lineEnd >= 0 ? head.Substring(0, lineEnd) : head;
+                ReadBody(stream, head);
                 string[] parts = requestLine.Split(' ');
                 string path = parts.Length > 1 ? parts[1] : string.Empty;
                 int query = path.IndexOf('?');
@@ -72,9 +83,12 @@ public class GameServerHttp
                     path = path.Substring(0, query);
                 }
 
-                if (parts[0] == "GET" && path.EndsWith("/ServerList.txt", StringComparison.Ordinal))
+                if (parts[0] == "GET" && _getServerList != null && path.EndsWith("/ServerList.txt", StringComparison.Ordinal))
                 {
                     Write(stream, "200 OK", _getServerList());
+                }
+                else if (path.StartsWith(UpdatePath, StringComparison.Ordinal) && AnswerUpdate(stream, path.Substring(UpdatePath.Length)))
+                {
                 }
                 else
                 {
@@ -89,7 +103,50 @@ public class GameServerHttp
         }
     }
 
-    // reads the request's head (up to the blank line) and gives its first line
+    // the game version (the interface's JSON, its data the version file) or a file of the update folder; false when there is none
+    private bool AnswerUpdate(NetworkStream stream, string name)
+    {
+        string folder = UpdateFolder;
+        if (folder == null || name.Contains(".."))
+        {
+            return false;
+        }
+        if (name == LhslGameUpdateConfig.GAME_VERSION_INTERFACE)
+        {
+            string versionFile = Path.Combine(folder, GameVersionFile);
+            if (!File.Exists(versionFile))
+            {
+                return false;
+            }
+            Write(stream, "200 OK", Newtonsoft.Json.JsonConvert.SerializeObject(new { code = 0, data = File.ReadAllText(versionFile) }));
+            return true;
+        }
+        string file = Path.Combine(folder, name);
+        if (!File.Exists(file))
+        {
+            return false;
+        }
+        Write(stream, "200 OK", File.ReadAllBytes(file));
+        return true;
+    }
+
+    // reads the request's body (Content-Length bytes), so that the connection closes cleanly
+    private static void ReadBody(NetworkStream stream, string head)
+    {
+        const string lengthHeader = "\r\nContent-Length:";
+        int at = head.IndexOf(lengthHeader, StringComparison.OrdinalIgnoreCase);
+        if (at < 0)
+        {
+            return;
+        }
+        int end = head.IndexOf("\r\n", at + 2, StringComparison.Ordinal);
+        int length = int.Parse(head.Substring(at + lengthHeader.Length, end - at - lengthHeader.Length).Trim());
+        for (int i = 0; i < length && stream.ReadByte() >= 0; i++)
+        {
+        }
+    }
+
+    // reads the request's head (up to the blank line)
     private static string ReadHead(NetworkStream stream)
     {
         StringBuilder head = new StringBuilder();
@@ -106,14 +163,16 @@ public class GameServerHttp
                 break;
             }
         }
-        string text = head.ToString();
-        int end = text.IndexOf("\r\n", StringComparison.Ordinal);
-        return end >= 0 ? text.Substring(0, end) : text;
+        return head.ToString();
     }
 
     private static void Write(NetworkStream stream, string status, string content)
     {
-        byte[] body = Encoding.UTF8.GetBytes(content);
+        Write(stream, status, Encoding.UTF8.GetBytes(content));
+    }
+
+    private static void Write(NetworkStream stream, string status, byte[] body)
+    {
         string head = string.Format("HTTP/1.1 {0}\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: {1}\r\nConnection: close\r\n\r\n", status, body.Length);
         byte[] headBytes = Encoding.ASCII.GetBytes(head);
         stream.Write(headBytes, 0, headBytes.Length);

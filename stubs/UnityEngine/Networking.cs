@@ -18,6 +18,7 @@ namespace UnityEngine
         static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         readonly Task<HttpResponseMessage> _request;
         string _text;
+        byte[] _bytes;
         string _error;
 
         public WWW(string url)
@@ -53,6 +54,16 @@ namespace UnityEngine
             }
         }
 
+        public byte[] bytes
+        {
+            get
+            {
+                if (!isDone) return new byte[0];
+                Finish();
+                return _bytes ?? new byte[0];
+            }
+        }
+
         void Finish()
         {
             if (_text != null || _error != null) return;
@@ -62,7 +73,8 @@ namespace UnityEngine
                 return;
             }
             HttpResponseMessage response = _request.Result;
-            _text = response.Content.ReadAsStringAsync().Result;
+            _bytes = response.Content.ReadAsByteArrayAsync().Result;
+            _text = System.Text.Encoding.UTF8.GetString(_bytes);
             if (!response.IsSuccessStatusCode) _error = (int)response.StatusCode + " " + response.ReasonPhrase;
         }
 

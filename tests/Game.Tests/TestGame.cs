@@ -11,13 +11,13 @@ namespace Game.Tests
     // the game as player/ starts it, against a stand-in server, and the steps a player takes in it
     public static class TestGame
     {
-        // boots the game pointed at a stand-in server, runs the test on it, then ends the game
-        public static void Boot(Action<GameInitializer, LoginPanel, GameServer> test)
+        // boots the game pointed at a stand-in server (and its update source serving updateFolder, if given), runs the test on it, then ends the game
+        public static void Boot(Action<GameInitializer, LoginPanel, GameServer> test, string updateFolder = null)
         {
             // a device the game never ran on: no account or server remembered
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-start-test-" + Guid.NewGuid().ToString("N")));
             GameServer server = GameServer.Start("127.0.0.1", 0, 0);
-            JsonUtility.Save(Global.DEBUG_MODE, new DebugMode { serverlistUrl = server.ServerListUrl });
+            JsonUtility.Save(Global.DEBUG_MODE, new DebugMode { serverlistUrl = server.ServerListUrl, updateUrl = updateFolder != null ? server.ServeUpdate(updateFolder, 0) : null });
             SceneManager.sceneLoaded += Program.OnSceneLoaded;
             GameInitializer init = Program.CreateFirstScene();
             LoginPanel login = null;

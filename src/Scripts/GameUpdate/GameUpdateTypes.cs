@@ -84,10 +84,12 @@ namespace GameUpdate {
         NoFreeSpace,
         NetworkOnlyReachableViaWWAN,
         UpdatingResourceFailed,
+        OK = Success,
     }
 
     public enum ResourceUpdateState {
         UpdateInit,
+        ReourceListUpdating,
         ReourceListVerifying,
         Updating,
         Finished,

@@ -79,6 +79,7 @@ public class GameManager : Singleton<GameManager>
     private AchievementMgr _achievementMgr;
     private LoginRewardMgr _loginRewardMgr;
     private RetrieveMgr _retrieveMgr;
+    private AllResourceUpdateManager _allResourceUpdateMgr;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -146,6 +147,7 @@ public class GameManager : Singleton<GameManager>
     public AchievementMgr AchievementMgr { get { return _achievementMgr; } }
     public LoginRewardMgr LoginRewardMgr { get { return _loginRewardMgr; } }
     public RetrieveMgr RetrieveMgr { get { return _retrieveMgr; } }
+    public AllResourceUpdateManager AllResourceUpdateMgr { get { return _allResourceUpdateMgr; } }
 
     protected override void Awake()
     {
@@ -215,6 +217,7 @@ public class GameManager : Singleton<GameManager>
         _achievementMgr = AddSystem(new AchievementMgr());
         _loginRewardMgr = AddSystem(new LoginRewardMgr());
         _retrieveMgr = AddSystem(new RetrieveMgr());
+        _allResourceUpdateMgr = AddSystem(new AllResourceUpdateManager());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();
