@@ -4,6 +4,7 @@
 // frame loop until the game quits. An optional frame limit (the first argument, or $GAME_MAX_FRAMES) ends the run early.
 // The server list comes from $GAME_SERVERLIST_URL; without it the player starts the stand-in game
 // server (stubs/GameServer) on this machine and points the game's DebugMode at it.
+// With $GAME_UPDATE_FOLDER the stand-in also serves that release as the update's source (DebugMode.updateUrl).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -32,10 +33,17 @@ public static class Program
             server = GameServer.Start("127.0.0.1", 0, 0);
             serverListUrl = server.ServerListUrl;
         }
-        JsonUtility.Save(Global.DEBUG_MODE, new DebugMode { serverlistUrl = serverListUrl });
+        // the update's source: the stand-in serves $GAME_UPDATE_FOLDER's release; the first scene then holds GameSubPackManager
+        string updateFolder = Environment.GetEnvironmentVariable("GAME_UPDATE_FOLDER");
+        string updateUrl = server != null && !string.IsNullOrEmpty(updateFolder) ? server.ServeUpdate(updateFolder, 0) : null;
+        JsonUtility.Save(Global.DEBUG_MODE, new DebugMode { serverlistUrl = serverListUrl, updateUrl = updateUrl });
 
         SceneManager.sceneLoaded += OnSceneLoaded;
         CreateFirstScene();
+        if (updateUrl != null)
+        {
+            new GameObject("GameSubPackManager").AddComponent<GameSubPackManager>(); // holds GameInitializer back until the update is done
+        }
         Stopwatch clock = Stopwatch.StartNew();
         for (int frame = 0; !Application.isQuitting && (maxFrames <= 0 || frame < maxFrames); frame++)
         {
