@@ -78,7 +78,7 @@ namespace GameUpdate {
             return (int)((_needUpdateAllSize - _currentUpdateAllSize) / (_currentUpdateAllSize / elapsed));
         }
 
-        /// <summary>异步加载预制体：依赖的 AssetBundle 先加载(外部或包内有时)，加载完回调；没有 AssetBundle 时从 Resources 加载</summary>
+        /// <summary>异步加载预制体：依赖的 AssetBundle 先加载(外部或包内有时)，加载完回调；没有 AssetBundle 时从 Resources 加载，都没有时是空白的</summary>
         public void LoadPrefabAsync<T>(string assetBundleName, string prefabName, List<string> dependencies, Callback<Object, object> callback) where T : Component {
             StartCoroutine(LoadPrefab<T>(assetBundleName, prefabName, dependencies, callback));
         }
@@ -103,8 +103,13 @@ namespace GameUpdate {
                 }
             }
             T prefab = rootBundle != null ? rootBundle.LoadAsset<T>(prefabName) : Resources.Load<T>(prefabName);
+            GameObject prefabObject = prefab != null ? prefab.gameObject : null;
+            if (prefabObject == null) {
+                Debug.LogWarningFormat("Failed to load prefab {0}, a blank one stands in!", prefabName);
+                prefabObject = new GameObject(prefabName);
+            }
             if (callback != null) {
-                callback(prefab != null ? prefab.gameObject : null, null);
+                callback(prefabObject, null);
             }
         }
 
