@@ -20,6 +20,7 @@ namespace UnityEngine
         static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         readonly Task<HttpResponseMessage> _request;
         string _text;
+        byte[] _bytes;
         string _error;
 
         byte[] _bytes;
@@ -79,6 +80,16 @@ namespace UnityEngine
                 if (!isDone) return "";
                 Finish();
                 return _text ?? "";
+            }
+        }
+
+        public byte[] bytes
+        {
+            get
+            {
+                if (!isDone) return new byte[0];
+                Finish();
+                return _bytes ?? new byte[0];
             }
         }
 

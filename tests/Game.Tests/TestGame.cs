@@ -11,8 +11,8 @@ namespace Game.Tests
     // the game as player/ starts it, against a stand-in server, and the steps a player takes in it
     public static class TestGame
     {
-        // boots the game pointed at a stand-in server, runs the test on it, then ends the game
-        public static void Boot(Action<GameInitializer, LoginPanel, GameServer> test)
+        // boots the game pointed at a stand-in server (and its update source serving updateFolder, if given), runs the test on it, then ends the game
+        public static void Boot(Action<GameInitializer, LoginPanel, GameServer> test, string updateFolder = null)
         {
             Boot(null, test);
         }
@@ -26,6 +26,7 @@ namespace Game.Tests
             if (setUp != null) setUp(server);
             JsonUtility.Save(Global.DEBUG_MODE, new DebugMode { serverlistUrl = server.ServerListUrl });
             Environment.SetEnvironmentVariable("GAME_HTTP_HOSTS", Program.DOWNLOAD_HOST + "=127.0.0.1:" + server.HttpPort);
+            JsonUtility.Save(Global.DEBUG_MODE, new DebugMode { serverlistUrl = server.ServerListUrl, updateUrl = updateFolder != null ? server.ServeUpdate(updateFolder, 0) : null });
             SceneManager.sceneLoaded += Program.OnSceneLoaded;
             GameInitializer init = Program.CreateFirstScene();
             LoginPanel login = null;

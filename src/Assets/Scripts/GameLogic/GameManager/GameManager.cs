@@ -89,6 +89,7 @@ public class GameManager : Singleton<GameManager>
     private LoginRewardMgr _loginRewardMgr;
     private RetrieveMgr _retrieveMgr;
     private ShopMgr _shop;
+    private AllResourceUpdateManager _allResourceUpdateMgr;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -165,6 +166,7 @@ public class GameManager : Singleton<GameManager>
     public LoginRewardMgr LoginRewardMgr { get { return _loginRewardMgr; } }
     public RetrieveMgr RetrieveMgr { get { return _retrieveMgr; } }
     public ShopMgr Shop { get { return _shop; } }
+    public AllResourceUpdateManager AllResourceUpdateMgr { get { return _allResourceUpdateMgr; } }
 
     protected override void Awake()
     {
@@ -244,6 +246,7 @@ public class GameManager : Singleton<GameManager>
         _warriorsMgr = AddSystem(new WarriorsMgr());
         _butterflyMgr = AddSystem(new ButterflyMgr());
         AddSystem(new DiscoveryMgr());
+        _allResourceUpdateMgr = AddSystem(new AllResourceUpdateManager());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();
