@@ -89,5 +89,48 @@ namespace Game.Tests
                 Assert.Null(server.GetLevelStars(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", 1021));
             });
         }
+
+        // the rules the fight rests on: a hit takes the attacker's damage off the sufferer's health and counts to the
+        // attacker's statistics; an actor at 0 HP is dying; a spawner group is cleared when all its enemies are down,
+        // not before; the cleared required group wins the level
+        [Fact]
+        public void AHitDamagesAnActorAtZeroHealthDiesAndTheClearedGroupWinsTheLevel()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                login.userName.value = "rules";
+                login.passWord.value = "secret";
+                TestGame.Click(login.loginButton);
+                CreateCharacterPanel creator = login.loginMainPanel.createCharacterPanel.GetComponent<CreateCharacterPanel>();
+                Assert.True(TestGame.Opened(creator));
+                creator.nameInput.value = "Rules";
+                TestGame.Click(creator.createCharacterButton);
+                LevelManager levelMgr = Singleton<LevelManager>.Instance;
+                Assert.True(TestGame.Until(() => levelMgr.GetLiveActorCount(Camp.Player) == 1 && levelMgr.GetLiveActorCount(Camp.Enemy) == 2));
+                ActorBasicState hero = levelMgr.MainPlayer;
+                ActorBasicState[] enemies = levelMgr.GetActorList(Camp.Enemy).ToArray();
+                int cleared = 0;
+                Callback<int> onCleared = id => cleared = id;
+                Singleton<SpawnManager>.Instance.SpawnerGroupClearedEvent += onCleared;
+                bool? won = null;
+                Callback<bool> onFinished = isSuccess => won = isSuccess;
+                MissionMgr mission = Singleton<GameManager>.Instance.Mission;
+                mission.OnLevelFinishedEvent += onFinished;
+
+                float health = enemies[0].Health;
+                Assert.True(enemies[0].Attack.OnHurt(hero.Attack, true, new AttackBlock(), Vector3.zero, Vector3.zero));
+                Assert.True(enemies[0].Health < health);
+                Assert.Equal(health - enemies[0].Health, BattleStatisticsManager.Instance.GetPlayerStatistics(hero.Id).TotalDamage, 3);
+                enemies[0].ModifyHealth(-enemies[0].MaxHealth);
+                Assert.True(TestGame.Until(() => !enemies[0].IsAlive));
+                Assert.Equal(1, levelMgr.GetLiveActorCount(Camp.Enemy));
+                Assert.Equal(0, cleared); // one enemy of the group stands
+                enemies[1].ModifyHealth(-enemies[1].MaxHealth);
+                Assert.True(TestGame.Until(() => cleared == 1 && won != null));
+                Assert.True(won.Value);
+                Singleton<SpawnManager>.Instance.SpawnerGroupClearedEvent -= onCleared;
+                mission.OnLevelFinishedEvent -= onFinished;
+            });
+        }
     }
 }
