@@ -1,8 +1,6 @@
 // Stand-in for the login server's file host and the game's download host: answers GET .../<file> (any
-// query) with the file that its caller gives for that name (ServerList.txt, announcement.txt, link_url.txt),
-// anything else with 404. One request a connection (Connection: close).
-// Stand-in for the login server's file host: answers GET .../ServerList.txt (any query) with the server
-// list; and for the update's hosts, from the folder it is given (UpdateFolder): .../update/getChannelCache
+// query) with the file that its caller gives for that name (ServerList.txt, announcement.txt, link_url.txt);
+// and for the update's hosts, from the folder it is given (UpdateFolder): .../update/getChannelCache
 // (the game version interface) with the folder's GameVersion.txt as its data, .../update/<file> with the
 // folder's file; anything else with 404. One request a connection (Connection: close).
 using System;
@@ -17,15 +15,14 @@ public class GameServerHttp
     private TcpListener _listener;
     private Func<string, string> _getFile;
 
-    /// <summary>getFile gives a file's content by its name, null when there is no such file.</summary>
-    public GameServerHttp(IPAddress address, int port, Func<string, string> getFile)
     public const string UpdatePath = "/update/";
     public const string GameVersionFile = "GameVersion.txt";
 
     /// <summary>The folder the update's files are served from; null: none served.</summary>
     public string UpdateFolder { get; set; }
 
-    public GameServerHttp(IPAddress address, int port, Func<string> getServerList)
+    /// <summary>getFile gives a file's content by its name, null when there is no such file (or no getFile: none).</summary>
+    public GameServerHttp(IPAddress address, int port, Func<string, string> getFile)
     {
         _getFile = getFile;
         _listener = new TcpListener(address, port);
@@ -88,9 +85,8 @@ public class GameServerHttp
                     path = path.Substring(0, query);
                 }
 
-                string content = parts[0] == "GET" ? _getFile(path.Substring(path.LastIndexOf('/') + 1)) : null;
+                string content = parts[0] == "GET" && _getFile != null ? _getFile(path.Substring(path.LastIndexOf('/') + 1)) : null;
                 if (content != null)
-                if (parts[0] == "GET" && _getServerList != null && path.EndsWith("/ServerList.txt", StringComparison.Ordinal))
                 {
                     Write(stream, "200 OK", content);
                 }

@@ -23,8 +23,6 @@ namespace UnityEngine
         byte[] _bytes;
         string _error;
 
-        byte[] _bytes;
-
         public WWW(string url)
         {
             _request = _client.GetAsync(MapHost(url));
@@ -105,16 +103,6 @@ namespace UnityEngine
             _bytes = response.Content.ReadAsByteArrayAsync().Result;
             _text = System.Text.Encoding.UTF8.GetString(_bytes);
             if (!response.IsSuccessStatusCode) _error = (int)response.StatusCode + " " + response.ReasonPhrase;
-        }
-
-        public byte[] bytes
-        {
-            get
-            {
-                if (!isDone) return new byte[0];
-                Finish();
-                return _bytes ?? new byte[0];
-            }
         }
 
         public void Dispose() { }

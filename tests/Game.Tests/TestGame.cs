@@ -14,17 +14,16 @@ namespace Game.Tests
         // boots the game pointed at a stand-in server (and its update source serving updateFolder, if given), runs the test on it, then ends the game
         public static void Boot(Action<GameInitializer, LoginPanel, GameServer> test, string updateFolder = null)
         {
-            Boot(null, test);
+            Boot(null, test, updateFolder);
         }
 
         /// <summary>Boots the game after the operators' set-up of the stand-in server (what it holds when the game starts).</summary>
-        public static void Boot(Action<GameServer> setUp, Action<GameInitializer, LoginPanel, GameServer> test)
+        public static void Boot(Action<GameServer> setUp, Action<GameInitializer, LoginPanel, GameServer> test, string updateFolder = null)
         {
             // a device the game never ran on: no account or server remembered
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-start-test-" + Guid.NewGuid().ToString("N")));
             GameServer server = GameServer.Start("127.0.0.1", 0, 0);
             if (setUp != null) setUp(server);
-            JsonUtility.Save(Global.DEBUG_MODE, new DebugMode { serverlistUrl = server.ServerListUrl });
             Environment.SetEnvironmentVariable("GAME_HTTP_HOSTS", Program.DOWNLOAD_HOST + "=127.0.0.1:" + server.HttpPort);
             JsonUtility.Save(Global.DEBUG_MODE, new DebugMode { serverlistUrl = server.ServerListUrl, updateUrl = updateFolder != null ? server.ServeUpdate(updateFolder, 0) : null });
             SceneManager.sceneLoaded += Program.OnSceneLoaded;
