@@ -52,8 +52,7 @@ namespace Game.Tests
 
                 // every system the new player has: its button opens its panel, closing it leaves the main panel
                 MainSceneUIManager systems = SceneSingleton<MainSceneUIManager>.Instance;
-                foreach (SystemButton button in buttons.Where(button => button.gameObject.activeSelf
-                    && button.campEntranceType != CampEntranceType.Crush && button.campEntranceType != CampEntranceType.Activity)) // their screens' tab and item templates are not in the placeholder prefabs yet
+                foreach (SystemButton button in buttons.Where(button => button.gameObject.activeSelf))
                 {
                     PanelType panelType = button.systemType == SystemType.Camp ? CampMgr.GetPanelType(button.campEntranceType) : systems.GetSystemInfo(button.systemType).panelType;
                     TestGame.Click(button);
