@@ -8,24 +8,12 @@ namespace Game.Tests
     // a story level as a player plays it: its spawners bring in the actors, auto battle fights it out, the level is won or lost
     public class BattleTests
     {
-        // a new player's login and character: the game takes him into the first level
-        static void EnterFirstLevel(LoginPanel login, string account, string playerName)
-        {
-            login.userName.value = account;
-            login.passWord.value = "secret";
-            TestGame.Click(login.loginButton);
-            CreateCharacterPanel creator = login.loginMainPanel.createCharacterPanel.GetComponent<CreateCharacterPanel>();
-            Assert.True(TestGame.Opened(creator));
-            creator.nameInput.value = playerName;
-            TestGame.Click(creator.createCharacterButton);
-        }
-
         [Fact]
         public void ANewPlayerWinsTheFirstLevelWithAutoBattle()
         {
             TestGame.Boot((init, login, server) =>
             {
-                EnterFirstLevel(login, "linfeng", "LinFeng");
+                TestGame.CreateNewPlayer(login, "linfeng", "LinFeng");
                 AutoBattlePanel auto = null;
                 Assert.True(TestGame.Until(() => (auto = Object.FindObjectOfType<AutoBattlePanel>()) != null));
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;
@@ -104,7 +92,7 @@ namespace Game.Tests
         {
             TestGame.Boot((init, login, server) =>
             {
-                EnterFirstLevel(login, "rules", "Rules");
+                TestGame.CreateNewPlayer(login, "rules", "Rules");
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;
                 Assert.True(TestGame.Until(() => levelMgr.GetLiveActorCount(Camp.Player) == 1 && levelMgr.GetLiveActorCount(Camp.Enemy) == 2));
                 ActorBasicState hero = levelMgr.MainPlayer;

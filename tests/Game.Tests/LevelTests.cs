@@ -10,6 +10,7 @@ namespace Game.Tests
         public void StartsALevelThroughTheSceneManager()
         {
             Singleton<ConfigManager>.Instance.Preload();
+            for (int i = 0; i < 30; i++) PlayerLoop.Update(); // what an earlier test was loading finishes first
             LevelManager levelMgr = Singleton<LevelManager>.Instance;
             string loadingLevel = null;
             int loaded = 0, started = 0;

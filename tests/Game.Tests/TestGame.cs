@@ -52,6 +52,7 @@ namespace Game.Tests
                     Object.FindObjectOfType<AntiCheatManager>(), Object.FindObjectOfType<MemoryOptimizeManager>(), Object.FindObjectOfType<MemoryManager>() })
                     if (mgr != null) Object.DestroyImmediate(mgr.gameObject);
                 server.Stop();
+                for (int i = 0; i < 30; i++) PlayerLoop.Update(); // a level the ended game was still loading finishes now, not in the next test
                 Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
                 Environment.SetEnvironmentVariable("GAME_HTTP_HOSTS", null);
             }
@@ -86,6 +87,13 @@ namespace Game.Tests
         /// level as a new player does, leaving it from the pause panel, to the Main scene's main panel.</summary>
         public static MainScenePanel EnterMainAsNewPlayer(LoginPanel login, string account, string playerName)
         {
+            CreateNewPlayer(login, account, playerName);
+            return LeaveFirstLevel();
+        }
+
+        /// <summary>Logs in with a new account from the login screen and creates the character: the game takes him into the first level.</summary>
+        public static void CreateNewPlayer(LoginPanel login, string account, string playerName)
+        {
             // the server list comes over HTTP; a login before it has a server to connect to fails
             Assert.True(Until(() => Singleton<LoginManager>.Instance.CurServer != null));
             login.userName.value = account;
@@ -95,7 +103,6 @@ namespace Game.Tests
             Assert.True(Opened(creator));
             creator.nameInput.value = playerName;
             Click(creator.createCharacterButton);
-            return LeaveFirstLevel();
         }
 
         /// <summary>From the first level a new player starts in, through the pause panel and the lost level's settlement, to the Main scene.</summary>
