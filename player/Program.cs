@@ -33,7 +33,6 @@ public static class Program
             server = GameServer.Start("127.0.0.1", 0, 0);
             serverListUrl = server.ServerListUrl;
             server.SetLoginAnnouncement("Welcome! The stand-in server is open.\nServers 1 and 2 are up.");
-            server.SetAppLink(AppConst.LocalAppVersion, false, string.Empty, string.Empty); // no update out for this version
             Environment.SetEnvironmentVariable("GAME_HTTP_HOSTS", DOWNLOAD_HOST + "=127.0.0.1:" + server.HttpPort);
         }
         // the update's source: the stand-in serves $GAME_UPDATE_FOLDER's release; the first scene then holds GameSubPackManager
@@ -46,6 +45,10 @@ public static class Program
         if (updateUrl != null)
         {
             new GameObject("GameSubPackManager").AddComponent<GameSubPackManager>(); // holds GameInitializer back until the update is done
+        }
+        if (server != null)
+        {
+            server.SetAppLink(AppConst.LocalAppVersion, false, string.Empty, string.Empty); // no update out for this version (as the update set it)
         }
         Stopwatch clock = Stopwatch.StartNew();
         for (int frame = 0; !Application.isQuitting && (maxFrames <= 0 || frame < maxFrames); frame++)
@@ -172,6 +175,10 @@ public static class Program
             }
         }
         Create<AnnounceRollingPanel>(root.transform);
+        if (Singleton<GameSubPackManager>.Instance != null)
+        {
+            Create<ResourceUpdateIcon>(root.transform); // the update's icon, which opens the update panel
+        }
         MainScenePanel main = Create<MainScenePanel>(root.transform);
         main.GetComponent<OpenClosePanel>().isInitialOpened = true;
         main.GetComponent<OpenClosePanel>().OnOpenFinishedEvent += () => UnityEngine.Debug.Log("MainScenePanel opened");

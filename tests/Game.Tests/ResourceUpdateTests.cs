@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using GameUpdate;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Game.Tests
@@ -39,48 +40,45 @@ namespace Game.Tests
             return external;
         }
 
-        // the job: after the login a background update takes the two files newer than the device's, the reward is taken
+        // the job, as the player holds the update (GameSubPackManager): the start takes the first package's file, the login's
+        // Main level the next package's in the background; its icon opens the update panel, finished, whose reward is taken
         // once; a second update finds nothing to take
         [Fact]
         public void UpdateDownloadsTheChangedFilesAndTheRewardIsTakenOnce()
         {
             string folder = Release("2", "a.txt,2,5\nSub1/b.txt,2,5\n", "a.txt", "new a", "Sub1/b.txt", "new b");
-            TestGame.Boot((init, login, server) =>
+            TestGame.Boot(server => server.SetResourceUpdateReward(new List<ItemInfo> { new ItemInfo { ItemId = Ore, ItemCount = 3 } }), (init, login, server) =>
             {
                 try
                 {
-                    string external = Device("a.txt,1,5\nSub1/b.txt,1,5\n", "a.txt", "old a");
-                    server.SetResourceUpdateReward(new List<ItemInfo> { new ItemInfo { ItemId = Ore, ItemCount = 3 } });
+                    string external = FileUtil.PersistentDataPath + FileUtil.externalDirectory;
+                    Assert.Equal("new a", File.ReadAllText(external + "a.txt")); // before the login screen
+                    Assert.False(File.Exists(external + "Sub1/b.txt"));
                     TestGame.EnterMainAsNewPlayer(login, "updater", "Updater");
-                    GameManager game = Singleton<GameManager>.Instance;
-                    AllResourceUpdateManager update = game.AllResourceUpdateMgr;
-                    Assert.True(TestGame.Until(() => update.HasReward));
-                    List<ResourceUpdateResult> results = new List<ResourceUpdateResult>();
-                    ResourceUpdateManager.Instance.OnResourUpdateStateChangedEvent += state =>
-                    {
-                        if (state == ResourceUpdateState.Finished) results.Add(ResourceUpdateManager.Instance.UpdateResult);
-                    };
-
-                    new LhslGameUpdateConfig().InitConfig(); // the update's address, as the game's start reads it (GameManager outlives this game)
-                    update.BackgroundUpdate();
-                    Assert.True(TestGame.Until(() => results.Count == 1));
-                    Assert.Equal(ResourceUpdateResult.Success, results[0]);
-                    Assert.True(update.AllResourceUpdateSuccessed);
-                    Assert.Equal(2, ResourceUpdateManager.Instance.UpdateSuccessCount);
-                    Assert.Equal("new a", File.ReadAllText(external + "a.txt"));
+                    GameSubPackManager update = GameSubPackManager.Instance;
+                    Assert.True(TestGame.Until(() => update.AllResourceUpdateSuccessed && update.HasReward));
                     Assert.Equal("new b", File.ReadAllText(external + "Sub1/b.txt"));
+                    ResourceUpdateIcon icon = Object.FindObjectOfType<ResourceUpdateIcon>();
+                    Assert.Equal("100%", icon.progressLab.text.Replace(" ", ""));
+                    TestGame.Click(icon.openUpdatePanelBtn);
+                    ResourceUpdatePanel panel = null;
+                    Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<ResourceUpdatePanel>()) != null));
+                    Assert.True(TestGame.Opened(panel));
+                    Assert.Equal(panel.resourceUpdateStateDes[(int)ResourceUpdateState.Finished], panel.stateLab.text);
+                    Assert.True(panel.rewardBtn.enabled);
 
-                    update.ReqReward();
-                    Assert.True(TestGame.Until(() => !update.HasReward && game.ItemMgr.GetItemCount(Ore) == 3));
+                    TestGame.Click(panel.rewardBtn);
+                    Assert.True(TestGame.Until(() => !update.HasReward && Singleton<GameManager>.Instance.ItemMgr.GetItemCount(Ore) == 3));
+                    Assert.False(panel.rewardBtn.enabled);
 
                     update.BackgroundUpdate();
-                    Assert.True(TestGame.Until(() => results.Count == 2));
-                    Assert.Equal(ResourceUpdateResult.Success, results[1]);
-                    Assert.Equal(0, ResourceUpdateManager.Instance.NeedUpdateCount);
+                    Assert.True(TestGame.Until(() => ResourceUpdateManager.Instance.UpdateState == ResourceUpdateState.Finished && ResourceUpdateManager.Instance.NeedUpdateCount == 0));
+                    Assert.Equal(ResourceUpdateResult.Success, ResourceUpdateManager.Instance.UpdateResult);
                     TestGame.Logout();
                 }
                 finally
                 {
+                    AppConst.ServerGameVersionCache = null;
                     AppConst.GameVersionUrl = string.Empty;
                     AppConst.ResourceUrl = null;
                     Directory.Delete(folder, true);
@@ -99,6 +97,7 @@ namespace Game.Tests
                 try
                 {
                     string external = Device("a.txt,1,5\nb.txt,1,5\n", "a.txt", "old a", "b.txt", "old b");
+                    JsonUtility.Save(Global.DEBUG_MODE, new DebugMode { serverlistUrl = server.ServerListUrl, updateUrl = server.ServeUpdate(folder, 0) });
                     LhslGameUpdateConfig config = new LhslGameUpdateConfig();
                     config.InitConfig();
                     ResourceUpdateManager resources = ResourceUpdateManager.Instance;
@@ -124,7 +123,7 @@ namespace Game.Tests
                     AppConst.ResourceUrl = null;
                     Directory.Delete(folder, true);
                 }
-            }, folder);
+            });
         }
     }
 }

@@ -28,6 +28,7 @@ namespace Game.Tests
             JsonUtility.Save(Global.DEBUG_MODE, new DebugMode { serverlistUrl = server.ServerListUrl, updateUrl = updateFolder != null ? server.ServeUpdate(updateFolder, 0) : null });
             SceneManager.sceneLoaded += Program.OnSceneLoaded;
             GameInitializer init = Program.CreateFirstScene();
+            if (updateFolder != null) new GameObject("GameSubPackManager").AddComponent<GameSubPackManager>(); // as the player holds it
             LoginPanel login = null;
             try
             {
@@ -49,7 +50,7 @@ namespace Game.Tests
                 GameObject shared = GameObject.Find(Program.SHARED_ROOT);
                 if (shared != null) Object.DestroyImmediate(shared);
                 foreach (MonoBehaviour mgr in new MonoBehaviour[] { Object.FindObjectOfType<LoginManager>(), Object.FindObjectOfType<UIManager>(),
-                    Object.FindObjectOfType<AntiCheatManager>(), Object.FindObjectOfType<MemoryOptimizeManager>(), Object.FindObjectOfType<MemoryManager>() })
+                    Object.FindObjectOfType<AntiCheatManager>(), Object.FindObjectOfType<MemoryOptimizeManager>(), Object.FindObjectOfType<MemoryManager>(), Object.FindObjectOfType<GameSubPackManager>() })
                     if (mgr != null) Object.DestroyImmediate(mgr.gameObject);
                 server.Stop();
                 for (int i = 0; i < 30; i++) PlayerLoop.Update(); // a level the ended game was still loading finishes now, not in the next test
