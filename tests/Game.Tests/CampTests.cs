@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Game.Tests
@@ -54,11 +55,19 @@ namespace Game.Tests
                 Assert.Equal(CampRewardState.Rewarded, camps.GetCampVo(login1.Id, 1, 1).RewardState);
                 Assert.True(gm.BaseCampMgr.IsSubGetAllReward(1, 1));
 
-                // 100 gold for 10 soul, three times
-                CampVo exchange = camps.GetCampVoList(2, 1)[0];
-                Assert.Equal(CampRewardState.Reached, exchange.RewardState);
+                // the Main scene's activity button opens the activity panel; its exchange tab shows 100 gold for 10 soul, three times
+                TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.campEntranceType == CampEntranceType.Activity));
+                CampSpecialPanel panel = null;
+                Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<CampSpecialPanel>()) != null));
+                Assert.True(TestGame.Opened(panel));
+                TestGame.Click(panel.mainTab.TabList.First(tab => tab.MainGroup == 2).select);
+                TestGame.Click(panel.subTab.GetComponentsInChildren<CampSubTabItem>().First(tab => tab.Group == 1).select);
+                CampExchangeVoItem exchange = null;
+                Assert.True(TestGame.Until(() => (exchange = panel.GetComponentInChildren<CampExchangeVoItem>()) != null && exchange.Id == camps.GetCampVoList(2, 1)[0].Id));
+                Assert.Equal("100铜板换10灵魂", exchange.labelCampDescribe.text);
+                Assert.True(exchange.btnExchange.isEnabled);
                 int gold = Gold;
-                camps.ReqGetReward(exchange.Id, 2, 1);
+                TestGame.Click(exchange.btnExchange);
                 Assert.True(TestGame.Until(() => Gold == gold - 100 && Soul == soul + 60 && camps.GetCampVo(exchange.Id, 2, 1).LeftRewardTimes == 2));
 
                 int result = -1;
