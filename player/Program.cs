@@ -121,6 +121,10 @@ public static class Program
         {
             Create<EscortWinController>(CreateMissionScene().transform.parent); // the battle HUD with the robbery's settlement
         }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.WorldBoos)
+        {
+            CreateMissionScene(); // the battle HUD; the boss's spawner and WorldBossSyncManager are the level's objects
+        }
     }
 
     public const string SHARED_ROOT = "UI Root Shared";

@@ -450,6 +450,7 @@ public class LevelManager : Singleton<LevelManager>
             if (actor.FormType == FormType.Entity)
             {
                 _mainPlayer = actor;
+                _playerController = actor.Controller;
             }
             if (PlayerSpawnEvent != null)
             {

@@ -686,4 +686,24 @@ public class Protocol {
 		add { AddEvent(typeof(ResWorldBossHPLeftMessage), value); }
 		remove { RemoveEvent(typeof(ResWorldBossHPLeftMessage), value); }
 	}
+
+	public event MessageEvent.MessageDelegate OnResWorldBossStateMessage {
+		add { AddEvent(typeof(ResWorldBossStateMessage), value); }
+		remove { RemoveEvent(typeof(ResWorldBossStateMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResWorldBossEnterMessage {
+		add { AddEvent(typeof(ResWorldBossEnterMessage), value); }
+		remove { RemoveEvent(typeof(ResWorldBossEnterMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResWorldBossSyncPlayerMessage {
+		add { AddEvent(typeof(ResWorldBossSyncPlayerMessage), value); }
+		remove { RemoveEvent(typeof(ResWorldBossSyncPlayerMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResWorldBossFinishMessage {
+		add { AddEvent(typeof(ResWorldBossFinishMessage), value); }
+		remove { RemoveEvent(typeof(ResWorldBossFinishMessage), value); }
+	}
 }

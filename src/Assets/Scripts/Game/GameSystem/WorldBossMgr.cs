@@ -1,9 +1,10 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
-/// 世界BOSS：活动状态(开启倒计时、是否已开战)、全服鼓舞 buff、同场的其他玩家，登出时清空。
-/// 这些状态都由服务器同步，项目里只有 BOSS 剩余血量的消息(由 WorldBossSyncManager 处理)，
-/// 所以在服务器发来之前活动一直未开启。
+/// 世界BOSS：活动状态(开启倒计时、是否已开战，服务器在开始游戏和状态变化时发来)、全服鼓舞 buff、同场的其他玩家，登出时清空。
+/// StartBattle 向服务器请求进入，服务器同意后进入世界BOSS关卡(BattleSystemType.WorldBoos)；战斗中 WorldBossSyncManager
+/// 上报伤害并显示服务器算出的 BOSS 剩余血量。BOSS 被击杀时服务器发来本人的伤害和奖励，奖励在奖励面板中显示；离开战斗时告诉服务器。
 /// </summary>
 public class WorldBossMgr : GameSystem
 {
@@ -20,7 +21,11 @@ public class WorldBossMgr : GameSystem
     private bool _isFightStart;
     private bool _isInBattle;
     private bool _isBattleConfirmed;
-    private float _openLeftTime = float.MaxValue;
+    private float _fightStartTime = float.MaxValue;
+    private int _damage;
+    private List<ItemInfo> _reward = new List<ItemInfo>();
+
+    public const int WORLD_BOSS_LEVEL = 9101; // 世界BOSS战斗的关卡(LevelResourceConfig)
 
     public event Callback FightAboutToStartEvent;        // 战斗即将开始
     public event Callback FightStartStateChangedEvent;   // 战斗开始状态变化
@@ -41,7 +46,13 @@ public class WorldBossMgr : GameSystem
     public bool IsBattleConfirmed { get { return _isBattleConfirmed; } }
 
     /// <summary>距战斗开始的秒数</summary>
-    public float OpenLeftTime { get { return _openLeftTime; } }
+    public float OpenLeftTime { get { return _fightStartTime == float.MaxValue ? float.MaxValue : Mathf.Max(0f, _fightStartTime - Time.realtimeSinceStartup); } }
+
+    /// <summary>BOSS 被击杀时本人造成的伤害</summary>
+    public int Damage { get { return _damage; } }
+
+    /// <summary>BOSS 被击杀时的奖励</summary>
+    public List<ItemInfo> Reward { get { return _reward; } }
 
     public static WorldBossSetting GetWorldBossSetting()
     {
@@ -55,8 +66,121 @@ public class WorldBossMgr : GameSystem
         {
             return BattleResult.LevelNotEnough;
         }
-        // 活动开启由服务器通知，项目里没有这条消息
-        return BattleResult.NotOpen;
+        if (_fightStartTime == float.MaxValue)
+        {
+            return BattleResult.NotOpen;
+        }
+        ReqWorldBossEnterMessage req = new ReqWorldBossEnterMessage();
+        req.CharacterId = characterId;
+        Singleton<UnityNetWork>.Instance.SendMessage(req);
+        return BattleResult.Success;
+    }
+
+    public override void Init()
+    {
+        Protocol protocol = Singleton<UnityNetWork>.Instance.Protocol;
+        protocol.OnResWorldBossStateMessage += OnResWorldBossState;
+        protocol.OnResWorldBossEnterMessage += OnResWorldBossEnter;
+        protocol.OnResWorldBossSyncPlayerMessage += OnResWorldBossSyncPlayer;
+        protocol.OnResWorldBossFinishMessage += OnResWorldBossFinish;
+        Singleton<GameManager>.Instance.Battle.OnBattleEndEvent += OnBattleEnd;
+    }
+
+    public override void Unit()
+    {
+        UnityNetWork network = Singleton<UnityNetWork>.Instance;
+        if (network != null)
+        {
+            Protocol protocol = network.Protocol;
+            protocol.OnResWorldBossStateMessage -= OnResWorldBossState;
+            protocol.OnResWorldBossEnterMessage -= OnResWorldBossEnter;
+            protocol.OnResWorldBossSyncPlayerMessage -= OnResWorldBossSyncPlayer;
+            protocol.OnResWorldBossFinishMessage -= OnResWorldBossFinish;
+        }
+        GameManager gameMgr = Singleton<GameManager>.Instance;
+        if (gameMgr != null)
+        {
+            gameMgr.Battle.OnBattleEndEvent -= OnBattleEnd;
+        }
+    }
+
+    private void OnResWorldBossState(Message message)
+    {
+        ResWorldBossStateMessage res = (ResWorldBossStateMessage)message;
+        _fightStartTime = res.State == 0 ? float.MaxValue : Time.realtimeSinceStartup + res.LeftTime;
+        bool isFightStart = res.State == 2;
+        if (isFightStart == _isFightStart)
+        {
+            return;
+        }
+        _isFightStart = isFightStart;
+        if (_isFightStart && FightAboutToStartEvent != null)
+        {
+            FightAboutToStartEvent();
+        }
+        if (FightStartStateChangedEvent != null)
+        {
+            FightStartStateChangedEvent();
+        }
+    }
+
+    private void OnResWorldBossEnter(Message message)
+    {
+        ResWorldBossEnterMessage res = (ResWorldBossEnterMessage)message;
+        if (res.Result != 0)
+        {
+            if (Global.DEBUG)
+            {
+                Debug.LogWarning("worldBoss enter refused: " + res.Result);
+            }
+            return;
+        }
+        _isInBattle = true;
+        _isBattleConfirmed = _isFightStart;
+        _damage = 0;
+        _reward = new List<ItemInfo>();
+        Singleton<GameManager>.Instance.Battle.StartBattle(BattleSystemType.WorldBoos, WORLD_BOSS_LEVEL, res.CharacterId, 0f, null, 1);
+    }
+
+    private void OnResWorldBossSyncPlayer(Message message)
+    {
+        ResWorldBossSyncPlayerMessage res = (ResWorldBossSyncPlayerMessage)message;
+        long selfId = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.PlayerId;
+        _syncPlayerInfo.Clear();
+        foreach (PlayerSyncInfo info in res.GetPlayerSyncInfo())
+        {
+            if (info.PlayerId == selfId || info.GetCharacterSyncInfo().Count == 0)
+            {
+                continue;
+            }
+            SyncPlayer player = new SyncPlayer();
+            player.player = info;
+            player.character = info.GetCharacterSyncInfo()[0];
+            _syncPlayerInfo.Add(player);
+        }
+    }
+
+    private void OnResWorldBossFinish(Message message)
+    {
+        ResWorldBossFinishMessage res = (ResWorldBossFinishMessage)message;
+        _damage = res.Damage;
+        _reward = res.GetReward();
+        UIManager uiMgr = Singleton<UIManager>.Instance;
+        if (uiMgr.OpenPanel(PanelType.RewardPanel))
+        {
+            uiMgr.GetPanel(PanelType.RewardPanel).GetComponent<RewardPanel>().UpdateReward(_reward);
+        }
+    }
+
+    private void OnBattleEnd()
+    {
+        if (!_isInBattle)
+        {
+            return;
+        }
+        _isInBattle = false;
+        _syncPlayerInfo.Clear();
+        Singleton<UnityNetWork>.Instance.SendMessage(new ReqWorldBossLeaveMessage());
     }
 
     public PlayerSyncInfo GetOtherPlayerInfoById(long id)
@@ -79,6 +203,8 @@ public class WorldBossMgr : GameSystem
         _isFightStart = false;
         _isInBattle = false;
         _isBattleConfirmed = false;
-        _openLeftTime = float.MaxValue;
+        _fightStartTime = float.MaxValue;
+        _damage = 0;
+        _reward = new List<ItemInfo>();
     }
 }

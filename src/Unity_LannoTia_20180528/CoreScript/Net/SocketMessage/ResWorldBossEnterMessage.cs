@@ -1,0 +1,33 @@
+using System.IO;
+
+/// <summary> 进入世界BOSS战斗的结果：0 成功，1 活动未开启，2 等级不足 </summary>
+public class ResWorldBossEnterMessage : Message {
+	private int _result;
+	private int _characterId;
+	public ResWorldBossEnterMessage() {
+	}
+
+	public override void Serialize(System.IO.Stream stream) {
+		SerializeUtils.WriteInt(stream, _result);
+		SerializeUtils.WriteInt(stream, _characterId);
+	}
+
+	public override void Deserialize(System.IO.Stream stream) {
+		_result = SerializeUtils.ReadInt(stream);
+		_characterId = SerializeUtils.ReadInt(stream);
+	}
+
+	public int Result {
+		get { return _result; }
+		set { _result = value; }
+	}
+
+	public int CharacterId {
+		get { return _characterId; }
+		set { _characterId = value; }
+	}
+
+	public override int GetId() {
+		return 124103;
+	}
+}

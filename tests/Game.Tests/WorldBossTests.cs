@@ -1,0 +1,73 @@
+using System.Linq;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+namespace Game.Tests
+{
+    // the world boss event that the stand-in's operators open, with two players in its fight
+    public class WorldBossTests
+    {
+        const int BossHp = 20000;
+
+        // XiaoYu (another device) and LinFeng enter the fight during the countdown: LinFeng's level shows XiaoYu; once the fight
+        // starts both hurt the boss, whose HP left the stand-in computes from both players' damage; XiaoYu's blow kills it, the
+        // level is won and LinFeng's reward (by his damage) shows and is paid
+        [Fact]
+        public void TwoPlayersHurtTheSharedWorldBoss()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                GameManager game = Singleton<GameManager>.Instance;
+                WorldBossMgr worldBoss = game.WorlBossMgr;
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                int serverId = Singleton<LoginManager>.Instance.CurServer.id;
+                int level = WorldBossMgr.GetWorldBossSetting().NeedLevel;
+                using (SocketPlayer xiaoYu = SocketPlayer.Enter(server, serverId, "xiaoyu", "XiaoYu"))
+                {
+                    // refused below the level it needs and while the event is closed
+                    Assert.Equal(WorldBossMgr.BattleResult.LevelNotEnough, worldBoss.StartBattle(game.Mission.FightingCharacter));
+                    server.SetPlayerAttribute(serverId, "LinFeng", PlayerAttributeType.Level, level);
+                    Assert.True(TestGame.Until(() => game.MainPlayer.PlayerInfo.PlayerLevel == level));
+                    Assert.Equal(WorldBossMgr.BattleResult.NotOpen, worldBoss.StartBattle(game.Mission.FightingCharacter));
+                    server.OpenWorldBoss(BossHp, 5);
+                    xiaoYu.Send(new ReqWorldBossEnterMessage { CharacterId = 1001 });
+                    Assert.NotNull(xiaoYu.WaitFor<ResWorldBossEnterMessage>(m => m.Result == 2)); // the stand-in refuses her level too
+                    server.SetPlayerAttribute(serverId, "XiaoYu", PlayerAttributeType.Level, level);
+                    xiaoYu.Send(new ReqWorldBossEnterMessage { CharacterId = 1001 });
+                    xiaoYu.WaitFor<ResWorldBossEnterMessage>(m => m.Result == 0);
+
+                    Assert.True(TestGame.Until(() => worldBoss.OpenLeftTime < float.MaxValue));
+                    Assert.Equal(WorldBossMgr.BattleResult.Success, worldBoss.StartBattle(game.Mission.FightingCharacter));
+                    LevelManager levelMgr = Singleton<LevelManager>.Instance;
+                    ActorBasicStateLite shown = null; // XiaoYu's character, among the level's other players
+                    Assert.True(TestGame.Until(() => levelMgr.CurLevel == "WorldBossLevel" && (shown = Object.FindObjectOfType<ActorBasicStateLite>()) != null));
+                    Assert.Equal(xiaoYu.PlayerId, worldBoss.SyncPlayerInfo.Single().player.PlayerId);
+                    Assert.Equal(1001, worldBoss.SyncPlayerInfo[0].character.CharacterId);
+                    Assert.False(worldBoss.IsFightStart);
+
+                    // the fight starts: XiaoYu's report and LinFeng's hits (auto battle) take the boss's HP down
+                    Assert.True(TestGame.Until(() => worldBoss.IsFightStart));
+                    xiaoYu.Send(new ReqCharatorDamageMessage { CharatorId = 1001, BossHurt = 1000 });
+                    Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = true;
+                    ActorBasicState boss = Object.FindObjectsOfType<ActorBasicState>().First(a => a.MiscType == ActorMiscType.FinalBoss);
+                    // both see the same HP left, below what XiaoYu's report alone leaves
+                    Assert.True(PlayerLoop.RunUntil(() => xiaoYu.Heard<ResWorldBossHPLeftMessage>(m => m.HpLeft == (int)boss.Health && m.HpLeft < BossHp - 1000) != null, 3000));
+                    Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
+
+                    // XiaoYu's blow kills it: the level is won, LinFeng's damage is paid
+                    xiaoYu.Send(new ReqCharatorDamageMessage { CharatorId = 1001, BossHurt = BossHp });
+                    Assert.True(TestGame.Until(() => worldBoss.Reward.Count == 1 && !boss.IsAlive && game.Battle.IsBattleSuccess));
+                    Assert.Equal(0f, boss.Health);
+                    int gold = GameServerState.WorldBossKillGold + worldBoss.Damage / GameServerState.WorldBossDamagePerGold;
+                    Assert.True(worldBoss.Damage > 0);
+                    Assert.Equal(gold, worldBoss.Reward[0].ItemCount);
+                    Assert.True(TestGame.Until(() => game.MainPlayer.PlayerInfo.Gold == GameServerState.NewPlayerGold + gold));
+                    Assert.True(TestGame.Opened(Object.FindObjectOfType<RewardPanel>()));
+                    game.Battle.EndBattle(true);
+                    Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
+                }
+            });
+        }
+    }
+}
