@@ -44,6 +44,7 @@ public partial class GameServerState
         SendToAllOnline(GetWorldBossState());
     }
 
+    // the countdown's end, on the timer's thread: a connection the stopping server closes fails to hear it
     private void StartWorldBossFight()
     {
         lock (_lock)
@@ -54,7 +55,14 @@ public partial class GameServerState
             }
             _worldBossState = 2;
         }
-        SendToAllOnline(GetWorldBossState());
+        try
+        {
+            SendToAllOnline(GetWorldBossState());
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine("[GameServer] world boss fight start not sent: " + e.Message);
+        }
     }
 
     public ResWorldBossStateMessage GetWorldBossState()

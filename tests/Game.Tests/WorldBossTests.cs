@@ -30,7 +30,7 @@ namespace Game.Tests
                     server.SetPlayerAttribute(serverId, "LinFeng", PlayerAttributeType.Level, level);
                     Assert.True(TestGame.Until(() => game.MainPlayer.PlayerInfo.PlayerLevel == level));
                     Assert.Equal(WorldBossMgr.BattleResult.NotOpen, worldBoss.StartBattle(game.Mission.FightingCharacter));
-                    server.OpenWorldBoss(BossHp, 5);
+                    server.OpenWorldBoss(BossHp, 6);
                     xiaoYu.Send(new ReqWorldBossEnterMessage { CharacterId = 1001 });
                     Assert.NotNull(xiaoYu.WaitFor<ResWorldBossEnterMessage>(m => m.Result == 2)); // the stand-in refuses her level too
                     server.SetPlayerAttribute(serverId, "XiaoYu", PlayerAttributeType.Level, level);
@@ -63,7 +63,9 @@ namespace Game.Tests
                     Assert.True(worldBoss.Damage > 0);
                     Assert.Equal(gold, worldBoss.Reward[0].ItemCount);
                     Assert.True(TestGame.Until(() => game.MainPlayer.PlayerInfo.Gold == GameServerState.NewPlayerGold + gold));
-                    Assert.True(TestGame.Opened(Object.FindObjectOfType<RewardPanel>()));
+                    RewardPanel rewardPanel = Object.FindObjectOfType<RewardPanel>();
+                    Assert.True(TestGame.Opened(rewardPanel));
+                    Assert.Equal((int)PlayerAttributeType.Gold, rewardPanel.GetComponentInChildren<ItemIconInfo>().ItemId);
                     game.Battle.EndBattle(true);
                     Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
                 }
