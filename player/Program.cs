@@ -179,7 +179,7 @@ public static class Program
             }
         }
         Create<AnnounceRollingPanel>(root.transform);
-        if (Singleton<GameSubPackManager>.Instance != null)
+        if (UnityEngine.Object.FindObjectOfType<GameSubPackManager>() != null)
         {
             Create<ResourceUpdateIcon>(root.transform); // the update's icon, which opens the update panel
         }

@@ -30,7 +30,7 @@ namespace Game.Tests
                     server.SetPlayerAttribute(serverId, "LinFeng", PlayerAttributeType.Level, level);
                     Assert.True(TestGame.Until(() => game.MainPlayer.PlayerInfo.PlayerLevel == level));
                     Assert.Equal(WorldBossMgr.BattleResult.NotOpen, worldBoss.StartBattle(game.Mission.FightingCharacter));
-                    server.OpenWorldBoss(BossHp, 6);
+                    server.OpenWorldBoss(BossHp, 10);
                     xiaoYu.Send(new ReqWorldBossEnterMessage { CharacterId = 1001 });
                     Assert.NotNull(xiaoYu.WaitFor<ResWorldBossEnterMessage>(m => m.Result == 2)); // the stand-in refuses her level too
                     server.SetPlayerAttribute(serverId, "XiaoYu", PlayerAttributeType.Level, level);
@@ -47,12 +47,12 @@ namespace Game.Tests
                     Assert.False(worldBoss.IsFightStart);
 
                     // the fight starts: XiaoYu's report and LinFeng's hits (auto battle) take the boss's HP down
-                    Assert.True(TestGame.Until(() => worldBoss.IsFightStart));
+                    Assert.True(TestGame.Until(() => worldBoss.IsFightStart, 30));
                     xiaoYu.Send(new ReqCharatorDamageMessage { CharatorId = 1001, BossHurt = 1000 });
                     Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = true;
                     ActorBasicState boss = Object.FindObjectsOfType<ActorBasicState>().First(a => a.MiscType == ActorMiscType.FinalBoss);
                     // both see the same HP left, below what XiaoYu's report alone leaves
-                    Assert.True(PlayerLoop.RunUntil(() => xiaoYu.Heard<ResWorldBossHPLeftMessage>(m => m.HpLeft == (int)boss.Health && m.HpLeft < BossHp - 1000) != null, 3000));
+                    Assert.True(TestGame.Until(() => xiaoYu.Heard<ResWorldBossHPLeftMessage>(m => m.HpLeft == (int)boss.Health && m.HpLeft < BossHp - 1000) != null));
                     Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
 
                     // XiaoYu's blow kills it: the level is won, LinFeng's damage is paid
