@@ -3,7 +3,8 @@ using System.Collections.Generic;
 /// <summary>
 /// 月卡：服务器确认购买月卡类商品(RechargeMgr.OnPurchaseCommodityEvent)后记下这张卡(按商品 id)，
 /// 有期限的卡加上一个月的天数，并发出 OnPurchasedMonthCardEvent / OnMonthCardValidityChangedEvent。
-/// 每个玩家可以免费领一次特权卡(有期限)：服务器发来是否领过和领到的卡(ResFreePrivilegeCardMessage)。登出时清空。
+/// 每个玩家可以免费领一次特权卡(有期限)：服务器发来是否领过和领到的卡(ResFreePrivilegeCardMessage)。
+/// 开始游戏前服务器发来上架的月卡类商品和玩家的购买次数、剩余天数(ResRechargeInfoMessage)。登出时清空。
 /// </summary>
 public class MonthCardMgr : GameSystem
 {
@@ -24,6 +25,7 @@ public class MonthCardMgr : GameSystem
     {
         Singleton<GameManager>.Instance.RechargeMgr.OnPurchaseCommodityEvent += OnPurchaseCommodity;
         Singleton<UnityNetWork>.Instance.Protocol.OnResFreePrivilegeCardMessage += OnResFreePrivilegeCard;
+        Singleton<UnityNetWork>.Instance.Protocol.OnResRechargeInfoMessage += OnResRechargeInfo;
     }
 
     public override void Destroy()
@@ -32,6 +34,7 @@ public class MonthCardMgr : GameSystem
         if (net != null)
         {
             net.Protocol.OnResFreePrivilegeCardMessage -= OnResFreePrivilegeCard;
+            net.Protocol.OnResRechargeInfoMessage -= OnResRechargeInfo;
         }
 
         GameManager gameMgr = Singleton<GameManager>.Instance;
@@ -77,6 +80,35 @@ public class MonthCardMgr : GameSystem
         card.Validity = msg.Validity;
     }
 
+    private void OnResRechargeInfo(Message message)
+    {
+        ResRechargeInfoMessage msg = (ResRechargeInfoMessage)message;
+        List<RechargeBaseInfo> commodities = msg.GetCommodities();
+        for (int i = 0; i < commodities.Count; i++)
+        {
+            CommodityType type = (CommodityType)commodities[i].CommodityType;
+            if (type == CommodityType.Normal)
+            {
+                continue;
+            }
+            MonthCard card = GetOrAddCard(commodities[i].CommodityId, type);
+            card.PurchasedTimes = msg.GetPurchasedTimes()[i];
+            card.Validity = msg.GetValidities()[i];
+        }
+    }
+
+    private MonthCard GetOrAddCard(int commodityId, CommodityType type)
+    {
+        MonthCard card = null;
+        if (!_monthCardDic.TryGetValue(commodityId, out card))
+        {
+            MonthCard.MonthCardType cardType = type == CommodityType.Privilege ? MonthCard.MonthCardType.Privilege : MonthCard.MonthCardType.Normal;
+            card = new MonthCard(commodityId, cardType, type != CommodityType.PermanentMonthCard);
+            _monthCardDic.Add(commodityId, card);
+        }
+        return card;
+    }
+
     public bool HasMonthCard(MonthCard.MonthCardType type)
     {
         foreach (MonthCard card in _monthCardDic.Values)
@@ -116,13 +148,8 @@ public class MonthCardMgr : GameSystem
             return;
         }
 
-        MonthCard card = null;
-        if (!_monthCardDic.TryGetValue(commodityId, out card))
-        {
-            MonthCard.MonthCardType cardType = type == CommodityType.Privilege ? MonthCard.MonthCardType.Privilege : MonthCard.MonthCardType.Normal;
-            card = new MonthCard(commodityId, cardType, type != CommodityType.PermanentMonthCard);
-            _monthCardDic.Add(commodityId, card);
-        }
+        MonthCard card = GetOrAddCard(commodityId, type);
+        card.PurchasedTimes = purchaseCount;
 
         bool isExpiry = card.IsValidityCard && card.Validity <= 0;
         if (card.IsValidityCard)

@@ -6,7 +6,8 @@ using System.Text;
 /// 充值：服务器上架的充值商品(RechargeBaseInfo，按商品 id)，普通商品的购买次数和奖励(NormalCommodity)，
 /// 商品按分组(CommodityDisplayType，名字来自充值商店配置表)列出。
 /// 充值只由平台付款、服务器确认：商品、购买次数和购买结果都只来自服务器的消息，本地从不当作购买成功。
-/// 树中没有充值的消息，所以没有上架的商品，充值没有开启，任何购买都不会成功。登录时清空。
+/// 服务器开始游戏前发来上架商品和各自的购买次数(ResRechargeInfoMessage)，有商品时充值开启；
+/// 购买交给平台 SDK 付款(SDKConnector.Pay)，付款到账由服务器确认(ResPurchaseCommodityMessage)。登录时清空。
 /// </summary>
 public class RechargeMgr : GameSystem
 {
@@ -37,6 +38,76 @@ public class RechargeMgr : GameSystem
     public List<RewardItem> CurNormalCommodityRewardList
     {
         get { return _curNormalCommodityRewardList; }
+    }
+
+    public override void Init()
+    {
+        Protocol protocol = Singleton<UnityNetWork>.Instance.Protocol;
+        protocol.OnResRechargeInfoMessage += OnResRechargeInfo;
+        protocol.OnResPurchaseCommodityMessage += OnResPurchaseCommodity;
+    }
+
+    public override void Destroy()
+    {
+        UnityNetWork net = Singleton<UnityNetWork>.Instance;
+        if (net != null)
+        {
+            net.Protocol.OnResRechargeInfoMessage -= OnResRechargeInfo;
+            net.Protocol.OnResPurchaseCommodityMessage -= OnResPurchaseCommodity;
+        }
+    }
+
+    private void OnResRechargeInfo(Message message)
+    {
+        ResRechargeInfoMessage msg = (ResRechargeInfoMessage)message;
+        _rechargeBaseInfoDic.Clear();
+        _normalCommodityDic.Clear();
+        List<RechargeBaseInfo> commodities = msg.GetCommodities();
+        for (int i = 0; i < commodities.Count; i++)
+        {
+            RechargeBaseInfo info = commodities[i];
+            _rechargeBaseInfoDic[info.CommodityId] = info;
+            if ((CommodityType)info.CommodityType == CommodityType.Normal)
+            {
+                _normalCommodityDic[info.CommodityId] = new NormalCommodity(info, msg.GetPurchasedTimes()[i]);
+            }
+        }
+        Singleton<GameManager>.Instance.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Recharge, IsOpen);
+        if (OnInitCommodityInfoEvent != null)
+        {
+            OnInitCommodityInfoEvent();
+        }
+    }
+
+    // 服务器确认付款到账：记下购买次数和这次的奖励，通知购买成功
+    private void OnResPurchaseCommodity(Message message)
+    {
+        ResPurchaseCommodityMessage msg = (ResPurchaseCommodityMessage)message;
+        RechargeBaseInfo info = GetRechargeBaseInfo(msg.CommodityId);
+        if (info == null)
+        {
+            return;
+        }
+        CommodityType type = (CommodityType)info.CommodityType;
+        NormalCommodity commodity = GetNormalCommodity(msg.CommodityId);
+        if (commodity != null)
+        {
+            _curNormalCommodityRewardList = new List<RewardItem>(commodity.GetRewardItemList());
+            commodity.PurchasedTimes = msg.PurchasedTimes;
+        }
+        if (OnPurchaseCommodityEvent != null)
+        {
+            OnPurchaseCommodityEvent(msg.CommodityId, type, msg.PurchasedTimes);
+        }
+        if (OnRechargeSuccessEvent != null)
+        {
+            RechargeResult result = new RechargeResult();
+            result.orderId = msg.OrderId;
+            result.commodityId = msg.CommodityId;
+            result.currencyAmount = GetPriceCount(info.CommodityPrice);
+            result.isSuccess = true;
+            OnRechargeSuccessEvent(result);
+        }
     }
 
     public override void OnLogin(bool isInit)
@@ -97,6 +168,21 @@ public class RechargeMgr : GameSystem
         return typeList;
     }
 
+    /// <summary>一个分组的上架商品，按商品 id</summary>
+    public List<RechargeBaseInfo> GetCommodityList(int displayType)
+    {
+        List<RechargeBaseInfo> list = new List<RechargeBaseInfo>();
+        foreach (RechargeBaseInfo info in _rechargeBaseInfoDic.Values)
+        {
+            if (info.CommodityDisplayType == displayType)
+            {
+                list.Add(info);
+            }
+        }
+        list.Sort((a, b) => a.CommodityId.CompareTo(b.CommodityId));
+        return list;
+    }
+
     /// <summary>普通商品是否已买到限购数量</summary>
     public bool IsExceedMaxPurchaseCount(int commodityId)
     {
@@ -124,8 +210,8 @@ public class RechargeMgr : GameSystem
     }
 
     /// <summary>
-    /// 请求购买商品。能购买时由平台付款、服务器确认后才发出 OnPurchaseCommodityEvent；
-    /// 这里没有付款渠道，不会购买成功。
+    /// 请求购买商品。能购买时交给平台 SDK 付款，服务器确认到账后才发出 OnPurchaseCommodityEvent；
+    /// 付款失败或取消时什么都不会到账。
     /// </summary>
     public PurchaseFailedType ReqPurchaseCommodity(int commodityId)
     {
@@ -152,7 +238,9 @@ public class RechargeMgr : GameSystem
             return PurchaseFailedType.SoulNotEnough;
         }
 
-        return PurchaseFailedType.ForbiddenRecharge;
+        PlayerBaseInfo player = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo;
+        SDKConnector.Pay(price.Price, commodityId, 1, player.PlayerId.ToString(), PlatformUtil.rechargeCallBackUrl);
+        return PurchaseFailedType.None;
     }
 
     /// <summary>

@@ -482,6 +482,16 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResReceiveVipGiftMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResPurchaseCommodityMessage {
+		add { AddEvent(typeof(ResPurchaseCommodityMessage), value); }
+		remove { RemoveEvent(typeof(ResPurchaseCommodityMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResRechargeInfoMessage {
+		add { AddEvent(typeof(ResRechargeInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResRechargeInfoMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResRechargeRankListMessage {
 		add { AddEvent(typeof(ResRechargeRankListMessage), value); }
 		remove { RemoveEvent(typeof(ResRechargeRankListMessage), value); }
@@ -675,6 +685,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResViewPlayerInfoMessage {
 		add { AddEvent(typeof(ResViewPlayerInfoMessage), value); }
 		remove { RemoveEvent(typeof(ResViewPlayerInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResVipWelfareInfoMessage {
+		add { AddEvent(typeof(ResVipWelfareInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResVipWelfareInfoMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResVipInfoMessage {

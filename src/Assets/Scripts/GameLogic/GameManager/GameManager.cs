@@ -89,6 +89,9 @@ public class GameManager : Singleton<GameManager>
     private LoginRewardMgr _loginRewardMgr;
     private RetrieveMgr _retrieveMgr;
     private ShopMgr _shop;
+    private VipWelfareMgr _vipWelfareMgr;
+    private SpecialShopMgr _specialShopMgr;
+    private MillionLuckMgr _millionLuckMgr;
     private AllResourceUpdateManager _allResourceUpdateMgr;
 
     public string GameVersion {
@@ -166,6 +169,9 @@ public class GameManager : Singleton<GameManager>
     public LoginRewardMgr LoginRewardMgr { get { return _loginRewardMgr; } }
     public RetrieveMgr RetrieveMgr { get { return _retrieveMgr; } }
     public ShopMgr Shop { get { return _shop; } }
+    public VipWelfareMgr VipWelfareMgr { get { return _vipWelfareMgr; } }
+    public SpecialShopMgr SpecialShopMgr { get { return _specialShopMgr; } }
+    public MillionLuckMgr MillionLuckMgr { get { return _millionLuckMgr; } }
     public AllResourceUpdateManager AllResourceUpdateMgr { get { return _allResourceUpdateMgr; } }
 
     protected override void Awake()
@@ -240,6 +246,9 @@ public class GameManager : Singleton<GameManager>
         _loginRewardMgr = AddSystem(new LoginRewardMgr());
         _retrieveMgr = AddSystem(new RetrieveMgr());
         _shop = AddSystem(new ShopMgr());
+        _vipWelfareMgr = AddSystem(new VipWelfareMgr());
+        _specialShopMgr = AddSystem(new SpecialShopMgr());
+        _millionLuckMgr = AddSystem(new MillionLuckMgr());
         _arenaMgr = AddSystem(new ArenaMgr());
         _topArenaMgr = AddSystem(new TopArenaMgr());
         _limitArenaMgr = AddSystem(new LimitArenaMgr());

@@ -1,0 +1,96 @@
+using System.Linq;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+namespace Game.Tests
+{
+    // recharge through RechargeMgr, MonthCardMgr and RechargePanel against the stand-in server (the payment only a
+    // test marks paid), and VIP welfare through VipWelfareMgr and VipWelfarePanel
+    public class RechargeTests
+    {
+        static MainPlayer Player { get { return Singleton<GameManager>.Instance.MainPlayer; } }
+
+        static T OpenFromMain<T>(SystemType type) where T : Component
+        {
+            SystemButton button = System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true), b => b.systemType == type);
+            TestGame.Click(button);
+            T panel = null;
+            Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<T>()) != null && TestGame.Opened(panel)));
+            return panel;
+        }
+
+        static RechargeItemIconInfo[] ShownItems(RechargePanel panel)
+        {
+            return panel.rechargeTable.GetComponentsInChildren<RechargeItemIconInfo>(false);
+        }
+
+        // the recharge button's panel lists the commodities in their groups; the panel's purchase goes to the platform,
+        // which never pays: nothing is credited; a payment the test marks paid credits the month card's days (shown),
+        // and a soul commodity's soul (doubled the first time) and the money as VIP charge
+        [Fact]
+        public void ListsTheCommoditiesAndCreditsOnlyAPaidPurchase()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "recharger", "Recharger");
+                GameManager gameMgr = Singleton<GameManager>.Instance;
+                RechargePanel panel = OpenFromMain<RechargePanel>(SystemType.Recharge);
+                CommodityGroupToggle[] groups = panel.commodityGroupGrid.GetComponentsInChildren<CommodityGroupToggle>(false);
+                Assert.Equal(new[] { 1, 2, 3 }, groups.Select(g => g.GetCommodityTypeId()).ToArray());
+                Assert.True(TestGame.Until(() => ShownItems(panel).Length == 2));
+                Assert.Equal(new[] { 101, 102 }, ShownItems(panel).Select(i => i.CommodityId).ToArray());
+                groups[2].EnableSelect();
+                Assert.True(TestGame.Until(() => ShownItems(panel).Select(i => i.CommodityId).SequenceEqual(new[] { 201 })));
+                groups[1].EnableSelect();
+                Assert.True(TestGame.Until(() => ShownItems(panel).Select(i => i.CommodityId).SequenceEqual(new[] { 1, 2 })));
+
+                RechargeItemIconInfo monthCard = ShownItems(panel)[0];
+                MonthCard card = gameMgr.MonthCardMgr.GetMonthCard(MonthCard.MonthCardType.Normal);
+                Assert.False(monthCard.validity.activeSelf);
+                int soul = Player.PlayerInfo.Soul;
+                TestGame.Click(monthCard.btnPurchase); // unpaid
+                for (int i = 0; i < 30; i++) PlayerLoop.Update();
+                Assert.Equal(0, card.LeftDay);
+                Assert.Equal(0, Player.PlayerInfo.Charge);
+
+                server.PayCommodity(1, "Recharger", 1);
+                Assert.True(TestGame.Until(() => card.LeftDay == GameServerState.MonthCardDays && monthCard.validity.activeSelf));
+                Assert.Equal(string.Format(LanUtil.GetLanStr(6517), GameServerState.MonthCardDays), monthCard.labelValidity.text);
+                Assert.Equal(1, card.PurchasedTimes);
+
+                server.PayCommodity(1, "Recharger", 101);
+                Assert.True(TestGame.Until(() => Player.PlayerInfo.Soul == soul + 120 && Player.PlayerInfo.Charge == 3100 && gameMgr.VipMgr.CurVipLv == 3));
+                Assert.Equal(1, gameMgr.RechargeMgr.GetNormalCommodity(101).PurchasedTimes);
+                server.PayCommodity(1, "Recharger", 101); // not doubled now
+                Assert.True(TestGame.Until(() => Player.PlayerInfo.Soul == soul + 180));
+                TestGame.Logout();
+            });
+        }
+
+        // a VIP takes his level's welfare once a day: the button is off after it, and the server refuses another
+        [Fact]
+        public void TakesTheVipWelfareOnce()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "welfare", "Welfarer");
+                GameManager gameMgr = Singleton<GameManager>.Instance;
+                VipWelfareMgr welfare = gameMgr.VipWelfareMgr;
+                VipWelfarePanel panel = OpenFromMain<VipWelfarePanel>(SystemType.VipWelfare);
+                Assert.False(panel.btnGetReward.isEnabled); // VIP 0
+                server.Recharge(1, "Welfarer", 150); // VIP 1
+                Assert.True(TestGame.Until(() => panel.btnGetReward.isEnabled));
+                TestGame.Click(panel.btnGetReward);
+                Assert.True(TestGame.Until(() => welfare.IsGotReward && gameMgr.ItemMgr.GetItemCount(21001) == 1));
+                Assert.False(panel.btnGetReward.isEnabled);
+                Assert.True(panel.gettedReward.activeSelf);
+                welfare.RequestVipWelfareReward(); // refused: taken today
+                gameMgr.VipMgr.ReqReceiveVipGift(1);
+                Assert.True(TestGame.Until(() => gameMgr.ItemMgr.GetItemCount(31001) == 2)); // the server answered in turn
+                Assert.Equal(1, gameMgr.ItemMgr.GetItemCount(21001));
+                TestGame.Logout();
+            });
+        }
+    }
+}
