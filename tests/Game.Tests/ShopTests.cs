@@ -15,7 +15,7 @@ namespace Game.Tests
             return shop.GetShopInfo(ShopType.PuyuanShop).ItemList.Find(goods => (CurrencyType)shop.GetShopBaseInfo(goods.ShopItemId).PriceType == currency);
         }
 
-        // the shop button opens the Puyuan shop; gold buys a commodity (the gold goes, the item is in the bag), soul
+        // the shop button opens the Puyuan shop; gold buys a commodity through its buy panel (the gold goes, the item is in the bag), soul
         // the player lacks buys nothing; the refresh item refreshes the shop
         [Fact]
         public void BuysWhatThePlayerAffordsAndRefreshesTheShop()
@@ -37,7 +37,11 @@ namespace Game.Tests
                 int gold = Player.PlayerInfo.Gold;
                 int itemId = commodity.ShopItemDetail.ItemId;
                 int count = gameMgr.ItemMgr.GetItemCount(itemId);
-                Assert.Equal(CheckBuyResult.Success, shop.BuyShopItem(ShopType.PuyuanShop, goods.Index));
+                panel.BuyItem(goods); // the goods' buy panel buys it
+                BuyItemPanel buy = null;
+                Assert.True(TestGame.Until(() => (buy = Object.FindObjectOfType<BuyItemPanel>()) != null && TestGame.Opened(buy)));
+                Assert.True(buy.btnBuy.isEnabled);
+                TestGame.Click(buy.btnBuy);
                 Assert.True(TestGame.Until(() => Player.PlayerInfo.Gold == gold - commodity.Price && gameMgr.ItemMgr.GetItemCount(itemId) == count + 1));
                 Assert.Equal(commodity.Times - 1, goods.ResNum);
                 Assert.True(TestGame.Until(() => shop.PuyuanShoppingTimes == 1));
