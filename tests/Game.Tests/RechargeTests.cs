@@ -53,6 +53,7 @@ namespace Game.Tests
                 for (int i = 0; i < 30; i++) PlayerLoop.Update();
                 Assert.Equal(0, card.LeftDay);
                 Assert.Equal(0, Player.PlayerInfo.Charge);
+                Assert.Equal(soul, Player.PlayerInfo.Soul);
 
                 server.PayCommodity(1, "Recharger", 1);
                 Assert.True(TestGame.Until(() => card.LeftDay == GameServerState.MonthCardDays && monthCard.validity.activeSelf));
@@ -62,6 +63,7 @@ namespace Game.Tests
                 server.PayCommodity(1, "Recharger", 101);
                 Assert.True(TestGame.Until(() => Player.PlayerInfo.Soul == soul + 120 && Player.PlayerInfo.Charge == 3100 && gameMgr.VipMgr.CurVipLv == 3));
                 Assert.Equal(1, gameMgr.RechargeMgr.GetNormalCommodity(101).PurchasedTimes);
+                Assert.Equal("3", panel.labelCurVip.text);
                 server.PayCommodity(1, "Recharger", 101); // not doubled now
                 Assert.True(TestGame.Until(() => Player.PlayerInfo.Soul == soul + 180));
                 TestGame.Logout();

@@ -238,6 +238,11 @@ public class RechargeMgr : GameSystem
             return PurchaseFailedType.SoulNotEnough;
         }
 
+        if (price.PriceType == (int)CurrencyType.Soul)
+        {
+            return PurchaseFailedType.ForbiddenRecharge; // 树中没有用魂石购买的消息
+        }
+
         PlayerBaseInfo player = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo;
         SDKConnector.Pay(price.Price, commodityId, 1, player.PlayerId.ToString(), PlatformUtil.rechargeCallBackUrl);
         return PurchaseFailedType.None;
