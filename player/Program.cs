@@ -121,6 +121,10 @@ public static class Program
         {
             Create<EscortWinController>(CreateMissionScene().transform.parent); // the battle HUD with the robbery's settlement
         }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.GangActivity)
+        {
+            Create<GangActivityFinishedController>(CreateMissionScene().transform.parent); // the battle HUD with the gang activity's settlement
+        }
     }
 
     public const string SHARED_ROOT = "UI Root Shared";

@@ -127,6 +127,8 @@ public partial class GameServerState
         detail.GangDetail = gang == null ? null : ToGangDetail(gang, playerId);
         SendToPlayer(playerId, detail);
         SendGangBagList(playerId, gang);
+        SendGangInstances(playerId, gang);
+        SendGangSupports(playerId, gang);
         if (gang == null)
         {
             return;

@@ -206,6 +206,88 @@ namespace Game.Tests
             });
         }
 
+        // opens the gang's panel from the Main scene's gang button, then one of its panels by its button
+        static T OpenFromGangPanel<T>(System.Func<GangDetailPanel, UIButton> button) where T : Component
+        {
+            TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(each => each.systemType == SystemType.Gang));
+            GangDetailPanel detail = null;
+            Assert.True(TestGame.Until(() => (detail = Object.FindObjectOfType<GangDetailPanel>()) != null && TestGame.Opened(detail)));
+            TestGame.Click(button(detail));
+            T panel = null;
+            Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<T>()) != null && TestGame.Opened(panel)));
+            return panel;
+        }
+
+        // LinFeng, the captain, opens the gang activity once the gang has the active points (MeiLan's job may not); MeiLan
+        // fights its boss down: the settlement shows her rewards, her damage heads the ranking, the activity is over
+        [Fact]
+        public void TheCaptainOpensAGangActivityAndAMembersDamageRanks()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                login = MakeGangOfTwo(login, server);
+                GangInstanceConfig config = Singleton<ConfigManager>.Instance.GangInstancesConfig.GetConfigById(1);
+                GangActivityInstance instance = OpenFromGangPanel<GangActivityPanel>(detail => detail.gangAcitivityBtn).template_instance;
+                Assert.True(instance.openBtn.gameObject.activeSelf);
+                Assert.Equal(OpenGangActivityResult.NotEnoughActive, Singleton<GameManager>.Instance.GangActivityMgr.OpenGangActivity(1));
+                long linFengId = Gangs.SelfMemberInfo.PlayerId;
+                login = TestGame.Logout();
+
+                // MeiLan's worship gives the gang an active point, but her job may not open the activity: the server refuses
+                EnterMain(login, "meilan");
+                Gangs.WorshipGangMember(linFengId);
+                Assert.True(TestGame.Until(() => Gangs.GangDetail.Info.Active == config.Open));
+                Assert.False(GangActivityMgr.CheckCanOpenActivityByJob(Gangs.SelfMemberInfo.Job));
+                GangOperationResult opened = GangOperationResult.Success;
+                Gangs.OnOpenActivityResultEvent += result => opened = result;
+                Assert.Equal(OpenGangActivityResult.Success, Singleton<GameManager>.Instance.GangActivityMgr.OpenGangActivity(1));
+                Assert.True(TestGame.Until(() => opened == GangOperationResult.NoLimit));
+                login = TestGame.Logout();
+
+                EnterMain(login, "linfeng");
+                instance = OpenFromGangPanel<GangActivityPanel>(detail => detail.gangAcitivityBtn).template_instance;
+                TestGame.Click(instance.openBtn);
+                GangActivityMgr activities = Singleton<GameManager>.Instance.GangActivityMgr;
+                Assert.True(TestGame.Until(() => activities.IsActivityOpened(1) && Gangs.GangDetail.Info.Active == 0 && instance.enterBtn.gameObject.activeSelf));
+                login = TestGame.Logout();
+
+                // MeiLan enters it and fights with her character (the battle preparation's start)
+                EnterMain(login, "meilan");
+                activities = Singleton<GameManager>.Instance.GangActivityMgr;
+                instance = OpenFromGangPanel<GangActivityPanel>(detail => detail.gangAcitivityBtn).template_instance;
+                Assert.True(TestGame.Until(() => instance.enterBtn.gameObject.activeSelf));
+                TestGame.Click(instance.enterBtn);
+                activities.FightingCharacter = Singleton<GameManager>.Instance.Mission.FightingCharacter;
+                int gold = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold;
+                Assert.Equal(StartGangActivityResult.Success, activities.StartGangActivity());
+                LevelManager levelMgr = Singleton<LevelManager>.Instance;
+                Assert.True(TestGame.Until(() => levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
+                bool settled = false;
+                activities.OnGangActivityBattleFinishedEvent += () => settled = true;
+                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = true;
+                Assert.True(PlayerLoop.RunUntil(() => settled, 3000));
+                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
+                GangActivityFinishedController settlement = Object.FindObjectOfType<GangActivityFinishedController>();
+                Assert.True(TestGame.Opened(settlement.winPanel));
+                Assert.Equal(new[] { config.Reward }, activities.ResourceReward.Select(item => item.ItemCount).ToArray());
+                Assert.Equal(new[] { config.KillReward }, activities.KillReward.Select(item => item.ItemCount).ToArray());
+                Assert.Equal(config.RewardItem, activities.RewardItems.Select(item => item.ItemId).ToArray());
+                Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold == gold + config.Reward + config.KillReward));
+                Assert.Equal(StartGangActivityResult.ActivityAlreadyFinished, activities.StartGangActivity());
+                Singleton<GameManager>.Instance.Battle.EndBattle(true);
+                Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
+
+                // the ranking (its button is the activity scene's): her damage, the boss's whole HP, first
+                DamageRankingPanel ranking = Object.Instantiate(Resources.Load<DamageRankingPanel>("DamageRankingPanel"));
+                ranking.GetComponent<OpenClosePanel>().Open(true, null);
+                DamageRankingInfo first = ranking.GetComponentsInChildren<DamageRankingInfo>(true).First(row => row.Index == 0);
+                Assert.True(TestGame.Until(() => first.playerNameAndLevelLabel.text.StartsWith("MeiLan")));
+                GangInstanceDamageInfo damage = activities.GetDamageInfoByPlayerId(Gangs.SelfMemberInfo.PlayerId);
+                Assert.Equal(Singleton<ConfigManager>.Instance.MonsterConfig.GetConfigById(GangActivityMgr.GetActivityBoss(1)).Hp, damage.Hp);
+                Assert.Equal(1, damage.ChallengeNum);
+            });
+        }
+
         // two gangs apply to the gang battle; the stand-in fights it out and each side sees its fighters, score, rank and result
         [Fact]
         public void TwoGangsApplyToTheGangBattleAndSeeTheResult()

@@ -295,6 +295,7 @@ public enum SupportOperationResult {
     NotSupporting,
     InSupportCD,
     Success,
+    CannotUseButAllUsedGlobal, // 不是自己能用的角色
 }
 
 public enum SweepResult {

@@ -312,6 +312,21 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResGangWorshipRewardMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResGangInstanceListMessage {
+		add { AddEvent(typeof(ResGangInstanceListMessage), value); }
+		remove { RemoveEvent(typeof(ResGangInstanceListMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGangInstanceFinishMessage {
+		add { AddEvent(typeof(ResGangInstanceFinishMessage), value); }
+		remove { RemoveEvent(typeof(ResGangInstanceFinishMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResGangSupportListMessage {
+		add { AddEvent(typeof(ResGangSupportListMessage), value); }
+		remove { RemoveEvent(typeof(ResGangSupportListMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResGetResourceUpdateRewardMessage {
 		add { AddEvent(typeof(ResGetResourceUpdateRewardMessage), value); }
 		remove { RemoveEvent(typeof(ResGetResourceUpdateRewardMessage), value); }

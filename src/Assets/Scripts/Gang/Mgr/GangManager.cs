@@ -17,6 +17,9 @@ public class GangManager : GameSystem
     private GangSelfActivityInfo _selfActivityInfo = new GangSelfActivityInfo();
     private List<long> _newestCharacterInfoPlayers = new List<long>(); // 角色信息是最新的成员
     private bool _hasNewNotice;
+    private float _supportTime; // 自己支援的时长(秒)
+    private float _totalSupportIncome; // 自己这次支援的收益
+    private TimerEvent _supportTimer;
 
     public GangDetailInfo GangDetail { get { return _gangDetail; } }
     public GangJoinMgr GangJoinMgr { get { return _gangJoinMgr; } }
@@ -46,8 +49,11 @@ public class GangManager : GameSystem
     public event Callback OnMaxGangActiveChangeEvent;       // 帮派等级特权：最大活跃度改变
     public event Callback OnMaxGangMemberActiveChangeEvent; // 帮派等级特权：成员最大活跃度改变
     public event Callback OnMaxGangMemberNumChangeEvent;    // 帮派等级特权：最大成员数改变
+    public event Callback<GangOperationResult> OnStartSupportResultEvent; // 设置支援角色的结果
+    public event Callback<GangOperationResult> OnStopSupportResultEvent;  // 结束支援的结果
+    public event Callback OnSelfSupportTimeTickEvent;                     // 自己支援中，每秒
 
-    /// <summary>帮派成员设置为支援的角色(没有消息同步，留在客户端)</summary>
+    /// <summary>帮派成员设置为支援的角色(服务器的 ResGangSupportListMessage)</summary>
     public List<GangSupportCharacterInfo> SupportCharacterList { get { return _supportCharacterList; } }
 
     /// <summary>自己今天膜拜过的成员、被膜拜未领的奖励</summary>
@@ -71,6 +77,24 @@ public class GangManager : GameSystem
         get { return GetGangMemberInfoByPlayerID(Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.PlayerId); }
     }
 
+    /// <summary>自己有角色在支援中</summary>
+    public bool IsSupporting
+    {
+        get { return HasGang && GetGangSupportCharacterInfo(Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.PlayerId) != null; }
+    }
+
+    /// <summary>支援还在冷却中(支援不满帮派配置的 SupportCd 秒)，不能结束</summary>
+    public bool IsSupportInCD
+    {
+        get { return IsSupporting && _supportTime < Singleton<ConfigManager>.Instance.GangSetting.SupportCd; }
+    }
+
+    /// <summary>自己支援的时长(秒)</summary>
+    public float SupportTime { get { return _supportTime; } }
+
+    /// <summary>自己这次支援的收益，结束支援时领取</summary>
+    public float TotalSupportIncome { get { return _totalSupportIncome; } }
+
     public int MaxGangActive { get { return GetGangLevelPrivilege(PrivilegeID.MaxGangActive); } }
     public int MaxGangMemberActive { get { return GetGangLevelPrivilege(PrivilegeID.MaxGangMemberActive); } }
     public int MaxGangMemberNum { get { return GetGangLevelPrivilege(PrivilegeID.MaxGangMemberNum); } }
@@ -90,6 +114,7 @@ public class GangManager : GameSystem
         protocol.OnResGangMemberCharactersMessage += OnResGangMemberCharacters;
         protocol.OnResGangBagListMessage += OnResGangBagList;
         protocol.OnResGangBagGetInfoMessage += OnResGangBagGetInfo;
+        protocol.OnResGangSupportListMessage += OnResGangSupportList;
         Singleton<GameManager>.Instance.MainPlayer.OnPlayerAttributeChangedEvent += OnPlayerAttributeChanged;
     }
 
@@ -111,6 +136,7 @@ public class GangManager : GameSystem
             protocol.OnResGangMemberCharactersMessage -= OnResGangMemberCharacters;
             protocol.OnResGangBagListMessage -= OnResGangBagList;
             protocol.OnResGangBagGetInfoMessage -= OnResGangBagGetInfo;
+            protocol.OnResGangSupportListMessage -= OnResGangSupportList;
         }
         GameManager gameMgr = Singleton<GameManager>.Instance;
         if (gameMgr != null)
@@ -127,6 +153,55 @@ public class GangManager : GameSystem
             Singleton<UnityNetWork>.Instance.SendMessage(new ReqGangDetailMessage(), false);
             UpdateUnlockState();
         }
+        if (_supportTimer == null)
+        {
+            _supportTimer = Singleton<TimerEventMgr>.Instance.Add(1f, SupportTick, 0, TimeType.Unscaled);
+        }
+    }
+
+    private void SupportTick()
+    {
+        if (!IsSupporting)
+        {
+            return;
+        }
+        _supportTime += 1f;
+        if (OnSelfSupportTimeTickEvent != null)
+        {
+            OnSelfSupportTimeTickEvent();
+        }
+    }
+
+    /// <summary>把自己的角色设为帮派支援，服务器的结果在 OnStartSupportResultEvent</summary>
+    public SupportOperationResult StartSupport(int characterId)
+    {
+        if (IsSupporting)
+        {
+            return SupportOperationResult.Supporting;
+        }
+        if (!Singleton<GameManager>.Instance.MainPlayer.IsCharacterUnlocked(characterId))
+        {
+            return SupportOperationResult.CannotUseButAllUsedGlobal;
+        }
+        ReqGangStartSupportMessage req = new ReqGangStartSupportMessage();
+        req.CharacterId = characterId;
+        Singleton<UnityNetWork>.Instance.SendMessage(req, false);
+        return SupportOperationResult.Success;
+    }
+
+    /// <summary>结束支援(冷却过后)，领取收益，服务器的结果在 OnStopSupportResultEvent</summary>
+    public SupportOperationResult StopSupport()
+    {
+        if (!IsSupporting)
+        {
+            return SupportOperationResult.NotSupporting;
+        }
+        if (IsSupportInCD)
+        {
+            return SupportOperationResult.InSupportCD;
+        }
+        Singleton<UnityNetWork>.Instance.SendMessage(new ReqGangStopSupportMessage(), false);
+        return SupportOperationResult.Success;
     }
 
     private void OnPlayerAttributeChanged(PlayerAttributeType type, int value)
@@ -480,6 +555,18 @@ public class GangManager : GameSystem
                     OnSetJobResultEvent(result);
                 }
                 break;
+            case GangOperation.StartSupport:
+                if (OnStartSupportResultEvent != null)
+                {
+                    OnStartSupportResultEvent(result);
+                }
+                break;
+            case GangOperation.FinishSupport:
+                if (OnStopSupportResultEvent != null)
+                {
+                    OnStopSupportResultEvent(result);
+                }
+                break;
             case GangOperation.OpenActivity:
                 if (OnOpenActivityResultEvent != null)
                 {
@@ -563,6 +650,18 @@ public class GangManager : GameSystem
         _gangBagMgr.OnGangBagGetInfo(((ResGangBagGetInfoMessage)message).GetInfo);
     }
 
+    private void OnResGangSupportList(Message message)
+    {
+        ResGangSupportListMessage msg = (ResGangSupportListMessage)message;
+        _supportCharacterList = msg.GetSupports();
+        _supportTime = msg.SelfSupportTime;
+        _totalSupportIncome = msg.SelfIncome;
+        if (OnSupportCharacterInfoChangedEvent != null)
+        {
+            OnSupportCharacterInfoChangedEvent();
+        }
+    }
+
     public override void OnLogout()
     {
         _gangDetail = new GangDetailInfo();
@@ -572,6 +671,13 @@ public class GangManager : GameSystem
         }
         _supportCharacterList.Clear();
         _usedSupportPlayerList.Clear();
+        _supportTime = 0f;
+        _totalSupportIncome = 0f;
+        if (_supportTimer != null)
+        {
+            _supportTimer.Cancel();
+            _supportTimer = null;
+        }
         _selfActivityInfo = new GangSelfActivityInfo();
         _newestCharacterInfoPlayers.Clear();
         _hasNewNotice = false;
