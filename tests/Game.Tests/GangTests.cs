@@ -285,6 +285,58 @@ namespace Game.Tests
                 GangInstanceDamageInfo damage = activities.GetDamageInfoByPlayerId(Gangs.SelfMemberInfo.PlayerId);
                 Assert.Equal(Singleton<ConfigManager>.Instance.MonsterConfig.GetConfigById(GangActivityMgr.GetActivityBoss(1)).Hp, damage.Hp);
                 Assert.Equal(1, damage.ChallengeNum);
+                TestGame.Click(first); // her row opens her fight's details
+                Assert.True(TestGame.Opened(first.singlePanel));
+                Assert.EndsWith("Lv.10", first.singlePanel.GetComponent<DamageRankingSingleInfo>().characterNameAndLevel.text);
+            });
+        }
+
+        // LinFeng puts his character in support of the gang from the assist panel: it shows his support, its income and cool-down
+        // (no stop before it ends); MeiLan finds his character among her assist characters; a day on he stops it and takes the income
+        [Fact]
+        public void AMemberSupportsTheGangWithACharacterAndStopsItAfterTheCoolDown()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                login = MakeGangOfTwo(login, server);
+                long linFengId = Gangs.SelfMemberInfo.PlayerId;
+                GangAssistPanel assist = OpenFromGangPanel<GangAssistPanel>(detail => detail.assistBtn);
+                TestGame.Click(assist.sendAssistBtn);
+                int character = Singleton<GameManager>.Instance.MainPlayer.CharacterList[0].Info.CharId;
+                Singleton<GameManager>.Instance.SelectCharacterMgr.SelectCharacter(character); // his pick in the character select panel
+                AlertMessage alert = null;
+                Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && TestGame.Opened(alert)));
+                TestGame.Click(alert.btnYesChoice);
+                MyAssistCharacterInfo mine = assist.myAssistInfoPanel.GetComponent<MyAssistCharacterInfo>();
+                Assert.True(TestGame.Until(() => Gangs.IsSupporting && TestGame.Opened(mine)));
+                Assert.Equal("Income 0 gold", mine.totalIncome.text);
+                Assert.False(mine.endAssistBtn.isEnabled);
+                Assert.Equal(SupportOperationResult.Supporting, Gangs.StartSupport(character));
+                Assert.Equal(SupportOperationResult.InSupportCD, Gangs.StopSupport());
+                login = TestGame.Logout();
+
+                // MeiLan's assist characters panel, the gang's tab (its toggle wired as in the panel's scene)
+                EnterMain(login, "meilan");
+                Singleton<UIManager>.Instance.OpenPanel(PanelType.AssistCharacterPanel, false);
+                AssistCharacterPanel assistCharacters = null;
+                Assert.True(TestGame.Until(() => (assistCharacters = Object.FindObjectOfType<AssistCharacterPanel>()) != null && TestGame.Opened(assistCharacters)));
+                EventDelegate.Add(assistCharacters.gangToggle.onChange, assistCharacters.ShowGangAssistCharacterList);
+                assistCharacters.gangToggle.value = true;
+                AssistCharacterItem item = null;
+                Assert.True(TestGame.Until(() => (item = assistCharacters.GetComponentsInChildren<AssistCharacterItem>().FirstOrDefault(each => each.AssistCharacter != null)) != null));
+                Assert.Equal(linFengId, item.AssistCharacter.PlayerId);
+                Assert.Equal(character, item.AssistCharacter.CharacterId);
+                login = TestGame.Logout();
+
+                // a day on: past the cool-down, the income at its most; he stops and takes it
+                server.NextDay();
+                EnterMain(login, "linfeng");
+                GangSetting setting = Singleton<ConfigManager>.Instance.GangSetting;
+                Assert.True(TestGame.Until(() => Gangs.IsSupporting && Gangs.SupportTime >= setting.SupportCd));
+                Assert.Equal(setting.MaxSupportMoney, Gangs.TotalSupportIncome);
+                int gold = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold;
+                Assert.Equal(SupportOperationResult.Success, Gangs.StopSupport());
+                Assert.True(TestGame.Until(() => !Gangs.IsSupporting && Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold == gold + setting.MaxSupportMoney));
             });
         }
 
