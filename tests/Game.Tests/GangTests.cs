@@ -310,6 +310,7 @@ namespace Game.Tests
                 MyAssistCharacterInfo mine = assist.myAssistInfoPanel.GetComponent<MyAssistCharacterInfo>();
                 Assert.True(TestGame.Until(() => Gangs.IsSupporting && TestGame.Opened(mine)));
                 Assert.Equal("Income 0 gold", mine.totalIncome.text);
+                Assert.Equal(linFengId, assist.template_assitInfo.PlayerId); // the gang's supporting characters: his
                 Assert.False(mine.endAssistBtn.isEnabled);
                 Assert.Equal(SupportOperationResult.Supporting, Gangs.StartSupport(character));
                 Assert.Equal(SupportOperationResult.InSupportCD, Gangs.StopSupport());
