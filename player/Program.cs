@@ -128,6 +128,10 @@ public static class Program
         {
             CreateMissionScene(); // the battle HUD; the boss's spawner and WorldBossSyncManager are the level's objects
         }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.GangActivity)
+        {
+            Create<GangActivityFinishedController>(CreateMissionScene().transform.parent); // the battle HUD with the gang activity's settlement
+        }
     }
 
     public const string SHARED_ROOT = "UI Root Shared";

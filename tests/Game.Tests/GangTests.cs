@@ -206,6 +206,141 @@ namespace Game.Tests
             });
         }
 
+        // opens the gang's panel from the Main scene's gang button, then one of its panels by its button
+        static T OpenFromGangPanel<T>(System.Func<GangDetailPanel, UIButton> button) where T : Component
+        {
+            TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(each => each.systemType == SystemType.Gang));
+            GangDetailPanel detail = null;
+            Assert.True(TestGame.Until(() => (detail = Object.FindObjectOfType<GangDetailPanel>()) != null && TestGame.Opened(detail)));
+            TestGame.Click(button(detail));
+            T panel = null;
+            Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<T>()) != null && TestGame.Opened(panel)));
+            return panel;
+        }
+
+        // LinFeng, the captain, opens the gang activity once the gang has the active points (MeiLan's job may not); MeiLan
+        // fights its boss down: the settlement shows her rewards, her damage heads the ranking, the activity is over
+        [Fact]
+        public void TheCaptainOpensAGangActivityAndAMembersDamageRanks()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                login = MakeGangOfTwo(login, server);
+                GangInstanceConfig config = Singleton<ConfigManager>.Instance.GangInstancesConfig.GetConfigById(1);
+                GangActivityInstance instance = OpenFromGangPanel<GangActivityPanel>(detail => detail.gangAcitivityBtn).template_instance;
+                Assert.True(instance.openBtn.gameObject.activeSelf);
+                Assert.Equal(OpenGangActivityResult.NotEnoughActive, Singleton<GameManager>.Instance.GangActivityMgr.OpenGangActivity(1));
+                long linFengId = Gangs.SelfMemberInfo.PlayerId;
+                login = TestGame.Logout();
+
+                // MeiLan's worship gives the gang an active point, but her job may not open the activity: the server refuses
+                EnterMain(login, "meilan");
+                Gangs.WorshipGangMember(linFengId);
+                Assert.True(TestGame.Until(() => Gangs.GangDetail.Info.Active == config.Open));
+                Assert.False(GangActivityMgr.CheckCanOpenActivityByJob(Gangs.SelfMemberInfo.Job));
+                GangOperationResult opened = GangOperationResult.Success;
+                Gangs.OnOpenActivityResultEvent += result => opened = result;
+                Assert.Equal(OpenGangActivityResult.Success, Singleton<GameManager>.Instance.GangActivityMgr.OpenGangActivity(1));
+                Assert.True(TestGame.Until(() => opened == GangOperationResult.NoLimit));
+                login = TestGame.Logout();
+
+                EnterMain(login, "linfeng");
+                instance = OpenFromGangPanel<GangActivityPanel>(detail => detail.gangAcitivityBtn).template_instance;
+                TestGame.Click(instance.openBtn);
+                GangActivityMgr activities = Singleton<GameManager>.Instance.GangActivityMgr;
+                Assert.True(TestGame.Until(() => activities.IsActivityOpened(1) && Gangs.GangDetail.Info.Active == 0 && instance.enterBtn.gameObject.activeSelf));
+                login = TestGame.Logout();
+
+                // MeiLan enters it and fights with her character (the battle preparation's start)
+                EnterMain(login, "meilan");
+                activities = Singleton<GameManager>.Instance.GangActivityMgr;
+                instance = OpenFromGangPanel<GangActivityPanel>(detail => detail.gangAcitivityBtn).template_instance;
+                Assert.True(TestGame.Until(() => instance.enterBtn.gameObject.activeSelf));
+                TestGame.Click(instance.enterBtn);
+                activities.FightingCharacter = Singleton<GameManager>.Instance.Mission.FightingCharacter;
+                int gold = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold;
+                Assert.Equal(StartGangActivityResult.Success, activities.StartGangActivity());
+                LevelManager levelMgr = Singleton<LevelManager>.Instance;
+                Assert.True(TestGame.Until(() => levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
+                bool settled = false;
+                activities.OnGangActivityBattleFinishedEvent += () => settled = true;
+                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = true;
+                Assert.True(PlayerLoop.RunUntil(() => settled, 3000));
+                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
+                GangActivityFinishedController settlement = Object.FindObjectOfType<GangActivityFinishedController>();
+                Assert.True(TestGame.Opened(settlement.winPanel));
+                Assert.Equal(new[] { config.Reward }, activities.ResourceReward.Select(item => item.ItemCount).ToArray());
+                Assert.Equal(new[] { config.KillReward }, activities.KillReward.Select(item => item.ItemCount).ToArray());
+                Assert.Equal(config.RewardItem, activities.RewardItems.Select(item => item.ItemId).ToArray());
+                Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold == gold + config.Reward + config.KillReward));
+                Assert.Equal(StartGangActivityResult.ActivityAlreadyFinished, activities.StartGangActivity());
+                Singleton<GameManager>.Instance.Battle.EndBattle(true);
+                Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
+
+                // the ranking (its button is the activity scene's): her damage, the boss's whole HP, first
+                DamageRankingPanel ranking = Object.Instantiate(Resources.Load<DamageRankingPanel>("DamageRankingPanel"));
+                ranking.GetComponent<OpenClosePanel>().Open(true, null);
+                DamageRankingInfo first = ranking.GetComponentsInChildren<DamageRankingInfo>(true).First(row => row.Index == 0);
+                Assert.True(TestGame.Until(() => first.playerNameAndLevelLabel.text.StartsWith("MeiLan")));
+                GangInstanceDamageInfo damage = activities.GetDamageInfoByPlayerId(Gangs.SelfMemberInfo.PlayerId);
+                Assert.Equal(Singleton<ConfigManager>.Instance.MonsterConfig.GetConfigById(GangActivityMgr.GetActivityBoss(1)).Hp, damage.Hp);
+                Assert.Equal(1, damage.ChallengeNum);
+                TestGame.Click(first); // her row opens her fight's details
+                Assert.True(TestGame.Opened(first.singlePanel));
+                Assert.EndsWith("Lv.10", first.singlePanel.GetComponent<DamageRankingSingleInfo>().characterNameAndLevel.text);
+            });
+        }
+
+        // LinFeng puts his character in support of the gang from the assist panel: it shows his support, its income and cool-down
+        // (no stop before it ends); MeiLan finds his character among her assist characters; a day on he stops it and takes the income
+        [Fact]
+        public void AMemberSupportsTheGangWithACharacterAndStopsItAfterTheCoolDown()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                login = MakeGangOfTwo(login, server);
+                long linFengId = Gangs.SelfMemberInfo.PlayerId;
+                GangAssistPanel assist = OpenFromGangPanel<GangAssistPanel>(detail => detail.assistBtn);
+                TestGame.Click(assist.sendAssistBtn);
+                int character = Singleton<GameManager>.Instance.MainPlayer.CharacterList[0].Info.CharId;
+                Singleton<GameManager>.Instance.SelectCharacterMgr.SelectCharacter(character); // his pick in the character select panel
+                AlertMessage alert = null;
+                Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && TestGame.Opened(alert)));
+                TestGame.Click(alert.btnYesChoice);
+                MyAssistCharacterInfo mine = assist.myAssistInfoPanel.GetComponent<MyAssistCharacterInfo>();
+                Assert.True(TestGame.Until(() => Gangs.IsSupporting && TestGame.Opened(mine)));
+                Assert.Equal("Income 0 gold", mine.totalIncome.text);
+                Assert.Equal(linFengId, assist.template_assitInfo.PlayerId); // the gang's supporting characters: his
+                Assert.False(mine.endAssistBtn.isEnabled);
+                Assert.Equal(SupportOperationResult.Supporting, Gangs.StartSupport(character));
+                Assert.Equal(SupportOperationResult.InSupportCD, Gangs.StopSupport());
+                login = TestGame.Logout();
+
+                // MeiLan's assist characters panel, the gang's tab (its toggle wired as in the panel's scene)
+                EnterMain(login, "meilan");
+                Singleton<UIManager>.Instance.OpenPanel(PanelType.AssistCharacterPanel, false);
+                AssistCharacterPanel assistCharacters = null;
+                Assert.True(TestGame.Until(() => (assistCharacters = Object.FindObjectOfType<AssistCharacterPanel>()) != null && TestGame.Opened(assistCharacters)));
+                EventDelegate.Add(assistCharacters.gangToggle.onChange, assistCharacters.ShowGangAssistCharacterList);
+                assistCharacters.gangToggle.value = true;
+                AssistCharacterItem item = null;
+                Assert.True(TestGame.Until(() => (item = assistCharacters.GetComponentsInChildren<AssistCharacterItem>().FirstOrDefault(each => each.AssistCharacter != null)) != null));
+                Assert.Equal(linFengId, item.AssistCharacter.PlayerId);
+                Assert.Equal(character, item.AssistCharacter.CharacterId);
+                login = TestGame.Logout();
+
+                // a day on: past the cool-down, the income at its most; he stops and takes it
+                server.NextDay();
+                EnterMain(login, "linfeng");
+                GangSetting setting = Singleton<ConfigManager>.Instance.GangSetting;
+                Assert.True(TestGame.Until(() => Gangs.IsSupporting && Gangs.SupportTime >= setting.SupportCd));
+                Assert.Equal(setting.MaxSupportMoney, Gangs.TotalSupportIncome);
+                int gold = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold;
+                Assert.Equal(SupportOperationResult.Success, Gangs.StopSupport());
+                Assert.True(TestGame.Until(() => !Gangs.IsSupporting && Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold == gold + setting.MaxSupportMoney));
+            });
+        }
+
         // two gangs apply to the gang battle; the stand-in fights it out and each side sees its fighters, score, rank and result
         [Fact]
         public void TwoGangsApplyToTheGangBattleAndSeeTheResult()
