@@ -178,6 +178,9 @@ public static class Program
         MainSceneChatPreview chatPreview = Create<MainSceneChatPreview>(main.transform); // the main panel's chat view: the last chat lines rolling
         chatPreview.labelPoolRewardInfo.gameObject.AddComponent<UILabelEmoji>();
         Bind(ref main.chatView, chatPreview.gameObject.AddComponent<OpenClosePanel>());
+        Create<TimeLimitBuffPanel>(main.transform); // the time-limited buffs running, and the hot spring's buffs
+        Create<SpringBuffPanel>(main.transform);
+        Create<MainSceneBubble>(root.transform).SetBubbleInfo(SystemType.HotSpring, new GameObject("HotSpring").transform, Vector3.zero); // the bubble over the scene's hot spring
         root.SetActive(true);
         return main;
     }

@@ -312,9 +312,11 @@ public enum SwipeDirection {
     None,
 }
 
-public enum SystemBuffType {
+public enum BuffSystemType {
     GroundHotSpring = 1,
+    NormalSpaBuff = GroundHotSpring,
     SkyHotSpring = 2,
+    SpecialSpaBuff = SkyHotSpring,
     PassiveSkill = 3,
     Girl = 4,
     DeathPower = 5,

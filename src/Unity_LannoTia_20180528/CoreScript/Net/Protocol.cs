@@ -652,6 +652,11 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResSoulTrialOppenentMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResSpringInfoMessage {
+		add { AddEvent(typeof(ResSpringInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResSpringInfoMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResStartSoulTrialMessage {
 		add { AddEvent(typeof(ResStartSoulTrialMessage), value); }
 		remove { RemoveEvent(typeof(ResStartSoulTrialMessage), value); }

@@ -90,6 +90,7 @@ public class GameManager : Singleton<GameManager>
     private RetrieveMgr _retrieveMgr;
     private ShopMgr _shop;
     private AllResourceUpdateManager _allResourceUpdateMgr;
+    private HotSpringMgr _hotSpringMgr;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -167,6 +168,7 @@ public class GameManager : Singleton<GameManager>
     public RetrieveMgr RetrieveMgr { get { return _retrieveMgr; } }
     public ShopMgr Shop { get { return _shop; } }
     public AllResourceUpdateManager AllResourceUpdateMgr { get { return _allResourceUpdateMgr; } }
+    public HotSpringMgr HotSpringMgr { get { return _hotSpringMgr; } }
 
     protected override void Awake()
     {
@@ -247,6 +249,7 @@ public class GameManager : Singleton<GameManager>
         _butterflyMgr = AddSystem(new ButterflyMgr());
         AddSystem(new DiscoveryMgr());
         _allResourceUpdateMgr = AddSystem(new AllResourceUpdateManager());
+        _hotSpringMgr = AddSystem(new HotSpringMgr());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();
