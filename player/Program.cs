@@ -149,6 +149,7 @@ public static class Program
         Create<CharacterResourceConfig>(null);
         Create<MainSceneManager>(null);
         Create<MainSceneActorUtil>(null);
+        Create<EscortScene>(null); // the escort road: the carts on it while the escort panel is open
         MainSceneUIManager systems = Create<MainSceneUIManager>(null);
         GameObject root = new GameObject("UI Root Main");
         root.SetActive(false);

@@ -53,6 +53,7 @@ public class EscortMgr : LevelUnlockSystem
     public event Callback<long, CargoUpdateMode, bool> RefeshPlayerEvent;
     public event Callback<int> OnRobRefusedEvent; // 打劫被拒绝：1 没有打劫次数，2 镖车不在或已被打劫，3 不能打劫自己
     public event Callback<bool> EscortBattleFinishedEvent;
+    public event Callback TickEvent; // 每秒：路上的镖车往前走
 
     private int _escortVitRestNum;
     private int _robRestNum;
@@ -61,6 +62,8 @@ public class EscortMgr : LevelUnlockSystem
     private List<int> _selectCharacters = new List<int>();
     private bool _isBattleSuccess;
     private List<RewardItem> _robReward = new List<RewardItem>();
+    private List<int> _soulResonanceIds = new List<int>();
+    private TimerEvent _timer;
 
     /// <summary>剩余护送体力</summary>
     public int EscortVitRestNum { get { return _escortVitRestNum; } }
@@ -112,6 +115,25 @@ public class EscortMgr : LevelUnlockSystem
 
     public List<RewardItem> RobReward { get { return _robReward; } }
 
+    /// <summary>护送带的灵魂共鸣</summary>
+    public List<int> SoulResonanceIds
+    {
+        get { return _soulResonanceIds; }
+        set { _soulResonanceIds = value; }
+    }
+
+    /// <summary>这次刷新星级免费(服务器给的单次消耗为 0)</summary>
+    public bool CanFreeRefreshStar
+    {
+        get { return _escortMainDetailInfo.OnceCost == 0; }
+    }
+
+    /// <summary>镖车的样子：按星级(特殊角色表 Escor 的 id)</summary>
+    public int GetActorResourceId(EscortCargoInfo info)
+    {
+        return info.StarNum;
+    }
+
     public static EscortBoundedSetting GetThroughBoundedSetting()
     {
         return Singleton<ConfigManager>.Instance.ThroughBoundedSetting.GetConfigById(1);
@@ -161,8 +183,23 @@ public class EscortMgr : LevelUnlockSystem
         }
     }
 
+    public override void OnStart(bool isInit)
+    {
+        base.OnStart(isInit);
+        if (_timer == null)
+        {
+            _timer = Singleton<TimerEventMgr>.Instance.Add(1, Tick, 0, 1, TimeType.Unscaled);
+        }
+    }
+
     public override void OnLogout()
     {
+        if (_timer != null)
+        {
+            _timer.Cancel();
+            _timer = null;
+        }
+        _soulResonanceIds = new List<int>();
         _escortVitRestNum = 0;
         _robRestNum = 0;
         _escortMainDetailInfo = new EscortMainDetailInfo();
@@ -309,6 +346,14 @@ public class EscortMgr : LevelUnlockSystem
             infos.Add(ArenaMgr.ToFightCharacterInfo(mainPlayer.FindCharacterById(_selectCharacters[i])));
         }
         return infos;
+    }
+
+    private void Tick()
+    {
+        if (TickEvent != null)
+        {
+            TickEvent();
+        }
     }
 
     private void FightCharChanged()

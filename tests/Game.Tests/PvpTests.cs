@@ -70,8 +70,9 @@ namespace Game.Tests
             });
         }
 
-        // XiaoYu picks her characters, refreshes her cart's stars and starts a transport that moves on the road; LinFeng robs
-        // it (the battle decided at once, as the level's finish conditions decide it) and takes the robbed share; a cart is robbed once
+        // XiaoYu opens the escort, picks her characters, refreshes her cart's stars (shown lit), takes soul resonances along and
+        // starts a transport whose cart moves on the road; LinFeng clicks the cart to rob it (the battle decided at once, as the
+        // level's finish conditions decide it) and takes the robbed share; a cart is robbed once
         [Fact]
         public void APlayersCartIsRobbedOnceOnTheEscortRoad()
         {
@@ -80,31 +81,47 @@ namespace Game.Tests
                 TestGame.EnterMainAsNewPlayer(login, "xiaoyu", "XiaoYu");
                 EscortMgr escort = Singleton<GameManager>.Instance.EscortMgr;
                 MainPlayer player = Singleton<GameManager>.Instance.MainPlayer;
-                escort.ReqEscortInfo();
-                Assert.True(TestGame.Until(() => escort.EscortMainDetailInfo.StarNum == 1));
+                server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "XiaoYu", PlayerAttributeType.Level, 20); // soul resonance opens
+                EscortShowTweenPanel cargo = OpenEscort();
+                Assert.True(TestGame.Until(() => escort.EscortMainDetailInfo.StarNum == 1 && cargo.starList[0].CustomMaterial == null && cargo.starList[1].CustomMaterial != null));
                 Assert.True(escort.RandomSelectCharacters());
                 Assert.Equal(escort.EscortCharList, escort.SelectCharacters); // her one character
-                Assert.Equal(EscortMgr.LevelUpStarResult.Success, escort.ReqRefreshStar(false));
+                TestGame.Click(cargo.onceBtn);
+                AlertMessage alert = Object.FindObjectOfType<AlertMessage>();
+                Assert.True(TestGame.Opened(alert));
+                TestGame.Click(alert.btnYesChoice);
                 Assert.True(TestGame.Until(() => escort.EscortMainDetailInfo.StarNum > 1 && player.PlayerInfo.Soul == GameServerState.NewPlayerSoul - escort.EscortMainDetailInfo.OnceCost));
                 int star = escort.EscortMainDetailInfo.StarNum;
-                Assert.Equal(EscortMgr.EscortGo.Success, escort.ReqStartTransport(SystemType.Escort));
+                Assert.True(TestGame.Until(() => cargo.starList.FindAll(s => s.CustomMaterial == null).Count == star));
+                TestGame.Click(cargo.soulResonance);
+                SelectSoulResonanceMgr select = Singleton<GameManager>.Instance.SelectSoulResonanceMgr;
+                select.Select(1, true);
+                select.Select(2, true);
+                select.ConfirmSelect(true);
+                Assert.Equal(new[] { 1, 2 }, escort.SoulResonanceIds);
+                Assert.Equal(2, cargo.selfSoulResonanceIcoList.FindAll(ico => ico.icon.gameObject.activeSelf).Count);
+                TestGame.Click(cargo.goEscort);
                 long xiaoYu = player.PlayerInfo.PlayerId;
                 Assert.True(TestGame.Until(() => escort.GetPlayerIndex(xiaoYu) == 0 && escort.EscortVitRestNum == 1));
                 Assert.False(escort.RandomSelectCharacters()); // her only character escorts already
-                float percent = escort.GetEscortPercent(xiaoYu);
-                PlayerLoop.RunUntil(() => false, 120);
-                Assert.True(escort.GetEscortPercent(xiaoYu) > percent);
+                EscorItem cart = null;
+                Assert.True(TestGame.Until(() => (cart = Object.FindObjectOfType<EscorItem>()) != null && cart.PlayerId == xiaoYu));
+                float x = cart.transform.position.x;
+                Assert.True(TestGame.Until(() => cart.transform.position.x > x)); // the cart moves on the road
                 login = TestGame.Logout();
                 TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
-                escort.ReqEscortInfo();
-                Assert.True(TestGame.Until(() => escort.GetPlayerIndex(xiaoYu) == 0));
+                OpenEscort();
+                Assert.True(TestGame.Until(() => escort.GetPlayerIndex(xiaoYu) == 0 && (cart = Object.FindObjectOfType<EscorItem>()) != null));
                 Assert.Equal(star, escort.CargoDetailInfo[0].Info.StarNum);
-                Assert.Equal(EscortMgr.RobCargo.NoTeam, escort.ReqCragoDetail(xiaoYu, true));
+                TestGame.Click(cart); // no team to rob it with yet
+                alert = Object.FindObjectOfType<AlertMessage>();
+                Assert.True(TestGame.Opened(alert));
+                Assert.Equal(LanUtil.GetLanStr(101534), alert.labMessage.text);
                 Assert.True(escort.RandomSelectCharacters());
                 bool? won = null;
                 Callback<bool> onFinished = isSuccess => won = isSuccess;
                 escort.EscortBattleFinishedEvent += onFinished;
-                Assert.Equal(EscortMgr.RobCargo.Success, escort.ReqCragoDetail(xiaoYu, true));
+                TestGame.Click(cart);
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;
                 Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
                 BattleMgr battle = Singleton<GameManager>.Instance.Battle;
@@ -125,6 +142,18 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => refused == 2));
                 escort.OnRobRefusedEvent -= onRefused;
             });
+        }
+
+        // the escort panel, opened as a jump to the escort opens it, with its cart's panel
+        static EscortShowTweenPanel OpenEscort()
+        {
+            SceneSingleton<MainSceneUIManager>.Instance.OpenPanel(PanelType.EscortPanel, true);
+            EscortPanel panel = null;
+            Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<EscortPanel>()) != null));
+            Assert.True(TestGame.Opened(panel));
+            EscortShowTweenPanel cargo = panel.showTweenPanel.GetComponent<EscortShowTweenPanel>();
+            Assert.True(TestGame.Opened(cargo));
+            return cargo;
         }
 
         // XiaoYu enters the arena first (rank 1), then LinFeng (rank 2), who plays on with her as his opponent

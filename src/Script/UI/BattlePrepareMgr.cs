@@ -63,6 +63,16 @@ public class BattlePrepareMgr : GameSystem
         }
     }
 
+    /// <summary>己方带的灵魂共鸣换成 list</summary>
+    public void SetSelfSoulResonanceList(List<SoulResonance> list)
+    {
+        _selfGroup.SetSoulResonanceList(list);
+        if (OnSelfSoulResonanceChangeEvent != null)
+        {
+            OnSelfSoulResonanceChangeEvent();
+        }
+    }
+
     /// <summary>
     /// 单人出战，对手为怪物(命运、帮派活动)
     /// </summary>

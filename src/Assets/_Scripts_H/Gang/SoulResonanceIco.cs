@@ -22,6 +22,12 @@ public class SoulResonanceIco : MonoBehaviour
         levelLabel.text = level > 0 ? level.ToString() : string.Empty;
     }
 
+    /// <summary>队伍带的共鸣</summary>
+    public void UpdateSoulResonance(SoulResonance soulResonance)
+    {
+        UpdateSoulResonance(soulResonance.SkillId, soulResonance.Level);
+    }
+
     /// <summary>没有共鸣：空图标</summary>
     public void ResetEmptySkill()
     {

@@ -91,6 +91,8 @@ public class GameManager : Singleton<GameManager>
     private ShopMgr _shop;
     private AllResourceUpdateManager _allResourceUpdateMgr;
     private HotSpringMgr _hotSpringMgr;
+    private SoulResonanceMgr _soulResonanceMgr;
+    private SelectSoulResonanceMgr _selectSoulResonanceMgr;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -169,6 +171,8 @@ public class GameManager : Singleton<GameManager>
     public ShopMgr Shop { get { return _shop; } }
     public AllResourceUpdateManager AllResourceUpdateMgr { get { return _allResourceUpdateMgr; } }
     public HotSpringMgr HotSpringMgr { get { return _hotSpringMgr; } }
+    public SoulResonanceMgr SoulResonanceMgr { get { return _soulResonanceMgr; } }
+    public SelectSoulResonanceMgr SelectSoulResonanceMgr { get { return _selectSoulResonanceMgr; } }
 
     protected override void Awake()
     {
@@ -250,6 +254,8 @@ public class GameManager : Singleton<GameManager>
         AddSystem(new DiscoveryMgr());
         _allResourceUpdateMgr = AddSystem(new AllResourceUpdateManager());
         _hotSpringMgr = AddSystem(new HotSpringMgr());
+        _soulResonanceMgr = AddSystem(new SoulResonanceMgr());
+        _selectSoulResonanceMgr = AddSystem(new SelectSoulResonanceMgr());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();

@@ -26,6 +26,7 @@ public class GangBattleMgr : GameSystem
     private List<GangBattleFighterInfo> _applyedInfos = new List<GangBattleFighterInfo>();
     private List<GangBattleFighterInfo> _oppoApplyedInfos = new List<GangBattleFighterInfo>();
     private TimerEvent _timerEvent;
+    private List<int> _soulResonanceIds = new List<int>();
 
     public event Callback InitEvent;                         // 帮派战的状态到达
     public event Callback OpenStateChangedEvent;             // 开启状态改变
@@ -47,6 +48,7 @@ public class GangBattleMgr : GameSystem
     public List<GangBattleFighterInfo> ApplyedInfos { get { return _applyedInfos; } }
     public List<GangBattleFighterInfo> OppoApplyedInfos { get { return _oppoApplyedInfos; } }
     public bool HasOpponentApplyedInfo { get { return _oppoApplyedInfos.Count > 0; } }
+    public List<int> SoulResonanceIds { get { return _soulResonanceIds; } set { _soulResonanceIds = value; } } // 帮派战带的灵魂共鸣
 
     /// <summary>帮派等级达到帮派战配置的开启等级</summary>
     public bool IsSystemUnlock
@@ -209,5 +211,6 @@ public class GangBattleMgr : GameSystem
         _opponentGangBaseInfo = new GangBattleGangBaseInfo();
         _applyedInfos = new List<GangBattleFighterInfo>();
         _oppoApplyedInfos = new List<GangBattleFighterInfo>();
+        _soulResonanceIds = new List<int>();
     }
 }

@@ -9,6 +9,8 @@ public class SoulResonanceConfigs
     [SerializeField]
     private List<SoulResonanceConfig> _configList;
 
+    public List<SoulResonanceConfig> ConfigList { get { return _configList; } }
+
     public void LoadConfig(string path)
     {
         _configs = ConfigLoader.Load<int, SoulResonanceConfig>(path, "Id");

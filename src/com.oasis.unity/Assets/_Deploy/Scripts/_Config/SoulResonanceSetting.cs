@@ -6,6 +6,9 @@ public class SoulResonanceSetting
     [SerializeField]
     private int _configId;
 
+    [SerializeField]
+    private int _openLevel; // 开放等级
+
     public int ConfigId
     {
         get
@@ -15,6 +18,18 @@ public class SoulResonanceSetting
         set
         {
             _configId = value;
+        }
+    }
+
+    public int OpenLevel
+    {
+        get
+        {
+            return _openLevel;
+        }
+        set
+        {
+            _openLevel = value;
         }
     }
 }
