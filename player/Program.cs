@@ -160,6 +160,7 @@ public static class Program
         Create<CharacterResourceConfig>(null);
         Create<MainSceneManager>(null);
         Create<MainSceneActorUtil>(null);
+        Create<EscortScene>(null); // the escort road: the carts on it while the escort panel is open
         MainSceneUIManager systems = Create<MainSceneUIManager>(null);
         GameObject root = new GameObject("UI Root Main");
         root.SetActive(false);
@@ -193,6 +194,9 @@ public static class Program
         MainSceneChatPreview chatPreview = Create<MainSceneChatPreview>(main.transform); // the main panel's chat view: the last chat lines rolling
         chatPreview.labelPoolRewardInfo.gameObject.AddComponent<UILabelEmoji>();
         Bind(ref main.chatView, chatPreview.gameObject.AddComponent<OpenClosePanel>());
+        Create<TimeLimitBuffPanel>(main.transform); // the time-limited buffs running, and the hot spring's buffs
+        Create<SpringBuffPanel>(main.transform);
+        Create<MainSceneBubble>(root.transform).SetBubbleInfo(SystemType.HotSpring, new GameObject("HotSpring").transform, Vector3.zero); // the bubble over the scene's hot spring
         root.SetActive(true);
         return main;
     }

@@ -93,6 +93,9 @@ public class GameManager : Singleton<GameManager>
     private SpecialShopMgr _specialShopMgr;
     private MillionLuckMgr _millionLuckMgr;
     private AllResourceUpdateManager _allResourceUpdateMgr;
+    private HotSpringMgr _hotSpringMgr;
+    private SoulResonanceMgr _soulResonanceMgr;
+    private SelectSoulResonanceMgr _selectSoulResonanceMgr;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -173,6 +176,9 @@ public class GameManager : Singleton<GameManager>
     public SpecialShopMgr SpecialShopMgr { get { return _specialShopMgr; } }
     public MillionLuckMgr MillionLuckMgr { get { return _millionLuckMgr; } }
     public AllResourceUpdateManager AllResourceUpdateMgr { get { return _allResourceUpdateMgr; } }
+    public HotSpringMgr HotSpringMgr { get { return _hotSpringMgr; } }
+    public SoulResonanceMgr SoulResonanceMgr { get { return _soulResonanceMgr; } }
+    public SelectSoulResonanceMgr SelectSoulResonanceMgr { get { return _selectSoulResonanceMgr; } }
 
     protected override void Awake()
     {
@@ -256,6 +262,9 @@ public class GameManager : Singleton<GameManager>
         _butterflyMgr = AddSystem(new ButterflyMgr());
         AddSystem(new DiscoveryMgr());
         _allResourceUpdateMgr = AddSystem(new AllResourceUpdateManager());
+        _hotSpringMgr = AddSystem(new HotSpringMgr());
+        _soulResonanceMgr = AddSystem(new SoulResonanceMgr());
+        _selectSoulResonanceMgr = AddSystem(new SelectSoulResonanceMgr());
 
         for (int i = 0; i < _systemList.Count; i++) {
             _systemList[i].Init();
