@@ -121,6 +121,18 @@ public static class Program
         {
             Create<EscortWinController>(CreateMissionScene().transform.parent); // the battle HUD with the robbery's settlement
         }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.LimitArena)
+        {
+            Create<LimitArenaWinController>(CreateMissionScene().transform.parent);
+        }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Warriors)
+        {
+            Create<WarriorsWinController>(CreateMissionScene().transform.parent);
+        }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Butterfly)
+        {
+            Create<ButterflyWinController>(CreateMissionScene().transform.parent);
+        }
     }
 
     public const string SHARED_ROOT = "UI Root Shared";

@@ -127,6 +127,78 @@ namespace Game.Tests
             });
         }
 
+        // from the Main scene the challenge button opens the event menu (the modes locked below their open level); LinFeng plays
+        // the limit arena, warriors and butterfly against XiaoYu's character: each settlement shows its result, the streak, score
+        // and robbed butterflies follow, the limit arena's losses run out and the next challenge is refused
+        [Fact]
+        public void LimitArenaWarriorsAndButterflyBattlesShowTheirResults()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                EnterArenaAfterXiaoYu(login);
+                GameManager gameMgr = Singleton<GameManager>.Instance;
+                PlayerBaseInfo player = gameMgr.MainPlayer.PlayerInfo;
+                server.SetPlayerAttribute(player.ServerId, "XiaoYu", PlayerAttributeType.Butterfly, 10);
+                EventMenuPanel menu = OpenEventMenu();
+                Assert.True(menu.menuList.Find(item => item.systemType == SystemType.LimitArena).labLevelLimit.gameObject.activeSelf);
+
+                LimitArenaMgr limit = gameMgr.LimitArenaMgr;
+                limit.RequestInfo();
+                Assert.True(TestGame.Until(() => limit.LeftTimes == 3 && limit.ValidCharacterList.Count > 0));
+                Battle<LimitArenaWinController>(limit, true, settlement => settlement.winPanel, settlement => settlement.maxWinTimesHistoryPanel);
+                Assert.Equal(1, limit.CurMaxWinTimes);
+                Assert.Equal(31001, limit.BattleRewards[0].ItemId);
+                for (int i = 0; i < 3; i++)
+                {
+                    Battle<LimitArenaWinController>(limit, false, settlement => settlement.losePanel, settlement => settlement.buttonAreaPanel);
+                }
+                Assert.True(limit.LeftTimes == 0 && limit.CurMaxWinTimes == 1);
+                int refused = 0;
+                Callback<int> onRefused = result => refused = result;
+                limit.OnChallengeRefusedEvent += onRefused;
+                limit.Challenge();
+                Assert.True(TestGame.Until(() => refused == 1));
+                limit.OnChallengeRefusedEvent -= onRefused;
+
+                WarriorsMgr warriors = gameMgr.WarriorsMgr;
+                Battle<WarriorsWinController>(warriors, true, settlement => settlement.winPanel, settlement => settlement.battleTimesPanel);
+                Assert.True(warriors.CurScore == GameServerState.WarriorsScore && warriors.PreScore == 0 && warriors.GetCurBattleTimes().win == 1);
+                Assert.Equal(GameServerState.WarriorsTimesADay - 1, warriors.LeftTimes);
+
+                Battle<ButterflyWinController>(gameMgr.ButterflyMgr, true, settlement => settlement.winPanel, settlement => settlement.grabButterflyPanel);
+                Assert.Equal(2, gameMgr.ButterflyMgr.RobButterflyCount);
+                Assert.True(TestGame.Until(() => player.ButterflyCount == 2));
+                Assert.Equal("XiaoYu", gameMgr.ButterflyMgr.CurOpponentInfo.PlayerName);
+            });
+        }
+
+        // the Main scene's challenge button opens the event menu
+        static EventMenuPanel OpenEventMenu()
+        {
+            SystemButton challenge = System.Array.Find(Object.FindObjectsOfType<SystemButton>(), b => b.systemType == SystemType.Challenge);
+            Assert.True(challenge.gameObject.activeSelf);
+            TestGame.Click(challenge);
+            EventMenuPanel menu = null;
+            Assert.True(TestGame.Until(() => (menu = Object.FindObjectOfType<EventMenuPanel>()) != null));
+            Assert.True(TestGame.Opened(menu));
+            return menu;
+        }
+
+        // a challenge of the mode decided at once (as the level's finish conditions decide it); its settlement shows the result
+        // and what follows it, then back to the Main scene
+        static void Battle<T>(PvpModeMgr mode, bool win, System.Func<T, Component> result, System.Func<T, Component> next) where T : Component
+        {
+            mode.Challenge();
+            LevelManager levelMgr = Singleton<LevelManager>.Instance;
+            Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
+            T settlement = Object.FindObjectOfType<T>();
+            BattleMgr battle = Singleton<GameManager>.Instance.Battle;
+            battle.FinishBattle(win);
+            Assert.True(TestGame.Opened(settlement) && TestGame.Opened(result(settlement)) && TestGame.Opened(next(settlement)));
+            battle.EndBattle(true);
+            Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
+        }
+
         // XiaoYu enters the arena first (rank 1), then LinFeng (rank 2), who plays on with her as his opponent
         static ArenaMgr EnterArenaAfterXiaoYu(LoginPanel login)
         {

@@ -23,6 +23,7 @@ public class ArenaMgr : LevelUnlockSystem
     private List<ArenaOpponentInfo> _opponents = new List<ArenaOpponentInfo>();
     private List<ArenaDefendInfo> _defendInfos = new List<ArenaDefendInfo>();
     private ArenaOpponentInfo _curOpponentInfo;
+    private OpponentChangedState _opponentChangedState = OpponentChangedState.None;
     private List<ItemInfo> _arenaReward = new List<ItemInfo>();
     private List<ItemInfo> _fixedReward = new List<ItemInfo>();
 
@@ -66,6 +67,12 @@ public class ArenaMgr : LevelUnlockSystem
     public ArenaOpponentInfo CurOpponentInfo
     {
         get { return _curOpponentInfo; }
+    }
+
+    /// <summary>挑战的对手与对手列表中的不同：不在列表中(Player)或出战武将变了(Character)</summary>
+    public OpponentChangedState OpponentChangedState
+    {
+        get { return _opponentChangedState; }
     }
 
     /// <summary>排名奖励</summary>
@@ -213,6 +220,7 @@ public class ArenaMgr : LevelUnlockSystem
 
         GameManager gameMgr = Singleton<GameManager>.Instance;
         _curOpponentInfo = res.Opponent;
+        _opponentChangedState = GetOpponentChangedState(_curOpponentInfo);
         _battleStartRank = _rank;
         _leftTimes--;
 
@@ -221,6 +229,29 @@ public class ArenaMgr : LevelUnlockSystem
         int fightCharacter = gameMgr.Mission.FightingCharacter;
         gameMgr.BattlePrepareMgr.ResetPrepareBattle(BattleSystemType.Arena, new List<int> { fightCharacter }, enemyGroup, null);
         gameMgr.Battle.StartBattle(BattleSystemType.Arena, ARENA_LEVEL, fightCharacter, 0f, null, 1);
+    }
+
+    private OpponentChangedState GetOpponentChangedState(ArenaOpponentInfo opponent)
+    {
+        ArenaOpponentInfo listed = _opponents.Find(o => o.PlayerId == opponent.PlayerId);
+        if (listed == null)
+        {
+            return OpponentChangedState.Player;
+        }
+        List<ArenaFightCharacterInfo> listedCharacters = listed.GetOppoCharacterInfos();
+        List<ArenaFightCharacterInfo> characters = opponent.GetOppoCharacterInfos();
+        if (listedCharacters.Count != characters.Count)
+        {
+            return OpponentChangedState.Character;
+        }
+        for (int i = 0; i < characters.Count; i++)
+        {
+            if (characters[i].CharacterId != listedCharacters[i].CharacterId || characters[i].CharacterStageLevel != listedCharacters[i].CharacterStageLevel)
+            {
+                return OpponentChangedState.Character;
+            }
+        }
+        return OpponentChangedState.None;
     }
 
     private void OnBattleFinished(bool isSuccess)

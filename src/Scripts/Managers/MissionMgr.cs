@@ -184,6 +184,8 @@ public class MissionMgr : GameSystem
         }
         // 剧情关卡一直开启
         Singleton<GameManager>.Instance.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Levels, true);
+        // 玩法菜单一直开启(菜单中显示各玩法的开放等级)
+        Singleton<GameManager>.Instance.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Challenge, true);
     }
 
     // 登录时各关卡难度的通关信息：每种难度通关到的最后一关与各关得到的星

@@ -16,4 +16,6 @@ public enum BattleSystemType {
     Escort,
     Butterfly,
     Arena,
+    LimitArena,
+    Warriors,
 }

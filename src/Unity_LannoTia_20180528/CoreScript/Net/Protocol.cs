@@ -462,6 +462,21 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResPopInfoMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResPvpChallengeMessage {
+		add { AddEvent(typeof(ResPvpChallengeMessage), value); }
+		remove { RemoveEvent(typeof(ResPvpChallengeMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResPvpFinishMessage {
+		add { AddEvent(typeof(ResPvpFinishMessage), value); }
+		remove { RemoveEvent(typeof(ResPvpFinishMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResPvpInfoMessage {
+		add { AddEvent(typeof(ResPvpInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResPvpInfoMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResRankPlayerInfoMessage {
 		add { AddEvent(typeof(ResRankPlayerInfoMessage), value); }
 		remove { RemoveEvent(typeof(ResRankPlayerInfoMessage), value); }
@@ -665,6 +680,16 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResSyncRechargeRankMessage {
 		add { AddEvent(typeof(ResSyncRechargeRankMessage), value); }
 		remove { RemoveEvent(typeof(ResSyncRechargeRankMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResTopArenaChallengeMessage {
+		add { AddEvent(typeof(ResTopArenaChallengeMessage), value); }
+		remove { RemoveEvent(typeof(ResTopArenaChallengeMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResTopArenaInfoMessage {
+		add { AddEvent(typeof(ResTopArenaInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResTopArenaInfoMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResUpdateSoulTrialHpMessage {

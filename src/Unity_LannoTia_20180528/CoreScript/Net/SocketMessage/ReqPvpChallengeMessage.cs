@@ -1,0 +1,25 @@
+using System.IO;
+
+/// <summary> 限时擂台、武道会、蝴蝶玩法的挑战：服务器找一个对手 </summary>
+public class ReqPvpChallengeMessage : Message {
+	private int _systemType;
+	public ReqPvpChallengeMessage() {
+	}
+
+	public override void Serialize(System.IO.Stream stream) {
+		SerializeUtils.WriteInt(stream, _systemType);
+	}
+
+	public override void Deserialize(System.IO.Stream stream) {
+		_systemType = SerializeUtils.ReadInt(stream);
+	}
+
+	public int SystemType {
+		get { return _systemType; }
+		set { _systemType = value; }
+	}
+
+	public override int GetId() {
+		return 265102;
+	}
+}
