@@ -121,6 +121,10 @@ public static class Program
         {
             Create<EscortWinController>(CreateMissionScene().transform.parent); // the battle HUD with the robbery's settlement
         }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.TopArena)
+        {
+            Create<TopArenaWinController>(CreateMissionScene().transform.parent); // the battle HUD with the top arena's settlement
+        }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.LimitArena)
         {
             Create<LimitArenaWinController>(CreateMissionScene().transform.parent);

@@ -135,8 +135,14 @@ namespace Game.Tests
                 SetAttribute(server, PlayerAttributeType.Level, Singleton<ConfigManager>.Instance.Lottery.GetConfigById(1).NeedLevel);
                 int gold = player.Gold, soul = player.Soul;
 
-                Assert.Equal(StartLotteryResult.Free, lottery.StartLottery(LotteryType.Gold)); // the day's first is free
-                Assert.True(TestGame.Until(() => lottery.RewardItems.Count == 1));
+                SystemButton button = System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true), b => b.systemType == SystemType.Lottery);
+                Assert.True(TestGame.Until(() => button.gameObject.activeSelf));
+                TestGame.Click(button); // the Main scene's lottery button opens LotteryPanel
+                LotteryPanel lotteryPanel = null;
+                Assert.True(TestGame.Until(() => (lotteryPanel = Object.FindObjectOfType<LotteryPanel>()) != null));
+                Assert.True(TestGame.Opened(lotteryPanel));
+                TestGame.Click(lotteryPanel.btnGold); // the day's first is free
+                Assert.True(TestGame.Until(() => lottery.RewardItems.Count == 1 && Singleton<UIManager>.Instance.IsPanelOpend(PanelType.LotteryRewardPanel)));
                 Assert.Equal(gold, player.Gold);
                 Assert.True(lottery.NextGoldCD > 0f); // the next free one cools down
                 Assert.Equal(StartLotteryResult.OK, lottery.StartLottery(LotteryType.Gold));
@@ -161,6 +167,12 @@ namespace Game.Tests
                 Assert.Equal(StartLotteryResult.OK, lottery.StartLottery(LotteryType.Special));
                 Assert.True(TestGame.Until(() => lottery.LastType == LotteryType.Special && !lottery.GoldSpecialRewardStatus));
                 Assert.Equal(Singleton<ConfigManager>.Instance.Character.GetConfigById(special).PiecesId, lottery.RewardItems[0].ItemId);
+                lotteryPanel.OnOpenGoldCharacterPreview(); // the gold box's characters, the drawn one among them
+                CharacterShowPanel preview = null;
+                Assert.True(TestGame.Until(() => (preview = Object.FindObjectOfType<CharacterShowPanel>()) != null));
+                Assert.True(TestGame.Opened(preview));
+                LotteryCharacterItem shown = System.Array.Find(preview.characterGrid.GetComponentsInChildren<LotteryCharacterItem>(), item => item.gameObject.activeSelf);
+                Assert.True(shown.captainIcon.gameObject.activeSelf); // the special character is a captain
 
                 Assert.Equal(StartLotteryResult.NotSoul, lottery.StartLottery(LotteryType.TenSoul));
             });

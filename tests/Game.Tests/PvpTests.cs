@@ -172,6 +172,53 @@ namespace Game.Tests
             });
         }
 
+        // LinFeng opens the top arena from the event menu, finds XiaoYu's team in a search and challenges it; the settlement shows
+        // the match, his score follows and the record panel lists the match
+        [Fact]
+        public void TopArenaSearchChallengeScoreAndRecord()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                EnterArenaAfterXiaoYu(login);
+                TopArenaMgr top = Singleton<GameManager>.Instance.TopArenaMgr;
+                PlayerBaseInfo player = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo;
+                server.SetPlayerAttribute(player.ServerId, player.PlayerName, PlayerAttributeType.Level, TopArenaMgr.GetTopArenaSetting().OpenLevel);
+                TopArenaPanel panel = OpenTopArena();
+                Assert.True(TestGame.Opened(panel.searchPanel));
+                Assert.Equal("0", panel.searchPanel.labelScore.text);
+                TestGame.Click(panel.searchPanel.btnOpponent);
+                Assert.True(TestGame.Opened(panel.selectPanel));
+                Assert.True(top.HasOpponent && top.OpponentInfo.PlayerName == "XiaoYu" && top.GetCurBattleTimes().undecided == 1);
+                Assert.True(panel.selectPanel.oppents[0].gameObject.activeSelf && !panel.selectPanel.oppents[1].gameObject.activeSelf); // her one team
+                TestGame.Click(panel.selectPanel.oppents[0].btnSelect);
+                LevelManager levelMgr = Singleton<LevelManager>.Instance;
+                Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
+                TopArenaWinController settlement = Object.FindObjectOfType<TopArenaWinController>();
+                BattleMgr battle = Singleton<GameManager>.Instance.Battle;
+                battle.FinishBattle(true);
+                Assert.True(TestGame.Opened(settlement.winPanel) && TestGame.Opened(settlement.battleTimesPanel));
+                Assert.True(!top.HasOpponent && top.CurScore == TopArenaMgr.WIN_SCORE && top.PreScore == 0 && top.GetCurBattleTimes().win == 1);
+                battle.EndBattle(true);
+                Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
+                panel = OpenTopArena();
+                TestGame.Click(panel.btnRecord);
+                TopArenaRecordPanel records = null;
+                Assert.True(TestGame.Until(() => (records = Object.FindObjectOfType<TopArenaRecordPanel>()) != null));
+                Assert.True(TestGame.Opened(records));
+                Assert.Equal("1:0", records.wrapRecord.GetComponentInChildren<TopArenaRecordItem>().labelScoreResult.text);
+            });
+        }
+
+        // the event menu's top arena
+        static TopArenaPanel OpenTopArena()
+        {
+            TestGame.Click(OpenEventMenu().menuList.Find(item => item.systemType == SystemType.TopArena).btn);
+            TopArenaPanel panel = null;
+            Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<TopArenaPanel>()) != null));
+            Assert.True(TestGame.Opened(panel));
+            return panel;
+        }
+
         // the Main scene's challenge button opens the event menu
         static EventMenuPanel OpenEventMenu()
         {
