@@ -46,12 +46,6 @@ public class LimitArenaMgr : PvpModeMgr
         get { return _preMaxWinTimes; }
     }
 
-    /// <summary>当前连胜</summary>
-    public int WinTimes
-    {
-        get { return _winTimes; }
-    }
-
     /// <summary>上一场战斗的奖励</summary>
     public List<ItemInfo> BattleRewards
     {

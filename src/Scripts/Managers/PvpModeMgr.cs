@@ -8,7 +8,6 @@ using System.Collections.Generic;
 /// </summary>
 public abstract class PvpModeMgr : LevelUnlockSystem
 {
-    public event Callback OnPvpInfoChangedEvent;
     public event Callback<int> OnChallengeRefusedEvent;
 
     protected int _leftTimes;
@@ -103,10 +102,6 @@ public abstract class PvpModeMgr : LevelUnlockSystem
         int prePeriod = _period;
         _period = res.Period;
         OnInfoChanged(prePeriod);
-        if (OnPvpInfoChangedEvent != null)
-        {
-            OnPvpInfoChangedEvent();
-        }
     }
 
     /// <summary>新的信息到达(prePeriod：之前的时段)</summary>
