@@ -132,6 +132,22 @@ public static class Program
         {
             Create<GangActivityFinishedController>(CreateMissionScene().transform.parent); // the battle HUD with the gang activity's settlement
         }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.TopArena)
+        {
+            Create<TopArenaWinController>(CreateMissionScene().transform.parent); // the battle HUD with the top arena's settlement
+        }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.LimitArena)
+        {
+            Create<LimitArenaWinController>(CreateMissionScene().transform.parent);
+        }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Warriors)
+        {
+            Create<WarriorsWinController>(CreateMissionScene().transform.parent);
+        }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Butterfly)
+        {
+            Create<ButterflyWinController>(CreateMissionScene().transform.parent);
+        }
     }
 
     public const string SHARED_ROOT = "UI Root Shared";
