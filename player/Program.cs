@@ -121,6 +121,22 @@ public static class Program
         {
             Create<EscortWinController>(CreateMissionScene().transform.parent); // the battle HUD with the robbery's settlement
         }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Destiny)
+        {
+            Create<DestinyWinController>(CreateMissionScene().transform.parent); // the battle HUD with the destiny's settlement
+        }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.MemoryRoad)
+        {
+            Create<MemoryRoadWinController>(CreateMissionScene().transform.parent); // the battle HUD with the memory road's settlement
+        }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Unlimit)
+        {
+            Create<UnlimitWinController>(CreateMissionScene().transform.parent); // the battle HUD with the unlimit's settlement
+        }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.AdvanceTrial)
+        {
+            CreateMissionScene(); // the battle HUD (the advance trial has no settlement of its own)
+        }
     }
 
     public const string SHARED_ROOT = "UI Root Shared";

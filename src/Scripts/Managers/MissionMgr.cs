@@ -325,6 +325,29 @@ public class MissionMgr : GameSystem
     }
 
     /// <summary>开始选中的关卡：作为剧情玩法的战斗加载关卡的场景，主线出战武将出战</summary>
+    /// <summary>选中的关卡能否开始：关卡无效、已在战斗中、未开启、体力不足时不能</summary>
+    public StartLevelResult CanStartLevel()
+    {
+        LevelDifficultyConfig config = Singleton<ConfigManager>.Instance.LevelDifficulty.FindConfigById(Singleton<ConfigManager>.Instance.Level.GetLevelDifficultId(_curLevel, _difficulty));
+        if (config == null)
+        {
+            return StartLevelResult.InvalidLevel;
+        }
+        if (Singleton<GameManager>.Instance.Battle.IsInBattle)
+        {
+            return StartLevelResult.InMissionIgnored;
+        }
+        if (GetLevelState(_curLevel, _difficulty) == LevelState.Locked)
+        {
+            return StartLevelResult.LevelLocked;
+        }
+        if (Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Health < config.Cost)
+        {
+            return StartLevelResult.NoStamina;
+        }
+        return StartLevelResult.Success;
+    }
+
     public StartLevelResult StartLevel()
     {
         ConfigManager configMgr = Singleton<ConfigManager>.Instance;

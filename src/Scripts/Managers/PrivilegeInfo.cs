@@ -32,4 +32,11 @@ public class PrivilegeInfo
     {
         return _value > 0;
     }
+
+    /// <summary>已是最高 VIP 等级给的值(不能再提升)</summary>
+    public bool IsMaxValue()
+    {
+        VipMgr vipMgr = Singleton<GameManager>.Instance.VipMgr;
+        return vipMgr.CurVipLv >= vipMgr.VipMaxLv;
+    }
 }

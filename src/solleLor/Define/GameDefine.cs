@@ -635,6 +635,7 @@ public enum MopSoulTrialResult
 public enum MopUnlimitResult
 {
 	Success,
+	SucceedAndContinued = Success, // 可以快速扫荡(连续扫荡)
 	NeverWinBoss,
 	SpecialBoss,
 	CostItemNotEnougn,

@@ -77,6 +77,11 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResAddRelationshipPlayerMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResAdvanceTrialInfoMessage {
+		add { AddEvent(typeof(ResAdvanceTrialInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResAdvanceTrialInfoMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResAnnouncementIMMessage {
 		add { AddEvent(typeof(ResAnnouncementIMMessage), value); }
 		remove { RemoveEvent(typeof(ResAnnouncementIMMessage), value); }
@@ -180,6 +185,16 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResDeathPowerInfoMessage {
 		add { AddEvent(typeof(ResDeathPowerInfoMessage), value); }
 		remove { RemoveEvent(typeof(ResDeathPowerInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResDestinyInfoMessage {
+		add { AddEvent(typeof(ResDestinyInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResDestinyInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResDestinyRewardMessage {
+		add { AddEvent(typeof(ResDestinyRewardMessage), value); }
+		remove { RemoveEvent(typeof(ResDestinyRewardMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResErrorMessage {
@@ -400,6 +415,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResLotteryRewardMessage {
 		add { AddEvent(typeof(ResLotteryRewardMessage), value); }
 		remove { RemoveEvent(typeof(ResLotteryRewardMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResMemoryRoadInfoMessage {
+		add { AddEvent(typeof(ResMemoryRoadInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResMemoryRoadInfoMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResMopSoulTrialMessage {
@@ -665,6 +685,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResSyncRechargeRankMessage {
 		add { AddEvent(typeof(ResSyncRechargeRankMessage), value); }
 		remove { RemoveEvent(typeof(ResSyncRechargeRankMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResUnlimitInfoMessage {
+		add { AddEvent(typeof(ResUnlimitInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResUnlimitInfoMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResUpdateSoulTrialHpMessage {

@@ -1,0 +1,6 @@
+public enum BuyAdvanceTrialTimesResult
+{
+	Success,
+	NoBuyTimes,
+	NotEnoughSoul,
+}
