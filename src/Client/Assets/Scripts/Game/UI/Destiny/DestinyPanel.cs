@@ -382,7 +382,7 @@ public class DestinyPanel : MonoBehaviour
 			if (main != null)
 			{
 				TargetSystem targetSystem = new TargetSystem();
-				targetSystem.systemType = SystemType.Spring;
+				targetSystem.systemType = (int)SystemType.Spring;
 				main.OpenTargetSystem(targetSystem);
 			}
 		}
