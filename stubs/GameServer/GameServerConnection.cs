@@ -187,7 +187,7 @@ public partial class GameServerConnection
     // the areas of the game, each in its own file; true when one answered the message
     private bool HandlePlayer(Message message)
     {
-        return HandleChat(message) || HandleFriends(message) || HandleMail(message) || HandleCamp(message) || HandleItems(message) || HandleLottery(message) || HandleEquipment(message) || HandleMonthCard(message) || HandleDaily(message) || HandleRanking(message) || HandleGang(message) || HandleCharacter(message) || HandleSoulAbility(message) || HandleKnife(message) || HandleShuluoling(message) || HandleBattle(message) || HandleShop(message) || HandleGangBag(message) || HandleGangBattle(message) || HandleDeathPower(message) || HandleArena(message) || HandleEscort(message) || HandleAntiCheat(message) || HandleSettings(message) || HandleVip(message) || HandleResourceUpdate(message) || HandleModes(message);
+        return HandleChat(message) || HandleFriends(message) || HandleMail(message) || HandleCamp(message) || HandleItems(message) || HandleLottery(message) || HandleEquipment(message) || HandleMonthCard(message) || HandleDaily(message) || HandleRanking(message) || HandleGang(message) || HandleCharacter(message) || HandleSoulAbility(message) || HandleKnife(message) || HandleShuluoling(message) || HandleBattle(message) || HandleShop(message) || HandleGangBag(message) || HandleGangBattle(message) || HandleDeathPower(message) || HandleArena(message) || HandleEscort(message) || HandleAntiCheat(message) || HandleSettings(message) || HandleVip(message) || HandleResourceUpdate(message) || HandleModes(message) || HandleIchigoTrial(message);
     }
 
     /// <summary>Changes one attribute of the playing player's record and tells the client its new value.</summary>

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
@@ -196,6 +197,43 @@ namespace Game.Tests
                 UnlimitMgr unlimit = gm.UnlimitMgr;
                 unlimit.PrepareUnlimit(3301);
                 Assert.Equal(MopUnlimitResult.VipNotEnough, unlimit.CanFastMopUnlimit());
+            });
+        }
+
+        // the Ichigo trial's falling balls: the stand-in drops a ball on each road asked; caught plus balls add their kind to
+        // the score, reduction balls take off, bombs cut the run's time: the third ends it and the score is paid in Ichigo currency
+        [Fact]
+        public void IchigoTrialBallsScoreUntilBombsEndTheRun()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "ichigo", "Ichigo");
+                GameManager gm = Singleton<GameManager>.Instance;
+                TrialMgr trial = gm.TrialMgr;
+                List<RoadBall> balls = null;
+                bool over = false;
+                Callback<List<RoadBall>, bool, bool, string> onBalls = (list, isTimeBall, isRight, uid) => balls = list;
+                Callback onOver = () => over = true;
+                trial.RefreshNormalBallEvent += onBalls;
+                trial.OnRecieveGameOverEvnet += onOver;
+                int score = 0, bombs = 0;
+                for (int ask = 0; ask < 100 && bombs < 3; ask++)
+                {
+                    balls = null;
+                    trial.ReqNormalBall(new List<int> { 0, 1, 2 }); // as IchigoTrialBallManager asks each second for the emptied roads
+                    Assert.True(TestGame.Until(() => balls != null));
+                    Assert.Equal(3, balls.Count);
+                    foreach (RoadBall ball in balls)
+                    {
+                        trial.ReqNormalBallClick(ball.Uid, false);
+                        score = ball.BallId <= 4 ? score + ball.BallId : ball.BallId <= 8 ? System.Math.Max(0, score - ball.BallId + 4) : score;
+                        if (ball.BallId == 9 && ++bombs == 3) break;
+                    }
+                }
+                Assert.True(TestGame.Until(() => over));
+                trial.RefreshNormalBallEvent -= onBalls;
+                trial.OnRecieveGameOverEvnet -= onOver;
+                Assert.True(TestGame.Until(() => gm.MainPlayer.PlayerInfo.IchigoCurrency == score));
             });
         }
 

@@ -347,6 +347,16 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResGuideScoreMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResIchigoBallMessage {
+		add { AddEvent(typeof(ResIchigoBallMessage), value); }
+		remove { RemoveEvent(typeof(ResIchigoBallMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResIchigoGameOverMessage {
+		add { AddEvent(typeof(ResIchigoGameOverMessage), value); }
+		remove { RemoveEvent(typeof(ResIchigoGameOverMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResInvestResultMessage {
 		add { AddEvent(typeof(ResInvestResultMessage), value); }
 		remove { RemoveEvent(typeof(ResInvestResultMessage), value); }

@@ -73,6 +73,7 @@ public class GameManager : Singleton<GameManager>
     private UnlimitMgr _unlimitMgr;
     private AdvanceTrialMgr _advanceTrialMgr;
     private SoulTrialMgr _soulTrialMgr;
+    private TrialMgr _trialMgr;
     private AssistCharacterMgr _assistCharacterMgr;
     private BattlePrepareMgr _battlePrepareMgr;
     private ArenaMgr _arenaMgr;
@@ -108,6 +109,7 @@ public class GameManager : Singleton<GameManager>
     public MainPlayer MainPlayer { get { return _mainPlayer; } }
     public MissionMgr Mission { get { return _mission; } }
     public SoulTrialMgr SoulTrialMgr { get { return _soulTrialMgr; } }
+    public TrialMgr TrialMgr { get { return _trialMgr; } }
     public BattleMgr Battle { get { return _battle; } }
     public GlobalBuffManager BuffMgr { get { return _buffMgr; } }
     public MainSceneMgr MainSceneMgr { get { return _mainSceneMgr; } }
@@ -246,6 +248,7 @@ public class GameManager : Singleton<GameManager>
         _warriorsMgr = AddSystem(new WarriorsMgr());
         _butterflyMgr = AddSystem(new ButterflyMgr());
         AddSystem(new DiscoveryMgr());
+        _trialMgr = AddSystem(new TrialMgr());
         _allResourceUpdateMgr = AddSystem(new AllResourceUpdateManager());
 
         for (int i = 0; i < _systemList.Count; i++) {

@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// 蓝染试炼(一护试炼)的落球: 关卡里的 IchigoTrialBallManager 每秒为空出来的路要新球(ReqNormalBall), 服务器给出各路的新球
+/// (有时还有一个从左或右滚来的时间球)，发出 RefreshNormalBallEvent; 主角接住或打到的球交给服务器结算(ReqNormalBallClick):
+/// 加分球加分、减分球减分、炸弹(没有防御时)和时间球增减剩余时间; 时间用完时服务器发放得分的一护币并结束试炼，发出 OnRecieveGameOverEvnet。
+/// </summary>
+public class TrialMgr : GameSystem
+{
+    public const int BALL_DROP_TIME = 3000; // 球落到底的毫秒数
+
+    public event Callback<List<RoadBall>, bool, bool, string> RefreshNormalBallEvent; // 各路的新球, 是否有时间球, 时间球是否从右边来, 时间球的 uid
+    public event Callback OnRecieveGameOverEvnet;
+
+    public override void Init()
+    {
+        Protocol protocol = Singleton<UnityNetWork>.Instance.Protocol;
+        protocol.OnResIchigoBallMessage += OnResIchigoBall;
+        protocol.OnResIchigoGameOverMessage += OnResIchigoGameOver;
+    }
+
+    public override void Unit()
+    {
+        UnityNetWork net = Singleton<UnityNetWork>.Instance;
+        if (net != null)
+        {
+            net.Protocol.OnResIchigoBallMessage -= OnResIchigoBall;
+            net.Protocol.OnResIchigoGameOverMessage -= OnResIchigoGameOver;
+        }
+    }
+
+    /// <summary>球落到底的毫秒数</summary>
+    public float GetBallDropTime(int ballId)
+    {
+        return BALL_DROP_TIME;
+    }
+
+    /// <summary>为这些路要新球</summary>
+    public void ReqNormalBall(List<int> roadIdList)
+    {
+        ReqIchigoBallMessage req = new ReqIchigoBallMessage();
+        req.GetRoadIds().AddRange(roadIdList);
+        Singleton<UnityNetWork>.Instance.SendMessage(req, false);
+    }
+
+    /// <summary>主角接住或打到了球</summary>
+    public void ReqNormalBallClick(string uid, bool isDefend)
+    {
+        ReqIchigoBallClickMessage req = new ReqIchigoBallClickMessage();
+        req.Uid = uid;
+        req.IsDefend = isDefend ? 1 : 0;
+        Singleton<UnityNetWork>.Instance.SendMessage(req, false);
+    }
+
+    private void OnResIchigoBall(Message msg)
+    {
+        ResIchigoBallMessage message = (ResIchigoBallMessage)msg;
+        if (RefreshNormalBallEvent != null)
+        {
+            RefreshNormalBallEvent(message.GetBalls(), message.IsRefreshTimeBall == 1, message.IsRight == 1, message.TimeBallUid);
+        }
+    }
+
+    private void OnResIchigoGameOver(Message msg)
+    {
+        if (OnRecieveGameOverEvnet != null)
+        {
+            OnRecieveGameOverEvnet();
+        }
+    }
+}
