@@ -73,6 +73,7 @@ public class GameManager : Singleton<GameManager>
     private UnlimitMgr _unlimitMgr;
     private AdvanceTrialMgr _advanceTrialMgr;
     private SoulTrialMgr _soulTrialMgr;
+    private TrialMgr _trialMgr;
     private AssistCharacterMgr _assistCharacterMgr;
     private BattlePrepareMgr _battlePrepareMgr;
     private ArenaMgr _arenaMgr;
@@ -114,6 +115,7 @@ public class GameManager : Singleton<GameManager>
     public MainPlayer MainPlayer { get { return _mainPlayer; } }
     public MissionMgr Mission { get { return _mission; } }
     public SoulTrialMgr SoulTrialMgr { get { return _soulTrialMgr; } }
+    public TrialMgr TrialMgr { get { return _trialMgr; } }
     public BattleMgr Battle { get { return _battle; } }
     public GlobalBuffManager BuffMgr { get { return _buffMgr; } }
     public MainSceneMgr MainSceneMgr { get { return _mainSceneMgr; } }
@@ -261,6 +263,7 @@ public class GameManager : Singleton<GameManager>
         _warriorsMgr = AddSystem(new WarriorsMgr());
         _butterflyMgr = AddSystem(new ButterflyMgr());
         AddSystem(new DiscoveryMgr());
+        _trialMgr = AddSystem(new TrialMgr());
         _allResourceUpdateMgr = AddSystem(new AllResourceUpdateManager());
         _hotSpringMgr = AddSystem(new HotSpringMgr());
         _soulResonanceMgr = AddSystem(new SoulResonanceMgr());
