@@ -124,6 +124,10 @@ public static class Program
         {
             Create<EscortWinController>(CreateMissionScene().transform.parent); // the battle HUD with the robbery's settlement
         }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.SoulTrial)
+        {
+            Create<SoulTrialWinController>(CreateMissionScene().transform.parent); // the battle HUD with the soul trial's settlement
+        }
     }
 
     public const string SHARED_ROOT = "UI Root Shared";

@@ -180,13 +180,14 @@ public partial class GameServerConnection
         SendDeathPower();
         SendVipInfo();
         Send(_state.GetResourceUpdateReward(player.playerId));
+        StartSoulTrial();
         Send(new ResGameStartMessage());
     }
 
     // the areas of the game, each in its own file; true when one answered the message
     private bool HandlePlayer(Message message)
     {
-        return HandleChat(message) || HandleFriends(message) || HandleMail(message) || HandleCamp(message) || HandleItems(message) || HandleLottery(message) || HandleEquipment(message) || HandleMonthCard(message) || HandleDaily(message) || HandleRanking(message) || HandleGang(message) || HandleCharacter(message) || HandleSoulAbility(message) || HandleKnife(message) || HandleShuluoling(message) || HandleBattle(message) || HandleShop(message) || HandleGangBag(message) || HandleGangBattle(message) || HandleDeathPower(message) || HandleArena(message) || HandleEscort(message) || HandleAntiCheat(message) || HandleSettings(message) || HandleVip(message) || HandleResourceUpdate(message);
+        return HandleChat(message) || HandleFriends(message) || HandleMail(message) || HandleCamp(message) || HandleItems(message) || HandleLottery(message) || HandleEquipment(message) || HandleMonthCard(message) || HandleDaily(message) || HandleRanking(message) || HandleGang(message) || HandleCharacter(message) || HandleSoulAbility(message) || HandleKnife(message) || HandleShuluoling(message) || HandleSoulTrial(message) || HandleBattle(message) || HandleShop(message) || HandleGangBag(message) || HandleGangBattle(message) || HandleDeathPower(message) || HandleArena(message) || HandleEscort(message) || HandleAntiCheat(message) || HandleSettings(message) || HandleVip(message) || HandleResourceUpdate(message);
     }
 
     /// <summary>Changes one attribute of the playing player's record and tells the client its new value.</summary>

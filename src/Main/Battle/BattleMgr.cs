@@ -116,15 +116,15 @@ public class BattleMgr : GameSystem
     /// <summary>
     /// 开始玩法 systemType 的战斗：加载关卡 levelId(LevelResourceConfig)的场景，characterId 先出战；
     /// enemyEnhance 为敌人强化的比例(0 为不强化)，fightCharacters 为可以依次出战的武将(已用过的不再出战，可为 null)，
-    /// maxFightCharacterCount 为最多出战的武将数。战斗锁定或已在战斗中时不能开始，返回 false。
+    /// maxFightCharacterCount 为最多出战的武将数。已在战斗中时不能开始，返回 false(锁定由锁定的玩法自己查看)。
     /// </summary>
     public bool StartBattle(BattleSystemType systemType, int levelId, int characterId, float enemyEnhance, List<CharacterExtra> fightCharacters, int maxFightCharacterCount)
     {
-        if (_isBattleLocked || _isInBattle)
+        if (_isInBattle)
         {
             if (Global.DEBUG)
             {
-                Debug.LogWarning(string.Format("Can't start battle {0}, battle is locked or in battle.", systemType));
+                Debug.LogWarning(string.Format("Can't start battle {0}, already in battle.", systemType));
             }
             return false;
         }

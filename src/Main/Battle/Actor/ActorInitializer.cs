@@ -269,6 +269,10 @@ public class ActorInitializer : MonoBehaviour
             {
                 InitPlayer(attributeInfo, battleMgr.PlayerGlobalAttribute);
             }
+            else
+            {
+                InitPlayerByCache(config);
+            }
         }
         else
         {

@@ -383,6 +383,7 @@ public class SoulTrialMgr : GameSystem
         }
         IsInBattle = false;
         OnPlayerAttributeChanged(PlayerAttributeType.Level, 0);
+        OnVipPrivilegeChange();
         if (IsSoulTrialOpen)
         {
             InitSoulTrialCharacterId();
@@ -509,6 +510,10 @@ public class SoulTrialMgr : GameSystem
         }
         _isSoulTrialSuccess = isSuccess;
         _isSoulTrialFinish = true;
+        ReqLevelFinishMessage finishMsg = new ReqLevelFinishMessage();
+        finishMsg.LevelDifficultId = _curTrialId;
+        finishMsg.IsSuccess = isSuccess ? 1 : 0;
+        Singleton<UnityNetWork>.Instance.SendMessage(finishMsg, false);
         // hold result, waitting for confirm
         SoulTrialFinished();
     }
