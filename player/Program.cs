@@ -164,6 +164,10 @@ public static class Program
         {
             CreateMissionScene(); // the battle HUD (the advance trial has no settlement of its own)
         }
+        else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.SoulTrial)
+        {
+            Create<SoulTrialWinController>(CreateMissionScene().transform.parent); // the battle HUD with the soul trial's settlement
+        }
     }
 
     public const string SHARED_ROOT = "UI Root Shared";
