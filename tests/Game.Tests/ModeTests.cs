@@ -18,7 +18,10 @@ namespace Game.Tests
             {
                 GameManager gm = EnterMainAtLevel(login, server, "Destiny", 20);
                 DestinyMgr destiny = gm.DestinyMgr;
-                destiny.ReqDestinyInfo();
+                Assert.True(Singleton<UIManager>.Instance.OpenPanel(PanelType.DestinyPanel)); // as the event menu's destiny item opens it
+                DestinyPanel panel = null;
+                Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<DestinyPanel>()) != null));
+                Assert.True(TestGame.Opened(panel)); // it asks for the day's destiny
                 Assert.True(TestGame.Until(() => destiny.DestinyInfos.Count == 2));
                 Assert.Equal(1001, destiny.CharacterId);
                 Assert.Equal(1, destiny.FightDifficult);

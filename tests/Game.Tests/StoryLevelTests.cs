@@ -8,6 +8,15 @@ namespace Game.Tests
     // story levels beyond the first fight: a level won with 3 stars is swept with sweep tickets, and the level record comes back at login
     public class StoryLevelTests
     {
+        static LevelPanel OpenLevelPanel()
+        {
+            TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.systemType == SystemType.Levels));
+            LevelPanel levels = null;
+            Assert.True(TestGame.Until(() => (levels = Object.FindObjectOfType<LevelPanel>()) != null));
+            Assert.True(TestGame.Opened(levels));
+            return levels;
+        }
+
         [Fact]
         public void AWonLevelIsSweptAndItsRecordComesBackAtLogin()
         {
@@ -15,12 +24,28 @@ namespace Game.Tests
             {
                 TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng"); // the first level lost
                 MissionMgr mission = Singleton<GameManager>.Instance.Mission;
-                mission.PrepareLevel(101, LevelDifficulty.Normal);
-                Assert.Equal(StartLevelResult.Success, mission.StartLevel());
-                AutoBattlePanel auto = null;
-                Assert.True(TestGame.Until(() => (auto = Object.FindObjectOfType<AutoBattlePanel>()) != null));
+                // the level panel's first level opens the battle preparation, whose fight button starts it
+                LevelPanel levels = OpenLevelPanel();
+                TestGame.Click(levels.levelList[0].levelGrid.GetComponentsInChildren<UIButton>(true)[0]);
+                SingleBattlePanel prepare = null;
+                Assert.True(TestGame.Until(() => (prepare = Object.FindObjectOfType<SingleBattlePanel>()) != null));
+                Assert.True(TestGame.Opened(prepare));
+                Assert.Equal(101, mission.CurLevel);
+                Assert.Equal("100", prepare.enemyInfoShow.fightPowerLab.text); // the level's enemy
+                prepare.OnFight();
+                // the hot spring is open and he has no bath's buff: he fights without it; the enemy is far stronger: he fights anyway
+                AlertMessage alert = null;
+                Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && TestGame.Opened(alert)));
+                OpenClosePanel alertPanel = alert.GetComponent<OpenClosePanel>();
+                bool reopened = false;
+                alertPanel.OnOpenStartEvent += param => reopened = true;
+                TestGame.Click(alert.btnNoChoice);
+                Assert.True(TestGame.Until(() => reopened) && TestGame.Opened(alert));
+                TestGame.Click(alert.btnYesChoice);
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;
                 Assert.True(TestGame.Until(() => levelMgr.CurLevel == "Level101" && levelMgr.GetLiveActorCount(Camp.Enemy) == 2));
+                AutoBattlePanel auto = Object.FindObjectOfType<AutoBattlePanel>();
+                PlayerLoop.Update(); // the battle HUD shows before the player clicks
                 TestGame.Click(auto.autoSwitchButton);
                 Assert.True(PlayerLoop.RunUntil(() => mission.IsCompleteFirstLevel(), 600));
                 Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
@@ -34,10 +59,7 @@ namespace Game.Tests
                 Assert.True(TestGame.Opened(main));
 
                 // the level panel lists the scene's levels: the won one with its stars, the next open, the last locked
-                TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.systemType == SystemType.Levels));
-                LevelPanel levels = null;
-                Assert.True(TestGame.Until(() => (levels = Object.FindObjectOfType<LevelPanel>()) != null));
-                Assert.True(TestGame.Opened(levels));
+                levels = OpenLevelPanel();
                 UIButton[] items = levels.levelList[0].levelGrid.GetComponentsInChildren<UIButton>(true);
                 Assert.Equal("3/3", items[0].transform.Find("stars").GetComponent<UILabel>().text);
                 Assert.Equal(new[] { true, true, false }, items.Select(item => item.isEnabled).ToArray());
