@@ -56,6 +56,8 @@ namespace Game.Tests
                 for (int i = 0; i < 30; i++) PlayerLoop.Update(); // a level the ended game was still loading finishes now, not in the next test
                 Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
                 Environment.SetEnvironmentVariable("GAME_HTTP_HOSTS", null);
+                // GameSubPackManager drew an anti-cheat key for its game; the next game starts with the stand-in's, as a new process does
+                if (updateFolder != null) CodeStage.AntiCheat.ObscuredTypes.ObscuredInt.SetNewCryptoKey(0x5A3C);
             }
         }
 

@@ -326,7 +326,6 @@ public class MissionMgr : GameSystem
         }
     }
 
-    /// <summary>开始选中的关卡：作为剧情玩法的战斗加载关卡的场景，主线出战武将出战</summary>
     /// <summary>选中的关卡能否开始：关卡无效、已在战斗中、未开启、体力不足时不能</summary>
     public StartLevelResult CanStartLevel()
     {
@@ -350,6 +349,7 @@ public class MissionMgr : GameSystem
         return StartLevelResult.Success;
     }
 
+    /// <summary>开始选中的关卡：作为剧情玩法的战斗加载关卡的场景，主线出战武将出战</summary>
     public StartLevelResult StartLevel()
     {
         ConfigManager configMgr = Singleton<ConfigManager>.Instance;
