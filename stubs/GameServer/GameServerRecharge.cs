@@ -107,7 +107,7 @@ public partial class GameServerState
                 info.FirstMultiple = def.firstMultiple;
                 info.PrivilegeType = def.firstMultiple > 1 ? 1 : 0;
                 info.DisplayLabel = def.firstMultiple > 1 ? 1 : 0;
-                info.SetLabelDescription(new List<int> { 6501, 6502 });
+                info.SetLabelDescription(def.count > 0 ? new List<int> { 6513 } : new List<int> { 6511, 6512 }); // the label's text ids: limited ({0} left), else first purchase, later
                 if (def.soul > 0)
                     info.SetBaseReward(new List<ItemInfo> { NewItemInfo((int)PlayerAttributeType.Soul, def.soul) });
                 if (def.extraCount > 0)

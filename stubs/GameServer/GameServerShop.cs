@@ -45,7 +45,7 @@ public partial class GameServerState
 
     private Dictionary<long, Dictionary<int, GameServerShop>> _shops = new Dictionary<long, Dictionary<int, GameServerShop>>(); // by player id, shop type
 
-    public static ResShopBaseInfoMessage GetShopBaseInfo()
+    public static ResShopBaseInfoMessage GetShopBaseInfo(ItemConfigs items)
     {
         List<ShopBaseInfo> infos = new List<ShopBaseInfo>();
         foreach (CommodityDef def in _commodities)
@@ -53,6 +53,7 @@ public partial class GameServerState
             ShopBaseInfo info = new ShopBaseInfo();
             info.CommodityID = def.id;
             info.CommodityIcon = def.itemId;
+            info.CommodityName = items.GetConfigById(def.itemId).ItemName; // the item's name (language table id)
             info.PriceType = (int)def.priceType;
             info.Price = def.price;
             info.Times = def.times;
@@ -192,7 +193,7 @@ public partial class GameServerConnection
 
     private void StartShop()
     {
-        Send(GameServerState.GetShopBaseInfo());
+        Send(GameServerState.GetShopBaseInfo(_state.Config.itemConfig));
         SendPuyuanTimes();
     }
 
