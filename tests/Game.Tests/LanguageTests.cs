@@ -14,7 +14,7 @@ namespace Game.Tests
         // the config rows' fields whose language ids the screens read
         static readonly string[] LanFields = { "_name", "_desc", "_itemName", "_itemDescribe", "_levelName", "_descText",
             "_gangLevelDesc", "_descID", "_stringID", "_powerName", "_question", "_right", "_wrong1", "_wrong2", "_wrong3",
-            "_dayNumDesc", "_inactiveDesc", "_starString", "_bubbleText" };
+            "_dayNumDesc", "_inactiveDesc", "_starString", "_bubbleText", "_txt" };
 
         [Fact]
         public void EveryLiteralAndConfigLanguageIdHasAString()
