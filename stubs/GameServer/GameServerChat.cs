@@ -62,7 +62,8 @@ public partial class GameServerConnection
         if (message is ReqSendGangMessage)
         {
             ReqSendGangMessage gang = (ReqSendGangMessage)message;
-            if (IsSilenced() || _player.gangId == 0)
+            List<long> members = _state.FindGangMembers(_player.playerId);
+            if (IsSilenced() || members.Count == 0)
             {
                 return true;
             }
@@ -71,12 +72,9 @@ public partial class GameServerConnection
             line.PlayerName = _player.name;
             line.Type = gang.Type;
             line.Content = gang.Content;
-            foreach (GameServerPlayer player in _state.FindOnlinePlayers(_player.serverId))
+            foreach (long member in members)
             {
-                if (player.gangId == _player.gangId)
-                {
-                    SendTo(player.playerId, line);
-                }
+                SendTo(member, line);
             }
             return true;
         }

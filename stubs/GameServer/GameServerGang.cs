@@ -60,6 +60,16 @@ public partial class GameServerState
         return _gangs.Find(gang => gang.Find(playerId) != null);
     }
 
+    /// <summary>The members of the player's gang (him too), none when he is in no gang.</summary>
+    public List<long> FindGangMembers(long playerId)
+    {
+        lock (_lock)
+        {
+            GameServerGang gang = FindGangOf(playerId);
+            return gang == null ? new List<long>() : gang.members.ConvertAll(member => member.playerId);
+        }
+    }
+
     private GangInfo ToGangInfo(GameServerGang gang, long viewerId)
     {
         GangInfo info = new GangInfo();

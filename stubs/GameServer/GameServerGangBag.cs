@@ -1,5 +1,5 @@
 // Stand-in for the game server's gang bags: a member gives a bag of a type of the gang bag table (once a type a day,
-// for its soul cost, at its VIP level); the gang gains the row's exp and build points.
+// for its soul cost, at its VIP level); the gang gains the row's exp and build points, the giver its contribution.
 // Each other member receives a bag once while copies are left and its time lasts: a random share of the bag's gold
 // (the last copy takes the rest). When all copies are taken the giver takes the row's extra energy once.
 // The bags go to every member online with the gang's state (ResGangBagListMessage).
@@ -118,6 +118,7 @@ public partial class GameServerState
                     gang.exp += config.GangExp;
                     gang.buildPoint += config.GangPoint;
                     connection.ChangeAttribute(PlayerAttributeType.Soul, player.soul - config.SoulCost);
+                    connection.ChangeAttribute(PlayerAttributeType.Contribution, player.contribution + config.ContributionReward);
                     SendGangStateToMembers(gang);
                 }
             }

@@ -4,7 +4,7 @@
 // fights the setting's challenge times, each time against the next fighter of the other gang, winning with the odds
 // of the two fighters' strength (the server's random); a win scores the setting's victory score, a loss its fail score.
 // The gang of the higher score wins; the gangs rank by score. Members online hear the battle's state and their gang's
-// score and rank.
+// score and rank, and the gang battle ranking (the lucky gang apart).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,6 +84,49 @@ public partial class GameServerState
             scoreAndRank.Score = GangBattleScore(battle, gangId);
             scoreAndRank.Rank = ranked.IndexOf(gangId) + 1;
             SendToPlayer(playerId, scoreAndRank);
+            SendToPlayer(playerId, GetGangBattleRanking(serverId, playerId));
+        }
+    }
+
+    /// <summary>The ranking of the server's finished gang battle as a player sees it: the gangs that fought by score (a tie:
+    /// the earlier applicant first), the lucky gang apart, his gang's score and rank.</summary>
+    public ResGangBattleRankDataMessage GetGangBattleRanking(int serverId, long playerId)
+    {
+        lock (_lock)
+        {
+            GameServerGangBattle battle = GetGangBattle(serverId);
+            GameServerGang own = FindGangOf(playerId);
+            ResGangBattleRankDataMessage ranking = new ResGangBattleRankDataMessage();
+            ranking.LuckyGang = new GangBattleRankBean();
+            foreach (long gangId in battle.period == GangBattleMgr.Period.Finish ? battle.gangIds.OrderByDescending(id => GangBattleScore(battle, id)) : Enumerable.Empty<long>())
+            {
+                GameServerGang gang = _gangs.Find(each => each.gangId == gangId);
+                if (gang == null)
+                {
+                    continue; // broken up since
+                }
+                GangBattleRankBean bean = new GangBattleRankBean();
+                bean.GangId = gangId;
+                bean.GangName = gang.name;
+                bean.GangFlag = gang.flag;
+                bean.GangLevel = gang.level;
+                bean.LeaderName = FindPlayerById(gang.members.Find(member => member.job == GangCaptainJob).playerId).name;
+                bean.GangScore = GangBattleScore(battle, gangId);
+                if (battle.opponents.ContainsKey(gangId))
+                {
+                    ranking.GetGangBattleRankBean().Add(bean);
+                }
+                else
+                {
+                    ranking.LuckyGang = bean;
+                }
+                if (gang == own)
+                {
+                    ranking.Score = bean.GangScore;
+                    ranking.Rank = battle.opponents.ContainsKey(gangId) ? ranking.GetGangBattleRankBean().Count : 0;
+                }
+            }
+            return ranking;
         }
     }
 

@@ -2,7 +2,7 @@
 // player's server: player level (by level, then exp), player fight power and the fight power of each
 // character (the stand-in keeps no character's growth or equipment, so every player's fight power is the
 // same 0 and the level decides), the characters' win rates (the stand-in records no battles: no character
-// has fought), and the gang battle (the stand-in keeps no gangs: nobody ranks). The weekly ranks that the
+// has fought), and the gang battle (the gangs of the server's finished gang battle). The weekly ranks that the
 // client never asks for (character wins, gang battle) come at game start.
 using System;
 using System.Collections.Generic;
@@ -72,9 +72,7 @@ public partial class GameServerConnection
         }
         Send(characterWins);
 
-        ResGangBattleRankDataMessage gangBattle = new ResGangBattleRankDataMessage();
-        gangBattle.LuckyGang = new GangBattleRankBean();
-        Send(gangBattle);
+        Send(_state.GetGangBattleRanking(_player.serverId, _player.playerId));
 
         ResSyncRechargeRankMessage recharge = new ResSyncRechargeRankMessage();
         DateTime start = DateTimeOffset.FromUnixTimeMilliseconds(_state.OpenTime).LocalDateTime.Date;

@@ -37,7 +37,7 @@ public partial class GameServerState
         new CommodityDef { id = 1004, shop = ShopType.PuyuanShop, priceType = CurrencyType.Soul, price = 5000, times = 1, itemId = 31001, count = 1 },
         new CommodityDef { id = 1005, shop = ShopType.PuyuanShop, priceType = CurrencyType.Soul, price = 8000, times = 1, itemId = 31002, count = 1 },
         new CommodityDef { id = 2001, shop = ShopType.ArenaShop, priceType = CurrencyType.ArenaPoint, price = 100, times = 1, itemId = 21001, count = 2 },
-        new CommodityDef { id = 3001, shop = ShopType.GangShop, priceType = CurrencyType.GangContributePoint, price = 100, times = 1, itemId = 21002, count = 2 },
+        new CommodityDef { id = 3001, shop = ShopType.GangShop, priceType = CurrencyType.GangContributePoint, price = 10, times = 1, itemId = 21002, count = 2 },
         new CommodityDef { id = 4001, shop = ShopType.SoulTrialShop, priceType = CurrencyType.SoulTrialPoint, price = 100, times = 1, itemId = 21003, count = 2 },
         new CommodityDef { id = 5001, shop = ShopType.RankingShop, priceType = CurrencyType.RankPoint, price = 100, times = 1, itemId = 31001, count = 2 },
         new CommodityDef { id = 7001, shop = ShopType.WorldBossShop, priceType = CurrencyType.WorldBossPoint, price = 100, times = 1, itemId = 31002, count = 2 },
@@ -225,11 +225,11 @@ public partial class GameServerConnection
         }
     }
 
-    /// <summary>Takes the price in gold or soul (the record has no other currency); false when he lacks it.</summary>
+    /// <summary>Takes the price in gold, soul or gang contribution (the record has no other currency); false when he lacks it.</summary>
     private bool PayCurrency(CurrencyType type, int price)
     {
-        PlayerAttributeType attribute = type == CurrencyType.Gold ? PlayerAttributeType.Gold : PlayerAttributeType.Soul;
-        int have = type == CurrencyType.Gold ? _player.gold : type == CurrencyType.Soul ? _player.soul : 0;
+        PlayerAttributeType attribute = type == CurrencyType.Gold ? PlayerAttributeType.Gold : type == CurrencyType.GangContributePoint ? PlayerAttributeType.Contribution : PlayerAttributeType.Soul;
+        int have = type == CurrencyType.Gold || type == CurrencyType.Soul || type == CurrencyType.GangContributePoint ? _player.GetAttribute(attribute) : 0;
         if (have < price)
         {
             return false;

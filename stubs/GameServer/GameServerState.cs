@@ -27,8 +27,8 @@ public class GameServerPlayer
     public int health;
     public int ichigoCurrency;
     public int butterflyCount;
+    public int contribution; // to the gang
     public long createTime; // ms since 1970
-    public long gangId; // 0: in no gang
     public int puyuanShoppingTimes; // purchases in the Puyuan shop
 
     /// <summary>The player as ResPlayerSyncMessage carries it.</summary>
@@ -56,6 +56,7 @@ public class GameServerPlayer
             case PlayerAttributeType.VipLevel: vipLevel = value; break;
             case PlayerAttributeType.ChargeSoul: charge = value; break;
             case PlayerAttributeType.IchigoCurrency: ichigoCurrency = value; break;
+            case PlayerAttributeType.Contribution: contribution = value; break;
         }
     }
 
@@ -73,6 +74,7 @@ public class GameServerPlayer
             case PlayerAttributeType.VipLevel: return vipLevel;
             case PlayerAttributeType.ChargeSoul: return charge;
             case PlayerAttributeType.IchigoCurrency: return ichigoCurrency;
+            case PlayerAttributeType.Contribution: return contribution;
             default: return 0;
         }
     }
@@ -94,6 +96,7 @@ public class GameServerPlayer
         info.Health = health;
         info.IchigoCurrency = ichigoCurrency;
         info.ButterflyCount = butterflyCount;
+        info.Contribution = contribution;
         return info;
     }
 }

@@ -206,13 +206,19 @@ namespace Game.Tests
             });
         }
 
-        // opens the gang's panel from the Main scene's gang button, then one of its panels by its button
-        static T OpenFromGangPanel<T>(System.Func<GangDetailPanel, UIButton> button) where T : Component
+        // opens the gang's panel from the Main scene's gang button
+        static GangDetailPanel OpenGangPanel()
         {
             TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(each => each.systemType == SystemType.Gang));
             GangDetailPanel detail = null;
             Assert.True(TestGame.Until(() => (detail = Object.FindObjectOfType<GangDetailPanel>()) != null && TestGame.Opened(detail)));
-            TestGame.Click(button(detail));
+            return detail;
+        }
+
+        // then one of its panels by its button
+        static T OpenFromGangPanel<T>(System.Func<GangDetailPanel, UIButton> button) where T : Component
+        {
+            TestGame.Click(button(OpenGangPanel()));
             T panel = null;
             Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<T>()) != null && TestGame.Opened(panel)));
             return panel;
@@ -274,8 +280,17 @@ namespace Game.Tests
                 Assert.Equal(config.RewardItem, activities.RewardItems.Select(item => item.ItemId).ToArray());
                 Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold == gold + config.Reward + config.KillReward));
                 Assert.Equal(StartGangActivityResult.ActivityAlreadyFinished, activities.StartGangActivity());
-                Singleton<GameManager>.Instance.Battle.EndBattle(true);
-                Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
+                // a click on each of the settlement's panels to its buttons, whose OK goes back to the gang activity
+                Assert.True(TestGame.Opened(settlement.challengePanel));
+                TestGame.Click(settlement.challengePanel.closeTrigger);
+                Assert.True(TestGame.Opened(settlement.rewardExpPanel));
+                TestGame.Click(settlement.rewardExpPanel.closeTrigger);
+                Assert.True(TestGame.Opened(settlement.rewardItemPanel));
+                TestGame.Click(settlement.rewardItemPanel.closeTrigger);
+                Assert.True(TestGame.Opened(settlement.buttonAreaPanel));
+                TestGame.Click(settlement.buttonAreaPanel.okBtn);
+                Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null && Object.FindObjectOfType<GangActivityPanel>() != null));
+                Assert.True(TestGame.Opened(Object.FindObjectOfType<GangActivityPanel>()));
 
                 // the ranking (its button is the activity scene's): her damage, the boss's whole HP, first
                 DamageRankingPanel ranking = Object.Instantiate(Resources.Load<DamageRankingPanel>("DamageRankingPanel"));
@@ -341,9 +356,28 @@ namespace Game.Tests
             });
         }
 
-        // two gangs apply to the gang battle; the stand-in fights it out and each side sees its fighters, score, rank and result
+        static int ServerId { get { return Singleton<LoginManager>.Instance.CurServer.id; } }
+
+        // LinFeng founds Azure; MeiLan, on a device of her own, applies and LinFeng accepts her
+        static SocketPlayer MakeGangWithMeiLan(LoginPanel login, GameServer server)
+        {
+            TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+            LevelTo10(server, "LinFeng");
+            Gangs.GangJoinMgr.CreateGang(1, "Azure");
+            Assert.True(TestGame.Until(() => Gangs.HasGang));
+            SocketPlayer meiLan = SocketPlayer.Enter(server, ServerId, "meilan", "MeiLan");
+            server.SetPlayerAttribute(ServerId, "MeiLan", PlayerAttributeType.Level, 10);
+            meiLan.Send(new ReqGangApplyMessage { GangId = Gangs.GangDetail.Info.GangId });
+            Assert.True(TestGame.Until(() => Gangs.GangApplyerMgr.ApplyerInfoList.Count == 1));
+            Gangs.GangApplyerMgr.DealApplyer(true, -1);
+            Assert.True(TestGame.Until(() => Gangs.GangDetail.GetMembers().Count == 2));
+            return meiLan;
+        }
+
+        // MeiLan's Jade applies to the gang battle first, then LinFeng from his gang's battle entrance; the stand-in fights it out:
+        // his battle info shows the result's score and rank, the scores decide them, and the gang battle ranking lists both gangs
         [Fact]
-        public void TwoGangsApplyToTheGangBattleAndSeeTheResult()
+        public void AGangSignsUpForTheGangBattleAndSeesItsResult()
         {
             TestGame.Boot((init, login, server) =>
             {
@@ -351,40 +385,102 @@ namespace Game.Tests
                 LevelTo10(server, "LinFeng");
                 Gangs.GangJoinMgr.CreateGang(1, "Azure");
                 Assert.True(TestGame.Until(() => Gangs.HasGang));
+                using (SocketPlayer meiLan = SocketPlayer.Enter(server, ServerId, "meilan", "MeiLan"))
+                {
+                    server.SetPlayerAttribute(ServerId, "MeiLan", PlayerAttributeType.Level, 10);
+                    meiLan.Send(new ReqCreateGangMessage { Flag = 1, Name = "Jade" });
+                    meiLan.WaitFor<ResGangDetailMessage>(m => m.GangDetail != null);
+                    meiLan.Send(new ReqGangBattleApplyMessage());
+                    meiLan.WaitFor<ResGangBattleInfoMessage>(m => m.GetApplyedInfos().Count == 1);
+                }
+
+                GangBattlePanel entrance = OpenGangPanel().GetComponentInChildren<GangBattlePanel>(); // the gang battle's entrance
+                TestGame.Click(entrance.gangBattleBtn);
+                GangBattleApplyPanel apply = null;
+                Assert.True(TestGame.Until(() => (apply = Object.FindObjectOfType<GangBattleApplyPanel>()) != null && TestGame.Opened(apply)));
                 GangBattleMgr battle = Singleton<GameManager>.Instance.GangBattleMgr;
-                Assert.True(TestGame.Until(() => battle.IsOpen && battle.IsSystemUnlock));
-                Assert.Equal(GangBattleMgr.Period.Apply, battle.BattlePeriod);
-                battle.RequestApply();
-                Assert.True(TestGame.Until(() => battle.IsApplyed));
-                login = TestGame.Logout();
-
-                TestGame.EnterMainAsNewPlayer(login, "meilan", "MeiLan");
-                LevelTo10(server, "MeiLan");
-                Gangs.GangJoinMgr.CreateGang(1, "Jade");
-                Assert.True(TestGame.Until(() => Gangs.HasGang));
-                battle = Singleton<GameManager>.Instance.GangBattleMgr;
-                battle.RequestApply();
-                Assert.True(TestGame.Until(() => battle.IsApplyed));
-                bool? success = null;
-                battle.GangBattleFinishedEvent += isSuccess => success = isSuccess;
-                server.FinishGangBattle(Singleton<LoginManager>.Instance.CurServer.id);
-                Assert.True(TestGame.Until(() => success != null && battle.Rank > 0));
-
-                // MeiLan's gang fought LinFeng's: the scores decide the result and the rank
                 GangBattleSetting setting = GangBattleMgr.GetGangBattleSetting();
-                GangBattleFighterInfo self = battle.ApplyedInfos.Single(), opponent = battle.OppoApplyedInfos.Single();
-                Assert.Equal("Azure", battle.OpponentGangBaseInfo.GangName);
-                Assert.Equal(setting.ChallengeTimes, self.FightTimes); // her own challenges
-                Assert.Equal(self.FightTimes, opponent.FightTimes);
-                Assert.Equal(GangBattleMgr.GetFightScore(self), battle.Score);
-                Assert.Equal(GangBattleMgr.GetFightScore(self) > GangBattleMgr.GetFightScore(opponent), success.Value);
-                Assert.Equal(GangBattleMgr.GetFightScore(self) > GangBattleMgr.GetFightScore(opponent) ? 1 : 2, battle.Rank); // a tie ranks the earlier applicant first
+                Assert.Equal("0/" + setting.RegistrationNum, apply.applyedNum.text);
+                TestGame.Click(apply.applyBtn);
+                Assert.True(TestGame.Until(() => battle.IsApplyed && apply.applyedNum.text == "1/" + setting.RegistrationNum));
+                Assert.False(apply.applyBtn.isEnabled);
+                TestGame.Click(apply.closeBtn);
 
-                // the applied list shows her as the gang's fighter
-                Singleton<UIManager>.Instance.OpenPanel(PanelType.GangBattleApplyedInfoPanel, false, true, null);
-                GangBattleApplyedItem item = null;
-                Assert.True(TestGame.Until(() => (item = Object.FindObjectsOfType<GangBattleApplyedItem>().FirstOrDefault(each => each.gameObject.activeInHierarchy && each.labelPlayerName.text.Length > 0)) != null));
-                Assert.Contains("MeiLan", item.labelPlayerName.text);
+                server.FinishGangBattle(ServerId);
+                Assert.True(TestGame.Until(() => battle.BattlePeriod == GangBattleMgr.Period.Finish && battle.Rank > 0));
+                TestGame.Click(entrance.gangBattleBtn);
+                GangBattleInfoPanel info = null;
+                Assert.True(TestGame.Until(() => (info = Object.FindObjectOfType<GangBattleInfoPanel>()) != null && TestGame.Opened(info)));
+                Assert.StartsWith("Jade", info.opponentGangLab.text);
+                Assert.Equal(battle.Score.ToString(), info.scoreLab.text);
+                Assert.Equal(battle.Rank.ToString(), info.rankLab.text);
+
+                // each of his challenges against her; the scores decide the result and the rank (a tie ranks the earlier applicant first)
+                GangBattleFighterInfo self = battle.ApplyedInfos.Single(), opponent = battle.OppoApplyedInfos.Single();
+                Assert.Equal(setting.ChallengeTimes, self.FightTimes);
+                Assert.Equal(GangBattleMgr.GetFightScore(self), battle.Score);
+                Assert.Equal(GangBattleMgr.GetFightScore(self) > GangBattleMgr.GetFightScore(opponent), battle.IsGangBattleSuccess);
+                Assert.Equal(GangBattleMgr.GetFightScore(self) > GangBattleMgr.GetFightScore(opponent) ? 1 : 2, battle.Rank);
+
+                TestGame.Click(info.closeBtn);
+                TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.systemType == SystemType.Ranking));
+                RankingPanel ranking = null;
+                Assert.True(TestGame.Until(() => (ranking = Object.FindObjectOfType<RankingPanel>()) != null && TestGame.Opened(ranking)));
+                TestGame.Click(ranking.gangBattleToggle);
+                GangBattleRankPanel gangs = ranking.gangBattlePanel.GetComponent<GangBattleRankPanel>();
+                Assert.True(TestGame.Opened(gangs));
+                string[] listed = gangs.rankContent.GetComponentsInChildren<GangBattleRankItem>().Select(row => row.gangNameLab.text).ToArray();
+                Assert.Equal(battle.Rank == 1 ? new[] { "Azure", "Jade" } : new[] { "Jade", "Azure" }, listed);
+            });
+        }
+
+        // LinFeng, the captain, makes MeiLan vice captain in his captain setting: she may open the gang's activity now
+        [Fact]
+        public void TheCaptainPromotesAMemberWhoThenOpensAnActivity()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                using (SocketPlayer meiLan = MakeGangWithMeiLan(login, server))
+                {
+                    GangSettingPanel settings = OpenFromGangPanel<GangSettingPanel>(detail => detail.openSettingPanelBtn);
+                    TestGame.Click(settings.captainSettingBtn);
+                    CaptainSettingPanel captain = null;
+                    Assert.True(TestGame.Until(() => (captain = Object.FindObjectOfType<CaptainSettingPanel>()) != null && TestGame.Opened(captain)));
+                    UILabel member = captain.memberGrid.GetComponentsInChildren<UILabel>().Single();
+                    Assert.StartsWith("MeiLan", member.text);
+                    TestGame.Click(member);
+                    TestGame.Click(captain.jobGrid.GetComponentsInChildren<UILabel>()[0]); // the first job: vice captain
+                    Assert.True(TestGame.Until(() => Gangs.GetGangMemberInfoByPlayerID(meiLan.PlayerId).Job == GangActivityMgr.OPEN_ACTIVITY_JOB));
+
+                    meiLan.Send(new ReqGangWorshipMessage { PlayerId = Gangs.SelfMemberInfo.PlayerId }); // the gang's active point to open it
+                    meiLan.WaitFor<ResGangOperationResultMessage>(m => m.Operation == (int)GangOperation.Worship);
+                    meiLan.Send(new ReqGangInstanceOpenMessage { InstanceId = 1 });
+                    ResGangOperationResultMessage opened = meiLan.WaitFor<ResGangOperationResultMessage>(m => m.Operation == (int)GangOperation.OpenActivity);
+                    Assert.Equal((int)GangOperationResult.Success, opened.Result);
+                    Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.GangActivityMgr.IsActivityOpened(1)));
+                }
+            });
+        }
+
+        // LinFeng's line in the chat's gang channel reaches MeiLan, and hers comes back to him
+        [Fact]
+        public void AGangChatLineReachesTheOtherMember()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                using (SocketPlayer meiLan = MakeGangWithMeiLan(login, server))
+                {
+                    TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.systemType == SystemType.Chat));
+                    ChatPanel chat = null;
+                    Assert.True(TestGame.Until(() => (chat = Object.FindObjectOfType<ChatPanel>()) != null && TestGame.Opened(chat)));
+                    TestGame.Click(chat.gangChannelToggle);
+                    chat.gangMsgContentInput.value = "Azure meets at nine";
+                    TestGame.Click(chat.sendMsgBtn);
+                    Assert.Equal("LinFeng", meiLan.WaitFor<ResSendGangMessage>(m => m.Content == "Azure meets at nine").PlayerName);
+
+                    meiLan.Send(new ReqSendGangMessage { Content = "I'll be there" });
+                    Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.ChatMgr.GetChatMsgList(ChatChannel.Gang).Exists(line => line.Content.Contains("I'll be there"))));
+                }
             });
         }
     }

@@ -121,6 +121,9 @@ public class MainPlayer : GameSystem
             case PlayerAttributeType.IchigoCurrency:
                 _playerInfo.IchigoCurrency = value;
                 break;
+            case PlayerAttributeType.Contribution:
+                _playerInfo.Contribution = value;
+                break;
         }
 
         if (OnPlayerAttributeChangedEvent != null)
@@ -263,6 +266,8 @@ public class MainPlayer : GameSystem
                 return _playerInfo.Charge;
             case PlayerAttributeType.IchigoCurrency:
                 return _playerInfo.IchigoCurrency;
+            case PlayerAttributeType.Contribution:
+                return _playerInfo.Contribution;
             default:
                 return 0;
         }

@@ -15,6 +15,7 @@ public class PlayerBaseInfo : IMessageSerialize {
 	private int _health; // 体力
 	private int _ichigoCurrency;
 	private int _butterflyCount;
+	private int _contribution; // 帮派贡献
 	public PlayerBaseInfo() {
 	}
 
@@ -32,6 +33,7 @@ public class PlayerBaseInfo : IMessageSerialize {
 		SerializeUtils.WriteInt(stream, _health);
 		SerializeUtils.WriteInt(stream, _ichigoCurrency);
 		SerializeUtils.WriteInt(stream, _butterflyCount);
+		SerializeUtils.WriteInt(stream, _contribution);
 	}
 
 	public void Deserialize(System.IO.Stream stream) {
@@ -48,6 +50,7 @@ public class PlayerBaseInfo : IMessageSerialize {
 		_health = SerializeUtils.ReadInt(stream);
 		_ichigoCurrency = SerializeUtils.ReadInt(stream);
 		_butterflyCount = SerializeUtils.ReadInt(stream);
+		_contribution = SerializeUtils.ReadInt(stream);
 	}
 
 	public long AccountId {
@@ -113,5 +116,10 @@ public class PlayerBaseInfo : IMessageSerialize {
 	public int ButterflyCount {
 		get { return _butterflyCount; }
 		set { _butterflyCount = value; }
+	}
+
+	public int Contribution {
+		get { return _contribution; }
+		set { _contribution = value; }
 	}
 }
