@@ -447,10 +447,11 @@ namespace Game.Tests
                     CaptainSettingPanel captain = null;
                     Assert.True(TestGame.Until(() => (captain = Object.FindObjectOfType<CaptainSettingPanel>()) != null && TestGame.Opened(captain)));
                     UILabel member = captain.memberGrid.GetComponentsInChildren<UILabel>().Single();
-                    Assert.StartsWith("MeiLan", member.text);
+                    Assert.Equal("MeiLan Member", member.text);
                     TestGame.Click(member);
-                    TestGame.Click(captain.jobGrid.GetComponentsInChildren<UILabel>()[0]); // the first job: vice captain
-                    Assert.True(TestGame.Until(() => Gangs.GetGangMemberInfoByPlayerID(meiLan.PlayerId).Job == GangActivityMgr.OPEN_ACTIVITY_JOB));
+                    TestGame.Click(captain.jobGrid.GetComponentsInChildren<UILabel>().Single(job => job.text == "Vice captain"));
+                    Assert.True(TestGame.Until(() => member.text == "MeiLan Vice captain"));
+                    Assert.Equal(GangActivityMgr.OPEN_ACTIVITY_JOB, Gangs.GetGangMemberInfoByPlayerID(meiLan.PlayerId).Job);
 
                     meiLan.Send(new ReqGangWorshipMessage { PlayerId = Gangs.SelfMemberInfo.PlayerId }); // the gang's active point to open it
                     meiLan.WaitFor<ResGangOperationResultMessage>(m => m.Operation == (int)GangOperation.Worship);
