@@ -181,6 +181,9 @@ public partial class GameServerConnection
         SendVipInfo();
         SendRechargeInfo();
         SendVipWelfareInfo(false);
+        SendExchangeInfo();
+        SendSpecialShop();
+        Send(_state.GetMillionStore(player.playerId));
         SendSpringInfo();
         SendModes();
         Send(_state.GetResourceUpdateReward(player.playerId));
@@ -192,7 +195,7 @@ public partial class GameServerConnection
     // the areas of the game, each in its own file; true when one answered the message
     private bool HandlePlayer(Message message)
     {
-        return HandleChat(message) || HandleFriends(message) || HandleMail(message) || HandleCamp(message) || HandleItems(message) || HandleLottery(message) || HandleEquipment(message) || HandleMonthCard(message) || HandleDaily(message) || HandleRanking(message) || HandleGang(message) || HandleCharacter(message) || HandleSoulAbility(message) || HandleKnife(message) || HandleShuluoling(message) || HandleSoulTrial(message) || HandleBattle(message) || HandleShop(message) || HandleGangBag(message) || HandleGangBattle(message) || HandleDeathPower(message) || HandleArena(message) || HandleEscort(message) || HandleAntiCheat(message) || HandleSettings(message) || HandleVip(message) || HandleResourceUpdate(message) || HandleWorldBoss(message) || HandleVipWelfare(message) || HandleGangActivity(message) || HandleGangSupport(message) || HandleSpring(message) || HandlePvp(message) || HandleTopArena(message) || HandleModes(message) || HandleIchigoTrial(message);
+        return HandleChat(message) || HandleFriends(message) || HandleMail(message) || HandleCamp(message) || HandleItems(message) || HandleLottery(message) || HandleEquipment(message) || HandleMonthCard(message) || HandleDaily(message) || HandleRanking(message) || HandleGang(message) || HandleCharacter(message) || HandleSoulAbility(message) || HandleKnife(message) || HandleShuluoling(message) || HandleSoulTrial(message) || HandleBattle(message) || HandleShop(message) || HandleGangBag(message) || HandleGangBattle(message) || HandleDeathPower(message) || HandleArena(message) || HandleEscort(message) || HandleAntiCheat(message) || HandleSettings(message) || HandleVip(message) || HandleResourceUpdate(message) || HandleWorldBoss(message) || HandleVipWelfare(message) || HandleGangActivity(message) || HandleGangSupport(message) || HandleSpring(message) || HandlePvp(message) || HandleTopArena(message) || HandleModes(message) || HandleIchigoTrial(message) || HandleExchange(message) || HandleSpecialShop(message) || HandleMillionLuck(message) || HandleRecharge(message);
     }
 
     /// <summary>Changes one attribute of the playing player's record and tells the client its new value.</summary>

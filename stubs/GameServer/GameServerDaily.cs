@@ -125,6 +125,8 @@ public partial class GameServerConnection
             SendLoginRewardInfo();
             SendRetrieveInfo();
             SendAnswerInfo();
+            SendVipWelfareInfo(false);
+            SendExchangeInfo();
         }
     }
 

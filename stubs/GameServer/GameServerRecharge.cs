@@ -3,7 +3,8 @@
 // billing stand-in answers unpaid); only the operators' GameServer.PayCommodity (a test's own call) marks a
 // commodity paid: the money counts as a recharge (VIP), the commodity's soul (doubled by its first-purchase multiple
 // on the first purchase) and extra items are given, a month card gets MonthCardDays more days, and the client hears
-// of the purchase.
+// of the purchase. A commodity priced in soul is bought from the game (ReqPurchaseCommodityMessage): the soul is taken,
+// the commodity given as a paid one is; without the soul, or past its purchases allowed, it is refused.
 using System;
 using System.Collections.Generic;
 
@@ -41,7 +42,8 @@ public partial class GameServerState
         public CommodityType type;
         public int group;       // the recharge panel's group (CommodityDisplayType): 1 soul, 2 cards, 3 growth card
         public int itemId;      // its icon and name
-        public int price;       // 1/100 yuan
+        public int price;       // 1/100 yuan, or soul
+        public CurrencyType priceType; // None: money
         public int count;       // purchases allowed, 0: any
         public int firstMultiple;
         public int soul;
@@ -56,6 +58,7 @@ public partial class GameServerState
         new RechargeDef { id = PrivilegeCardCommodityId, type = CommodityType.Privilege, group = 2, itemId = 31002, price = 3000, extraItemId = 31002, extraCount = 1 },
         new RechargeDef { id = 101, type = CommodityType.Normal, group = 1, itemId = 4, price = 600, firstMultiple = 2, soul = 60 },
         new RechargeDef { id = 102, type = CommodityType.Normal, group = 1, itemId = 4, price = 3000, firstMultiple = 2, soul = 300 },
+        new RechargeDef { id = 301, type = CommodityType.Normal, group = 1, itemId = 31002, price = 50, priceType = CurrencyType.Soul, firstMultiple = 1, extraItemId = 31002, extraCount = 1 },
         new RechargeDef { id = 201, type = CommodityType.Normal, group = 3, itemId = 22001, price = 9800, count = 1, firstMultiple = 1, soul = 980 },
     };
 
@@ -103,6 +106,7 @@ public partial class GameServerState
                 info.ItemID = def.itemId;
                 info.CommodityPrice = new RechargePrice();
                 info.CommodityPrice.Price = def.price;
+                info.CommodityPrice.PriceType = (int)def.priceType;
                 info.Count = def.count;
                 info.FirstMultiple = def.firstMultiple;
                 info.PrivilegeType = def.firstMultiple > 1 ? 1 : 0;
@@ -125,6 +129,14 @@ public partial class GameServerState
             message.SetPurchasedTimes(times);
             message.SetValidities(validities);
             return message;
+        }
+    }
+
+    public Dictionary<int, int> GetPurchases(long playerId)
+    {
+        lock (_lock)
+        {
+            return new Dictionary<int, int>(Purchases(playerId));
         }
     }
 
@@ -156,6 +168,24 @@ public partial class GameServerConnection
         purchase.CommodityId = def.id;
         purchase.PurchasedTimes = times;
         Send(purchase);
+    }
+
+    private bool HandleRecharge(Message message)
+    {
+        if (!(message is ReqPurchaseCommodityMessage))
+        {
+            return false;
+        }
+        GameServerState.RechargeDef def = GameServerState.FindRecharge(((ReqPurchaseCommodityMessage)message).CommodityId);
+        int bought;
+        _state.GetPurchases(_player.playerId).TryGetValue(def == null ? 0 : def.id, out bought);
+        if (def == null || def.priceType != CurrencyType.Soul || (def.count > 0 && bought >= def.count) || !PayCurrency(CurrencyType.Soul, def.price))
+        {
+            Console.WriteLine("[GameServer] {0} can't buy commodity {1} with soul", _player.name, ((ReqPurchaseCommodityMessage)message).CommodityId);
+            return true;
+        }
+        DeliverCommodity(def, def.soul, _state.AddPurchase(_player.playerId, def));
+        return true;
     }
 
     private void SendRechargeInfo()

@@ -41,6 +41,8 @@ public partial class GameServerState
         new CommodityDef { id = 4001, shop = ShopType.SoulTrialShop, priceType = CurrencyType.SoulTrialPoint, price = 100, times = 1, itemId = 21003, count = 2 },
         new CommodityDef { id = 5001, shop = ShopType.RankingShop, priceType = CurrencyType.RankPoint, price = 100, times = 1, itemId = 31001, count = 2 },
         new CommodityDef { id = 7001, shop = ShopType.WorldBossShop, priceType = CurrencyType.WorldBossPoint, price = 100, times = 1, itemId = 31002, count = 2 },
+        new CommodityDef { id = 6001, shop = SpecialShopType, priceType = CurrencyType.Gold, price = 50, times = 2, itemId = 21002, count = 3 },
+        new CommodityDef { id = 6002, shop = SpecialShopType, priceType = CurrencyType.Soul, price = 30, times = 1, itemId = 31001, count = 1 },
     };
 
     private Dictionary<long, Dictionary<int, GameServerShop>> _shops = new Dictionary<long, Dictionary<int, GameServerShop>>(); // by player id, shop type

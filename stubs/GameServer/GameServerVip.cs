@@ -1,5 +1,7 @@
 // Stand-in for the game server's VIP: the charge (soul) each VIP level needs, the level a player's charge reaches,
 // and the VIP gifts each player took: a level's gift (VipLevelConfig.GiftItem) once, when he has reached the level.
+// The VIP levels' privileges (the privilege and VIP tables hold only ids) are the stand-in's own rows, sent with the
+// levels: a privilege's value from that VIP level on.
 using System;
 using System.Collections.Generic;
 
@@ -7,6 +9,14 @@ public partial class GameServerState
 {
     // the charge (soul) that reaches each VIP level (index)
     public static readonly List<int> VipLevelCharges = new List<int> { 0, 100, 500, 1000 };
+
+    // the privileges: VIP level, privilege, value from that level on
+    public static readonly int[][] VipPrivileges =
+    {
+        new[] { 1, (int)PrivilegeID.AutoBattle, 1 }, new[] { 1, (int)PrivilegeID.FreeWorldSpeak, 1 },
+        new[] { 2, (int)PrivilegeID.HundredSweep, 1 }, new[] { 2, (int)PrivilegeID.FillSign, 1 },
+        new[] { 2, (int)PrivilegeID.MopDestiny, 1 }, new[] { 2, (int)PrivilegeID.MaxMopSoulTrialLevel, 3 },
+    };
 
     private Dictionary<long, List<int>> _vipGifts = new Dictionary<long, List<int>>(); // by player id: the VIP levels whose gift he took
 
@@ -27,6 +37,16 @@ public partial class GameServerState
             ResVipInfoMessage info = new ResVipInfoMessage();
             info.SetLevelCharges(new List<int>(VipLevelCharges));
             info.SetGotGifts(new List<int>(VipGifts(playerId)));
+            List<VipPrivilegeInfo> privileges = new List<VipPrivilegeInfo>();
+            foreach (int[] row in VipPrivileges)
+            {
+                VipPrivilegeInfo privilege = new VipPrivilegeInfo();
+                privilege.VipLv = row[0];
+                privilege.PrivilegeId = row[1];
+                privilege.Value = row[2];
+                privileges.Add(privilege);
+            }
+            info.SetPrivileges(privileges);
             return info;
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for the game server's VIP welfare: a VIP player takes his VIP level's welfare (VipLevelConfig.VipGift)
-// once a day (the stand-in's day); the client learns before game start whether he took today's, and after a take.
+// once a day (the stand-in's day); the client learns before game start whether he took today's, after a take and on a new day.
 using System;
 using System.Collections.Generic;
 

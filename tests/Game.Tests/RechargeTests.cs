@@ -38,8 +38,8 @@ namespace Game.Tests
                 RechargePanel panel = OpenFromMain<RechargePanel>(SystemType.Recharge);
                 CommodityGroupToggle[] groups = panel.commodityGroupGrid.GetComponentsInChildren<CommodityGroupToggle>(false);
                 Assert.Equal(new[] { 1, 2, 3 }, groups.Select(g => g.GetCommodityTypeId()).ToArray());
-                Assert.True(TestGame.Until(() => ShownItems(panel).Length == 2));
-                Assert.Equal(new[] { 101, 102 }, ShownItems(panel).Select(i => i.CommodityId).ToArray());
+                Assert.True(TestGame.Until(() => ShownItems(panel).Length == 3));
+                Assert.Equal(new[] { 101, 102, 301 }, ShownItems(panel).Select(i => i.CommodityId).ToArray());
                 groups[2].EnableSelect();
                 Assert.True(TestGame.Until(() => ShownItems(panel).Select(i => i.CommodityId).SequenceEqual(new[] { 201 })));
                 groups[1].EnableSelect();
@@ -66,6 +66,39 @@ namespace Game.Tests
                 Assert.Equal("3", panel.labelCurVip.text);
                 server.PayCommodity(1, "Recharger", 101); // not doubled now
                 Assert.True(TestGame.Until(() => Player.PlayerInfo.Soul == soul + 180));
+                TestGame.Logout();
+            });
+        }
+
+        // a commodity priced in soul: its item's click shows the confirmation, whose yes buys it for the soul (its item given);
+        // without the soul the confirmation's yes is refused and offers a recharge
+        [Fact]
+        public void BuysASoulPricedCommodityOnlyWithTheSoul()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "soulbuyer", "SoulBuyer");
+                ItemMgr items = Singleton<GameManager>.Instance.ItemMgr;
+                RechargePanel panel = OpenFromMain<RechargePanel>(SystemType.Recharge);
+                RechargeItemIconInfo commodity = null;
+                Assert.True(TestGame.Until(() => (commodity = System.Array.Find(ShownItems(panel), i => i.CommodityId == 301)) != null));
+                int soul = Player.PlayerInfo.Soul, count = items.GetItemCount(31002);
+                TestGame.Click(commodity);
+                RechargeConfirmPanel confirm = null;
+                Assert.True(TestGame.Until(() => (confirm = Object.FindObjectOfType<RechargeConfirmPanel>()) != null && TestGame.Opened(confirm)));
+                TestGame.Click(confirm.btnYes);
+                Assert.True(TestGame.Until(() => Player.PlayerInfo.Soul == soul - 50 && items.GetItemCount(31002) == count + 1));
+                Assert.Equal(0, Player.PlayerInfo.Charge); // soul is no money
+
+                server.SetPlayerAttribute(1, "SoulBuyer", PlayerAttributeType.Soul, 20);
+                Assert.True(TestGame.Until(() => Player.PlayerInfo.Soul == 20));
+                TestGame.Click(commodity);
+                Assert.True(TestGame.Opened(confirm));
+                TestGame.Click(confirm.btnYes);
+                AlertMessage alert = null;
+                Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && TestGame.Opened(alert))); // recharge?
+                Assert.Equal(20, Player.PlayerInfo.Soul);
+                Assert.Equal(count + 1, items.GetItemCount(31002));
                 TestGame.Logout();
             });
         }

@@ -59,5 +59,67 @@ namespace Game.Tests
                 TestGame.Logout();
             });
         }
+
+        static T Opened<T>() where T : Component
+        {
+            T panel = null;
+            Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<T>()) != null && panel.GetComponent<OpenClosePanel>().IsOpened));
+            PlayerLoop.Update(); // it shows before the player clicks
+            return panel;
+        }
+
+        static void Set(GameServer server, PlayerAttributeType type, int value)
+        {
+            MainPlayer player = Singleton<GameManager>.Instance.MainPlayer;
+            server.SetPlayerAttribute(player.PlayerInfo.ServerId, player.PlayerInfo.PlayerName, type, value);
+            Assert.True(TestGame.Until(() => player.GetPlayerAttribute(type) == value));
+        }
+
+        // too little gold for the lottery offers the exchange: soul buys gold at the table's cost and gain, as many times a
+        // day as it has rows, then it is refused; too little health for destiny offers soul for energy the same way
+        [Fact]
+        public void ExchangesSoulForGoldAndEnergyAsTheTableSays()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "exchanger", "Exchanger");
+                PlayerBaseInfo player = Player.PlayerInfo;
+                Set(server, PlayerAttributeType.Level, 30); // the lottery and destiny open
+                Set(server, PlayerAttributeType.Gold, 0);
+                Set(server, PlayerAttributeType.Health, 0);
+                ExchangeConfigs table = Singleton<ConfigManager>.Instance.ExchangeConfig;
+                SystemButton[] buttons = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true);
+                TestGame.Click(System.Array.Find(buttons, b => b.systemType == SystemType.Lottery));
+                TestGame.Click(Opened<LotteryPanel>().btnGoldTen);
+                TestGame.Click(Opened<AlertMessage>().btnYesChoice);
+                ExchangePanel exchange = Opened<ExchangePanel>();
+                for (int times = 1; times <= table.ConfigList.Count; times++)
+                {
+                    int soul = player.Soul, gold = player.Gold;
+                    TestGame.Click(exchange.btnExchange);
+                    ExchangeConfig row = table.GetConfigById(times);
+                    Assert.True(TestGame.Until(() => player.Gold == gold + row.Gold && player.Soul == soul - row.GoldNeedSoul));
+                }
+                Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.Exchange.GetLeftExchangeTimes(ExchangeType.ExchangeGold) == 0));
+                int lastSoul = player.Soul;
+                TestGame.Click(exchange.btnExchange); // the day's last is done: refused
+                TestGame.Click(Opened<AlertMessage>().btnYesHint);
+                Assert.Equal(lastSoul, player.Soul);
+
+                exchange.OnClose();
+                TestGame.Click(System.Array.Find(buttons, b => b.systemType == SystemType.Challenge));
+                TestGame.Click(Opened<EventMenuPanel>().menuList.Find(item => item.systemType == SystemType.Destiny).btn);
+                TestGame.Click(Opened<DestinyPanel>().btnGotoFight);
+                AlertMessage alert = Opened<AlertMessage>();
+                bool asked = false;
+                alert.GetComponent<OpenClosePanel>().OnOpenStartEvent += param => asked = true;
+                TestGame.Click(alert.btnNoChoice); // no hot spring bath first
+                Assert.True(TestGame.Until(() => asked) && TestGame.Opened(alert));
+                TestGame.Click(alert.btnYesChoice); // too little health: the exchange
+                TestGame.Click(Opened<ExchangePanel>().btnExchange);
+                Assert.True(TestGame.Until(() => player.Health == table.GetConfigById(1).Health && player.Soul == lastSoul - table.GetConfigById(1).AddEnergyNeedSoul));
+                TestGame.Logout();
+            });
+        }
     }
 }

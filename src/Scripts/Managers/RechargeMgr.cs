@@ -7,7 +7,7 @@ using System.Text;
 /// 商品按分组(CommodityDisplayType，名字来自充值商店配置表)列出。
 /// 充值只由平台付款、服务器确认：商品、购买次数和购买结果都只来自服务器的消息，本地从不当作购买成功。
 /// 服务器开始游戏前发来上架商品和各自的购买次数(ResRechargeInfoMessage)，有商品时充值开启；
-/// 购买交给平台 SDK 付款(SDKConnector.Pay)，付款到账由服务器确认(ResPurchaseCommodityMessage)。登录时清空。
+/// 购买交给平台 SDK 付款(SDKConnector.Pay)，付款到账由服务器确认(ResPurchaseCommodityMessage)；魂石价格的商品由服务器扣魂石后确认。登录时清空。
 /// </summary>
 public class RechargeMgr : GameSystem
 {
@@ -210,7 +210,7 @@ public class RechargeMgr : GameSystem
     }
 
     /// <summary>
-    /// 请求购买商品。能购买时交给平台 SDK 付款，服务器确认到账后才发出 OnPurchaseCommodityEvent；
+    /// 请求购买商品。能购买时交给平台 SDK 付款(魂石价格的交给服务器扣魂石)，服务器确认到账后才发出 OnPurchaseCommodityEvent；
     /// 付款失败或取消时什么都不会到账。
     /// </summary>
     public PurchaseFailedType ReqPurchaseCommodity(int commodityId)
@@ -240,7 +240,11 @@ public class RechargeMgr : GameSystem
 
         if (price.PriceType == (int)CurrencyType.Soul)
         {
-            return PurchaseFailedType.ForbiddenRecharge; // 树中没有用魂石购买的消息
+            // 魂石价格的商品由服务器扣魂石发货，同样以 ResPurchaseCommodityMessage 确认
+            ReqPurchaseCommodityMessage req = new ReqPurchaseCommodityMessage();
+            req.CommodityId = commodityId;
+            Singleton<UnityNetWork>.Instance.SendMessage(req, false);
+            return PurchaseFailedType.None;
         }
 
         PlayerBaseInfo player = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo;

@@ -2,15 +2,54 @@ using System.Collections.Generic;
 
 /// <summary>
 /// 特惠商城：服务器上架的特惠商品(ShopItemInfo，商品的基础信息和价格在商城 ShopMgr 里，价格随购买次数溢价)。
-/// 树中没有特惠商城的消息，没有上架的商品，特惠商城没有开启，购买都不会成功。
+/// 服务器开始游戏前和每次购买后发来上架的商品(ResSpecialShopInfoMessage)，有商品时特惠商城开启；购买由服务器扣款发货。
 /// </summary>
 public class SpecialShopMgr : GameSystem
 {
     private List<ShopItemInfo> _itemList = new List<ShopItemInfo>();
 
-#pragma warning disable 0067 // 特惠商品变化时发出；没有上架的商品，不会变化
     public event Callback<ShopItemInfo> OnShopItemChangeEvent;
-#pragma warning restore 0067
+
+    /// <summary>上架的特惠商品</summary>
+    public List<ShopItemInfo> ItemList
+    {
+        get { return _itemList; }
+    }
+
+    public override void Init()
+    {
+        Singleton<UnityNetWork>.Instance.Protocol.OnResSpecialShopInfoMessage += OnResSpecialShopInfo;
+    }
+
+    public override void Destroy()
+    {
+        UnityNetWork net = Singleton<UnityNetWork>.Instance;
+        if (net != null)
+        {
+            net.Protocol.OnResSpecialShopInfoMessage -= OnResSpecialShopInfo;
+        }
+    }
+
+    public override void OnLogin(bool isInit)
+    {
+        if (isInit)
+        {
+            _itemList = new List<ShopItemInfo>();
+        }
+    }
+
+    private void OnResSpecialShopInfo(Message message)
+    {
+        _itemList = ((ResSpecialShopInfoMessage)message).GetItems();
+        Singleton<GameManager>.Instance.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.SpecialShop, _itemList.Count > 0);
+        if (OnShopItemChangeEvent != null)
+        {
+            foreach (ShopItemInfo item in _itemList)
+            {
+                OnShopItemChangeEvent(item);
+            }
+        }
+    }
 
     public ShopItemInfo GetShopItem(int index)
     {
@@ -36,9 +75,29 @@ public class SpecialShopMgr : GameSystem
         return item == null ? CurrencyType.Gold : (CurrencyType)GameManager.Instance.Shop.GetShopBaseInfo(item.ShopItemId).PriceType;
     }
 
-    /// <summary>特惠商城没有开启(没有上架的商品)</summary>
+    /// <summary>购买特惠商品：没有上架的商品时未开启，买完了的不能再买，货币不足时不买</summary>
     public CheckBuyResult BuyShopItem(int index)
     {
-        return CheckBuyResult.NotOpen;
+        if (_itemList.Count == 0)
+        {
+            return CheckBuyResult.NotOpen;
+        }
+        ShopItemInfo item = GetShopItem(index);
+        if (item == null)
+        {
+            return CheckBuyResult.NotExist;
+        }
+        if (item.ResNum <= 0)
+        {
+            return CheckBuyResult.MaxNum;
+        }
+        if (!CheckItemPrice(item))
+        {
+            return CheckBuyResult.CurrencyNotEnough;
+        }
+        ReqSpecialShopBuyMessage req = new ReqSpecialShopBuyMessage();
+        req.Index = index;
+        Singleton<UnityNetWork>.Instance.SendMessage(req, false);
+        return CheckBuyResult.Success;
     }
 }

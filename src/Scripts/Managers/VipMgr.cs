@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// VIP 特权：按特权 id 给出玩家当前的特权(PrivilegeInfo)，特权变化时发出 OnVipPrivilegeChangeEvent。
-/// 特权只来自服务器；树中没有 VIP 的消息(特权类型表、VIP 表也只有 id)，所以所有特权都未开启。登出时清空。
+/// 特权只来自服务器：开始游戏前发来各 VIP 等级的特权(VipPrivilegeInfo，从那个等级起的值)，当前等级的特权取不超过它的最高等级的值。登出时清空。
 /// 玩家的 VIP 等级变化时发出 OnVipBaseInfoChangeEvent(VipAttributeType.Level)。
 /// </summary>
 public class VipMgr : GameSystem
@@ -25,6 +25,7 @@ public class VipMgr : GameSystem
 
     private List<int> _levelCharges = new List<int>(); // 达到各 VIP 等级(下标)所需的累计充值魂石，服务器下发
     private List<int> _gotGifts = new List<int>();
+    private List<VipPrivilegeInfo> _privileges = new List<VipPrivilegeInfo>(); // 各 VIP 等级的特权，服务器下发
 
     /// <summary>当前 VIP 等级(主角玩家信息里的 VipLevel)</summary>
     public int CurVipLv
@@ -65,9 +66,21 @@ public class VipMgr : GameSystem
         ResVipInfoMessage message = msg as ResVipInfoMessage;
         _levelCharges = message.GetLevelCharges();
         _gotGifts = message.GetGotGifts();
+        _privileges = message.GetPrivileges();
         if (OnVipGiftsRefreshEvent != null)
         {
             OnVipGiftsRefreshEvent();
+        }
+        UpdatePrivileges();
+    }
+
+    // 特权随 VIP 等级重新取值
+    private void UpdatePrivileges()
+    {
+        _privilegeDic.Clear();
+        if (OnVipPrivilegeChangeEvent != null)
+        {
+            OnVipPrivilegeChangeEvent();
         }
     }
 
@@ -137,9 +150,13 @@ public class VipMgr : GameSystem
 
     private void OnPlayerAttributeChanged(PlayerAttributeType type, int value)
     {
-        if (type == PlayerAttributeType.VipLevel && OnVipBaseInfoChangeEvent != null)
+        if (type == PlayerAttributeType.VipLevel)
         {
-            OnVipBaseInfoChangeEvent(VipAttributeType.Level);
+            UpdatePrivileges();
+            if (OnVipBaseInfoChangeEvent != null)
+            {
+                OnVipBaseInfoChangeEvent(VipAttributeType.Level);
+            }
         }
         else if (type == PlayerAttributeType.ChargeSoul && OnVipBaseInfoChangeEvent != null)
         {
@@ -161,6 +178,7 @@ public class VipMgr : GameSystem
         _privilegeDic.Clear();
         _levelCharges = new List<int>();
         _gotGifts = new List<int>();
+        _privileges = new List<VipPrivilegeInfo>();
     }
 
     public PrivilegeInfo GetVipInfo(PrivilegeID id)
@@ -168,7 +186,26 @@ public class VipMgr : GameSystem
         PrivilegeInfo info = null;
         if (!_privilegeDic.TryGetValue(id, out info))
         {
-            info = new PrivilegeInfo(0);
+            int value = 0;
+            int valueLv = -1;
+            int needLv = 0; // 开启这项特权的最低 VIP 等级
+            foreach (VipPrivilegeInfo row in _privileges)
+            {
+                if (row.PrivilegeId != (int)id)
+                {
+                    continue;
+                }
+                if (row.VipLv <= CurVipLv && row.VipLv > valueLv)
+                {
+                    value = row.Value;
+                    valueLv = row.VipLv;
+                }
+                if (row.Value > 0 && (needLv == 0 || row.VipLv < needLv))
+                {
+                    needLv = row.VipLv;
+                }
+            }
+            info = new PrivilegeInfo(value, needLv);
             _privilegeDic.Add(id, info);
         }
         return info;

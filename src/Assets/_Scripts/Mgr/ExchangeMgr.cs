@@ -2,9 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// 兑换：用魂石兑换金币(ExchangeGold)或体力(ExchangePower)。
-/// 兑换由服务器完成(扣魂石、加金币或体力、记次数)。当天已兑换和可兑换的次数只来自服务器(ExchangeInfo，其中只有体力的次数)；
+/// 兑换由服务器完成(扣魂石、加金币或体力、记次数)。当天已兑换和可兑换的次数只来自服务器(ExchangeInfo，开始游戏前、兑换后和新的一天)；
 /// 每一次兑换的花费和所得来自兑换配置表(第 N 次兑换一行)，开启兑换需要的玩家等级来自兑换设置表。
-/// 树中没有兑换的消息：服务器没有给出次数，所以没有可兑换的次数，本地也不改动任何数值。登录时清空。
+/// 兑换的结果(得到的数量、暴击倍数)由 OnExchangeResNoticeEvent 发出。登录时清空。
 /// </summary>
 public class ExchangeMgr : GameSystem
 {
@@ -17,6 +17,41 @@ public class ExchangeMgr : GameSystem
     public ExchangeInfo ExchangeInfo
     {
         get { return _exchangeInfo; }
+    }
+
+    public override void Init()
+    {
+        Protocol protocol = Singleton<UnityNetWork>.Instance.Protocol;
+        protocol.OnResExchangeInfoMessage += OnResExchangeInfo;
+        protocol.OnResExchangeMessage += OnResExchange;
+    }
+
+    public override void Destroy()
+    {
+        UnityNetWork net = Singleton<UnityNetWork>.Instance;
+        if (net != null)
+        {
+            net.Protocol.OnResExchangeInfoMessage -= OnResExchangeInfo;
+            net.Protocol.OnResExchangeMessage -= OnResExchange;
+        }
+    }
+
+    private void OnResExchangeInfo(Message message)
+    {
+        _exchangeInfo = ((ResExchangeInfoMessage)message).ExchangeInfo;
+        if (OnExchangeInfoChange != null)
+        {
+            OnExchangeInfoChange();
+        }
+    }
+
+    private void OnResExchange(Message message)
+    {
+        ResExchangeMessage msg = (ResExchangeMessage)message;
+        if (OnExchangeResNoticeEvent != null)
+        {
+            OnExchangeResNoticeEvent((ExchangeType)msg.Type, msg.Count, msg.Ratio);
+        }
     }
 
     public override void OnLogin(bool isInit)
@@ -96,12 +131,10 @@ public class ExchangeMgr : GameSystem
             return ExchangeStatus.SoulNotEnough;
         }
 
-        // 兑换只能由服务器完成，树中没有兑换的请求消息：不改动任何数值，也不当作兑换成功
-        if (Global.DEBUG)
-        {
-            Debug.LogWarning("ExchangeMgr: no exchange request message, exchange not sent: " + type);
-        }
-        return ExchangeStatus.TimesNotEnough;
+        ReqExchangeMessage req = new ReqExchangeMessage();
+        req.Type = (int)type;
+        Singleton<UnityNetWork>.Instance.SendMessage(req, false);
+        return ExchangeStatus.Success;
     }
 
     private ExchangeConfig GetNextExchangeConfig(ExchangeType type)
@@ -111,11 +144,11 @@ public class ExchangeMgr : GameSystem
 
     private int GetExchangedTimes(ExchangeType type)
     {
-        return type == ExchangeType.ExchangePower ? _exchangeInfo.HealthTimes : 0;
+        return type == ExchangeType.ExchangePower ? _exchangeInfo.HealthTimes : _exchangeInfo.GoldTimes;
     }
 
     private int GetTotalTimes(ExchangeType type)
     {
-        return type == ExchangeType.ExchangePower ? _exchangeInfo.HealthTotalTimes : 0;
+        return type == ExchangeType.ExchangePower ? _exchangeInfo.HealthTotalTimes : _exchangeInfo.GoldTotalTimes;
     }
 }

@@ -227,6 +227,16 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResEquipInfoMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResExchangeInfoMessage {
+		add { AddEvent(typeof(ResExchangeInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResExchangeInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResExchangeMessage {
+		add { AddEvent(typeof(ResExchangeMessage), value); }
+		remove { RemoveEvent(typeof(ResExchangeMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResFreePrivilegeCardMessage {
 		add { AddEvent(typeof(ResFreePrivilegeCardMessage), value); }
 		remove { RemoveEvent(typeof(ResFreePrivilegeCardMessage), value); }
@@ -445,6 +455,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResMemoryRoadInfoMessage {
 		add { AddEvent(typeof(ResMemoryRoadInfoMessage), value); }
 		remove { RemoveEvent(typeof(ResMemoryRoadInfoMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResMillionStoreInfoMessage {
+		add { AddEvent(typeof(ResMillionStoreInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResMillionStoreInfoMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResMopSoulTrialMessage {
@@ -720,6 +735,11 @@ public class Protocol {
 	public event MessageEvent.MessageDelegate OnResSoulTrialOppenentMessage {
 		add { AddEvent(typeof(ResSoulTrialOppenentMessage), value); }
 		remove { RemoveEvent(typeof(ResSoulTrialOppenentMessage), value); }
+	}
+
+	public event MessageEvent.MessageDelegate OnResSpecialShopInfoMessage {
+		add { AddEvent(typeof(ResSpecialShopInfoMessage), value); }
+		remove { RemoveEvent(typeof(ResSpecialShopInfoMessage), value); }
 	}
 
 	public event MessageEvent.MessageDelegate OnResSpringInfoMessage {

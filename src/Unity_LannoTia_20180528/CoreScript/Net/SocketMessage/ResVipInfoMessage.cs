@@ -4,6 +4,7 @@ using System.Collections.Generic;
 public class ResVipInfoMessage : Message {
 	private List<int> _levelCharges = new List<int>(); // 达到各VIP等级(下标)所需的累计充值魂石
 	private List<int> _gotGifts = new List<int>(); // 已领取礼包的VIP等级
+	private List<VipPrivilegeInfo> _privileges = new List<VipPrivilegeInfo>(); // 各VIP等级的特权
 	public ResVipInfoMessage() {
 	}
 
@@ -16,6 +17,10 @@ public class ResVipInfoMessage : Message {
 		foreach (int i__gotGifts in _gotGifts) {
 			SerializeUtils.WriteInt(stream, i__gotGifts);
 		}
+		SerializeUtils.WriteShort(stream, (short)_privileges.Count);
+		foreach (VipPrivilegeInfo i__privileges in _privileges) {
+			SerializeUtils.WriteBean(stream, i__privileges);
+		}
 	}
 
 	public override void Deserialize(System.IO.Stream stream) {
@@ -26,6 +31,10 @@ public class ResVipInfoMessage : Message {
 		int _gotGifts_length = SerializeUtils.ReadShort(stream);
 		for (int i = 0; i < _gotGifts_length; i++) {
 			_gotGifts.Add(SerializeUtils.ReadInt(stream));
+		}
+		int _privileges_length = SerializeUtils.ReadShort(stream);
+		for (int i = 0; i < _privileges_length; i++) {
+			_privileges.Add(SerializeUtils.ReadBean<VipPrivilegeInfo>(stream));
 		}
 	}
 
@@ -41,6 +50,13 @@ public class ResVipInfoMessage : Message {
 	}
 	public void SetGotGifts(List<int> gotGifts) {
 		_gotGifts = gotGifts;
+	}
+
+	public List<VipPrivilegeInfo> GetPrivileges() {
+		return _privileges;
+	}
+	public void SetPrivileges(List<VipPrivilegeInfo> privileges) {
+		_privileges = privileges;
 	}
 
 	public override int GetId() {
