@@ -75,6 +75,38 @@ namespace Game.Tests
             Assert.True(TestGame.Until(() => player.GetPlayerAttribute(type) == value));
         }
 
+        // the special shop button lists the server's special goods; a good's buy panel buys it for its price (its item in
+        // the bag, one purchase fewer left); a good bought out can't be bought again
+        [Fact]
+        public void BuysASpecialShopGood()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "special", "Special");
+                GameManager gameMgr = Singleton<GameManager>.Instance;
+                SystemButton button = System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true), b => b.systemType == SystemType.SpecialShop);
+                Assert.True(TestGame.Until(() => button.gameObject.activeSelf));
+                TestGame.Click(button);
+                SpecialShopPanel panel = Opened<SpecialShopPanel>();
+                int index = gameMgr.SpecialShopMgr.ItemList.FindIndex(goods => goods.ShopItemId == 6001); // 50 gold, twice
+                ShopItemInfo good = gameMgr.SpecialShopMgr.ItemList[index];
+                int gold = Player.PlayerInfo.Gold, count = gameMgr.ItemMgr.GetItemCount(21002);
+                for (int left = 1; left >= 0; left--)
+                {
+                    TestGame.Click(panel.grid.GetComponentsInChildren<UIButton>(false)[index]);
+                    BuyItemPanel buy = Opened<BuyItemPanel>();
+                    Assert.True(buy.btnBuy.isEnabled);
+                    TestGame.Click(buy.btnBuy);
+                    Assert.True(TestGame.Until(() => (good = gameMgr.SpecialShopMgr.GetShopItem(good.Index)).ResNum == left));
+                    TestGame.Click(buy.btnClose);
+                }
+                Assert.True(TestGame.Until(() => Player.PlayerInfo.Gold == gold - 100 && gameMgr.ItemMgr.GetItemCount(21002) == count + 6));
+                TestGame.Click(panel.grid.GetComponentsInChildren<UIButton>(false)[index]);
+                Assert.False(Opened<BuyItemPanel>().btnBuy.isEnabled); // bought out
+                TestGame.Logout();
+            });
+        }
+
         // too little gold for the lottery offers the exchange: soul buys gold at the table's cost and gain, as many times a
         // day as it has rows, then it is refused; too little health for destiny offers soul for energy the same way
         [Fact]
@@ -106,7 +138,7 @@ namespace Game.Tests
                 TestGame.Click(Opened<AlertMessage>().btnYesHint);
                 Assert.Equal(lastSoul, player.Soul);
 
-                exchange.OnClose();
+                TestGame.Click(exchange.btnClose);
                 TestGame.Click(System.Array.Find(buttons, b => b.systemType == SystemType.Challenge));
                 TestGame.Click(Opened<EventMenuPanel>().menuList.Find(item => item.systemType == SystemType.Destiny).btn);
                 TestGame.Click(Opened<DestinyPanel>().btnGotoFight);

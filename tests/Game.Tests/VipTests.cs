@@ -47,5 +47,36 @@ namespace Game.Tests
                 TestGame.Logout();
             });
         }
+
+        // a privilege opens at its VIP level: the sign-in make-up for soul is refused at VIP 1 and made up at VIP 2
+        [Fact]
+        public void APrivilegeOpensAtItsVipLevel()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "makeup", "MakeUp");
+                GameManager gameMgr = Singleton<GameManager>.Instance;
+                SignMgr sign = gameMgr.Sign;
+                if (sign.CurDate.Day == 1) server.NextDay(); // a day of the month to make up
+                server.Recharge(1, "MakeUp", 150); // VIP 1
+                Assert.True(TestGame.Until(() => gameMgr.VipMgr.CurVipLv == 1 && sign.CurDate.Day > 1));
+                SystemButton button = System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true), b => b.systemType == SystemType.Sign);
+                TestGame.Click(button);
+                SignPanel panel = null;
+                Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<SignPanel>()) != null && TestGame.Opened(panel)));
+                int soul = Player.PlayerInfo.Soul;
+                TestGame.Click(panel.btnReplenish);
+                AlertMessage alert = null;
+                Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && TestGame.Opened(alert))); // a VIP's privilege
+                TestGame.Click(alert.btnYesHint);
+                Assert.Equal(0, sign.SignedDays);
+
+                server.Recharge(1, "MakeUp", 350); // VIP 2
+                Assert.True(TestGame.Until(() => sign.CanResignBySoul));
+                TestGame.Click(panel.btnReplenish);
+                Assert.True(TestGame.Until(() => sign.SignedDays == 1 && Player.PlayerInfo.Soul == soul - 20));
+                TestGame.Logout();
+            });
+        }
     }
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// VIP 福利：VIP 玩家每天可以领一次当前 VIP 等级的福利(VIP 表的 VipGift)；VIP 0 看到的是 VIP 1 的福利。
-/// 今天是否已领取来自服务器(ResVipWelfareInfoMessage，开始游戏前和领取后)，领取由服务器发放。登出时清空。
+/// 今天是否已领取来自服务器(ResVipWelfareInfoMessage，开始游戏前、领取后和服务器的新的一天)，领取由服务器发放。登出时清空。
 /// </summary>
 public class VipWelfareMgr : GameSystem
 {
