@@ -3,7 +3,8 @@
 // character of CharacterSetting) and sent before game start (ResCharacterListMessage); a stage up takes the cost of the character's current
 // stage row (CharacterRankupConfig.RankupItem: attribute items below 10 from the player's record) and tells the
 // new stage (ResCharacterInfoMessage). Refused requests (a locked character, the highest stage, a cost not
-// met) change nothing and are logged. A stage up may activate soul abilities (GameServerSoulAbility.cs).
+// met) change nothing and are logged. A locked character is unlocked from its pieces (CharacterConfig PiecesId, PiecesCount
+// taken from the bag) and told (ResCharacterInfoMessage). A stage up or an unlock may activate soul abilities (GameServerSoulAbility.cs).
 using System;
 using System.Collections.Generic;
 
@@ -28,7 +29,7 @@ public partial class GameServerState
         }
     }
 
-    private CharacterBaseInfo NewCharacter(int charId)
+    public CharacterBaseInfo NewCharacter(int charId)
     {
         CharacterBaseInfo info = new CharacterBaseInfo();
         info.CharId = charId;
@@ -67,7 +68,34 @@ public partial class GameServerConnection
             StageUp(((ReqCharacterStageUpMessage)message).CharId);
             return true;
         }
+        if (message is ReqCharacterUnlockMessage)
+        {
+            Unlock(((ReqCharacterUnlockMessage)message).CharId);
+            return true;
+        }
         return false;
+    }
+
+    private void Unlock(int charId)
+    {
+        lock (_player)
+        {
+            CharacterConfig config = _state.Config.characterConfig.FindConfigById(charId);
+            Dictionary<int, CharacterBaseInfo> characters = _state.GetCharacters(_player);
+            if (config == null || characters.ContainsKey(charId)
+                || !TakeItems(new List<ItemInfo> { GameServerState.NewItemInfo(config.PiecesId, config.PiecesCount) }))
+            {
+                Console.WriteLine("[GameServer] unlock of character {0} refused: unknown, unlocked or its pieces short", charId);
+                return;
+            }
+            CharacterBaseInfo character = _state.NewCharacter(charId);
+            characters.Add(charId, character);
+            ResCharacterInfoMessage info = new ResCharacterInfoMessage();
+            info.ChangeType = (int)CharacterChangedType.Unlock;
+            info.Character = WithEquips(character);
+            Send(info);
+            ActivateSoulAbilities(charId, false);
+        }
     }
 
     private void StageUp(int charId)

@@ -1,5 +1,5 @@
 // Stand-in for the game server's soul abilities and skill points. A character's soul abilities (CharacterConfig
-// SoulAbilityId) are active, at level 1, once its stage and weapon level meet their ActivateCondition (at game
+// SoulAbilityId, and its support ability SupportAbilityId where it has one) are active, at level 1, once its stage and weapon level meet their ActivateCondition (at game
 // start and after a stage up). Upgrading one takes a skill point and Cost * level gold, and needs the weapon at the
 // level limit after it (MaxLevel 1: level + 1, else level * MaxLevel). Skill points start full
 // (SoulAbilitySetting.RecoverMaxSkillpoint), recover one every SkillPointRecoverSeconds on the stand-in's clock up
@@ -84,7 +84,7 @@ public partial class GameServerConnection
     }
 
     /// <summary>Activates the character's soul abilities whose condition its stage and weapon now meet; all
-    /// active ones are told at game start (isStart), only the new ones after.</summary>
+    /// active ones are told at game start (isStart, as they are: no change), only the new ones after (activated).</summary>
     private void ActivateSoulAbilities(int charId, bool isStart)
     {
         CharacterBaseInfo character = _state.GetCharacters(_player)[charId];
@@ -95,7 +95,13 @@ public partial class GameServerConnection
             abilities = new Dictionary<int, int>();
             soul.abilities.Add(charId, abilities);
         }
-        foreach (int id in _state.Config.characterConfig.GetConfigById(charId).SoulAbilityId)
+        CharacterConfig characterConfig = _state.Config.characterConfig.GetConfigById(charId);
+        List<int> ids = new List<int>(characterConfig.SoulAbilityId);
+        if (characterConfig.SupportAbilityId != 0)
+        {
+            ids.Add(characterConfig.SupportAbilityId);
+        }
+        foreach (int id in ids)
         {
             SoulAbilityConfig.ActiveCondition condition = _state.Config.soulAbilityConfigs.GetConfigById(id).ActivateCondition;
             bool isNew = !abilities.ContainsKey(id);
@@ -109,7 +115,7 @@ public partial class GameServerConnection
             }
             if (isNew || isStart)
             {
-                SendSoulAbility(charId, id, abilities[id], SoulAbilityChange.Active);
+                SendSoulAbility(charId, id, abilities[id], isStart ? SoulAbilityChange.None : SoulAbilityChange.Active);
             }
         }
     }

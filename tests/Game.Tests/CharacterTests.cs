@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // characters through the game's own managers against the stand-in server: the character list and its
-    // selection, rank up, soul abilities and skill points, the knife, Shuluoling
+    // characters against the stand-in server: the character list (the pick of the fighting character, a character unlocked
+    // from its pieces, rank up), the weapon, soul abilities and skill points, the knife, Shuluoling
     public class CharacterTests
     {
         static bool Until(System.Func<bool> condition)
@@ -16,42 +16,66 @@ namespace Game.Tests
 
         static GameManager Game { get { return Singleton<GameManager>.Instance; } }
 
-        // the list holds every character, sorted by id or by fight ability; the Main scene's list selects one
-        // at a time (the fighting character first); a battle's multi-select stops at its limit, the others limited
+        // the Main scene's character button opens the character list: its heads, the rank-up board and the lock info of the selected one
+        static SelectCharacterPanel1 OpenCharacterList()
+        {
+            TestGame.Click(System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true), b => b.systemType == SystemType.Character));
+            SelectCharacterPanel1 list = null;
+            Assert.True(Until(() => (list = Object.FindObjectOfType<SelectCharacterPanel1>()) != null));
+            Assert.True(TestGame.Opened(list));
+            return list;
+        }
+
+        static SelectHeadInfo1 Head(SelectCharacterPanel1 list, int charId)
+        {
+            return list.headGrid.GetComponentsInChildren<SelectHeadInfo1>(true).First(head => head.Info.CharId == charId);
+        }
+
+        static AlertMessage OpenedAlert()
+        {
+            AlertMessage alert = null;
+            Assert.True(Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && alert.GetComponent<OpenClosePanel>().IsOpened));
+            return alert;
+        }
+
+        // in the character list a locked character shows its pieces; with all of them its unlock button takes them and unlocks it
+        // (one short of pieces stays locked), and the fight button makes it the fighting character
         [Fact]
-        public void SortsTheListAndSelectsUpToTheShowTypesLimit()
+        public void PicksASecondCharacterUnlockedFromItsPiecesToFight()
         {
             TestGame.Boot((init, login, server) =>
             {
                 TestGame.EnterMainAsNewPlayer(login, "picker", "Picker");
-                SelectCharacterMgr select = Game.SelectCharacterMgr;
-                Assert.Equal(SelectCharacterShowType.CharacterList, select.ShowType);
-                Assert.Equal(new[] { 1001, 1002, 1003 }, select.CharacterList.ConvertAll(c => c.CharId));
-                Assert.Equal(1001, select.Selected);
-                Assert.True(select.CharacterList[0].IsUnlock);
-                Assert.False(select.CharacterList[1].IsUnlock);
+                server.GiveItems(Singleton<LoginManager>.Instance.CurServer.id, "Picker", 21002, 30); // 1002's pieces, as the lottery draws them
+                Assert.True(Until(() => Game.ItemMgr.GetItemCount(21002) == 30));
+                SelectCharacterPanel1 list = OpenCharacterList();
+                Assert.Equal(new[] { 1001, 1002, 1003 }, list.headGrid.GetComponentsInChildren<SelectHeadInfo1>(true).Select(head => head.Info.CharId));
+                Assert.True(Head(list, 1001).unlockHead.gameObject.activeSelf);
+                LockCharacterInfo locked = list.GetComponentInChildren<LockCharacterInfo>(true);
+                TestGame.Click(Head(list, 1003).btnSelect);
+                Assert.False(locked.unlockBtn.isEnabled); // none of its 50 pieces
+                Assert.False(list.selectFightingBtn.isEnabled);
 
-                select.CurSortingMode = SelectCharacterMgr.SortingMode.FightAbility;
-                float[] fightAbilities = select.CharacterList.ConvertAll(c => Game.MainPlayer.GetCharacterById(c.CharId).FightAbility).ToArray();
-                Assert.Equal(fightAbilities.OrderByDescending(f => f), fightAbilities); // the strongest first
-                Assert.True(select.IsCharacterSelectable(1002)); // the list shows a locked one's pieces
-
-                select.Init(SelectCharacterShowType.ShowUnlockUsedLimit, new System.Collections.Generic.List<int>(), null, false, false, 1);
-                Assert.False(select.IsCharacterSelectable(1002)); // a battle takes unlocked characters only
-                select.SelectCharacter(1001);
-                Assert.True(select.IsExceedMultiSelectLimit);
-                Assert.Equal(SelectState.Limit, select.CharacterList.Find(c => c.CharId == 1002).State);
-                int confirmed = 0;
-                select.SelectionConfirmedEvent += id => confirmed = id;
-                select.ConfirmSelection();
-                Assert.Equal(1001, confirmed);
-                Assert.Equal(SelectCharacterShowType.CharacterList, select.ShowType); // back to the Main scene's list
+                SelectHeadInfo1 second = Head(list, 1002);
+                Assert.True(second.chipHead.gameObject.activeSelf);
+                TestGame.Click(second.btnSelect);
+                Assert.True(locked.unlockBtn.isEnabled);
+                TestGame.Click(locked.unlockBtn);
+                Assert.True(Until(() => Game.MainPlayer.IsCharacterUnlocked(1002) && Game.ItemMgr.GetItemCount(21002) == 0 && second.unlockHead.gameObject.activeSelf));
+                TestGame.Click(Head(list, 1001).btnSelect);
+                TestGame.Click(second.btnSelect);
+                Assert.True(list.selectFightingBtn.isEnabled);
+                TestGame.Click(list.selectFightingBtn);
+                TestGame.Click(OpenedAlert().btnYesChoice);
+                Assert.True(Until(() => Game.Mission.FightingCharacter == 1002 && !list.selectFightingBtn.isEnabled));
+                Assert.False(Game.MainPlayer.IsCharacterUnlocked(1003));
             });
         }
 
-        // a stage up takes the cost of the current stage and raises the attributes; refused without the gold
+        // the list's rank-up board: its button takes the cost of the current stage and raises the attributes; without
+        // the gold it is refused (the gold exchange offered), without the soul too
         [Fact]
-        public void RanksACharacterUpForItsCost()
+        public void RanksACharacterUpFromItsBoardForItsCost()
         {
             TestGame.Boot((init, login, server) =>
             {
@@ -61,25 +85,34 @@ namespace Game.Tests
                 float atk = character.FinalAttributes.atk;
                 int gold = player.PlayerInfo.Gold;
                 Assert.True(atk > 0);
+                CharacterRankUpPanel rankUp = OpenCharacterList().boardRoot.GetComponent<CharacterRankUpPanel>();
+                Assert.True(TestGame.Opened(rankUp)); // the fighting character's
 
-                Assert.Equal(CharacterStageUpResult.Success, player.CharacterStageUp(character));
+                TestGame.Click(rankUp.btnRankUp);
                 Assert.True(Until(() => character.Stage == 1 && player.PlayerInfo.Gold == gold - 500));
                 Assert.True(character.FinalAttributes.atk > atk);
                 Assert.Equal(atk, player.PreStageUpAttributes.atk);
 
-                Assert.Equal(CharacterStageUpResult.MoneyNotEnough, player.CharacterStageUp(character)); // 1000 gold, 500 left
+                TestGame.Click(rankUp.btnRankUp); // 1000 gold, 500 left
+                AlertMessage alert = OpenedAlert();
+                Assert.Equal(LanUtil.GetLanStr(2101), alert.labChoice.text);
+                TestGame.Click(alert.btnNoChoice);
                 server.SetPlayerAttribute(1, "Ranker", PlayerAttributeType.Gold, 5000);
                 server.SetPlayerAttribute(1, "Ranker", PlayerAttributeType.Soul, 0);
-                Assert.True(Until(() => player.PlayerInfo.Gold == 5000 && player.PlayerInfo.Soul == 0));
-                Assert.Equal(CharacterStageUpResult.ItemNotEnough, player.CharacterStageUp(character)); // 50 soul
+                Assert.True(Until(() => player.PlayerInfo.Gold == 5000 && player.PlayerInfo.Soul == 0 && !alert.GetComponent<OpenClosePanel>().IsOpened));
+                TestGame.Click(rankUp.btnRankUp); // 50 soul
+                Assert.Equal(LanUtil.GetLanStr(2415), OpenedAlert().labMessage.text);
                 Assert.Equal(1, character.Stage);
+                Assert.Equal(5000, player.PlayerInfo.Gold);
             });
         }
     
-        // a soul ability upgrades for gold and a skill point up to what the weapon's level allows; the second
-        // activates at stage 1; spent points recover on the stand-in's clock; points are bought for soul while not full
+        // from the character list the equipment button (from level 10) upgrades the weapon, and the soul ability button (from
+        // level 20) opens the fighting character's soul abilities, whose upgrade takes gold and a skill point up to what the
+        // weapon's level allows; the second activates at stage 1; spent points recover on the stand-in's clock; points are
+        // bought for soul while not full
         [Fact]
-        public void UpgradesSoulAbilitiesWithSkillPointsThatRecoverAndAreBought()
+        public void UpgradesTheWeaponAndASoulAbilityFromTheCharacterList()
         {
             TestGame.Boot((init, login, server) =>
             {
@@ -87,32 +120,49 @@ namespace Game.Tests
                 SoulAbilityMgr soul = Game.SoulAbilityMgr;
                 MainPlayer player = Game.MainPlayer;
                 Assert.True(Until(() => soul.SkillPoint == 10 && soul.FindSoulAbilityInfo(1001, 1) != null));
+                Assert.NotNull(soul.FindSoulAbilityInfo(1001, 3)); // its support ability
                 Assert.Equal(UpgradeSoulAbilityResult.NotActive, soul.CanUpgradeSoulAbility(1001, 2));
                 Assert.Equal(BuySkillPointResult.ExceedMaxSkillPoint, soul.CanBuySkillPoint());
-                Assert.Equal(UpgradeSoulAbilityResult.WeaponNotEnough, soul.CanUpgradeSoulAbility(1001, 1)); // a new weapon is level 1
+                SelectCharacterPanel1 list = OpenCharacterList();
+                SystemButton equipButton = list.GetComponentsInChildren<SystemButton>(true).First(b => b.systemType == SystemType.Equip);
+                SystemButton soulButton = list.GetComponentsInChildren<SystemButton>(true).First(b => b.systemType == SystemType.SoulAbility);
+                Assert.False(equipButton.gameObject.activeSelf || soulButton.gameObject.activeSelf);
 
                 // the weapon to level 10 (its breach at level 3 with the breach item), then 1000 gold left
                 int serverId = Singleton<LoginManager>.Instance.CurServer.id;
-                server.SetPlayerAttribute(serverId, "Souler", PlayerAttributeType.Level, 10);
+                server.SetPlayerAttribute(serverId, "Souler", PlayerAttributeType.Level, 20);
                 server.SetPlayerAttribute(serverId, "Souler", PlayerAttributeType.Gold, 100000);
                 server.GiveItems(serverId, "Souler", 31002, 1);
-                Assert.True(Until(() => player.PlayerInfo.PlayerLevel == 10 && player.PlayerInfo.Gold == 100000 && Game.ItemMgr.GetItemCount(31002) == 1));
+                Assert.True(Until(() => player.PlayerInfo.PlayerLevel == 20 && player.PlayerInfo.Gold == 100000 && Game.ItemMgr.GetItemCount(31002) == 1));
+                Assert.True(equipButton.gameObject.activeSelf && soulButton.gameObject.activeSelf);
+                TestGame.Click(equipButton);
+                EquipUpgradePanel equip = null;
+                Assert.True(Until(() => (equip = Object.FindObjectOfType<EquipUpgradePanel>()) != null));
+                Assert.True(TestGame.Opened(equip));
                 for (int level = 1; level < 10; level++)
                 {
-                    Assert.Equal(EquipUpgradeResult.Success, Game.Equipment.ReqEquipLevelUp(1001, player.GetCharacterById(1001).EquipmentList[0]));
+                    TestGame.Click(equip.btnUpgrade);
                     Assert.True(Until(() => player.GetCharacterById(1001).EquipmentList[0].Level == level + 1));
                 }
                 server.SetPlayerAttribute(serverId, "Souler", PlayerAttributeType.Gold, 1000);
                 Assert.True(Until(() => player.PlayerInfo.Gold == 1000));
+                TestGame.Click(equip.transform.Find("backBtn"));
+                Assert.True(TestGame.Opened(list));
 
-                Assert.Equal(UpgradeSoulAbilityResult.Valid, soul.CanUpgradeSoulAbility(1001, 1));
-                soul.ReqUpgradeSoulAbility(1001, 1);
-                Assert.True(Until(() => soul.FindSoulAbilityInfo(1001, 1).SoulAbilityLevel == 2 && soul.SkillPoint == 9));
+                TestGame.Click(soulButton);
+                SoulAbilityPanel panel = null;
+                Assert.True(Until(() => (panel = Object.FindObjectOfType<SoulAbilityPanel>()) != null));
+                Assert.True(TestGame.Opened(panel));
+                SoulAbilityItem first = panel.soulAbilityItemGrid.GetComponentsInChildren<SoulAbilityItem>()[0];
+                Assert.Equal("Lv.1", first.levelLabel.text);
+                TestGame.Click(first.upgradeBtnBack);
+                Assert.True(Until(() => soul.FindSoulAbilityInfo(1001, 1).SoulAbilityLevel == 2 && soul.SkillPoint == 9 && first.levelLabel.text == "Lv.2"));
                 Assert.True(Until(() => player.PlayerInfo.Gold == 900));
                 Assert.True(soul.RefreshSkillPointCD > 0);
-                soul.ReqUpgradeSoulAbility(1001, 1);
+                TestGame.Click(first.upgradeBtnBack);
                 Assert.True(Until(() => soul.FindSoulAbilityInfo(1001, 1).SoulAbilityLevel == 3 && soul.SkillPoint == 8));
-                Assert.Equal(UpgradeSoulAbilityResult.WeaponNotEnough, soul.CanUpgradeSoulAbility(1001, 1)); // level 15 > weapon 10
+                TestGame.Click(first.upgradeBtnBack); // level 15 > weapon 10
+                Assert.Equal(LanUtil.GetLanStr(2410), OpenedAlert().labMessage.text);
 
                 player.CharacterStageUp(player.GetCharacterById(1001));
                 Assert.True(Until(() => soul.FindSoulAbilityInfo(1001, 2) != null));
@@ -126,10 +176,6 @@ namespace Game.Tests
                 Assert.True(Until(() => soul.SkillPoint == 19 && player.PlayerInfo.Soul == 80));
 
                 // the panel's upgrade-all takes the free privilege card first; with it, what the weapon allows goes up a level
-                Singleton<UIManager>.Instance.OpenPanel(PanelType.CharacterSoulAbility, false, 1001, null);
-                SoulAbilityPanel panel = null;
-                Assert.True(Until(() => (panel = Object.FindObjectOfType<SoulAbilityPanel>()) != null));
-                Assert.True(TestGame.Opened(panel));
                 Assert.Equal(UpgradeSoulAbilityResult.NoPriviligeCard, soul.UpAllSoulAbility());
                 TestGame.Click(panel.allUpArrowBtn); // shows the upgrade-all button
                 TestGame.Click(panel.allUpBtn);
@@ -139,10 +185,10 @@ namespace Game.Tests
                 int requireSkillPoint = 0;
                 bool isWeaponEnough = true;
                 int gold = soul.GetAllSoulAllSoulAbilityUpMoney(ref requireSkillPoint, ref isWeaponEnough);
-                Assert.Equal(1, requireSkillPoint); // the second; the first waits for the weapon
+                Assert.Equal(2, requireSkillPoint); // the second and the support ability; the first waits for the weapon
                 Assert.False(isWeaponEnough);
                 Assert.Equal(UpgradeSoulAbilityResult.Valid, soul.UpAllSoulAbility());
-                Assert.True(Until(() => soul.FindSoulAbilityInfo(1001, 2).SoulAbilityLevel == 3 && soul.SkillPoint == 18 && player.PlayerInfo.Gold == 1000 - gold));
+                Assert.True(Until(() => soul.FindSoulAbilityInfo(1001, 2).SoulAbilityLevel == 3 && soul.SkillPoint == 17 && player.PlayerInfo.Gold == 1000 - gold));
             });
         }
     

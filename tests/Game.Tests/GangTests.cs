@@ -303,7 +303,9 @@ namespace Game.Tests
                 GangAssistPanel assist = OpenFromGangPanel<GangAssistPanel>(detail => detail.assistBtn);
                 TestGame.Click(assist.sendAssistBtn);
                 int character = Singleton<GameManager>.Instance.MainPlayer.CharacterList[0].Info.CharId;
-                Singleton<GameManager>.Instance.SelectCharacterMgr.SelectCharacter(character); // his pick in the character select panel
+                SelectCharacterPanel select = null; // the character select panel: his unlocked characters, his pick handed back
+                Assert.True(TestGame.Until(() => (select = Object.FindObjectOfType<SelectCharacterPanel>()) != null && TestGame.Opened(select)));
+                TestGame.Click(select.headGrid.GetComponentsInChildren<SelectHeadInfo>(true).First(head => head.Info.CharId == character));
                 AlertMessage alert = null;
                 Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && TestGame.Opened(alert)));
                 TestGame.Click(alert.btnYesChoice);

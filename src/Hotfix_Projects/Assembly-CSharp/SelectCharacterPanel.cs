@@ -65,7 +65,10 @@ public class SelectCharacterPanel : MonoBehaviour
 	
 	void Start()
 	{
-		InitSelectCharacterInfoList();
+		if(_headItemList.Count == 0)
+		{
+			InitSelectCharacterInfoList();
+		}
 	}
 	
 	void InitSelectCharacterInfoList()
@@ -139,6 +142,12 @@ public class SelectCharacterPanel : MonoBehaviour
 	
 	void OnPanelStartOpen(object param)
 	{
+		//opened before Start (a caller opens it again in the frame that loads it)
+		if(_headItemList.Count == 0)
+		{
+			InitSelectCharacterInfoList();
+		}
+		
 		SelectCharacterMgr selectMgr = Singleton<GameManager>.Instance.SelectCharacterMgr;
 		sortingModeToggle[(int)selectMgr.CurSortingMode].enabled = true;
 		

@@ -267,7 +267,7 @@ public class BattleMgr : GameSystem
         }
     }
 
-    /// <summary>某玩法当前出战的角色：正在该玩法的战斗中时为战斗中的角色，否则为主线出战角色</summary>
+    /// <summary>某玩法当前出战的角色：正在该玩法的战斗中时为战斗中的角色，在该玩法的战前准备中时为选好的角色，否则为主线出战角色</summary>
     public static int GetCurFightCharacterId(BattleSystemType systemType)
     {
         GameManager gameMgr = Singleton<GameManager>.Instance;
@@ -275,6 +275,11 @@ public class BattleMgr : GameSystem
         if (battleMgr.IsInBattle && battleMgr.CurBattleSystemType == systemType)
         {
             return battleMgr.CurFightCharacter;
+        }
+        BattlePrepareMgr prepareMgr = gameMgr.BattlePrepareMgr;
+        if (prepareMgr.SystemType == systemType && prepareMgr.SelfFighterId > 0)
+        {
+            return prepareMgr.SelfFighterId;
         }
         return gameMgr.Mission.FightingCharacter;
     }

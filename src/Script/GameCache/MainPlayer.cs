@@ -6,6 +6,7 @@ using UnityEngine;
 /// 登录时按武将配置表建出全部武将，默认出战武将(CharacterSetting.DefaultFightCharacter)已解锁；
 /// 玩家战力为已解锁武将的战力之和。
 /// 服务器在开始游戏前发来已解锁的武将(ResCharacterListMessage)，之后发来武将的变化(解锁、升阶：ResCharacterInfoMessage)。
+/// 碎片收集满的武将可请求解锁(ReqCharacterUnlockMessage)，服务器收走碎片后发来解锁的武将。
 /// 升阶的花费是当前阶级的升阶道具(武将进阶表)，其中的金币不足为 MoneyNotEnough，其余道具不足为 ItemNotEnough。
 /// </summary>
 public class MainPlayer : GameSystem
@@ -193,6 +194,14 @@ public class MainPlayer : GameSystem
         req.CharId = character.CharId;
         Singleton<UnityNetWork>.Instance.SendMessage(req, false);
         return CharacterStageUpResult.Success;
+    }
+
+    /// <summary>请求用碎片解锁武将</summary>
+    public void ReqUnlockCharacter(int charId)
+    {
+        ReqCharacterUnlockMessage req = new ReqCharacterUnlockMessage();
+        req.CharId = charId;
+        Singleton<UnityNetWork>.Instance.SendMessage(req, false);
     }
 
     /// <summary>武将解锁所需碎片的收集进度：背包里的碎片数 / 解锁所需的碎片数</summary>

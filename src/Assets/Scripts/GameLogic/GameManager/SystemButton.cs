@@ -88,6 +88,9 @@ public class SystemButton : MonoBehaviour
         else if (systemType == SystemType.NewRebatePlan) {
             sceneMgr.OpenPanel(_systemInfo.panelType, false, campEntranceType);
         }
+        else if (systemType == SystemType.SoulAbility) {
+            sceneMgr.OpenPanel(_systemInfo.panelType, _systemInfo.isExclusive, Singleton<GameManager>.Instance.Mission.FightingCharacter);
+        }
         else {
             sceneMgr.OpenPanel(_systemInfo.panelType, _systemInfo.isExclusive, null);
         }

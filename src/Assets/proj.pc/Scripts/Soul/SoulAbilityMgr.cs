@@ -8,6 +8,7 @@ using UnityEngine;
 /// 技能点由服务器发来(ResSkillPointMessage, 带距下次恢复的秒数), 倒计时到时向服务器取恢复后的技能点,
 /// 技能点不满时可用魂钻购买(魂能设置: 每次购买的数量和花费);
 /// 有特权卡时可一键升级全部魂能(武器等级允许的各升一级, 技能点不够时用魂钻补足)
+/// 玩家等级到了 CharacterSetting.SoulAbilityNeedLevel 魂能系统开启
 /// </summary>
 public class SoulAbilityMgr : GameSystem
 {
@@ -53,6 +54,7 @@ public class SoulAbilityMgr : GameSystem
         Protocol protocol = Singleton<UnityNetWork>.Instance.Protocol;
         protocol.OnResSoulAbilityMessage += OnResSoulAbility;
         protocol.OnResSkillPointMessage += OnResSkillPoint;
+        Singleton<GameManager>.Instance.MainPlayer.OnPlayerAttributeChangedEvent += OnPlayerAttributeChanged;
     }
 
     public override void Destroy()
@@ -62,6 +64,11 @@ public class SoulAbilityMgr : GameSystem
         {
             net.Protocol.OnResSoulAbilityMessage -= OnResSoulAbility;
             net.Protocol.OnResSkillPointMessage -= OnResSkillPoint;
+        }
+        GameManager gameMgr = Singleton<GameManager>.Instance;
+        if (gameMgr != null)
+        {
+            gameMgr.MainPlayer.OnPlayerAttributeChangedEvent -= OnPlayerAttributeChanged;
         }
         StopTimer();
     }
@@ -91,10 +98,26 @@ public class SoulAbilityMgr : GameSystem
         {
             return;
         }
+        UpdateOpenState();
         if (SoulAbilityInitFinishEvent != null)
         {
             SoulAbilityInitFinishEvent();
         }
+    }
+
+    private void OnPlayerAttributeChanged(PlayerAttributeType type, int value)
+    {
+        if (type == PlayerAttributeType.Level)
+        {
+            UpdateOpenState();
+        }
+    }
+
+    private void UpdateOpenState()
+    {
+        GameManager gameMgr = Singleton<GameManager>.Instance;
+        int needLevel = Singleton<ConfigManager>.Instance.CharacterSetting.GetConfigById(1).SoulAbilityNeedLevel;
+        gameMgr.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.SoulAbility, gameMgr.MainPlayer.PlayerInfo.PlayerLevel >= needLevel);
     }
 
     /// <summary>

@@ -29,6 +29,7 @@ using UnityEngine;
         gameManager.SelectCharacterMgr.SelectCharacterChangedEvent += OnSelectCharacter;
         gameManager.MainPlayer.OnCharacterPieceCountChangedEvent += UpdatePieceInfo;
         gameManager.MainPlayer.OnCharacterInfoChangedEvent += UpdateNoticeInfo;
+        EventDelegate.Add(unlockBtn.onClick, OnUnlock);
     }
 
     private void OnDestroy()
@@ -83,6 +84,11 @@ using UnityEngine;
         {
             UpdatePieceInfo(charId);
         }
+    }
+
+    private void OnUnlock()
+    {
+        Singleton<GameManager>.Instance.MainPlayer.ReqUnlockCharacter(_curCharId);
     }
 
     public void UpdatePieceInfo(int charId)
