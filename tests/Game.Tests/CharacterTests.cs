@@ -67,7 +67,7 @@ namespace Game.Tests
                 Assert.True(list.selectFightingBtn.isEnabled);
                 TestGame.Click(list.selectFightingBtn);
                 TestGame.Click(OpenedAlert().btnYesChoice);
-                Assert.True(Until(() => Game.Mission.FightingCharacter == 1002 && !list.selectFightingBtn.isEnabled));
+                Assert.True(Until(() => Game.Mission.FightingCharacter == 1002 && !list.selectFightingBtn.isEnabled && list.labelFightState.text == "Fighting"));
                 Assert.False(Game.MainPlayer.IsCharacterUnlocked(1003));
             });
         }
