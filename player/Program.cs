@@ -258,7 +258,6 @@ public static class Program
         root.SetActive(false);
         ScenePause pause = Create<ScenePause>(root.transform);
         pause.isOpenPausePanel = true;
-        EventDelegate.Add(pause.gameObject.AddComponent<UIButton>().onClick, pause.Pause);
         Create<AutoBattlePanel>(root.transform);
         LevelPausePanel pausePanel = Create<LevelPausePanel>(root.transform);
         MissionWinController settlement = Create<MissionWinController>(root.transform);

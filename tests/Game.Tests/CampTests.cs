@@ -18,6 +18,31 @@ namespace Game.Tests
             Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.CampMgr.MainCampList.Count > 0));
         }
 
+        // the Main scene's activity button opens the activity panel
+        static CampSpecialPanel OpenActivities()
+        {
+            TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.campEntranceType == CampEntranceType.Activity));
+            CampSpecialPanel panel = null;
+            Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<CampSpecialPanel>()) != null));
+            Assert.True(TestGame.Opened(panel));
+            return panel;
+        }
+
+        // a CD key sent from the activity panel's CD key screen; the result's alert confirmed
+        static void SendCDKey(CampSpecialPanel panel, string key)
+        {
+            TestGame.Click(panel.transform.Find("cdKeyBtn"));
+            ActivityCDKeyPanel cdKey = panel.GetComponentInChildren<ActivityCDKeyPanel>(true);
+            Assert.True(TestGame.Opened(cdKey));
+            cdKey.cdKeyLab.value = key;
+            TestGame.Click(cdKey.okBtn);
+            AlertMessage alert = null;
+            Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && TestGame.Opened(alert)));
+            TestGame.Click(alert.btnYesChoice);
+            TestGame.Click(cdKey.cancelBtn);
+            Assert.True(TestGame.Until(() => !cdKey.GetComponent<OpenClosePanel>().IsOpened));
+        }
+
         // the last activity reward result the server sent
         static List<int> WatchRewardResults()
         {
@@ -56,10 +81,7 @@ namespace Game.Tests
                 Assert.True(gm.BaseCampMgr.IsSubGetAllReward(1, 1));
 
                 // the Main scene's activity button opens the activity panel; its exchange tab shows 100 gold for 10 soul, three times
-                TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.campEntranceType == CampEntranceType.Activity));
-                CampSpecialPanel panel = null;
-                Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<CampSpecialPanel>()) != null));
-                Assert.True(TestGame.Opened(panel));
+                CampSpecialPanel panel = OpenActivities();
                 TestGame.Click(panel.mainTab.TabList.First(tab => tab.MainGroup == 2).select);
                 TestGame.Click(panel.subTab.GetComponentsInChildren<CampSubTabItem>().First(tab => tab.Group == 1).select);
                 CampExchangeVoItem exchange = null;
@@ -72,7 +94,7 @@ namespace Game.Tests
 
                 int result = -1;
                 camps.OnExchangeCodeRewardEvent += code => result = code;
-                camps.ReqExchangeCodeReward("WELCOME2018");
+                SendCDKey(panel, "WELCOME2018");
                 Assert.True(TestGame.Until(() => result == 0 && Soul == soul + 148));
 
                 // the charge activities: nothing paid, nothing to take
@@ -126,7 +148,7 @@ namespace Game.Tests
             });
         }
 
-        // an exchange code the server knows works once; one it doesn't know is refused
+        // an exchange code the server knows works once; one it doesn't know is refused (sent from the activity panel's CD key screen)
         [Fact]
         public void AnExchangeCodeWorksOnce()
         {
@@ -137,9 +159,10 @@ namespace Game.Tests
                 List<int> results = new List<int>();
                 camps.OnExchangeCodeRewardEvent += results.Add;
                 int gold = Gold;
-                camps.ReqExchangeCodeReward("GOLDGIFT");
-                camps.ReqExchangeCodeReward("GOLDGIFT");
-                camps.ReqExchangeCodeReward("NOSUCHCODE");
+                CampSpecialPanel panel = OpenActivities();
+                SendCDKey(panel, "GOLDGIFT");
+                SendCDKey(panel, "GOLDGIFT");
+                SendCDKey(panel, "NOSUCHCODE");
                 Assert.True(TestGame.Until(() => results.Count == 3));
                 Assert.Equal(new[] { 0, 4, 1 }, results);
                 Assert.Equal(gold + 888, Gold);

@@ -27,6 +27,13 @@ namespace Game.Tests
             return panel;
         }
 
+        // the screen's own close button
+        static void Close(Component panel)
+        {
+            TestGame.Click(panel.transform.Find("closeBtn"));
+            Assert.True(TestGame.Until(() => !panel.GetComponent<OpenClosePanel>().IsOpened));
+        }
+
         // sign in today, once; take the first day's login reward, once; the next day both open again
         [Fact]
         public void SignsInAndTakesTheLoginRewardOnceADay()
@@ -50,7 +57,7 @@ namespace Game.Tests
                 Frames(30);
                 Assert.Equal(1, sign.SignedDays); // refused: already signed today
 
-                signPanel.OnOpenMainPanel();
+                Close(signPanel);
                 Assert.True(loginReward.CanGetReward(1));
                 Assert.False(loginReward.CanGetReward(2)); // not logged in on two days yet
                 LoginRewardInfo rewarded = null;
@@ -59,15 +66,17 @@ namespace Game.Tests
                 LoginRewardItem firstDay = rewardPanel.templateRewardItem; // the first day's
                 Assert.Equal(1, firstDay.Day);
                 Assert.True(firstDay.rewardBtn.isEnabled);
-                firstDay.GetReward(); // its reward button
+                TestGame.Click(firstDay.rewardBtn);
                 Assert.True(TestGame.Until(() => rewarded != null && Player.PlayerInfo.Gold == gold + 200));
                 Assert.False(loginReward.CanGetReward(1));
-                rewardPanel.ClosePanel();
+                Close(rewardPanel);
 
                 server.NextDay();
                 Assert.True(TestGame.Until(() => !sign.IsSignedToday && loginReward.CurLoginDay == 2));
                 Assert.True(loginReward.CanGetReward(2));
-                sign.ReqSignMessage(true);
+                signPanel = OpenSystem<SignPanel>(SystemType.Sign);
+                Assert.True(TestGame.Until(() => signPanel.btnSign.isEnabled));
+                TestGame.Click(signPanel.btnSign);
                 Assert.True(TestGame.Until(() => sign.IsSignedToday && sign.SignedDays == (sign.CurDate.Day == 1 ? 1 : 2))); // a new month starts again
                 TestGame.Logout(); // leaves the game as a player does, so nothing of it runs on
             });
@@ -100,20 +109,20 @@ namespace Game.Tests
                     DailyMissionItem[] rows = missionPanel.dailyMissionContent.GetComponentsInChildren<DailyMissionItem>();
                     Assert.Equal(new[] { 1, 2 }, System.Array.ConvertAll(rows, row => row.DailyMissionId));
                     Assert.True(rows[0].goBtn.gameObject.activeSelf);
-                    rows[0].OnGetReward(); // an unfinished mission's button goes to its system: the sign-in
+                    TestGame.Click(rows[0].goBtn); // an unfinished mission's button goes to its system: the sign-in
                     SignPanel signPanel = null;
                     Assert.True(TestGame.Until(() => (signPanel = Object.FindObjectOfType<SignPanel>()) != null));
                     Assert.True(TestGame.Opened(signPanel));
                     TestGame.Click(signPanel.btnSign);
                     Assert.True(TestGame.Until(() => daily.FinishedDailyMissions.Contains(1)));
-                    signPanel.OnOpenMainPanel();
+                    Close(signPanel);
                     missionPanel = OpenSystem<DailyMissionPanel>(SystemType.DailyTask);
                     DailyMissionItem signRow = missionPanel.dailyMissionContent.GetComponentsInChildren<DailyMissionItem>()[0]; // the finished first
                     Assert.Equal(1, signRow.DailyMissionId);
                     Assert.True(signRow.receiveBtn.gameObject.activeSelf);
-                    signRow.OnGetReward(); // its receive button
+                    TestGame.Click(signRow.receiveBtn);
                     Assert.True(TestGame.Until(() => rewarded == 1 && Player.PlayerInfo.Exp == 60));
-                    missionPanel.OnOpenMainPanel();
+                    Close(missionPanel);
                     Assert.Equal((int)CondtionRewardMissionStatus.Rewarded, daily.GetDailyMissionInfo(1).Status);
                     daily.ReqDailyMissionReward(1);
                     Assert.True(TestGame.Until(() => failed == 2)); // rewarded already
@@ -130,14 +139,16 @@ namespace Game.Tests
                 AchievementItem levelOne = achievementPanel.achievementContent.GetComponentsInChildren<AchievementItem>()[0];
                 Assert.Equal(1, levelOne.AchievementId);
                 Assert.True(levelOne.receiveBtn.gameObject.activeSelf);
-                levelOne.OnGetReward(); // its receive button
+                TestGame.Click(levelOne.receiveBtn);
                 Assert.True(TestGame.Until(() => achievements.CanReward(1) == AchievementRewardCheck.Rewarded));
                 Assert.Equal(2, Player.PlayerInfo.PlayerLevel);
                 Assert.Equal(10, Player.PlayerInfo.Exp); // 60 + 50 exp, 100 of them for the second level
                 Assert.Equal(AchievementRewardCheck.CanReward, achievements.CanReward(2));
                 int soul = Player.PlayerInfo.Soul;
                 achievements.ReqAchievementRewardMsg(1);
-                achievements.ReqAchievementRewardMsg(2);
+                AchievementItem levelTwo = null;
+                Assert.True(TestGame.Until(() => (levelTwo = System.Array.Find(achievementPanel.achievementContent.GetComponentsInChildren<AchievementItem>(), row => row.AchievementId == 2)) != null));
+                TestGame.Click(levelTwo.receiveBtn);
                 Assert.True(TestGame.Until(() => Player.PlayerInfo.Soul == soul + 20));
                 Frames(30);
                 Assert.Equal(2, Player.PlayerInfo.PlayerLevel); // the first one's exp came once
@@ -180,7 +191,7 @@ namespace Game.Tests
                 TestGame.Click(firstReward.btnReward);
                 Assert.True(TestGame.Until(() => reward != null && answer.GetRewardState(1) == AnswerMgr.RewardState.Rewarded));
                 Assert.Equal(gold + 100, Player.PlayerInfo.Gold);
-                answerPanel.ClosePanel();
+                Close(answerPanel);
 
                 // sharing the game: this device has none of the platforms' apps, nothing is shared
                 SceneSingleton<MainSceneUIManager>.Instance.OpenPanel(PanelType.SharePanel, false);
@@ -192,7 +203,7 @@ namespace Game.Tests
                 Assert.True(TestGame.Opened(shareAlert));
                 Assert.Contains("not installed", Singleton<AlertMgr>.Instance.AlertTips);
                 TestGame.Click(shareAlert.btnYesChoice);
-                share.ClosePanel();
+                Close(share);
 
                 RetrieveMgr retrieve = gameMgr.RetrieveMgr;
                 Assert.Empty(retrieve.RetrieveInfo);
@@ -216,7 +227,11 @@ namespace Game.Tests
                 Assert.Equal(RetrieveMgr.RetrieveResult.NothingToRetrieve, retrieve.CanRetrieveExp(0, RetrieveMgr.RetrieveExpMode.Expensive));
 
                 int health = Player.PlayerInfo.Health;
-                retrieve.ReqBuyHealth(RetrieveMgr.RetrieveType.Health, 0, RetrieveMgr.RetrieveExpMode.Cheap);
+                TestGame.Click(retrievePanel.btnHealth);
+                TestGame.Click(retrievePanel.healthItem.btnBuy);
+                alert = Object.FindObjectOfType<AlertMessage>();
+                Assert.True(TestGame.Opened(alert));
+                TestGame.Click(alert.btnYesChoice);
                 Assert.True(TestGame.Until(() => retrieve.GetRetrieveInfo(0).HealthTimes == 1));
                 Assert.Equal(health + RetrieveMgr.GetExchangeSetting().AddEnergy, Player.PlayerInfo.Health);
                 TestGame.Logout(); // leaves the game as a player does, so nothing of it runs on

@@ -256,10 +256,15 @@ namespace Game.Tests
                 activities = Singleton<GameManager>.Instance.GangActivityMgr;
                 instance = OpenFromGangPanel<GangActivityPanel>(detail => detail.gangAcitivityBtn).template_instance;
                 Assert.True(TestGame.Until(() => instance.enterBtn.gameObject.activeSelf));
-                TestGame.Click(instance.enterBtn);
                 activities.FightingCharacter = Singleton<GameManager>.Instance.Mission.FightingCharacter;
+                TestGame.Click(instance.enterBtn);
+                SingleBattlePanel prepare = null;
+                Assert.True(TestGame.Until(() => (prepare = Object.FindObjectOfType<SingleBattlePanel>()) != null && TestGame.Opened(prepare)));
                 int gold = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold;
-                Assert.Equal(StartGangActivityResult.Success, activities.StartGangActivity());
+                TestGame.Click(prepare.transform.Find("fightBtn"));
+                AlertMessage spring = null; // the hot spring's question: she fights without its buff
+                Assert.True(TestGame.Until(() => (spring = Object.FindObjectOfType<AlertMessage>()) != null && TestGame.Opened(spring)));
+                TestGame.Click(spring.btnNoChoice);
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;
                 Assert.True(TestGame.Until(() => levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
                 bool settled = false;
@@ -277,9 +282,11 @@ namespace Game.Tests
                 Singleton<GameManager>.Instance.Battle.EndBattle(true);
                 Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
 
-                // the ranking (its button is the activity scene's): her damage, the boss's whole HP, first
-                DamageRankingPanel ranking = Object.Instantiate(Resources.Load<DamageRankingPanel>("DamageRankingPanel"));
-                ranking.GetComponent<OpenClosePanel>().Open(true, null);
+                // the activity screen's ranking button: her damage, the boss's whole HP, first
+                GangActivityPanel activityPanel = OpenFromGangPanel<GangActivityPanel>(detail => detail.gangAcitivityBtn);
+                TestGame.Click(activityPanel.transform.Find("rankingBtn"));
+                DamageRankingPanel ranking = activityPanel.GetComponentInChildren<DamageRankingPanel>(true);
+                Assert.True(TestGame.Opened(ranking));
                 DamageRankingInfo first = ranking.GetComponentsInChildren<DamageRankingInfo>(true).First(row => row.Index == 0);
                 Assert.True(TestGame.Until(() => first.playerNameAndLevelLabel.text.StartsWith("MeiLan")));
                 GangInstanceDamageInfo damage = activities.GetDamageInfoByPlayerId(Gangs.SelfMemberInfo.PlayerId);
@@ -316,13 +323,12 @@ namespace Game.Tests
                 Assert.Equal(SupportOperationResult.InSupportCD, Gangs.StopSupport());
                 login = TestGame.Logout();
 
-                // MeiLan's assist characters panel, the gang's tab (its toggle wired as in the panel's scene)
+                // MeiLan's assist characters panel, the gang's tab
                 EnterMain(login, "meilan");
                 Singleton<UIManager>.Instance.OpenPanel(PanelType.AssistCharacterPanel, false);
                 AssistCharacterPanel assistCharacters = null;
                 Assert.True(TestGame.Until(() => (assistCharacters = Object.FindObjectOfType<AssistCharacterPanel>()) != null && TestGame.Opened(assistCharacters)));
-                EventDelegate.Add(assistCharacters.gangToggle.onChange, assistCharacters.ShowGangAssistCharacterList);
-                assistCharacters.gangToggle.value = true;
+                TestGame.Click(assistCharacters.gangToggle);
                 AssistCharacterItem item = null;
                 Assert.True(TestGame.Until(() => (item = assistCharacters.GetComponentsInChildren<AssistCharacterItem>().FirstOrDefault(each => each.AssistCharacter != null)) != null));
                 Assert.Equal(linFengId, item.AssistCharacter.PlayerId);

@@ -44,13 +44,15 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => (notice = Object.FindObjectOfType<ServerAnnouncementPanel>()) != null));
                 Assert.True(TestGame.Opened(notice));
                 Assert.Contains("Maintenance at midnight", notice.serverAnnounceText.textLabel.text);
+                TestGame.Click(notice.transform.Find("closeBtn"));
+                Assert.True(TestGame.Until(() => !notice.GetComponent<OpenClosePanel>().IsOpened));
 
                 SystemButton[] buttons = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true);
                 SystemUnlockMgr unlockMgr = Singleton<GameManager>.Instance.SystemUnLockMgr;
                 Assert.All(buttons, button => Assert.Equal(unlockMgr.IsSystemUnlock(button.systemType, (int)button.campEntranceType), button.gameObject.activeSelf)); // an activity button's offset is its entrance
                 Assert.Contains(buttons, button => !button.gameObject.activeSelf); // a new player's locked systems stay hidden
 
-                // every system the new player has: its button opens its panel, closing it leaves the main panel
+                // every system the new player has: its button opens its panel, whose own close (or back) button leaves the main panel
                 MainSceneUIManager systems = SceneSingleton<MainSceneUIManager>.Instance;
                 foreach (SystemButton button in buttons.Where(button => button.gameObject.activeSelf))
                 {
@@ -58,16 +60,13 @@ namespace Game.Tests
                     TestGame.Click(button);
                     OpenClosePanel panel = null;
                     Assert.True(TestGame.Until(() => (panel = Singleton<UIManager>.Instance.GetPanel(panelType)) != null && panel.IsOpened), button.systemType + " opens " + panelType);
-                    systems.ClosePanel(panelType);
-                    Assert.True(TestGame.Until(() => !panel.IsOpened));
+                    PlayerLoop.Update();
+                    Transform close = new[] { "closeBtn", "btnClose", "backBtn", "homeBtn", "btnHome", "goHomeBtn" }.Select(name => panel.transform.Find(name)).FirstOrDefault(found => found != null);
+                    Assert.True(close != null, panelType + " has a close button");
+                    TestGame.Click(close);
+                    Assert.True(TestGame.Until(() => !panel.IsOpened), panelType + " closes");
+                    Assert.All(Singleton<UIManager>.Instance.CurOpenedPanelList, open => Assert.Equal(PanelType.None, open.panelType)); // back to the main panel
                 }
-                TestGame.Click(buttons.First(button => button.systemType == SystemType.FriendRelationship));
-                FriendsRelationshipPanel friends = null;
-                Assert.True(TestGame.Until(() => (friends = Object.FindObjectOfType<FriendsRelationshipPanel>()) != null));
-                Assert.True(TestGame.Opened(friends));
-                friends.ClosePanel();
-                Assert.True(TestGame.Until(() => !friends.GetComponent<OpenClosePanel>().IsOpened));
-                Assert.True(main.GetComponent<OpenClosePanel>().IsOpened);
 
                 // the operators' rolling announcement reaches the player online
                 server.Announce("Double exp tonight");

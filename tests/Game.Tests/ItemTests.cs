@@ -69,7 +69,7 @@ namespace Game.Tests
                 Give(server, Ore, 4);
                 Give(server, Iron, 1);
 
-                Assert.True(Singleton<UIManager>.Instance.OpenPanel(PanelType.BagPanel));
+                OpenSystem(SystemType.Bag);
                 Assert.True(TestGame.Opened(bag));
                 ItemGroup row = bag.wrapItemGroup.GetComponentInChildren<ItemGroup>();
                 Assert.Equal(new[] { Piece }, Shown(row)); // the soul pieces first
@@ -103,7 +103,7 @@ namespace Game.Tests
                 ItemMgr items = gameMgr.ItemMgr;
                 Give(server, Ore, 4);
 
-                Assert.True(Singleton<UIManager>.Instance.OpenPanel(PanelType.ReactorPanel));
+                OpenSystem(SystemType.Reactor);
                 Assert.True(TestGame.Opened(reactor));
                 ItemComposePanel compose = reactor.composePanel.GetComponent<ItemComposePanel>();
                 Assert.Equal(Iron, compose.ComposeItemId); // the first recipe
@@ -135,9 +135,7 @@ namespace Game.Tests
                 SetAttribute(server, PlayerAttributeType.Level, Singleton<ConfigManager>.Instance.Lottery.GetConfigById(1).NeedLevel);
                 int gold = player.Gold, soul = player.Soul;
 
-                SystemButton button = System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true), b => b.systemType == SystemType.Lottery);
-                Assert.True(TestGame.Until(() => button.gameObject.activeSelf));
-                TestGame.Click(button); // the Main scene's lottery button opens LotteryPanel
+                OpenSystem(SystemType.Lottery); // the Main scene's lottery button opens LotteryPanel
                 LotteryPanel lotteryPanel = null;
                 Assert.True(TestGame.Until(() => (lotteryPanel = Object.FindObjectOfType<LotteryPanel>()) != null));
                 Assert.True(TestGame.Opened(lotteryPanel));
@@ -145,16 +143,17 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => lottery.RewardItems.Count == 1 && Singleton<UIManager>.Instance.IsPanelOpend(PanelType.LotteryRewardPanel)));
                 Assert.Equal(gold, player.Gold);
                 Assert.True(lottery.NextGoldCD > 0f); // the next free one cools down
-                Assert.Equal(StartLotteryResult.OK, lottery.StartLottery(LotteryType.Gold));
+                TestGame.Click(lotteryPanel.btnGold);
                 Assert.True(TestGame.Until(() => player.Gold == gold - lottery.GoldCost));
 
                 server.SetLotteryTenDiscount(LotteryType.TenSoul, 5000);
                 Assert.True(TestGame.Until(() => lottery.SoulTenDiscountNum == 5000));
                 int tenCost = lottery.SoulTenCost;
-                Assert.Equal(StartLotteryResult.OK, lottery.StartLottery(LotteryType.TenSoul));
+                TestGame.Click(lotteryPanel.btnSoulTen);
+                AlertMessage alert = Object.FindObjectOfType<AlertMessage>();
+                Assert.True(TestGame.Opened(alert));
+                TestGame.Click(alert.btnYesChoice);
                 Assert.True(TestGame.Until(() => lottery.RewardItems.Count == 10 && player.Soul == soul - tenCost));
-                Assert.True(Singleton<UIManager>.Instance.OpenPanel(PanelType.LotteryRewardPanel)); // as LotteryPanel shows them
-                rewardPanel.UpdateReward(lottery.RewardItems);
                 Assert.True(TestGame.Opened(rewardPanel));
                 Assert.Equal(10, rewardPanel.itemGrid.GetComponentsInChildren<CharacterPause>().Length);
                 foreach (LotteryRewardItem item in lottery.RewardItems)
@@ -164,10 +163,10 @@ namespace Game.Tests
 
                 Assert.True(lottery.GoldSpecialRewardStatus);
                 int special = Singleton<ConfigManager>.Instance.Lottery.GetConfigById(1).GoldBoxSpecialCharacter;
-                Assert.Equal(StartLotteryResult.OK, lottery.StartLottery(LotteryType.Special));
+                TestGame.Click(lotteryPanel.btnSpecial);
                 Assert.True(TestGame.Until(() => lottery.LastType == LotteryType.Special && !lottery.GoldSpecialRewardStatus));
                 Assert.Equal(Singleton<ConfigManager>.Instance.Character.GetConfigById(special).PiecesId, lottery.RewardItems[0].ItemId);
-                lotteryPanel.OnOpenGoldCharacterPreview(); // the gold box's characters, the drawn one among them
+                TestGame.Click(lotteryPanel.transform.Find("goldPreviewBtn")); // the gold box's characters, the drawn one among them
                 CharacterShowPanel preview = null;
                 Assert.True(TestGame.Until(() => (preview = Object.FindObjectOfType<CharacterShowPanel>()) != null));
                 Assert.True(TestGame.Opened(preview));
@@ -176,6 +175,14 @@ namespace Game.Tests
 
                 Assert.Equal(StartLotteryResult.NotSoul, lottery.StartLottery(LotteryType.TenSoul));
             });
+        }
+
+        // the system's button in the Main scene
+        static void OpenSystem(SystemType system)
+        {
+            SystemButton button = System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true), b => b.systemType == system);
+            Assert.True(TestGame.Until(() => button.gameObject.activeSelf));
+            TestGame.Click(button);
         }
 
         static void SetAttribute(GameServer server, PlayerAttributeType type, int value)

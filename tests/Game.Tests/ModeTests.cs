@@ -18,7 +18,7 @@ namespace Game.Tests
             {
                 GameManager gm = EnterMainAtLevel(login, server, "Destiny", 20);
                 DestinyMgr destiny = gm.DestinyMgr;
-                Assert.True(Singleton<UIManager>.Instance.OpenPanel(PanelType.DestinyPanel)); // as the event menu's destiny item opens it
+                TestGame.Click(OpenEventMenu().menuList.Find(m => m.systemType == SystemType.Destiny).btn);
                 DestinyPanel panel = null;
                 Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<DestinyPanel>()) != null));
                 Assert.True(TestGame.Opened(panel)); // it asks for the day's destiny
@@ -56,11 +56,7 @@ namespace Game.Tests
                 GameManager gm = EnterMainAtLevel(login, server, "Trialer", 20);
                 AdvanceTrialMgr trial = gm.AdvanceTrialMgr;
                 Assert.Equal(2, trial.LeftFightTimes);
-                Assert.True(Singleton<UIManager>.Instance.OpenPanel(PanelType.EventMenuPanel)); // as the Main scene's challenge button opens it
-                EventMenuPanel menus = null;
-                Assert.True(TestGame.Until(() => (menus = Object.FindObjectOfType<EventMenuPanel>()) != null));
-                Assert.True(TestGame.Opened(menus));
-                EventMenuItem menu = menus.menuList.Find(m => m.systemType == SystemType.AdvanceTrial);
+                EventMenuItem menu = OpenEventMenu().menuList.Find(m => m.systemType == SystemType.AdvanceTrial);
                 TestGame.Click(menu.btn);
                 AdvanceTrialPanel panel = null;
                 Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<AdvanceTrialPanel>()) != null));
@@ -238,6 +234,16 @@ namespace Game.Tests
                 trial.OnRecieveGameOverEvnet -= onOver;
                 Assert.True(TestGame.Until(() => gm.MainPlayer.PlayerInfo.IchigoCurrency == score));
             });
+        }
+
+        // the Main scene's challenge button opens the event menu
+        static EventMenuPanel OpenEventMenu()
+        {
+            TestGame.Click(System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true), b => b.systemType == SystemType.Challenge));
+            EventMenuPanel menus = null;
+            Assert.True(TestGame.Until(() => (menus = Object.FindObjectOfType<EventMenuPanel>()) != null));
+            Assert.True(TestGame.Opened(menus));
+            return menus;
         }
 
         internal static GameManager EnterMainAtLevel(LoginPanel login, GameServer server, string name, int level)

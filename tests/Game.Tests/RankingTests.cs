@@ -73,7 +73,7 @@ namespace Game.Tests
                 GangBattleRankPanel gangs = ranking.gangBattlePanel.GetComponent<GangBattleRankPanel>();
                 Assert.True(TestGame.Opened(gangs));
                 Assert.True(gangs.noContentObj.activeSelf);
-                ranking.ClosePanel();
+                TestGame.Click(ranking.transform.Find("closeBtn"));
 
                 // the recharge ranking of the day: both paid (the test marks their payments paid), the leader more
                 server.Recharge(serverId, "Follower", 300);

@@ -40,9 +40,9 @@ namespace Game.Tests
                 Assert.Equal(new[] { 1, 2, 3 }, groups.Select(g => g.GetCommodityTypeId()).ToArray());
                 Assert.True(TestGame.Until(() => ShownItems(panel).Length == 2));
                 Assert.Equal(new[] { 101, 102 }, ShownItems(panel).Select(i => i.CommodityId).ToArray());
-                groups[2].EnableSelect();
+                TestGame.Click(groups[2].groupToggle);
                 Assert.True(TestGame.Until(() => ShownItems(panel).Select(i => i.CommodityId).SequenceEqual(new[] { 201 })));
-                groups[1].EnableSelect();
+                TestGame.Click(groups[1].groupToggle);
                 Assert.True(TestGame.Until(() => ShownItems(panel).Select(i => i.CommodityId).SequenceEqual(new[] { 1, 2 })));
 
                 RechargeItemIconInfo monthCard = ShownItems(panel)[0];

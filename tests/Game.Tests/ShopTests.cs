@@ -37,7 +37,7 @@ namespace Game.Tests
                 int gold = Player.PlayerInfo.Gold;
                 int itemId = commodity.ShopItemDetail.ItemId;
                 int count = gameMgr.ItemMgr.GetItemCount(itemId);
-                panel.BuyItem(goods); // the goods' buy panel buys it
+                TestGame.Click(System.Array.Find(panel.GetComponentsInChildren<ShopItemIconInfo>(), item => item.Index == goods.Index)); // the goods' buy panel buys it
                 BuyItemPanel buy = null;
                 Assert.True(TestGame.Until(() => (buy = Object.FindObjectOfType<BuyItemPanel>()) != null && TestGame.Opened(buy)));
                 Assert.True(buy.btnBuy.isEnabled);
@@ -53,7 +53,7 @@ namespace Game.Tests
                 List<ShopItemInfo> items = before.ItemList;
                 server.GiveItems(1, "Shopper", ShopMgr.GetRefreshShopItemId(ShopType.PuyuanShop), 1);
                 Assert.True(TestGame.Until(() => shop.CanForceRefreshShop(ShopType.PuyuanShop, RefreshShopType.Item)));
-                panel.ForceRefreshShop();
+                TestGame.Click(panel.transform.Find("refreshBtn"));
                 Assert.True(TestGame.Until(() => before.ItemList != items && gameMgr.ItemMgr.GetItemCount(ShopMgr.GetRefreshShopItemId(ShopType.PuyuanShop)) == 0));
                 Assert.All(before.ItemList, item => Assert.Equal(shop.GetShopBaseInfo(item.ShopItemId).Times, item.ResNum)); // drawn anew
                 TestGame.Logout();

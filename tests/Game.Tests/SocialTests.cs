@@ -18,18 +18,14 @@ namespace Game.Tests
             return SocketPlayer.Enter(server, ServerId, "meilan", "MeiLan");
         }
 
-        // a screen of the Main scene from its prefab, opened by its panel type
-        static T OpenScreen<T>(MainScenePanel main, PanelType type) where T : Component
+        // a screen of the Main scene, opened by its system's button
+        static T OpenScreen<T>(SystemType system) where T : Component
         {
-            T screen = FindScreen<T>() ?? Object.Instantiate(Resources.Load<T>(typeof(T).Name), main.transform.parent);
-            Assert.True(Singleton<UIManager>.Instance.OpenPanel(type));
+            TestGame.Click(System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true), b => b.systemType == system));
+            T screen = null;
+            Assert.True(TestGame.Until(() => (screen = Object.FindObjectOfType<T>()) != null));
             Assert.True(TestGame.Opened(screen));
             return screen;
-        }
-
-        static T FindScreen<T>() where T : Component
-        {
-            return Object.FindObjectOfType<T>();
         }
 
         static void Confirm()
@@ -53,19 +49,20 @@ namespace Game.Tests
                     MainSceneChatPreview preview = main.chatView.GetComponent<MainSceneChatPreview>();
                     Assert.True(TestGame.Until(() => main.chatView.IsOpened && preview.labelPoolRewardInfo.text.Contains("Welcome to the server")));
 
-                    ChatPanel chat = OpenScreen<ChatPanel>(main, PanelType.ChatPanel);
+                    ChatPanel chat = OpenScreen<ChatPanel>(SystemType.Chat);
                     Assert.Contains("Welcome to the server", chat.chatContent.GetComponentInChildren<ChatContentItem>().textLab.Text);
 
                     int soul = Game.MainPlayer.PlayerInfo.Soul;
                     chat.worldMsgContentInput.value = "Hello MeiLan #1$"; // with an emoji
-                    chat.SendMsg();
+                    TestGame.Click(chat.sendMsgBtn);
                     meiLan.WaitFor<ResSendWorldMessage>(m => m.PlayerName == "LinFeng" && m.Content == "Hello MeiLan #1$");
                     int cost = Singleton<ConfigManager>.Instance.GlobalSetting.GetConfigById(1).SpeakConsume;
                     Assert.True(TestGame.Until(() => Game.MainPlayer.PlayerInfo.Soul == soul - cost && chatMgr.GetChatMsgList(ChatChannel.World).Count == 2));
 
-                    chat.OnSelectWhisperPlayer("MeiLan");
+                    TestGame.Click(chat.whisperChannelToggle);
+                    chat.whisperMsgPlayerInput.value = "MeiLan";
                     chat.whisperMsgContentInput.value = "See you at the spring";
-                    chat.SendMsg();
+                    TestGame.Click(chat.sendMsgBtn);
                     ResSendPrivateChatMessage whisper = meiLan.WaitFor<ResSendPrivateChatMessage>(m => m.Content == "See you at the spring");
                     Assert.Equal("LinFeng", whisper.FromPlayerName);
                     List<ChatMsg> whispers = chatMgr.GetChatMsgList(ChatChannel.Whisper);
@@ -75,7 +72,7 @@ namespace Game.Tests
                     // a private line to a name no player has is answered with the tip that he is not online or not there
                     chat.whisperMsgPlayerInput.value = "Nobody";
                     chat.whisperMsgContentInput.value = "Are you there?";
-                    chat.SendMsg();
+                    TestGame.Click(chat.sendMsgBtn);
                     AlertMessage alert = null;
                     Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && alert.labMessage.text == LanUtil.GetLanStr(5017)));
                 }
@@ -88,16 +85,16 @@ namespace Game.Tests
         {
             TestGame.Boot((init, login, server) =>
             {
-                MainScenePanel main = TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
-                ChatPanel chat = OpenScreen<ChatPanel>(main, PanelType.ChatPanel);
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                ChatPanel chat = OpenScreen<ChatPanel>(SystemType.Chat);
                 int soul = Game.MainPlayer.PlayerInfo.Soul;
                 chat.worldMsgContentInput.value = "";
-                chat.SendMsg();
+                TestGame.Click(chat.sendMsgBtn);
 
                 server.Silence(ServerId, "LinFeng", 60000);
                 Assert.True(TestGame.Until(() => Game.ChatMgr.IsSilence));
                 chat.worldMsgContentInput.value = "Is anyone there?";
-                chat.SendMsg();
+                TestGame.Click(chat.sendMsgBtn);
                 Assert.Equal("Is anyone there?", chat.worldMsgContentInput.value);
                 TestGame.Until(() => false, 0.5); // half a second for a line that would come back
                 Assert.Empty(Game.ChatMgr.GetChatMsgList(ChatChannel.World));
@@ -115,7 +112,7 @@ namespace Game.Tests
                 FriendMgr friendMgr = Game.FriendMgr;
                 List<AddRelationshipResult> results = new List<AddRelationshipResult>();
                 friendMgr.OnAddRelationshipEvent += (type, result) => results.Add(result);
-                FriendsRelationshipPanel friends = OpenScreen<FriendsRelationshipPanel>(main, PanelType.FriendsRelationshipPanel);
+                FriendsRelationshipPanel friends = OpenScreen<FriendsRelationshipPanel>(SystemType.FriendRelationship);
                 long meiLanId;
                 using (SocketPlayer meiLan = EnterMeiLan(server))
                 {
@@ -165,13 +162,13 @@ namespace Game.Tests
         {
             TestGame.Boot((init, login, server) =>
             {
-                MainScenePanel main = TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
                 MailMgr mailMgr = Game.MailMgr;
                 List<ItemInfo> gift = Souls(50);
                 gift.Add(new ItemInfo { ItemId = 31001, ItemCount = 2 }); // an item for the bag
                 long mailId = server.PutMail(ServerId, "LinFeng", "Welcome", "GM", "A gift for you", gift);
                 Assert.True(TestGame.Until(() => mailMgr.MailInfo.Count == 1));
-                MailPanel mail = OpenScreen<MailPanel>(main, PanelType.MailPanel);
+                MailPanel mail = OpenScreen<MailPanel>(SystemType.Mail);
                 MailItem item = mail.wrapMail.GetComponentInChildren<MailItem>();
                 Assert.Equal("Welcome", item.labTitle.text);
 
@@ -201,9 +198,9 @@ namespace Game.Tests
                 server.PutMail(ServerId, "LinFeng", "Second", "GM", "", Souls(20));
                 Assert.True(TestGame.Until(() => mailMgr.MailInfo.Count == 2));
                 int soul = Game.MainPlayer.PlayerInfo.Soul;
-                ItemInfo lack;
-                Assert.Equal(MailMgr.GetAttachRsult.Success, mailMgr.ReqGetAllMailAttach(out lack));
+                TestGame.Click(OpenScreen<MailPanel>(SystemType.Mail).btnGetAllAttch);
                 Assert.True(TestGame.Until(() => !mailMgr.HasAttachMail));
+                ItemInfo lack;
                 Assert.Equal(MailMgr.GetAttachRsult.NoAttach, mailMgr.ReqGetMailAttach(firstId, out lack));
                 Assert.Equal(MailMgr.GetAttachRsult.NoAttach, mailMgr.ReqGetAllMailAttach(out lack));
                 TestGame.Until(() => false, 0.3);

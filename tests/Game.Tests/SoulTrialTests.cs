@@ -34,7 +34,7 @@ namespace Game.Tests
                 Assert.True(level.rewardBoxClose.gameObject.activeSelf);
                 MainPlayer player = Singleton<GameManager>.Instance.MainPlayer;
                 int gold = player.PlayerInfo.Gold;
-                level.GetSoulTrialReward(); // the reward box
+                TestGame.Click(level.rewardBoxClose); // the reward box
                 RewardPanel reward = null;
                 Assert.True(TestGame.Until(() => (reward = Object.FindObjectOfType<RewardPanel>()) != null));
                 Assert.True(TestGame.Opened(reward));
@@ -118,8 +118,8 @@ namespace Game.Tests
         // as the level's finish decides it
         static void Fight(SoulTrialPanel panel, SoulTrialMgr trial, bool win)
         {
-            panel.OpenPrewarPreviewPanel();
-            Assert.Equal(SoulTrialFailType.Success, trial.StartSoulTrial(trial.SoulTrialCharacters[0].charId));
+            TestGame.Click(panel.transform.Find("prepareBtn")); // the battle preparation
+            Assert.Equal(SoulTrialFailType.Success, trial.StartSoulTrial(trial.SoulTrialCharacters[0].charId)); // its fight, with the first character
             LevelManager levelMgr = Singleton<LevelManager>.Instance;
             Assert.True(TestGame.Until(() => levelMgr.CurLevel == "SoulTrialLevel" && levelMgr.GetLiveActorCount(Camp.Player) == 1 && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
             bool? won = null;

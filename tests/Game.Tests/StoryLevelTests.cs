@@ -32,7 +32,7 @@ namespace Game.Tests
                 Assert.True(TestGame.Opened(prepare));
                 Assert.Equal(101, mission.CurLevel);
                 Assert.Equal("100", prepare.enemyInfoShow.fightPowerLab.text); // the level's enemy
-                prepare.OnFight();
+                TestGame.Click(prepare.transform.Find("fightBtn"));
                 // the hot spring is open and he has no bath's buff: he fights without it; the enemy is far stronger: he fights anyway
                 AlertMessage alert = null;
                 Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && TestGame.Opened(alert)));

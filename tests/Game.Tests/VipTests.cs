@@ -31,15 +31,16 @@ namespace Game.Tests
                 Assert.Equal(400, vip.GetRequiredChargeSoulToUpgrade(1, 2));
 
                 Assert.False(vip.CheckVipHasGift(0));
-                panel.OpenVipGiftPanel(2);
+                VipPrivilegeDescItem[] levels = panel.GetComponentsInChildren<VipPrivilegeDescItem>(true);
+                TestGame.Click(System.Array.Find(levels, level => level.VipLv == 2).vipHasGiftTagObj.transform); // the level's gift
                 VipGiftPanel gift = panel.vipGiftPanel.GetComponent<VipGiftPanel>();
                 Assert.False(gift.btnGet.isEnabled); // VIP 2 not reached
-                panel.OpenVipGiftPanel(1);
+                TestGame.Click(System.Array.Find(levels, level => level.VipLv == 1).vipHasGiftTagObj.transform);
                 Assert.True(gift.btnGet.isEnabled);
-                gift.OnGetGift();
+                TestGame.Click(gift.btnGet);
                 Assert.True(TestGame.Until(() => vip.CheckVipGiftGetted(1) && gameMgr.ItemMgr.GetItemCount(31001) == 2));
                 Assert.False(gift.btnGet.isEnabled);
-                gift.OnGetGift(); // refused: taken once
+                TestGame.Click(gift.btnGet); // off: taken once
                 vip.ReqReceiveVipGift(2); // refused: not reached
                 gameMgr.ItemMgr.ReqSellItem(31001, 1);
                 Assert.True(TestGame.Until(() => gameMgr.ItemMgr.GetItemCount(31001) == 1)); // the server answered in turn: no gift came

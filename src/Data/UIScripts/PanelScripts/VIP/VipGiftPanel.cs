@@ -23,6 +23,7 @@ public class VipGiftPanel : MonoBehaviour
     {
         _openClosePanel = GetComponent<OpenClosePanel>();
         _openClosePanel.OnOpenStartEvent += OnOpenStart;
+        EventDelegate.Add(btnGet.onClick, OnGetGift);
     }
 
     void OnOpenStart(object param)
