@@ -166,7 +166,7 @@ namespace Game.Tests
                 Assert.Equal(100, knife.CurKnifeId);
                 TestGame.Click(panel.btnUpgrade);
                 Assert.True(Until(() => knife.CurKnifeId == 101 && Game.MainPlayer.PlayerInfo.Gold == 700));
-                knife.UpgradeKnife();
+                TestGame.Click(panel.btnUpgrade);
                 Assert.True(Until(() => knife.CurKnifeId == 102 && Game.MainPlayer.PlayerInfo.Gold == 400));
                 Assert.Equal(KnifeUpResult.ItemNotEnough, knife.CanUpgradeKnife()); // 600 gold
 
