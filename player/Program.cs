@@ -162,7 +162,22 @@ public static class Program
         }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.AdvanceTrial)
         {
-            CreateMissionScene(); // the battle HUD (the advance trial has no settlement of its own)
+            // the battle HUD; the advance trial has no settlement of its own: once the server has recorded the fight (the times
+            // left change), the HUD's settlement shows its buttons, whose OK returns to the advance trial as the other modes' do
+            MissionWinController settlement = CreateMissionScene().transform.parent.GetComponentInChildren<MissionWinController>(true);
+            AdvanceTrialMgr trial = Singleton<GameManager>.Instance.AdvanceTrialMgr;
+            Callback onRecorded = null;
+            onRecorded = () =>
+            {
+                trial.LeftFightTimesChangedEvent -= onRecorded;
+                if (settlement != null)
+                {
+                    settlement.GetComponent<OpenClosePanel>().OpenPanel();
+                    settlement.buttonAreaPanel.SetButtons(false, true, SystemType.AdvanceTrial);
+                    settlement.buttonAreaPanel.OpenClosePanel.OpenPanel();
+                }
+            };
+            trial.LeftFightTimesChangedEvent += onRecorded;
         }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.SoulTrial)
         {

@@ -1,7 +1,7 @@
 // Stand-in for the game server's story level results: the client reports each finished level
 // (ReqLevelFinishMessage); the server keeps, per player, the stars won on each level difficulty and
 // pays a won level's reward (its exp and money in the game's level difficulty table) into the
-// player's record, which reaches the client as ResPlayerAttributeChangeMessage. At game start the player gets
+// player's record, less its health cost (Cost, which the client checks before it starts the level), which reaches the client as ResPlayerAttributeChangeMessage. At game start the player gets
 // back the stars of every level difficulty he won (ResLevelInfosMessage). A level won with the stars the global
 // setting's SweepNeed asks can be swept (ReqCleanLevelMessage): each time costs the level's health and one sweep
 // ticket (LevelSetting.SweepNeedItem; when asked, SweepNeedSoul soul for each missing ticket) and pays its reward.
@@ -115,6 +115,7 @@ public partial class GameServerConnection
         JObject config = _state.RecordLevelWon(_player.playerId, finish.LevelDifficultId, finish.GetEvaluateStars());
         if (config != null)
         {
+            ChangeAttribute(PlayerAttributeType.Health, Mathf.Max(0, _player.health - (int)config["_cost"]));
             ChangeAttribute(PlayerAttributeType.Exp, _player.exp + (int)config["_exp"]);
             ChangeAttribute(PlayerAttributeType.Gold, _player.gold + (int)config["_money"]);
         }

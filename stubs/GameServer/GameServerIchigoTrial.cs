@@ -1,7 +1,7 @@
 // Stand-in for the game server's Ichigo trial (the falling balls): the first ReqIchigoBall starts a player's run of
 // IchigoTrialSeconds; each asks new balls for the roads given (a ball of a kind of the sphere table, by a random of
 // the player's own, and every IchigoTimeBallEvery-th ask a time ball rolling in from a side), answered with
-// ResIchigoBall (a ball a road, kind 0 on the roads not asked). A ball the player caught or hit (ReqIchigoBallClick)
+// ResIchigoBall (a ball a road, kind 0 on the roads not asked, with the run's score and seconds left). A ball the player caught or hit (ReqIchigoBallClick)
 // counts once: a plus ball (kinds up to Plus) adds its kind to the score, a reduction ball takes its kind less Plus off,
 // a bomb (unless he defends) takes IchigoBombSeconds off the time left, a time ball adds IchigoTimeBallSeconds. When
 // the time is up (seen at the next ask or catch) the run ends: the score is paid in Ichigo currency and ResIchigoGameOver says so.
@@ -80,7 +80,10 @@ public partial class GameServerConnection
             }
             else if (ask != null)
             {
-                Send(NewIchigoBalls(trial, ask.GetRoadIds()));
+                ResIchigoBallMessage res = NewIchigoBalls(trial, ask.GetRoadIds());
+                res.Score = trial.score;
+                res.LeftTime = (int)Math.Ceiling((trial.end - _state.Now).TotalSeconds);
+                Send(res);
             }
         }
         return true;

@@ -111,6 +111,12 @@ namespace UnityEngine
                 CopySerialized(value, copy, map);
                 return copy;
             }
+            if (vt.IsValueType && !vt.IsEnum && vt.Assembly.GetName().Name == "Assembly-CSharp" && vt.GetCustomAttribute<SerializableAttribute>() != null)
+            {
+                object copy = Activator.CreateInstance(vt); // a game's serializable struct (a list's row) may point inside the hierarchy too
+                CopySerialized(value, copy, map);
+                return copy;
+            }
             return value;
         }
 

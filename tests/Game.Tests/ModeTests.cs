@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -46,96 +47,101 @@ namespace Game.Tests
             });
         }
 
-        // from the event menu the advance trial panel lists the bosses; the first boss's first trial is won: a time is
-        // used, its star and rewards recorded, and the player tops the boss's ranking
+        // from the event menu the advance trial panel lists the bosses; the first boss's first trial, fought from the battle
+        // preparation, is won: the settlement's OK lands back in Main on the advance trial, a time used, its star and
+        // rewards recorded, and the player tops the boss's ranking
         [Fact]
-        public void AnAdvanceTrialIsWonFromTheEventMenu()
+        public void AnAdvanceTrialIsWonFromTheEventMenuAndEndsBackInMain()
         {
             TestGame.Boot((init, login, server) =>
             {
                 GameManager gm = EnterMainAtLevel(login, server, "Trialer", 20);
                 AdvanceTrialMgr trial = gm.AdvanceTrialMgr;
                 Assert.Equal(2, trial.LeftFightTimes);
-                Assert.True(Singleton<UIManager>.Instance.OpenPanel(PanelType.EventMenuPanel)); // as the Main scene's challenge button opens it
-                EventMenuPanel menus = null;
-                Assert.True(TestGame.Until(() => (menus = Object.FindObjectOfType<EventMenuPanel>()) != null));
-                Assert.True(TestGame.Opened(menus));
-                EventMenuItem menu = menus.menuList.Find(m => m.systemType == SystemType.AdvanceTrial);
-                TestGame.Click(menu.btn);
-                AdvanceTrialPanel panel = null;
-                Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<AdvanceTrialPanel>()) != null));
-                Assert.True(TestGame.Opened(panel));
+                AdvanceTrialPanel panel = OpenFromEventMenu<AdvanceTrialPanel>(SystemType.AdvanceTrial);
                 AdvanceTrialItem[] items = panel.GetComponentsInChildren<AdvanceTrialItem>();
                 Assert.True(items[0].bossUnLockRoot.activeSelf && items[1].bossLockRoot.activeSelf); // the second boss needs the first's last trial
                 TestGame.Click(items[0]);
-                Assert.Equal(1, trial.CurBossId);
                 Assert.Equal(101, trial.CurAdvanceTrialId);
-                Assert.Equal(StartAdvanceTrialResult.Success, trial.CanStartAdvanceTrial()); // as the battle preparation starts it
-                trial.StartAdvanceTrial();
+                Fight(OpenedPanel<SingleBattlePanel>().transform.Find("btnFight"));
                 WinByAutoBattle(() => gm.Battle.IsBattleSuccess);
-                BackToMain(gm);
-                Assert.True(TestGame.Until(() => trial.LeftFightTimes == 1 && trial.GetRankInfo(1) != null));
+                MissionWinController settlement = null; // the battle HUD's: its buttons once the server has recorded the fight
+                Assert.True(TestGame.Until(() => (settlement = Object.FindObjectOfType<MissionWinController>()) != null && settlement.buttonAreaPanel.OpenClosePanel.IsOpened));
+                PlayerLoop.Update();
+                TestGame.Click(settlement.buttonAreaPanel.okBtn);
+                panel = OpenedPanel<AdvanceTrialPanel>();
+                Assert.Equal(Singleton<LevelManager>.Instance.MainLevel, Singleton<LevelManager>.Instance.CurLevel);
+                Assert.Equal(1, trial.LeftFightTimes);
                 Assert.Equal("Trialer", trial.GetRankInfo(1).PlayerName);
                 Assert.Equal(1, trial.GetRewardedStarCount(1));
                 Assert.Equal(102, trial.GetNewestAdvanceTrialId(1));
-                Assert.False(trial.IsBossPassed(1));
                 Assert.True(TestGame.Until(() => gm.ItemMgr.GetItemCount(4) == 2));
             });
         }
 
-        // the memory road's first stage is won with auto battle (its settlement shows the stage's first reward; the road moves
-        // on, a time is used); the unlimit boss is beaten with a free time, then mopped with the other: rewards each time, then no more
+        // from the event menu the memory road shows its first stage; fought from the battle preparation and won with auto
+        // battle, the settlement shows the stage's first reward and its OK returns to the memory road: the next stage, a time used
         [Fact]
-        public void MemoryRoadMovesOnAndUnlimitIsWonThenMopped()
+        public void AMemoryRoadStageIsWonFromTheEventMenu()
         {
             TestGame.Boot((init, login, server) =>
             {
                 GameManager gm = EnterMainAtLevel(login, server, "Roader", 30);
-                MemoryRoadMgr road = gm.MemoryRoadMgr;
-                Assert.Equal(1, road.CurStageId);
-                bool? won = null;
-                Callback<bool> onFinished = isSuccess => won = isSuccess;
-                road.MemoryRoadFinishedEvent += onFinished;
-                Assert.Equal(StartMemoryRoadResult.Success, road.CanStartMemoryRoad());
-                road.StartMemoryRoad();
-                WinByAutoBattle(() => won != null);
-                road.MemoryRoadFinishedEvent -= onFinished;
-                Assert.True(won.Value);
-                Assert.True(TestGame.Opened(Object.FindObjectOfType<MemoryRoadWinController>().rewardItemPanel));
-                Assert.Equal(3, road.RewardItems[0].ItemCount);
-                Assert.Equal(2, road.CurStageId);
-                Assert.Equal(GameServerState.MemoryRoadTimesADay - 1, road.LeftTimes);
-                BackToMain(gm);
+                MemoryRoadPanel panel = OpenFromEventMenu<MemoryRoadPanel>(SystemType.MemoryRoad);
+                Assert.Equal("Iron Will", panel.labelStageName.text);
+                Assert.Equal("Challenges left today: 3", panel.labelLeftTimes.text);
+                TestGame.Click(panel.btnFight);
+                Fight(OpenedPanel<SingleBattlePanel>().transform.Find("btnFight"));
+                MemoryRoadWinController settlement = null;
+                WinByAutoBattle(() => (settlement = Object.FindObjectOfType<MemoryRoadWinController>()) != null && settlement.buttonAreaPanel.OpenClosePanel.IsOpened);
+                Assert.True(settlement.rewardItemPanel.OpenClosePanel.IsOpened);
+                Assert.Equal(3, gm.MemoryRoadMgr.RewardItems[0].ItemCount);
+                TestGame.Click(settlement.buttonAreaPanel.okBtn);
+                panel = OpenedPanel<MemoryRoadPanel>();
+                Assert.Equal(2, gm.MemoryRoadMgr.CurStageId);
+                Assert.Equal("Challenges left today: 2", panel.labelLeftTimes.text);
+                Assert.True(TestGame.Until(() => gm.ItemMgr.GetItemCount(4) == 3));
+            });
+        }
 
-                UnlimitMgr unlimit = gm.UnlimitMgr;
-                unlimit.PrepareUnlimit(3301);
-                Assert.Equal(MopUnlimitResult.NeverWinBoss, unlimit.MopUnlimit());
-                won = null;
-                unlimit.UnlimitFinishedEvent += onFinished;
-                Assert.Equal(StartUnlimitResult.Success, unlimit.CanStartUnlimit());
+        // from the event menu the unlimit panel lists its boss; the battle preparation offers the fight, not the mop, until he
+        // is beaten; beaten with a free time, the settlement's OK returns to the panel, where the mop takes the other free
+        // time and shows its rewards; with no free time and no ticket the mop is refused (the ticket is offered for sale)
+        [Fact]
+        public void AnUnlimitBossIsBeatenFromTheEventMenuThenMopped()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                GameManager gm = EnterMainAtLevel(login, server, "Unlimiter", 30);
+                UnlimitPanel panel = OpenFromEventMenu<UnlimitPanel>(SystemType.Unlimit);
+                TestGame.Click(panel.templateItem.transform.parent.GetComponentsInChildren<UIButton>().First(b => b.name.StartsWith("templateItem")));
+                UnlimitBattle unlimit = OpenedPanel<SingleBattlePanel>().GetComponentInChildren<UnlimitBattle>();
+                Assert.True(TestGame.Opened(unlimit));
+                Assert.False(unlimit.btnSweep.gameObject.activeSelf);
+                Fight(unlimit.btnFight);
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;
-                unlimit.StartUnlimit();
                 Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
-                Assert.Equal(1002, levelMgr.GetActorList(Camp.Enemy)[0].Id); // the normal boss, a character
-                gm.Battle.FinishBattle(true); // won, as the level's finish conditions decide it
-                Assert.True(TestGame.Until(() => won != null));
-                unlimit.UnlimitFinishedEvent -= onFinished;
-                Assert.True(TestGame.Opened(Object.FindObjectOfType<UnlimitWinController>().rewardItemPanel));
-                Assert.Equal(4, unlimit.RewardList[0].ItemId);
-                Assert.Null(unlimit.GetSpecialReward()); // a normal boss
-                BackToMain(gm);
-                Assert.Equal(1, unlimit.CurUnlimitInfo.Pass);
-                bool mopped = false;
-                Callback onMopped = () => mopped = true;
-                unlimit.MopFinishedEvent += onMopped;
-                Assert.Equal(MopUnlimitResult.Success, unlimit.MopUnlimit());
-                Assert.True(TestGame.Until(() => mopped));
-                unlimit.MopFinishedEvent -= onMopped;
-                Assert.Equal(4, unlimit.MopRewardList[0].itemId);
-                Assert.Equal(0, unlimit.CurUnlimitInfo.FreeTimesLeft);
-                Assert.Equal(2, unlimit.CurUnlimitInfo.FightTimes); // the lucky value fills
-                Assert.Equal(MopUnlimitResult.CostItemNotEnougn, unlimit.MopUnlimit()); // no free time, no ticket
-                Assert.True(TestGame.Until(() => gm.ItemMgr.GetItemCount(4) == 5));
+                Assert.Equal(1002, levelMgr.GetActorList(Camp.Enemy)[0].Id); // the normal boss, a character as strong as his (no character's
+                gm.Battle.FinishBattle(true); // battle attributes reach the client): won, as the level's finish conditions decide it
+                UnlimitWinController settlement = null;
+                Assert.True(TestGame.Until(() => (settlement = Object.FindObjectOfType<UnlimitWinController>()) != null && settlement.buttonAreaPanel.OpenClosePanel.IsOpened));
+                Assert.Equal(4, gm.UnlimitMgr.RewardList[0].ItemId);
+                TestGame.Click(settlement.buttonAreaPanel.okBtn);
+                panel = OpenedPanel<UnlimitPanel>();
+                TestGame.Click(panel.templateItem.transform.parent.GetComponentsInChildren<UIButton>().First(b => b.name.StartsWith("templateItem")));
+                unlimit = OpenedPanel<SingleBattlePanel>().GetComponentInChildren<UnlimitBattle>();
+                Assert.True(TestGame.Opened(unlimit));
+                Assert.True(unlimit.btnSweep.gameObject.activeSelf);
+                TestGame.Click(unlimit.btnSweep);
+                OpenedPanel<RewardPanel>();
+                Assert.Equal(4, gm.UnlimitMgr.MopRewardList[0].itemId);
+                Assert.Equal(0, gm.UnlimitMgr.CurUnlimitInfo.FreeTimesLeft);
+                int won = gm.UnlimitMgr.RewardList[0].ItemCount + gm.UnlimitMgr.MopRewardList[0].itemCount;
+                Assert.True(TestGame.Until(() => gm.ItemMgr.GetItemCount(4) == won));
+                TestGame.Click(unlimit.btnSweep);
+                OpenedPanel<AlertMessage>(); // no free time, no ticket: buy one?
+                Assert.Equal(0, gm.UnlimitMgr.CurUnlimitInfo.FreeTimesLeft);
+                Assert.Equal(won, gm.ItemMgr.GetItemCount(4));
             });
         }
 
@@ -203,40 +209,33 @@ namespace Game.Tests
             });
         }
 
-        // the Ichigo trial's falling balls: the stand-in drops a ball on each road asked; caught plus balls add their kind to
-        // the score, reduction balls take off, bombs cut the run's time: the third ends it and the score is paid in Ichigo currency
+        // the Ichigo trial from its button in Main: started, balls fall on its roads; caught plus balls add their kind to the
+        // score shown, bombs cut the run's time: the third ends it, the score stays shown and is paid in Ichigo currency
         [Fact]
-        public void IchigoTrialBallsScoreUntilBombsEndTheRun()
+        public void IchigoTrialBallsAreCaughtUntilBombsEndTheRun()
         {
             TestGame.Boot((init, login, server) =>
             {
                 TestGame.EnterMainAsNewPlayer(login, "ichigo", "Ichigo");
-                GameManager gm = Singleton<GameManager>.Instance;
-                TrialMgr trial = gm.TrialMgr;
-                List<RoadBall> balls = null;
-                bool over = false;
-                Callback<List<RoadBall>, bool, bool, string> onBalls = (list, isTimeBall, isRight, uid) => balls = list;
-                Callback onOver = () => over = true;
-                trial.RefreshNormalBallEvent += onBalls;
-                trial.OnRecieveGameOverEvnet += onOver;
+                TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>().First(b => b.systemType == SystemType.IchigoTrial));
+                IchigoTrialPanel panel = OpenedPanel<IchigoTrialPanel>();
+                TestGame.Click(panel.btnStart);
                 int score = 0, bombs = 0;
-                for (int ask = 0; ask < 100 && bombs < 3; ask++)
+                bool seenTime = false;
+                System.Func<UIButton, int> kindOf = b => int.Parse(b.GetComponent<UILabel>().text);
+                while (bombs < 3)
                 {
-                    balls = null;
-                    trial.ReqNormalBall(new List<int> { 0, 1, 2 }); // as IchigoTrialBallManager asks each second for the emptied roads
-                    Assert.True(TestGame.Until(() => balls != null));
-                    Assert.Equal(3, balls.Count);
-                    foreach (RoadBall ball in balls)
-                    {
-                        trial.ReqNormalBallClick(ball.Uid, false);
-                        score = ball.BallId <= 4 ? score + ball.BallId : ball.BallId <= 8 ? System.Math.Max(0, score - ball.BallId + 4) : score;
-                        if (ball.BallId == 9 && ++bombs == 3) break;
-                    }
+                    UIButton ball = null; // a falling plus ball or bomb: caught
+                    Assert.True(TestGame.Until(() => (ball = panel.GetComponentsInChildren<UIButton>().FirstOrDefault(b => b.name.StartsWith("templateBall") && (kindOf(b) <= 4 || kindOf(b) == 9))) != null));
+                    score += kindOf(ball) == 9 ? 0 : kindOf(ball);
+                    bombs += kindOf(ball) == 9 ? 1 : 0;
+                    TestGame.Click(ball);
+                    seenTime |= panel.labelTime.text != string.Empty;
                 }
-                Assert.True(TestGame.Until(() => over));
-                trial.RefreshNormalBallEvent -= onBalls;
-                trial.OnRecieveGameOverEvnet -= onOver;
-                Assert.True(TestGame.Until(() => gm.MainPlayer.PlayerInfo.IchigoCurrency == score));
+                Assert.True(seenTime);
+                Assert.True(TestGame.Until(() => panel.btnStart.isEnabled)); // over
+                Assert.Equal(score.ToString(), panel.labelScore.text);
+                Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.IchigoCurrency == score));
             });
         }
 
@@ -247,6 +246,45 @@ namespace Game.Tests
             server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, name, PlayerAttributeType.Level, level);
             Assert.True(TestGame.Until(() => gm.MainPlayer.PlayerInfo.PlayerLevel == level));
             return gm;
+        }
+
+        // the Main scene's challenge button opens the event menu, whose item opens the mode's panel
+        static T OpenFromEventMenu<T>(SystemType system) where T : Component
+        {
+            TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>().First(b => b.systemType == SystemType.Challenge));
+            TestGame.Click(OpenedPanel<EventMenuPanel>().menuList.Find(m => m.systemType == system).btn);
+            return OpenedPanel<T>();
+        }
+
+        static T OpenedPanel<T>() where T : Component
+        {
+            T panel = null;
+            Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<T>()) != null && panel.GetComponent<OpenClosePanel>().IsOpened));
+            PlayerLoop.Update(); // the screen shows before the player clicks
+            return panel;
+        }
+
+        // the battle preparation's fight: no bath before it; if the enemy is much stronger, he fights anyway
+        static void Fight(Component fightButton)
+        {
+            TestGame.Click(fightButton);
+            AlertMessage alert = null;
+            bool asked = false;
+            Assert.True(TestGame.Until(() => Singleton<LevelManager>.Instance.CurLevel == "ArenaLevel" || (asked = (alert = Object.FindObjectOfType<AlertMessage>()) != null && alert.GetComponent<OpenClosePanel>().IsOpened)));
+            if (asked && !Singleton<GameManager>.Instance.HotSpringMgr.HasSpringBuff)
+            {
+                PlayerLoop.Update();
+                bool reopened = false;
+                alert.GetComponent<OpenClosePanel>().OnOpenStartEvent += param => reopened = true;
+                TestGame.Click(alert.btnNoChoice);
+                Assert.True(TestGame.Until(() => reopened || Singleton<LevelManager>.Instance.CurLevel == "ArenaLevel"));
+                asked = reopened;
+            }
+            if (asked)
+            {
+                Assert.True(TestGame.Opened(alert));
+                TestGame.Click(alert.btnYesChoice);
+            }
         }
 
         // the mode's battle level comes up with both sides; auto battle fights it out

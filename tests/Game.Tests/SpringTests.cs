@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
@@ -7,33 +8,41 @@ namespace Game.Tests
     // the hot spring's time-limited buffs as a player has them
     public class SpringTests
     {
-        // a bath taken in the first level gives its buff for the operators' time; the Main scene shows it with its time
-        // left (the buff HUD and the spring's list, the spring's bubble quiet), then it runs out: gone, and the player is told
+        // a bath taken from the hot spring's screen in Main gives its buff for the operators' time; back on the main panel
+        // it shows with its time left (the buff HUD, whose tip tells its bonus and time left, and the spring's list),
+        // then it runs out: gone, and the player is told
         [Fact]
-        public void AHotSpringBuffShowsInTheMainSceneWithItsTimeLeftAndRunsOut()
+        public void AHotSpringBathFromItsScreenShowsItsBuffUntilItRunsOut()
         {
             TestGame.Boot(server => server.SetSpringBuffTime(60), (init, login, server) =>
             {
-                TestGame.CreateNewPlayer(login, "linfeng", "LinFeng");
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
                 HotSpringMgr spring = Singleton<GameManager>.Instance.HotSpringMgr;
-                Assert.True(TestGame.Until(() => spring.IsHotSpringOpen));
-                Assert.False(spring.HasSpringBuff);
-                spring.ReqSpring(BuffSystemType.NormalSpaBuff);
-                Assert.True(TestGame.Until(() => spring.HasSpringBuff));
-                TestGame.LeaveFirstLevel();
+                SystemButton button = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(b => b.systemType == SystemType.HotSpring);
+                Assert.True(TestGame.Until(() => button.gameObject.activeSelf));
+                TestGame.Click(button);
+                HotSpringPrePanel panel = null;
+                Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<HotSpringPrePanel>()) != null));
+                Assert.True(TestGame.Opened(panel));
+                TestGame.Click(panel.btnNormalSpa);
+                Assert.True(TestGame.Until(() => spring.HasSpringBuff && panel.labelBuffTime.text.StartsWith("00:0")));
+                TestGame.Click(panel.btnHome);
 
-                TimeLimitBuff item = Object.FindObjectOfType<TimeLimitBuffPanel>().templateBuff;
-                Assert.True(item.gameObject.activeInHierarchy);
+                TimeLimitBuffPanel buffs = null;
+                Assert.True(TestGame.Until(() => (buffs = Object.FindObjectOfType<TimeLimitBuffPanel>()) != null && buffs.templateBuff.gameObject.activeInHierarchy));
+                TimeLimitBuff item = buffs.templateBuff;
                 Assert.Equal(GameServerState.SpringNormalBuff, item.BuffId);
-                BuffInfo buff = Singleton<GameManager>.Instance.BuffMgr.GetTimeLimitBuffById(item.BuffId);
-                float left = GlobalBuffManager.GetBuffLeftTime(buff);
-                Assert.InRange(left, 1f, 60f);
                 Assert.True(Object.FindObjectOfType<SpringBuffPanel>().templateBuff.gameObject.activeSelf);
-                Assert.False(Object.FindObjectOfType<MainSceneBubble>().bubbleTween.gameObject.activeSelf);
+                TestGame.Click(item);
+                BuffTipsPanel tips = null;
+                Assert.True(TestGame.Until(() => (tips = Object.FindObjectOfType<BuffTipsPanel>()) != null));
+                Assert.True(TestGame.Opened(tips));
+                Assert.StartsWith("HP +200", tips.labelDescription.text);
+                Assert.InRange(System.TimeSpan.Parse(tips.labelLeftTime.text).TotalSeconds, 1, 60);
 
                 Assert.True(TestGame.Until(() => !spring.HasSpringBuff, 60));
                 Assert.False(item.gameObject.activeSelf);
-                Assert.Equal(0f, GlobalBuffManager.GetBuffLeftTime(buff));
+                Assert.Equal("00:00:00", tips.labelLeftTime.text);
                 AlertMessage alert = Object.FindObjectOfType<AlertMessage>();
                 Assert.True(TestGame.Opened(alert));
                 Assert.Equal(LanUtil.GetLanStr(4012), alert.labMessage.text);

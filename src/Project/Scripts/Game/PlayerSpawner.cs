@@ -42,6 +42,10 @@ public class PlayerSpawner : MonoBehaviour
             GameManager gameMgr = Singleton<GameManager>.Instance;
             LevelDifficultyConfig config = gameMgr.Battle.CurBattleSystemType == BattleSystemType.Mission ? gameMgr.Mission.DifficultyConfig : null;
             playerId = config != null && config.TempCharacter != 0 ? config.TempCharacter : gameMgr.Battle.CurFightCharacter;
+            if (config != null && config.TempCharacter != 0)
+            {
+                gameMgr.BattlePrepareMgr.SetSelfFighter(playerId); // 结算(伤害统计)里的己方是出战的临时角色
+            }
         }
         Singleton<SpawnManager>.Instance.RegistPlayerSpawner(this);
         Singleton<LevelManager>.Instance.LevelStartEvent += OnLevelStart;

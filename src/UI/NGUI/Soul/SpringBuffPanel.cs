@@ -21,6 +21,25 @@ public class SpringBuffPanel : MonoBehaviour
         _springBuffList.Add(templateBuff);
         buffTable.sorting = UITable.Sorting.Custom;
         buffTable.onCustomSort += SortGrid;
+        GameManager.Instance.BuffMgr.OnGlobalBuffChangedEvent += OnGlobalBuffChanged;
+    }
+
+    private void OnDestroy()
+    {
+        GameManager gameMgr = GameManager.Instance;
+        if (gameMgr != null)
+        {
+            gameMgr.BuffMgr.OnGlobalBuffChangedEvent -= OnGlobalBuffChanged;
+        }
+    }
+
+    //a bath taken while the panel shows
+    private void OnGlobalBuffChanged(GlobalBuffUpdateType type, bool isTimeLimited)
+    {
+        if (isTimeLimited && gameObject.activeInHierarchy)
+        {
+            UpdateSpringBuff();
+        }
     }
 
     //TableReposition

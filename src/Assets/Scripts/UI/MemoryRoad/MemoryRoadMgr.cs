@@ -123,14 +123,22 @@ public class MemoryRoadMgr : LevelUnlockSystem
         return StartMemoryRoadResult.Success;
     }
 
-    /// <summary>出战角色挑战下一关(对手为该关的敌人)</summary>
-    public void StartMemoryRoad()
+    /// <summary>战斗准备: 出战角色对下一关的敌人</summary>
+    public void PrepareMemoryRoad()
     {
         GameManager gameMgr = Singleton<GameManager>.Instance;
         MemoryRoadStageConfig config = Singleton<ConfigManager>.Instance.MemoryRoadStageConfig.GetConfigById(_curStageId);
         int charId = _fightingCharacter != 0 ? _fightingCharacter : gameMgr.Mission.FightingCharacter;
         gameMgr.BattlePrepareMgr.ResetPrepareBattle(BattleSystemType.MemoryRoad, charId, config.EnemyId, null);
-        gameMgr.Battle.StartBattle(BattleSystemType.MemoryRoad, config.Scene, charId, 0f, null, 1);
+    }
+
+    /// <summary>出战角色挑战下一关(对手为该关的敌人)</summary>
+    public void StartMemoryRoad()
+    {
+        GameManager gameMgr = Singleton<GameManager>.Instance;
+        PrepareMemoryRoad();
+        int scene = Singleton<ConfigManager>.Instance.MemoryRoadStageConfig.GetConfigById(_curStageId).Scene;
+        gameMgr.Battle.StartBattle(BattleSystemType.MemoryRoad, scene, gameMgr.BattlePrepareMgr.SelfFighterId, 0f, null, 1);
     }
 
     // 战斗结束: 服务器用掉一次次数, 胜利时到下一关并发放奖励

@@ -6,6 +6,8 @@ public class ResIchigoBallMessage : Message {
 	private int _isRefreshTimeBall;
 	private int _isRight; // 时间球从右边来
 	private string _timeBallUid = string.Empty;
+	private int _score; // 本次试炼到现在的得分
+	private int _leftTime; // 剩余秒数
 	public ResIchigoBallMessage() {
 	}
 
@@ -17,6 +19,8 @@ public class ResIchigoBallMessage : Message {
 		SerializeUtils.WriteInt(stream, _isRefreshTimeBall);
 		SerializeUtils.WriteInt(stream, _isRight);
 		SerializeUtils.WriteString(stream, _timeBallUid);
+		SerializeUtils.WriteInt(stream, _score);
+		SerializeUtils.WriteInt(stream, _leftTime);
 	}
 
 	public override void Deserialize(System.IO.Stream stream) {
@@ -27,6 +31,8 @@ public class ResIchigoBallMessage : Message {
 		_isRefreshTimeBall = SerializeUtils.ReadInt(stream);
 		_isRight = SerializeUtils.ReadInt(stream);
 		_timeBallUid = SerializeUtils.ReadString(stream);
+		_score = SerializeUtils.ReadInt(stream);
+		_leftTime = SerializeUtils.ReadInt(stream);
 	}
 
 	public List<RoadBall> GetBalls() {
@@ -46,6 +52,16 @@ public class ResIchigoBallMessage : Message {
 	public string TimeBallUid {
 		get { return _timeBallUid; }
 		set { _timeBallUid = value; }
+	}
+
+	public int Score {
+		get { return _score; }
+		set { _score = value; }
+	}
+
+	public int LeftTime {
+		get { return _leftTime; }
+		set { _leftTime = value; }
 	}
 
 	public override int GetId() {

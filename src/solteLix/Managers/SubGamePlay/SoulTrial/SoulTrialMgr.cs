@@ -428,6 +428,7 @@ public class SoulTrialMgr : GameSystem
             {
                 gm.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Soultrial, true, 0);
                 gm.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.SoulTrialShop, true, 0);
+                InitSoulTrialCharacterId();
             }
         }
     }

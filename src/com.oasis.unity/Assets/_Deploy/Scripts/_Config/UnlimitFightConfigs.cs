@@ -9,6 +9,8 @@ public class UnlimitFightConfigs
     [SerializeField]
     private List<UnlimitFightConfig> _configList;
 
+    public List<UnlimitFightConfig> ConfigList { get { return _configList; } }
+
     public void LoadConfig(string path)
     {
         _configs = ConfigLoader.Load<int, UnlimitFightConfig>(path, "Id");
