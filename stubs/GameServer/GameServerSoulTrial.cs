@@ -1,6 +1,6 @@
 // Stand-in for the game server's soul trial: each player's trial round (GameServerSoulTrial): the last trial won and whether
 // its reward was taken, the opponent drawn for the next trial (a monster of the game's monster table, the weaker the
-// earlier the trial), each of his characters' HP left (ten-thousandths; a character that lost a fight has none left), the restarts used
+// earlier the trial, with his power as the client rates a monster), each of his characters' HP left (ten-thousandths; a character that lost a fight has none left), the restarts used
 // today (SoulTrialRestartsADay) and whether the round was mopped. The trials are the game's SoulTrialConfig rows from
 // SoulTrialSetting.FirstLevel on; the trial opens at SoulTrialSetting.NeedPlayerLevel. A fight (ReqStartSoulTrialMessage)
 // starts against the drawn opponent with a character that has HP left; its end comes as ReqLevelFinishMessage with the
@@ -113,8 +113,11 @@ public partial class GameServerConnection
             List<JToken> monsters = new List<JToken>(JObject.Parse(Resources.Load<TextAsset>(ConfigManager.CONFIG_OBJECT2).text)["monsterConfig"]["_configList"]);
             monsters.Sort((a, b) => ((int)a["_hp"]).CompareTo((int)b["_hp"]));
             int round = SoulTrialMgr.GetSoulTrialRound(CurSoulTrialId(trial));
-            trial.opponent = new SoulTrialOppenentInfo() { PlayerName = "Trial" + round, PlayerLevel = _player.level,
-                CharacterId = (int)monsters[Mathf.Min(round, monsters.Count) - 1]["_id"] };
+            JToken monster = monsters[Mathf.Min(round, monsters.Count) - 1];
+            AttributeFightAbilityFactor factor = _state.Config.globalSetting.GetConfigById(1).FightAbilityFactor; // his power as the client rates a monster's
+            trial.opponent = new SoulTrialOppenentInfo() { PlayerName = "Trial" + round, PlayerLevel = _player.level, CharacterId = (int)monster["_id"],
+                Fighting = (int)((float)monster["_atk"] * factor.atk * (1 + (float)monster["_crit"] * factor.crit) + (float)monster["_def"] * factor.def
+                    + (float)monster["_hp"] * factor.hp + (float)monster["_sta"] * factor.sta) };
             ResSoulTrialOppenentMessage res = new ResSoulTrialOppenentMessage();
             res.SoulTrialOppenent = trial.opponent;
             Send(res);
