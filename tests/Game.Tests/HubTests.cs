@@ -64,8 +64,8 @@ namespace Game.Tests
                     Transform close = new[] { "closeBtn", "btnClose", "backBtn", "homeBtn", "btnHome", "goHomeBtn" }.Select(name => panel.transform.Find(name)).FirstOrDefault(found => found != null);
                     Assert.True(close != null, panelType + " has a close button");
                     TestGame.Click(close);
-                    Assert.True(TestGame.Until(() => !panel.IsOpened), panelType + " closes");
-                    Assert.All(Singleton<UIManager>.Instance.CurOpenedPanelList, open => Assert.Equal(PanelType.None, open.panelType)); // back to the main panel
+                    Assert.True(TestGame.Until(() => !panel.IsOpened && !panel.gameObject.activeSelf), panelType + " closes");
+                    Assert.All(Singleton<UIManager>.Instance.CurOpenedPanelList, open => Assert.True(open.panelType == PanelType.None || !open.gameObject.activeInHierarchy, open.panelType + " left open")); // back to the main panel (a closed screen's own boards aside)
                 }
 
                 // the operators' rolling announcement reaches the player online

@@ -37,7 +37,7 @@ namespace Game.Tests
                 BuffTipsPanel tips = null;
                 Assert.True(TestGame.Until(() => (tips = Object.FindObjectOfType<BuffTipsPanel>()) != null));
                 Assert.True(TestGame.Opened(tips));
-                Assert.StartsWith("HP +200", tips.labelDescription.text);
+                Assert.StartsWith(string.Format(LanUtil.GetLanStr(5801), 200), tips.labelDescription.text);
                 Assert.InRange(System.TimeSpan.Parse(tips.labelLeftTime.text).TotalSeconds, 1, 60);
 
                 Assert.True(TestGame.Until(() => !spring.HasSpringBuff, 60));
