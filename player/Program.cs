@@ -126,7 +126,7 @@ public static class Program
         }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.WorldBoos)
         {
-            CreateMissionScene(); // the battle HUD; the boss's spawner and WorldBossSyncManager are the level's objects
+            CreateMissionScene(); // the battle HUD (no settlement: WorldBossMgr goes back to Main); the boss's spawner and WorldBossSyncManager are the level's objects
         }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.GangActivity)
         {

@@ -75,8 +75,11 @@ public class EscortMgr : LevelUnlockSystem
 
     public List<EscortPlayer> CargoDetailInfo { get { return _cargoDetailInfo; } }
 
+    /// <summary>护送的角色：护送界面的选择从选中的护送角色开始</summary>
+    public List<int> EscortCharList { get { return new List<int>(_selectCharacters); } }
+
     /// <summary>可以护送的角色：已解锁的武将</summary>
-    public List<int> EscortCharList
+    private List<int> UnlockedCharacters
     {
         get
         {
@@ -234,7 +237,7 @@ public class EscortMgr : LevelUnlockSystem
     /// <summary>从今天没有护送过的角色中随机选出护送的角色，没有可选的角色时返回 false</summary>
     public bool RandomSelectCharacters()
     {
-        List<int> candidates = EscortCharList;
+        List<int> candidates = UnlockedCharacters;
         List<int> used = _escortMainDetailInfo.GetUsedCharactes();
         candidates.RemoveAll(used.Contains);
         if (candidates.Count == 0)

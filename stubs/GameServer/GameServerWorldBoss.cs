@@ -1,7 +1,8 @@
 // Stand-in for the game server's world boss: the event the operators open (GameServer.OpenWorldBoss: the boss's HP and
 // the countdown to the fight), the players in the fight with the character each fights with, and each one's damage.
 // Every player hears the event's state at game start and when it changes (ResWorldBossStateMessage). An entrance
-// (ReqWorldBossEnterMessage) is refused while the event is closed or below the setting's NeedLevel (WorldBossSetting row 1);
+// (ReqWorldBossEnterMessage) is refused while the event is closed or below the setting's NeedLevel (WorldBossSetting row 1),
+// an accepted one hears the boss's HP and HP left;
 // those in the fight hear who is in it (ResWorldBossSyncPlayerMessage) whenever one enters or leaves. Once the fight has
 // started, each damage report (ReqCharatorDamageMessage) takes its hurt off the boss's HP, and everyone in the fight hears
 // the HP left (ResWorldBossHPLeftMessage); at 0 each hears his damage and reward (ResWorldBossFinishMessage: gold,
@@ -27,6 +28,7 @@ public partial class GameServerState
     private int _worldBossState; // 0 closed, 1 counting down, 2 fighting
     private DateTime _worldBossFightTime;
     private int _worldBossHp;
+    private int _worldBossMaxHp;
     private Timer _worldBossTimer;
     private Dictionary<long, GameServerWorldBossFighter> _worldBossFighters = new Dictionary<long, GameServerWorldBossFighter>(); // by player id
 
@@ -36,7 +38,7 @@ public partial class GameServerState
         lock (_lock)
         {
             _worldBossState = 1;
-            _worldBossHp = bossHp;
+            _worldBossHp = _worldBossMaxHp = bossHp;
             _worldBossFightTime = Now.AddSeconds(countdownSeconds);
             _worldBossFighters.Clear();
             _worldBossTimer = new Timer(state => StartWorldBossFight(), null, countdownSeconds * 1000, Timeout.Infinite);
@@ -76,8 +78,9 @@ public partial class GameServerState
         }
     }
 
-    /// <summary>The player enters the fight with a character: 0, or 1 while the event is closed, 2 below the level it needs.</summary>
-    public int EnterWorldBoss(GameServerPlayer player, int characterId, int stage)
+    /// <summary>The player enters the fight with a character: 0 (with the boss's HP and HP left), or 1 while the event is closed,
+    /// 2 below the level it needs.</summary>
+    public int EnterWorldBoss(GameServerPlayer player, int characterId, int stage, ResWorldBossEnterMessage res)
     {
         lock (_lock)
         {
@@ -89,6 +92,8 @@ public partial class GameServerState
             {
                 return 2;
             }
+            res.BossHp = _worldBossMaxHp;
+            res.HpLeft = _worldBossHp;
             GameServerWorldBossFighter fighter;
             if (!_worldBossFighters.TryGetValue(player.playerId, out fighter))
             {
@@ -198,7 +203,7 @@ public partial class GameServerConnection
             CharacterBaseInfo character;
             _state.GetCharacters(_player).TryGetValue(enter.CharacterId, out character);
             ResWorldBossEnterMessage res = new ResWorldBossEnterMessage();
-            res.Result = _state.EnterWorldBoss(_player, enter.CharacterId, character != null ? character.StageLevel : 0);
+            res.Result = _state.EnterWorldBoss(_player, enter.CharacterId, character != null ? character.StageLevel : 0, res);
             res.CharacterId = enter.CharacterId;
             Send(res);
             if (res.Result == 0)

@@ -7,21 +7,24 @@ namespace Game.Tests
     // the player-versus-player modes as two players on the stand-in play them
     public class PvpTests
     {
-        // XiaoYu enters the arena first; LinFeng finds her as his opponent, fights her character with auto battle, and the
-        // ranks, his times left and her defence record follow the result
+        // XiaoYu enters the arena first; LinFeng's arena panel shows his rank and times and her as his opponent, whose row he clicks
+        // to fight her character with auto battle; the ranks, his times left and her defence record follow the result
         [Fact]
         public void APlayerChallengesAnotherInTheArena()
         {
             TestGame.Boot((init, login, server) =>
             {
-                ArenaMgr arena = EnterArenaAfterXiaoYu(login);
-                ArenaOpponentInfo opponent = arena.Opponents[0];
-                Assert.Equal("XiaoYu", opponent.PlayerName);
-                Assert.Equal(1, opponent.Rank);
+                ArenaPanel panel = EnterArenaAfterXiaoYu(login);
+                ArenaMgr arena = Singleton<GameManager>.Instance.ArenaMgr;
+                Assert.Equal("Rank 2", panel.labelRank.text);
+                Assert.Equal("Attempts left: 5", panel.labelLeftTimes.text);
+                ArenaOpponent row = panel.opponentGrid.GetComponentInChildren<ArenaOpponent>();
+                Assert.Equal("XiaoYu", row.opponentName.text);
+                Assert.Equal("Rank 1", row.opponentRank.text);
                 bool? won = null;
                 Callback<bool> onFinished = isSuccess => won = isSuccess;
                 arena.OnArenaFinishedEvent += onFinished;
-                arena.Challenge(opponent.PlayerId);
+                TestGame.Click(row);
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;
                 Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Player) == 1 && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
                 Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = true;
@@ -32,46 +35,62 @@ namespace Game.Tests
                 Assert.True(TestGame.Opened(won.Value ? (Component)settlement.winPanel : settlement.losePanel));
                 int rank = won.Value ? 1 : 2;
                 Assert.True(TestGame.Until(() => arena.Rank == rank && arena.LeftTimes == GameServerState.ArenaTimesADay - 1));
-                Assert.Equal(3 - rank, arena.Opponents[0].Rank); // XiaoYu's rank
                 Singleton<GameManager>.Instance.Battle.EndBattle(true);
                 Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
+                panel = OpenMode<ArenaPanel>(SystemType.Arena);
+                Assert.True(TestGame.Until(() => panel.labelRank.text == "Rank " + rank && panel.labelLeftTimes.text == "Attempts left: 4"));
+                Assert.Equal("Rank " + (3 - rank), panel.opponentGrid.GetComponentInChildren<ArenaOpponent>().opponentRank.text); // XiaoYu's rank
+                // XiaoYu's defence record
+                login = TestGame.Logout();
+                login.userName.value = "xiaoyu";
+                login.passWord.value = "secret";
+                TestGame.Click(login.loginButton);
+                TestGame.LeaveFirstLevel(); // she lost it, as a new player does
+                panel = OpenMode<ArenaPanel>(SystemType.Arena);
+                ArenaDefendItem defend = null;
+                Assert.True(TestGame.Until(() => (defend = panel.defendGrid.GetComponentInChildren<ArenaDefendItem>()) != null));
+                Assert.Equal("LinFeng challenged you", defend.opponentName.text);
+                Assert.Equal(won.Value ? "Defense lost" : "Defended", defend.bSuccesLabel.text);
             });
         }
 
-        // a won challenge against a better ranked player swaps the two ranks (a lost one keeps them); the challenges a day run
-        // out and the next is refused, as is one against a player who is no opponent; the next day brings the times back
+        // from the arena panel, a won challenge against a better ranked player swaps the two ranks (a lost one keeps them); the
+        // challenges a day run out and the next is refused, as is one against a player who is no opponent; the next day brings the
+        // times back
         [Fact]
         public void ArenaRanksSwapOnAWinAndChallengesRunOut()
         {
             TestGame.Boot((init, login, server) =>
             {
-                ArenaMgr arena = EnterArenaAfterXiaoYu(login);
-                long xiaoYu = arena.Opponents[0].PlayerId;
+                EnterArenaAfterXiaoYu(login);
+                ArenaMgr arena = Singleton<GameManager>.Instance.ArenaMgr;
                 int refused = 0;
                 Callback<int> onRefused = result => refused = result;
                 arena.OnChallengeRefusedEvent += onRefused;
                 arena.Challenge(Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.PlayerId);
                 Assert.True(TestGame.Until(() => refused == 2));
+                arena.OnChallengeRefusedEvent -= onRefused;
                 bool[] results = { false, true, false, true, true };
                 for (int i = 0; i < results.Length; i++)
                 {
-                    Fight(arena, xiaoYu, results[i]);
-                    Assert.True(TestGame.Until(() => arena.LeftTimes == GameServerState.ArenaTimesADay - 1 - i));
-                    Assert.Equal(i == 0 ? 2 : 1, arena.Rank);
-                    Assert.Equal(i == 0 ? 1 : 2, arena.Opponents[0].Rank);
+                    ArenaPanel panel = Fight(results[i]);
+                    Assert.True(TestGame.Until(() => panel.labelLeftTimes.text == "Attempts left: " + (GameServerState.ArenaTimesADay - 1 - i)));
+                    Assert.Equal(i == 0 ? "Rank 2" : "Rank 1", panel.labelRank.text);
+                    Assert.Equal(i == 0 ? "Rank 1" : "Rank 2", panel.opponentGrid.GetComponentInChildren<ArenaOpponent>().opponentRank.text);
                 }
-                refused = 0;
-                arena.Challenge(xiaoYu);
-                Assert.True(TestGame.Until(() => refused == 1));
+                ArenaPanel arenaPanel = OpenMode<ArenaPanel>(SystemType.Arena);
+                TestGame.Click(arenaPanel.opponentGrid.GetComponentInChildren<ArenaOpponent>()); // a sixth challenge today
+                AlertMessage alert = null;
+                Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null) && TestGame.Opened(alert));
+                Assert.Equal(LanUtil.GetLanStr(2506), alert.labMessage.text);
                 server.NextDay();
-                arena.RequestArenaInfo();
-                Assert.True(TestGame.Until(() => arena.LeftTimes == GameServerState.ArenaTimesADay));
-                arena.OnChallengeRefusedEvent -= onRefused;
+                arenaPanel = OpenMode<ArenaPanel>(SystemType.Arena);
+                Assert.True(TestGame.Until(() => arenaPanel.labelLeftTimes.text == "Attempts left: " + GameServerState.ArenaTimesADay));
             });
         }
 
-        // XiaoYu opens the escort, picks her characters, refreshes her cart's stars (shown lit), takes soul resonances along and
-        // starts a transport whose cart moves on the road; LinFeng clicks the cart to rob it (the battle decided at once, as the
+        // XiaoYu opens the escort from the event menu, picks her characters at random (shown in the heads), refreshes her cart's stars
+        // (shown lit), picks the soul resonances to take along and starts a transport whose cart moves on the road; LinFeng clicks the cart to rob it (the battle decided at once, as the
         // level's finish conditions decide it) and takes the robbed share; a cart is robbed once
         [Fact]
         public void APlayersCartIsRobbedOnceOnTheEscortRoad()
@@ -84,8 +103,9 @@ namespace Game.Tests
                 server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "XiaoYu", PlayerAttributeType.Level, 20); // soul resonance opens
                 EscortShowTweenPanel cargo = OpenEscort();
                 Assert.True(TestGame.Until(() => escort.EscortMainDetailInfo.StarNum == 1 && cargo.starList[0].CustomMaterial == null && cargo.starList[1].CustomMaterial != null));
-                Assert.True(escort.RandomSelectCharacters());
-                Assert.Equal(escort.EscortCharList, escort.SelectCharacters); // her one character
+                TestGame.Click(cargo.selectCharacter.btnRandom);
+                Assert.Equal(new[] { 1001 }, escort.SelectCharacters); // her one character
+                Assert.Equal(new[] { 1001, 0, 0 }, cargo.selectCharacter.headList.ConvertAll(head => head.CharacterId));
                 TestGame.Click(cargo.onceBtn);
                 AlertMessage alert = Object.FindObjectOfType<AlertMessage>();
                 Assert.True(TestGame.Opened(alert));
@@ -94,30 +114,37 @@ namespace Game.Tests
                 int star = escort.EscortMainDetailInfo.StarNum;
                 Assert.True(TestGame.Until(() => cargo.starList.FindAll(s => s.CustomMaterial == null).Count == star));
                 TestGame.Click(cargo.soulResonance);
-                SelectSoulResonanceMgr select = Singleton<GameManager>.Instance.SelectSoulResonanceMgr;
-                select.Select(1, true);
-                select.Select(2, true);
-                select.ConfirmSelect(true);
+                SoulResonanceSelectPanel select = null;
+                Assert.True(TestGame.Until(() => (select = Object.FindObjectOfType<SoulResonanceSelectPanel>()) != null) && TestGame.Opened(select));
+                Assert.Equal(3, select.toggleList.FindAll(toggle => toggle.gameObject.activeSelf).Count); // her unlocked ones
+                TestGame.Click(select.toggleList[0]);
+                TestGame.Click(select.toggleList[1]);
+                TestGame.Click(select.btnConfirm);
                 Assert.Equal(new[] { 1, 2 }, escort.SoulResonanceIds);
                 Assert.Equal(2, cargo.selfSoulResonanceIcoList.FindAll(ico => ico.icon.gameObject.activeSelf).Count);
                 TestGame.Click(cargo.goEscort);
                 long xiaoYu = player.PlayerInfo.PlayerId;
                 Assert.True(TestGame.Until(() => escort.GetPlayerIndex(xiaoYu) == 0 && escort.EscortVitRestNum == 1));
-                Assert.False(escort.RandomSelectCharacters()); // her only character escorts already
+                TestGame.Click(cargo.selectCharacter.btnRandom); // her only character escorts already
+                Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null) && TestGame.Opened(alert));
+                Assert.Equal(LanUtil.GetLanStr(101524), alert.labMessage.text);
                 EscorItem cart = null;
                 Assert.True(TestGame.Until(() => (cart = Object.FindObjectOfType<EscorItem>()) != null && cart.PlayerId == xiaoYu));
                 float x = cart.transform.position.x;
                 Assert.True(TestGame.Until(() => cart.transform.position.x > x)); // the cart moves on the road
                 login = TestGame.Logout();
                 TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
-                OpenEscort();
+                server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", PlayerAttributeType.Level, 10); // the escort opens
+                Assert.True(TestGame.Until(() => player.PlayerInfo.PlayerLevel == 10));
+                cargo = OpenEscort();
                 Assert.True(TestGame.Until(() => escort.GetPlayerIndex(xiaoYu) == 0 && (cart = Object.FindObjectOfType<EscorItem>()) != null));
                 Assert.Equal(star, escort.CargoDetailInfo[0].Info.StarNum);
                 TestGame.Click(cart); // no team to rob it with yet
                 alert = Object.FindObjectOfType<AlertMessage>();
                 Assert.True(TestGame.Opened(alert));
                 Assert.Equal(LanUtil.GetLanStr(101534), alert.labMessage.text);
-                Assert.True(escort.RandomSelectCharacters());
+                TestGame.Click(cargo.selectCharacter.btnRandom);
+                Assert.Equal(new[] { 1001 }, escort.SelectCharacters);
                 bool? won = null;
                 Callback<bool> onFinished = isSuccess => won = isSuccess;
                 escort.EscortBattleFinishedEvent += onFinished;
@@ -144,21 +171,18 @@ namespace Game.Tests
             });
         }
 
-        // the escort panel, opened as a jump to the escort opens it, with its cart's panel
+        // the event menu's escort panel, with its cart's panel
         static EscortShowTweenPanel OpenEscort()
         {
-            SceneSingleton<MainSceneUIManager>.Instance.OpenPanel(PanelType.EscortPanel, true);
-            EscortPanel panel = null;
-            Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<EscortPanel>()) != null));
-            Assert.True(TestGame.Opened(panel));
+            EscortPanel panel = OpenMode<EscortPanel>(SystemType.Escort);
             EscortShowTweenPanel cargo = panel.showTweenPanel.GetComponent<EscortShowTweenPanel>();
             Assert.True(TestGame.Opened(cargo));
             return cargo;
         }
 
         // from the Main scene the challenge button opens the event menu (the modes locked below their open level); LinFeng plays
-        // the limit arena, warriors and butterfly against XiaoYu's character: each settlement shows its result, the streak, score
-        // and robbed butterflies follow, the limit arena's losses run out and the next challenge is refused
+        // the limit arena, warriors and butterfly from their panels against XiaoYu's character: each settlement shows its result, the
+        // panels show the streak, score and robbed butterflies that follow, the limit arena's losses run out and the next challenge is refused
         [Fact]
         public void LimitArenaWarriorsAndButterflyBattlesShowTheirResults()
         {
@@ -168,41 +192,51 @@ namespace Game.Tests
                 GameManager gameMgr = Singleton<GameManager>.Instance;
                 PlayerBaseInfo player = gameMgr.MainPlayer.PlayerInfo;
                 server.SetPlayerAttribute(player.ServerId, "XiaoYu", PlayerAttributeType.Butterfly, 10);
-                EventMenuPanel menu = OpenEventMenu();
-                Assert.True(menu.menuList.Find(item => item.systemType == SystemType.LimitArena).labLevelLimit.gameObject.activeSelf);
+                EventMenuItem locked = OpenEventMenu().menuList.Find(item => item.systemType == SystemType.LimitArena);
+                Assert.True(locked.labLevelLimit.gameObject.activeSelf);
+                TestGame.Click(locked.btn);
+                AlertMessage alert = Object.FindObjectOfType<AlertMessage>();
+                Assert.True(TestGame.Opened(alert));
+                Assert.Equal("The limit arena opens at level 10.", alert.labMessage.text);
+                server.SetPlayerAttribute(player.ServerId, "LinFeng", PlayerAttributeType.Level, 10);
+                Assert.True(TestGame.Until(() => player.PlayerLevel == 10));
 
                 LimitArenaMgr limit = gameMgr.LimitArenaMgr;
-                limit.RequestInfo();
-                Assert.True(TestGame.Until(() => limit.LeftTimes == 3 && limit.ValidCharacterList.Count > 0));
-                Battle<LimitArenaWinController>(limit, true, settlement => settlement.winPanel, settlement => settlement.maxWinTimesHistoryPanel);
-                Assert.Equal(1, limit.CurMaxWinTimes);
+                LimitArenaPanel limitPanel = OpenMode<LimitArenaPanel>(SystemType.LimitArena);
+                Assert.True(TestGame.Until(() => limitPanel.labelLeftTimes.text == "Attempts left: 3" && limit.ValidCharacterList.Count > 0));
+                Assert.Equal("No opponent has been matched yet.", limitPanel.labelOpponent.text);
+                Battle<LimitArenaWinController>(limitPanel.btnChallenge, true, settlement => settlement.winPanel, settlement => settlement.maxWinTimesHistoryPanel);
                 Assert.Equal(31001, limit.BattleRewards[0].ItemId);
+                limitPanel = OpenMode<LimitArenaPanel>(SystemType.LimitArena);
+                Assert.True(TestGame.Until(() => limitPanel.prepareInfo.selfInfo.text == "Best wins: 1" && limitPanel.labelOpponent.text == "Opponent: XiaoYu"));
                 for (int i = 0; i < 3; i++)
                 {
-                    Battle<LimitArenaWinController>(limit, false, settlement => settlement.losePanel, settlement => settlement.buttonAreaPanel);
+                    Battle<LimitArenaWinController>(OpenMode<LimitArenaPanel>(SystemType.LimitArena).btnChallenge, false, settlement => settlement.losePanel, settlement => settlement.buttonAreaPanel);
                 }
-                Assert.True(limit.LeftTimes == 0 && limit.CurMaxWinTimes == 1);
-                int refused = 0;
-                Callback<int> onRefused = result => refused = result;
-                limit.OnChallengeRefusedEvent += onRefused;
-                limit.Challenge();
-                Assert.True(TestGame.Until(() => refused == 1));
-                limit.OnChallengeRefusedEvent -= onRefused;
+                limitPanel = OpenMode<LimitArenaPanel>(SystemType.LimitArena);
+                Assert.True(TestGame.Until(() => limitPanel.labelLeftTimes.text == "Attempts left: 0" && limitPanel.prepareInfo.selfInfo.text == "Best wins: 1"));
+                TestGame.Click(limitPanel.btnChallenge);
+                Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null) && TestGame.Opened(alert));
+                Assert.Equal(LanUtil.GetLanStr(2506), alert.labMessage.text);
 
                 WarriorsMgr warriors = gameMgr.WarriorsMgr;
-                Battle<WarriorsWinController>(warriors, true, settlement => settlement.winPanel, settlement => settlement.battleTimesPanel);
-                Assert.True(warriors.CurScore == GameServerState.WarriorsScore && warriors.PreScore == 0 && warriors.GetCurBattleTimes().win == 1);
-                Assert.Equal(GameServerState.WarriorsTimesADay - 1, warriors.LeftTimes);
+                Battle<WarriorsWinController>(OpenMode<WarriorsPanel>(SystemType.Warriors).btnChallenge, true, settlement => settlement.winPanel, settlement => settlement.battleTimesPanel);
+                Assert.True(warriors.CurScore == GameServerState.WarriorsScore && warriors.PreScore == 0);
+                WarriorsPanel warriorsPanel = OpenMode<WarriorsPanel>(SystemType.Warriors);
+                Assert.True(TestGame.Until(() => warriorsPanel.labelScore.text == "Score " + GameServerState.WarriorsScore && warriorsPanel.labelBattleTimes.text == "1 won, 0 lost"));
+                Assert.Equal("Attempts left: " + (GameServerState.WarriorsTimesADay - 1), warriorsPanel.labelLeftTimes.text);
 
-                Battle<ButterflyWinController>(gameMgr.ButterflyMgr, true, settlement => settlement.winPanel, settlement => settlement.grabButterflyPanel);
+                Battle<ButterflyWinController>(OpenMode<ButterflyPanel>(SystemType.Butterfly).btnChallenge, true, settlement => settlement.winPanel, settlement => settlement.grabButterflyPanel);
                 Assert.Equal(2, gameMgr.ButterflyMgr.RobButterflyCount);
                 Assert.True(TestGame.Until(() => player.ButterflyCount == 2));
-                Assert.Equal("XiaoYu", gameMgr.ButterflyMgr.CurOpponentInfo.PlayerName);
+                ButterflyPanel butterflyPanel = OpenMode<ButterflyPanel>(SystemType.Butterfly);
+                Assert.True(TestGame.Until(() => butterflyPanel.labelOpponent.text == "Opponent: XiaoYu" && butterflyPanel.prepareInfo.selfInfo.text == "2"));
+                Assert.Equal("10", butterflyPanel.prepareInfo.enemyInfo.text); // hers before the robbery
             });
         }
 
-        // LinFeng opens the top arena from the event menu, finds XiaoYu's team in a search and challenges it; the settlement shows
-        // the match, his score follows and the record panel lists the match
+        // LinFeng opens the top arena from the event menu, finds XiaoYu's team in a search, picks it and fights it from the battle
+        // preparation; the settlement shows the match, his score follows and the record panel lists the match
         [Fact]
         public void TopArenaSearchChallengeScoreAndRecord()
         {
@@ -212,7 +246,7 @@ namespace Game.Tests
                 TopArenaMgr top = Singleton<GameManager>.Instance.TopArenaMgr;
                 PlayerBaseInfo player = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo;
                 server.SetPlayerAttribute(player.ServerId, player.PlayerName, PlayerAttributeType.Level, TopArenaMgr.GetTopArenaSetting().OpenLevel);
-                TopArenaPanel panel = OpenTopArena();
+                TopArenaPanel panel = OpenMode<TopArenaPanel>(SystemType.TopArena);
                 Assert.True(TestGame.Opened(panel.searchPanel));
                 Assert.Equal("0", panel.searchPanel.labelScore.text);
                 TestGame.Click(panel.searchPanel.btnOpponent);
@@ -220,6 +254,11 @@ namespace Game.Tests
                 Assert.True(top.HasOpponent && top.OpponentInfo.PlayerName == "XiaoYu" && top.GetCurBattleTimes().undecided == 1);
                 Assert.True(panel.selectPanel.oppents[0].gameObject.activeSelf && !panel.selectPanel.oppents[1].gameObject.activeSelf); // her one team
                 TestGame.Click(panel.selectPanel.oppents[0].btnSelect);
+                MulitipleBattlePanel prepare = null;
+                Assert.True(TestGame.Until(() => (prepare = Object.FindObjectOfType<MulitipleBattlePanel>()) != null) && TestGame.Opened(prepare));
+                Assert.Equal("XiaoYu", prepare.enemyInfoShow.nameLab.text);
+                Assert.Equal("LinFeng", prepare.selfInfoShow.nameLab.text);
+                TestGame.Click(prepare.btnFight);
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;
                 Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
                 TopArenaWinController settlement = Object.FindObjectOfType<TopArenaWinController>();
@@ -229,23 +268,13 @@ namespace Game.Tests
                 Assert.True(!top.HasOpponent && top.CurScore == TopArenaMgr.WIN_SCORE && top.PreScore == 0 && top.GetCurBattleTimes().win == 1);
                 battle.EndBattle(true);
                 Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
-                panel = OpenTopArena();
+                panel = OpenMode<TopArenaPanel>(SystemType.TopArena);
                 TestGame.Click(panel.btnRecord);
                 TopArenaRecordPanel records = null;
                 Assert.True(TestGame.Until(() => (records = Object.FindObjectOfType<TopArenaRecordPanel>()) != null));
                 Assert.True(TestGame.Opened(records));
                 Assert.Equal("1:0", records.wrapRecord.GetComponentInChildren<TopArenaRecordItem>().labelScoreResult.text);
             });
-        }
-
-        // the event menu's top arena
-        static TopArenaPanel OpenTopArena()
-        {
-            TestGame.Click(OpenEventMenu().menuList.Find(item => item.systemType == SystemType.TopArena).btn);
-            TopArenaPanel panel = null;
-            Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<TopArenaPanel>()) != null));
-            Assert.True(TestGame.Opened(panel));
-            return panel;
         }
 
         // the Main scene's challenge button opens the event menu
@@ -260,11 +289,11 @@ namespace Game.Tests
             return menu;
         }
 
-        // a challenge of the mode decided at once (as the level's finish conditions decide it); its settlement shows the result
+        // a challenge from the mode's panel, decided at once (as the level's finish conditions decide it); its settlement shows the result
         // and what follows it, then back to the Main scene
-        static void Battle<T>(PvpModeMgr mode, bool win, System.Func<T, Component> result, System.Func<T, Component> next) where T : Component
+        static void Battle<T>(UIButton challenge, bool win, System.Func<T, Component> result, System.Func<T, Component> next) where T : Component
         {
-            mode.Challenge();
+            TestGame.Click(challenge);
             LevelManager levelMgr = Singleton<LevelManager>.Instance;
             Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
             T settlement = Object.FindObjectOfType<T>();
@@ -275,27 +304,42 @@ namespace Game.Tests
             Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
         }
 
-        // XiaoYu enters the arena first (rank 1), then LinFeng (rank 2), who plays on with her as his opponent
-        static ArenaMgr EnterArenaAfterXiaoYu(LoginPanel login)
+        // XiaoYu enters the arena first (rank 1), then LinFeng (rank 2), each opening its panel, where he plays on with her as his opponent
+        static ArenaPanel EnterArenaAfterXiaoYu(LoginPanel login)
         {
             TestGame.EnterMainAsNewPlayer(login, "xiaoyu", "XiaoYu");
             ArenaMgr arena = Singleton<GameManager>.Instance.ArenaMgr;
-            arena.RequestArenaInfo();
+            OpenMode<ArenaPanel>(SystemType.Arena);
             Assert.True(TestGame.Until(() => arena.Rank == 1));
             login = TestGame.Logout();
             TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
-            arena.RequestArenaInfo();
-            Assert.True(TestGame.Until(() => arena.Rank == 2 && arena.Opponents.Count == 1));
-            return arena;
+            ArenaPanel panel = OpenMode<ArenaPanel>(SystemType.Arena);
+            Assert.True(TestGame.Until(() => arena.Rank == 2 && panel.opponentGrid.GetComponentInChildren<ArenaOpponent>() != null));
+            return panel;
         }
 
-        // a challenge whose battle is decided at once (as the level's finish conditions decide it), back to the Main scene
-        static void Fight(ArenaMgr arena, long opponentId, bool win)
+        // the event menu's mode: its panel
+        static T OpenMode<T>(SystemType mode) where T : Component
         {
+            TestGame.Click(OpenEventMenu().menuList.Find(item => item.systemType == mode).btn);
+            T panel = null;
+            Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<T>()) != null));
+            Assert.True(TestGame.Opened(panel));
+            return panel;
+        }
+
+        // a challenge of the first opponent in the arena panel, its battle decided at once (as the level's finish conditions decide
+        // it), back to the Main scene and the arena panel
+        static ArenaPanel Fight(bool win)
+        {
+            ArenaMgr arena = Singleton<GameManager>.Instance.ArenaMgr;
+            ArenaPanel panel = OpenMode<ArenaPanel>(SystemType.Arena);
+            ArenaOpponent row = null;
+            Assert.True(TestGame.Until(() => (row = panel.opponentGrid.GetComponentInChildren<ArenaOpponent>()) != null));
             bool finished = false;
             Callback<bool> onFinished = isSuccess => finished = true;
             arena.OnArenaFinishedEvent += onFinished;
-            arena.Challenge(opponentId);
+            TestGame.Click(row);
             LevelManager levelMgr = Singleton<LevelManager>.Instance;
             Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
             BattleMgr battle = Singleton<GameManager>.Instance.Battle;
@@ -304,6 +348,7 @@ namespace Game.Tests
             arena.OnArenaFinishedEvent -= onFinished;
             battle.EndBattle(true);
             Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
+            return OpenMode<ArenaPanel>(SystemType.Arena);
         }
     }
 }

@@ -10,9 +10,11 @@ namespace Game.Tests
     {
         const int BossHp = 20000;
 
-        // XiaoYu (another device) and LinFeng enter the fight during the countdown: LinFeng's level shows XiaoYu; once the fight
-        // starts both hurt the boss, whose HP left the stand-in computes from both players' damage; XiaoYu's blow kills it, the
-        // level is won and LinFeng's reward (by his damage) shows and is paid
+        // the event menu's world boss is locked below its level and closed until the operators open it; XiaoYu (another device) and
+        // LinFeng enter the fight during the countdown, LinFeng from the menu's entrance and the battle preparation: his level shows
+        // XiaoYu and the boss with the stand-in's HP; once the fight starts both hurt the boss, whose HP left the stand-in computes
+        // from both players' damage; XiaoYu's blow kills it, the level is won, LinFeng's reward (by his damage) shows and is paid,
+        // and its submit takes him back to the Main scene
         [Fact]
         public void TwoPlayersHurtTheSharedWorldBoss()
         {
@@ -26,10 +28,16 @@ namespace Game.Tests
                 using (SocketPlayer xiaoYu = SocketPlayer.Enter(server, serverId, "xiaoyu", "XiaoYu"))
                 {
                     // refused below the level it needs and while the event is closed
-                    Assert.Equal(WorldBossMgr.BattleResult.LevelNotEnough, worldBoss.StartBattle(game.Mission.FightingCharacter));
+                    EventMenuItem item = OpenEventMenu().menuList.Find(menu => menu.systemType == SystemType.WorldBoss);
+                    Assert.True(item.labLevelLimit.gameObject.activeSelf);
+                    TestGame.Click(item.btn);
+                    Assert.Equal("The world boss opens at level " + level + ".", Tips());
                     server.SetPlayerAttribute(serverId, "LinFeng", PlayerAttributeType.Level, level);
                     Assert.True(TestGame.Until(() => game.MainPlayer.PlayerInfo.PlayerLevel == level));
-                    Assert.Equal(WorldBossMgr.BattleResult.NotOpen, worldBoss.StartBattle(game.Mission.FightingCharacter));
+                    WorldBossPrePanel entrance = OpenEntrance();
+                    Assert.Equal(LanUtil.GetLanStr(4206), entrance.labelState.text);
+                    TestGame.Click(entrance.btnChallenge);
+                    Assert.Equal(LanUtil.GetLanStr(4206), Tips());
                     server.OpenWorldBoss(BossHp, 10);
                     xiaoYu.Send(new ReqWorldBossEnterMessage { CharacterId = 1001 });
                     Assert.NotNull(xiaoYu.WaitFor<ResWorldBossEnterMessage>(m => m.Result == 2)); // the stand-in refuses her level too
@@ -37,8 +45,21 @@ namespace Game.Tests
                     xiaoYu.Send(new ReqWorldBossEnterMessage { CharacterId = 1001 });
                     xiaoYu.WaitFor<ResWorldBossEnterMessage>(m => m.Result == 0);
 
-                    Assert.True(TestGame.Until(() => worldBoss.OpenLeftTime < float.MaxValue));
-                    Assert.Equal(WorldBossMgr.BattleResult.Success, worldBoss.StartBattle(game.Mission.FightingCharacter));
+                    Assert.True(TestGame.Until(() => worldBoss.OpenLeftTime < float.MaxValue && entrance.labelState.text.StartsWith("The world boss fight starts in")));
+                    TestGame.Click(entrance.btnChallenge);
+                    SingleBattlePanel prepare = null;
+                    Assert.True(TestGame.Until(() => (prepare = Object.FindObjectOfType<SingleBattlePanel>()) != null) && TestGame.Opened(prepare));
+                    Assert.Equal(BattleSystemType.WorldBoos, game.BattlePrepareMgr.SystemType);
+                    TestGame.Click(prepare.transform.Find("btnFight"));
+                    AlertMessage alert = Object.FindObjectOfType<AlertMessage>();
+                    Assert.True(TestGame.Opened(alert));
+                    Assert.Equal(string.Format(LanUtil.GetLanStr(101194), game.BattlePrepareMgr.SelfGroup.GroupName), alert.labChoice.text); // change the fighter first?
+                    TestGame.Click(alert.btnNoChoice); // no: fight
+                    if (game.HotSpringMgr.IsHotSpringOpen)
+                    {
+                        Assert.True(TestGame.Opened(alert));
+                        TestGame.Click(alert.btnNoChoice); // without a bath's buff
+                    }
                     LevelManager levelMgr = Singleton<LevelManager>.Instance;
                     ActorBasicStateLite shown = null; // XiaoYu's character, among the level's other players
                     Assert.True(TestGame.Until(() => levelMgr.CurLevel == "WorldBossLevel" && (shown = Object.FindObjectOfType<ActorBasicStateLite>()) != null));
@@ -51,6 +72,7 @@ namespace Game.Tests
                     xiaoYu.Send(new ReqCharatorDamageMessage { CharatorId = 1001, BossHurt = 1000 });
                     Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = true;
                     ActorBasicState boss = Object.FindObjectsOfType<ActorBasicState>().First(a => a.MiscType == ActorMiscType.FinalBoss);
+                    Assert.Equal(BossHp, boss.MaxHealth); // the stand-in's, not the monster table's
                     // both see the same HP left, below what XiaoYu's report alone leaves
                     Assert.True(TestGame.Until(() => xiaoYu.Heard<ResWorldBossHPLeftMessage>(m => m.HpLeft == (int)boss.Health && m.HpLeft < BossHp - 1000) != null));
                     Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
@@ -66,10 +88,36 @@ namespace Game.Tests
                     RewardPanel rewardPanel = Object.FindObjectOfType<RewardPanel>();
                     Assert.True(TestGame.Opened(rewardPanel));
                     Assert.Equal((int)PlayerAttributeType.Gold, rewardPanel.GetComponentInChildren<ItemIconInfo>().ItemId);
-                    game.Battle.EndBattle(true);
+                    TestGame.Click(rewardPanel.transform.Find("btnSubmit"));
                     Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
                 }
             });
+        }
+
+        // the tips that the last click opened
+        static string Tips()
+        {
+            AlertMessage alert = Object.FindObjectOfType<AlertMessage>();
+            Assert.True(TestGame.Opened(alert));
+            return alert.labMessage.text;
+        }
+
+        // the event menu's world boss entrance
+        static WorldBossPrePanel OpenEntrance()
+        {
+            TestGame.Click(OpenEventMenu().menuList.Find(menu => menu.systemType == SystemType.WorldBoss).btn);
+            WorldBossPrePanel entrance = null;
+            Assert.True(TestGame.Until(() => (entrance = Object.FindObjectOfType<WorldBossPrePanel>()) != null) && TestGame.Opened(entrance));
+            return entrance;
+        }
+
+        // the Main scene's challenge button opens the event menu
+        static EventMenuPanel OpenEventMenu()
+        {
+            TestGame.Click(System.Array.Find(Object.FindObjectsOfType<SystemButton>(), b => b.systemType == SystemType.Challenge));
+            EventMenuPanel menu = null;
+            Assert.True(TestGame.Until(() => (menu = Object.FindObjectOfType<EventMenuPanel>()) != null) && TestGame.Opened(menu));
+            return menu;
         }
     }
 }

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 public abstract class PvpModeMgr : LevelUnlockSystem
 {
     public event Callback<int> OnChallengeRefusedEvent;
+    public event Callback OnInfoChangedEvent; // 新的信息到达
 
     protected int _leftTimes;
     protected int _score;
@@ -102,6 +103,10 @@ public abstract class PvpModeMgr : LevelUnlockSystem
         int prePeriod = _period;
         _period = res.Period;
         OnInfoChanged(prePeriod);
+        if (OnInfoChangedEvent != null)
+        {
+            OnInfoChangedEvent();
+        }
     }
 
     /// <summary>新的信息到达(prePeriod：之前的时段)</summary>

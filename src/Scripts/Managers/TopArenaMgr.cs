@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// 积分(CurScore，上一轮之前为 PreScore)决定段位(Granding，TopArenaConfig)；每天结算(SettlementLeftTime 为剩余秒数，每秒发出 SettlementTimeUpdateEvent)。
 /// RequestOpponent 搜索对手：服务器找一个其他玩家，他的武将按品阶(CharacterRarity)分成几支队伍(OpponentInfo)，发出 OpponentInfoReceivedEvent(true)。
 /// 一轮中每支队伍打一场：SelectOpponentTeam 选一支没打过的队伍，以己方的全部武将(SelfCharacterList)对战这支队伍(OpponetFightGroup)，
-/// 服务器同意后开始巅峰竞技场的战斗(BattleSystemType.TopArena)；战斗结束时把胜负发给服务器，所有队伍都打过(或 RequestGiveUp 放弃，
+/// 战斗准备(MulitipleBattlePanel)中 Challenge 向服务器挑战，服务器同意后开始巅峰竞技场的战斗(BattleSystemType.TopArena)；战斗结束时把胜负发给服务器，所有队伍都打过(或 RequestGiveUp 放弃，
 /// 未打的算输，发出 GiveUpEvent)时这一轮结束：每胜一场加 WIN_SCORE，每输一场减 LOSE_SCORE，记入战斗记录(FightRecords)。
 /// 每场战斗的结算发出 TopArenaFinishedEvent，由 TopArenaWinController 显示(一轮结束后 HasOpponent 为 false，显示积分变化)。
 /// </summary>
@@ -55,6 +55,7 @@ public class TopArenaMgr : LevelUnlockSystem
     private List<int> _selfCharacterList = new List<int>();
     private List<CharacterExtra> _topArenaExtraList = new List<CharacterExtra>();
     private bool _isLastWin;
+    private CharacterRarity _selectedTeam;
 
     public static TopArenaSetting GetTopArenaSetting()
     {
@@ -227,7 +228,7 @@ public class TopArenaMgr : LevelUnlockSystem
         return RequestOpponentResult.Success;
     }
 
-    /// <summary>选择对手的一支队伍(没打过的)作为下一场的敌方，向服务器挑战；服务器同意后开始战斗</summary>
+    /// <summary>选择对手的一支队伍(没打过的)作为下一场的敌方(战斗准备之后 Challenge)</summary>
     public bool SelectOpponentTeam(CharacterRarity rarity)
     {
         TopArenaOpponentCharacterInfo team = GetOpponentTeam(_opponentInfo.GetOpponentCharacterInfos(), rarity);
@@ -254,10 +255,16 @@ public class TopArenaMgr : LevelUnlockSystem
             _topArenaExtraList.Add(new CharacterExtra { charId = _selfCharacterList[i], hp = 1f });
         }
 
-        ReqTopArenaChallengeMessage req = new ReqTopArenaChallengeMessage();
-        req.Rarity = (int)rarity;
-        Singleton<UnityNetWork>.Instance.SendMessage(req);
+        _selectedTeam = rarity;
         return true;
+    }
+
+    /// <summary>向服务器挑战选中的队伍；服务器同意后开始战斗</summary>
+    public void Challenge()
+    {
+        ReqTopArenaChallengeMessage req = new ReqTopArenaChallengeMessage();
+        req.Rarity = (int)_selectedTeam;
+        Singleton<UnityNetWork>.Instance.SendMessage(req);
     }
 
     /// <summary>放弃这一轮未打的战斗(算输)</summary>

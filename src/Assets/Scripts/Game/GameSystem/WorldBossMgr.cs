@@ -2,11 +2,12 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 世界BOSS：活动状态(开启倒计时、是否已开战，服务器在开始游戏和状态变化时发来)、全服鼓舞 buff、同场的其他玩家，登出时清空。
-/// StartBattle 向服务器请求进入，服务器同意后进入世界BOSS关卡(BattleSystemType.WorldBoos)；战斗中 WorldBossSyncManager
-/// 上报伤害并显示服务器算出的 BOSS 剩余血量。BOSS 被击杀时服务器发来本人的伤害和奖励，奖励在奖励面板中显示；离开战斗时告诉服务器。
+/// 世界BOSS：玩家等级达到设置的等级时解锁；活动状态(开启倒计时、是否已开战，服务器在开始游戏和状态变化时发来)、全服鼓舞 buff、同场的其他玩家，登出时清空。
+/// StartBattle 向服务器请求进入，服务器同意后(带着 BOSS 的血量上限和剩余血量)进入世界BOSS关卡(BattleSystemType.WorldBoos)，BOSS 出场时用服务器的血量；
+/// 战斗中 WorldBossSyncManager 上报伤害并显示服务器算出的 BOSS 剩余血量。BOSS 被击杀时服务器发来本人的伤害和奖励，奖励在奖励面板中显示，
+/// 关闭奖励面板后回到主场景；中途退出(或倒下)时直接回到主场景；离开战斗时告诉服务器。
 /// </summary>
-public class WorldBossMgr : GameSystem
+public class WorldBossMgr : LevelUnlockSystem
 {
     public enum BattleResult
     {
@@ -24,8 +25,11 @@ public class WorldBossMgr : GameSystem
     private float _fightStartTime = float.MaxValue;
     private int _damage;
     private List<ItemInfo> _reward = new List<ItemInfo>();
+    private int _bossHp;
+    private int _bossHpLeft;
 
     public const int WORLD_BOSS_LEVEL = 9101; // 世界BOSS战斗的关卡(LevelResourceConfig)
+    public const int WORLD_BOSS_MONSTER = 2002; // 世界BOSS关卡的 BOSS(怪物表)
 
     public event Callback FightAboutToStartEvent;        // 战斗即将开始
     public event Callback FightStartStateChangedEvent;   // 战斗开始状态变化
@@ -59,6 +63,16 @@ public class WorldBossMgr : GameSystem
         return Singleton<ConfigManager>.Instance.WorldBossSetting.GetConfigById(1);
     }
 
+    protected override SystemType UnlockSystemType
+    {
+        get { return SystemType.WorldBoss; }
+    }
+
+    protected override int OpenLevel
+    {
+        get { return GetWorldBossSetting().NeedLevel; }
+    }
+
     /// <summary>用某个角色挑战世界BOSS</summary>
     public BattleResult StartBattle(int characterId)
     {
@@ -78,16 +92,20 @@ public class WorldBossMgr : GameSystem
 
     public override void Init()
     {
+        base.Init();
         Protocol protocol = Singleton<UnityNetWork>.Instance.Protocol;
         protocol.OnResWorldBossStateMessage += OnResWorldBossState;
         protocol.OnResWorldBossEnterMessage += OnResWorldBossEnter;
         protocol.OnResWorldBossSyncPlayerMessage += OnResWorldBossSyncPlayer;
         protocol.OnResWorldBossFinishMessage += OnResWorldBossFinish;
         Singleton<GameManager>.Instance.Battle.OnBattleEndEvent += OnBattleEnd;
+        Singleton<GameManager>.Instance.Battle.OnBattleFinishedEvent += OnBattleFinished;
+        Singleton<LevelManager>.Instance.ActorAddEvent += OnActorAdd;
     }
 
     public override void Unit()
     {
+        base.Unit();
         UnityNetWork network = Singleton<UnityNetWork>.Instance;
         if (network != null)
         {
@@ -101,6 +119,12 @@ public class WorldBossMgr : GameSystem
         if (gameMgr != null)
         {
             gameMgr.Battle.OnBattleEndEvent -= OnBattleEnd;
+            gameMgr.Battle.OnBattleFinishedEvent -= OnBattleFinished;
+        }
+        LevelManager levelMgr = Singleton<LevelManager>.Instance;
+        if (levelMgr != null)
+        {
+            levelMgr.ActorAddEvent -= OnActorAdd;
         }
     }
 
@@ -139,6 +163,8 @@ public class WorldBossMgr : GameSystem
         _isBattleConfirmed = _isFightStart;
         _damage = 0;
         _reward = new List<ItemInfo>();
+        _bossHp = res.BossHp;
+        _bossHpLeft = res.HpLeft;
         Singleton<GameManager>.Instance.Battle.StartBattle(BattleSystemType.WorldBoos, WORLD_BOSS_LEVEL, res.CharacterId, 0f, null, 1);
     }
 
@@ -168,7 +194,38 @@ public class WorldBossMgr : GameSystem
         UIManager uiMgr = Singleton<UIManager>.Instance;
         if (uiMgr.OpenPanel(PanelType.RewardPanel))
         {
-            uiMgr.GetPanel(PanelType.RewardPanel).GetComponent<RewardPanel>().UpdateReward(_reward);
+            OpenClosePanel rewardPanel = uiMgr.GetPanel(PanelType.RewardPanel);
+            rewardPanel.GetComponent<RewardPanel>().UpdateReward(_reward);
+            rewardPanel.OnCloseFinishedEvent += OnRewardClosed;
+        }
+    }
+
+    // 看完奖励回到主场景
+    private void OnRewardClosed()
+    {
+        Singleton<UIManager>.Instance.GetPanel(PanelType.RewardPanel).OnCloseFinishedEvent -= OnRewardClosed;
+        if (_isInBattle)
+        {
+            Singleton<GameManager>.Instance.Battle.EndBattle(true);
+        }
+    }
+
+    // BOSS 出场时用服务器的血量上限和剩余血量
+    private void OnActorAdd(ActorBasicState actor)
+    {
+        if (_isInBattle && actor.MiscType == ActorMiscType.FinalBoss && _bossHp > 0)
+        {
+            actor.Attributes.MaxHealth = ActorInitializer.Encrypt(_bossHp);
+            actor.WorldBossSetHp(_bossHpLeft);
+        }
+    }
+
+    // 中途退出或倒下：没有结算，回到主场景
+    private void OnBattleFinished(bool isSuccess)
+    {
+        if (_isInBattle && !isSuccess)
+        {
+            Singleton<GameManager>.Instance.Battle.EndBattle(true);
         }
     }
 
@@ -197,6 +254,7 @@ public class WorldBossMgr : GameSystem
 
     public override void OnLogout()
     {
+        _bossHp = _bossHpLeft = 0;
         _info = new WorldBossInfo();
         _buffIds.Clear();
         _syncPlayerInfo.Clear();

@@ -173,6 +173,14 @@ public class SelectCharacterMgr : GameSystem
         {
             InitSelectCharacterListEvent();
         }
+        // 玩法的选择从它选中的武将开始：听选择的(护送的头像)知道它们已选中；回到武将列表时不用
+        for (int i = 0; showType != SelectCharacterShowType.CharacterList && i < _selectedList.Count; i++)
+        {
+            if (SelectCharacterChangedEvent != null)
+            {
+                SelectCharacterChangedEvent(_selectedList[i], SelectState.Select);
+            }
+        }
     }
 
     private static CharacterExtra GetExtra(int charId, List<CharacterExtra> extraList)
