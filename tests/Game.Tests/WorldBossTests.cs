@@ -55,11 +55,9 @@ namespace Game.Tests
                     Assert.True(TestGame.Opened(alert));
                     Assert.Equal(string.Format(LanUtil.GetLanStr(101194), game.BattlePrepareMgr.SelfGroup.GroupName), alert.labChoice.text); // change the fighter first?
                     TestGame.Click(alert.btnNoChoice); // no: fight
-                    if (game.HotSpringMgr.IsHotSpringOpen)
-                    {
-                        Assert.True(TestGame.Opened(alert));
-                        TestGame.Click(alert.btnNoChoice); // without a bath's buff
-                    }
+                    Assert.True(TestGame.Opened(alert)); // the hot spring is open and he has no bath's buff: he fights without it
+                    Assert.Equal(LanUtil.GetLanStr(4024), alert.labChoice.text);
+                    TestGame.Click(alert.btnNoChoice);
                     LevelManager levelMgr = Singleton<LevelManager>.Instance;
                     ActorBasicStateLite shown = null; // XiaoYu's character, among the level's other players
                     Assert.True(TestGame.Until(() => levelMgr.CurLevel == "WorldBossLevel" && (shown = Object.FindObjectOfType<ActorBasicStateLite>()) != null));
