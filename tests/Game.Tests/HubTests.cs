@@ -61,7 +61,7 @@ namespace Game.Tests
                     OpenClosePanel panel = null;
                     Assert.True(TestGame.Until(() => (panel = Singleton<UIManager>.Instance.GetPanel(panelType)) != null && panel.IsOpened), button.systemType + " opens " + panelType);
                     PlayerLoop.Update();
-                    Transform close = new[] { "closeBtn", "btnClose", "backBtn", "homeBtn", "btnHome", "goHomeBtn" }.Select(name => panel.transform.Find(name)).FirstOrDefault(found => found != null);
+                    Transform close = new[] { "closeBtn", "btnClose", "backBtn", "btnBack", "homeBtn", "btnHome", "goHomeBtn" }.Select(name => panel.transform.Find(name)).FirstOrDefault(found => found != null);
                     Assert.True(close != null, panelType + " has a close button");
                     TestGame.Click(close);
                     Assert.True(TestGame.Until(() => !panel.IsOpened && !panel.gameObject.activeSelf), panelType + " closes");

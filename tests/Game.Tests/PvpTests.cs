@@ -17,7 +17,7 @@ namespace Game.Tests
                 ArenaPanel panel = EnterArenaAfterXiaoYu(login);
                 ArenaMgr arena = Singleton<GameManager>.Instance.ArenaMgr;
                 Assert.Equal("Rank 2", panel.labelRank.text);
-                Assert.Equal("Attempts left: 5", panel.labelLeftTimes.text);
+                Assert.Equal(string.Format(LanUtil.GetLanStr(45), 5), panel.labelLeftTimes.text);
                 ArenaOpponent row = panel.opponentGrid.GetComponentInChildren<ArenaOpponent>();
                 Assert.Equal("XiaoYu", row.opponentName.text);
                 Assert.Equal("Rank 1", row.opponentRank.text);
@@ -38,7 +38,7 @@ namespace Game.Tests
                 Singleton<GameManager>.Instance.Battle.EndBattle(true);
                 Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
                 panel = OpenMode<ArenaPanel>(SystemType.Arena);
-                Assert.True(TestGame.Until(() => panel.labelRank.text == "Rank " + rank && panel.labelLeftTimes.text == "Attempts left: 4"));
+                Assert.True(TestGame.Until(() => panel.labelRank.text == "Rank " + rank && panel.labelLeftTimes.text == string.Format(LanUtil.GetLanStr(45), 4)));
                 Assert.Equal("Rank " + (3 - rank), panel.opponentGrid.GetComponentInChildren<ArenaOpponent>().opponentRank.text); // XiaoYu's rank
                 // XiaoYu's defence record
                 login = TestGame.Logout();
@@ -74,7 +74,7 @@ namespace Game.Tests
                 for (int i = 0; i < results.Length; i++)
                 {
                     ArenaPanel panel = Fight(results[i]);
-                    Assert.True(TestGame.Until(() => panel.labelLeftTimes.text == "Attempts left: " + (GameServerState.ArenaTimesADay - 1 - i)));
+                    Assert.True(TestGame.Until(() => panel.labelLeftTimes.text == string.Format(LanUtil.GetLanStr(45), GameServerState.ArenaTimesADay - 1 - i)));
                     Assert.Equal(i == 0 ? "Rank 2" : "Rank 1", panel.labelRank.text);
                     Assert.Equal(i == 0 ? "Rank 1" : "Rank 2", panel.opponentGrid.GetComponentInChildren<ArenaOpponent>().opponentRank.text);
                 }
@@ -85,7 +85,7 @@ namespace Game.Tests
                 Assert.Equal(LanUtil.GetLanStr(2506), alert.labMessage.text);
                 server.NextDay();
                 arenaPanel = OpenMode<ArenaPanel>(SystemType.Arena);
-                Assert.True(TestGame.Until(() => arenaPanel.labelLeftTimes.text == "Attempts left: " + GameServerState.ArenaTimesADay));
+                Assert.True(TestGame.Until(() => arenaPanel.labelLeftTimes.text == string.Format(LanUtil.GetLanStr(45), GameServerState.ArenaTimesADay)));
             });
         }
 
@@ -203,7 +203,7 @@ namespace Game.Tests
 
                 LimitArenaMgr limit = gameMgr.LimitArenaMgr;
                 LimitArenaPanel limitPanel = OpenMode<LimitArenaPanel>(SystemType.LimitArena);
-                Assert.True(TestGame.Until(() => limitPanel.labelLeftTimes.text == "Attempts left: 3" && limit.ValidCharacterList.Count > 0));
+                Assert.True(TestGame.Until(() => limitPanel.labelLeftTimes.text == string.Format(LanUtil.GetLanStr(45), 3) && limit.ValidCharacterList.Count > 0));
                 Assert.Equal("No opponent has been matched yet.", limitPanel.labelOpponent.text);
                 Battle<LimitArenaWinController>(limitPanel.btnChallenge, true, settlement => settlement.winPanel, settlement => settlement.maxWinTimesHistoryPanel);
                 Assert.Equal(31001, limit.BattleRewards[0].ItemId);
@@ -214,7 +214,7 @@ namespace Game.Tests
                     Battle<LimitArenaWinController>(OpenMode<LimitArenaPanel>(SystemType.LimitArena).btnChallenge, false, settlement => settlement.losePanel, settlement => settlement.buttonAreaPanel);
                 }
                 limitPanel = OpenMode<LimitArenaPanel>(SystemType.LimitArena);
-                Assert.True(TestGame.Until(() => limitPanel.labelLeftTimes.text == "Attempts left: 0" && limitPanel.prepareInfo.selfInfo.text == "Best wins: 1"));
+                Assert.True(TestGame.Until(() => limitPanel.labelLeftTimes.text == string.Format(LanUtil.GetLanStr(45), 0) && limitPanel.prepareInfo.selfInfo.text == "Best wins: 1"));
                 TestGame.Click(limitPanel.btnChallenge);
                 Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null) && TestGame.Opened(alert));
                 Assert.Equal(LanUtil.GetLanStr(2506), alert.labMessage.text);
@@ -224,7 +224,7 @@ namespace Game.Tests
                 Assert.True(warriors.CurScore == GameServerState.WarriorsScore && warriors.PreScore == 0);
                 WarriorsPanel warriorsPanel = OpenMode<WarriorsPanel>(SystemType.Warriors);
                 Assert.True(TestGame.Until(() => warriorsPanel.labelScore.text == "Score " + GameServerState.WarriorsScore && warriorsPanel.labelBattleTimes.text == "1 won, 0 lost"));
-                Assert.Equal("Attempts left: " + (GameServerState.WarriorsTimesADay - 1), warriorsPanel.labelLeftTimes.text);
+                Assert.Equal(string.Format(LanUtil.GetLanStr(45), GameServerState.WarriorsTimesADay - 1), warriorsPanel.labelLeftTimes.text);
 
                 Battle<ButterflyWinController>(OpenMode<ButterflyPanel>(SystemType.Butterfly).btnChallenge, true, settlement => settlement.winPanel, settlement => settlement.grabButterflyPanel);
                 Assert.Equal(2, gameMgr.ButterflyMgr.RobButterflyCount);

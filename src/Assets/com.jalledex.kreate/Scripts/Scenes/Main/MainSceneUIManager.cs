@@ -64,6 +64,7 @@ public class MainSceneUIManager : SceneSingleton<MainSceneUIManager>
         UIManager uiMgr = Singleton<UIManager>.Instance;
         if (isExclusive)
         {
+            ForgetClosedSystems();
             int count = _exclusivePanelList.Count;
             if (count > 0 && _exclusivePanelList[count - 1] != panelType)
             {
@@ -84,6 +85,7 @@ public class MainSceneUIManager : SceneSingleton<MainSceneUIManager>
     /// <summary>关闭当前独占界面，回到上一个打开的系统；没有时回到主界面</summary>
     public void OpenPreSystem()
     {
+        ForgetClosedSystems();
         int count = _exclusivePanelList.Count;
         if (count == 0)
         {
@@ -97,6 +99,17 @@ public class MainSceneUIManager : SceneSingleton<MainSceneUIManager>
         if (count > 1)
         {
             uiMgr.OpenPanel(_exclusivePanelList[count - 2]);
+        }
+    }
+
+    // 当前独占界面自己关掉了(没有经过这里)：已回到主界面，之前的打开顺序作废
+    void ForgetClosedSystems()
+    {
+        int count = _exclusivePanelList.Count;
+        OpenClosePanel current = count > 0 ? Singleton<UIManager>.Instance.GetPanel(_exclusivePanelList[count - 1]) : null;
+        if (count > 0 && (current == null || !current.IsOpened))
+        {
+            _exclusivePanelList.Clear();
         }
     }
 
