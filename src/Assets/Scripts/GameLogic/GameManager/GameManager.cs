@@ -188,6 +188,8 @@ public class GameManager : Singleton<GameManager>
         if (!ReferenceEquals(Singleton<GameManager>.Instance, this)) {
             return; // 重复的实例，已被销毁
         }
+        // 各系统的 Init 读配置：第一次用到 GameManager 的可能是异步加载配置之前到达的服务器列表(LoginManager.GameVersion)
+        Singleton<ConfigManager>.Instance.Load();
 
         // 先全部创建，各系统的 Init 会用到别的系统。
         // 树中其它的 GameSystem(ShopMgr……)还用到缺少的系统，能编译时再在这里创建并提供出来
