@@ -172,6 +172,7 @@ public partial class GameServerConnection
                 return true;
             }
             int rank = _state.FinishArenaChallenge(_player, arena.opponentId, finish.IsWin == 1);
+            _state.RecordCharacterFight(_player, finish.IsWin == 1); // the character wins ranking
             arena.opponentId = 0;
             ResArenaFinishMessage res = new ResArenaFinishMessage();
             res.IsWin = finish.IsWin;

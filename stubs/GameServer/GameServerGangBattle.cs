@@ -4,7 +4,7 @@
 // fights the setting's challenge times, each time against the next fighter of the other gang, winning with the odds
 // of the two fighters' strength (the server's random); a win scores the setting's victory score, a loss its fail score.
 // The gang of the higher score wins; the gangs rank by score. Members online hear the battle's state and their gang's
-// score and rank.
+// score and rank; the players online on the server, the gang battle ranking.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -109,6 +109,10 @@ public partial class GameServerState
                 {
                     SendGangBattle(member.playerId, serverId);
                 }
+            }
+            foreach (GameServerPlayer player in FindOnlinePlayers(serverId))
+            {
+                SendToPlayer(player.playerId, GangBattleRanking(player)); // the gang battle ranking as it now stands
             }
         }
     }

@@ -142,6 +142,7 @@ public partial class GameServerConnection
             res.SystemType = finish.SystemType;
             res.IsWin = finish.IsWin;
             if (isWin) pvp.winTimes++; else pvp.loseTimes++;
+            _state.RecordCharacterFight(_player, isWin); // the character wins ranking
             if (mode == SystemType.LimitArena)
             {
                 pvp.winTimes = isWin ? pvp.winTimes : 0;

@@ -1,9 +1,11 @@
 // Stand-in for the game server's rankings, computed when asked from the players it keeps on the asking
-// player's server: player level (by level, then exp), player fight power and the fight power of each
-// character (the stand-in keeps no character's growth or equipment, so every player's fight power is the
-// same 0 and the level decides), the characters' win rates (the stand-in records no battles: no character
-// has fought), and the gang battle (the stand-in keeps no gangs: nobody ranks). The weekly ranks that the
-// client never asks for (character wins, gang battle) come at game start.
+// player's server: player level (by level, then exp), player fight power and each character's best player by
+// its fight power (the power as the game computes it, Character.UpdateAttributes: the characters' pieces as the
+// equipment store keeps them, their stage and growth; a player's is his characters' sum; among equals the level
+// decides), the characters' win rates (the arena's and the PvP modes' battles: each battle counts for each of the
+// player's characters) and the gang battle (the gangs that applied, by their score once the battle is finished).
+// The weekly ranks that the client never asks for (character wins, gang battle) come at game start and again
+// to the players online on the server when they change.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,6 +38,158 @@ public partial class GameServerState
         }
     }
 
+    private Dictionary<int, Dictionary<int, int[]>> _characterFights = new Dictionary<int, Dictionary<int, int[]>>(); // by server id, then character id: fights, wins
+
+    /// <summary>A battle against another player: it counts for each of the player's characters, and the players online on his server hear the character wins.</summary>
+    public void RecordCharacterFight(GameServerPlayer player, bool isWin)
+    {
+        lock (_lock)
+        {
+            Dictionary<int, int[]> fights;
+            if (!_characterFights.TryGetValue(player.serverId, out fights))
+            {
+                fights = new Dictionary<int, int[]>();
+                _characterFights.Add(player.serverId, fights);
+            }
+            foreach (int characterId in GetCharacters(player).Keys)
+            {
+                int[] counts;
+                if (!fights.TryGetValue(characterId, out counts))
+                {
+                    counts = new int[2];
+                    fights.Add(characterId, counts);
+                }
+                counts[0]++;
+                counts[1] += isWin ? 1 : 0;
+            }
+            foreach (GameServerPlayer online in FindOnlinePlayers(player.serverId))
+            {
+                SendToPlayer(online.playerId, CharacterWinRanking(player.serverId));
+            }
+        }
+    }
+
+    /// <summary>The characters of the ranking setting with their fights on the server: their share of all fights and their win rate (ten-thousandths).</summary>
+    public ResCharacterRankingDataMessage CharacterWinRanking(int serverId)
+    {
+        lock (_lock)
+        {
+            Dictionary<int, int[]> fights;
+            _characterFights.TryGetValue(serverId, out fights);
+            int total = fights == null ? 0 : fights.Values.Sum(counts => counts[0]);
+            ResCharacterRankingDataMessage ranking = new ResCharacterRankingDataMessage();
+            ranking.WeekComment = string.Empty;
+            foreach (int characterId in _config.rankingSetting.GetConfigById(1).CharacterOrder)
+            {
+                int[] counts;
+                CharacterRankingBean bean = new CharacterRankingBean();
+                bean.CharacterId = characterId;
+                if (fights != null && fights.TryGetValue(characterId, out counts))
+                {
+                    bean.FightTime = counts[0];
+                    bean.FightTimeRatio = counts[0] * 10000 / total;
+                    bean.WinRatio = counts[1] * 10000 / counts[0];
+                }
+                ranking.GetCharacterRankingData().Add(bean);
+            }
+            return ranking;
+        }
+    }
+
+    /// <summary>The gang battle's ranking as a player sees it: once finished, the gangs that applied by their score (the
+    /// earlier applicant first among equals) and apart the lucky gang (the odd last one, which had no opponent); his gang's score and rank.</summary>
+    public ResGangBattleRankDataMessage GangBattleRanking(GameServerPlayer player)
+    {
+        lock (_lock)
+        {
+            GameServerGangBattle battle = GetGangBattle(player.serverId);
+            ResGangBattleRankDataMessage ranking = new ResGangBattleRankDataMessage();
+            ranking.LuckyGang = new GangBattleRankBean();
+            if (battle.period != GangBattleMgr.Period.Finish)
+            {
+                return ranking;
+            }
+            GameServerGang own = FindGangOf(player.playerId);
+            List<long> ranked = battle.gangIds.OrderByDescending(id => GangBattleScore(battle, id)).ToList();
+            foreach (long gangId in ranked.ToList())
+            {
+                GameServerGang gang = _gangs.Find(each => each.gangId == gangId);
+                GangBattleRankBean bean = new GangBattleRankBean();
+                bean.GangId = gang.gangId;
+                bean.GangName = gang.name;
+                bean.GangFlag = gang.flag;
+                bean.GangLevel = gang.level;
+                bean.LeaderName = FindPlayerById(gang.members.Find(member => member.job == GangCaptainJob).playerId).name;
+                bean.GangScore = GangBattleScore(battle, gangId);
+                if (battle.opponents.ContainsKey(gangId))
+                {
+                    ranking.GetGangBattleRankBean().Add(bean);
+                }
+                else
+                {
+                    ranking.LuckyGang = bean;
+                    ranked.Remove(gangId);
+                }
+            }
+            if (own != null && ranked.Contains(own.gangId))
+            {
+                ranking.Score = GangBattleScore(battle, own.gangId);
+                ranking.Rank = ranked.IndexOf(own.gangId) + 1;
+            }
+            return ranking;
+        }
+    }
+
+    /// <summary>A character's fight power as the game computes it (Character.UpdateAttributes, GetFightAbility): the stage
+    /// attributes of its pieces (equipment rank-up table) times their level, crit added, times its growth ratio, weighed by
+    /// the global setting's fight ability factors.</summary>
+    public float CharacterPower(long playerId, CharacterBaseInfo character)
+    {
+        CharacterAttributes attributes = new CharacterAttributes();
+        foreach (EquipInfo equip in GetCharacterEquips(playerId, character.CharId))
+        {
+            EquipmentRankupConfig config = _config.equipStageConfig.FindConfigById(EquipmentRankupConfig.GetConfigId(equip.EquipmentId, equip.Stage));
+            if (config == null || config.Attributes == null)
+            {
+                continue;
+            }
+            attributes.hp += config.Attributes.hp * equip.Level;
+            attributes.mp += config.Attributes.mp * equip.Level;
+            attributes.atk += config.Attributes.atk * equip.Level;
+            attributes.def += config.Attributes.def * equip.Level;
+            attributes.sta += config.Attributes.sta * equip.Level;
+            attributes.crit += config.Attributes.crit;
+        }
+        float growthRatio = Character.GetGrowthRatio(character.StageLevel, character.GrowthLevel) * 0.01f;
+        attributes.hp *= growthRatio;
+        attributes.mp *= growthRatio;
+        attributes.atk *= growthRatio;
+        attributes.def *= growthRatio;
+        attributes.sta *= growthRatio;
+        AttributeFightAbilityFactor factor = _config.globalSetting.GetConfigById(1).FightAbilityFactor;
+        return attributes.atk * factor.atk * (1 + attributes.crit * factor.crit) + attributes.def * factor.def
+            + attributes.hp * factor.hp + attributes.sta * factor.sta;
+    }
+
+    /// <summary>A player's fight power as the game computes it (MainPlayer.UpdateFightAbility): his characters' sum, in the character table's order.</summary>
+    public float PlayerPower(GameServerPlayer player)
+    {
+        lock (_lock)
+        {
+            Dictionary<int, CharacterBaseInfo> characters = GetCharacters(player);
+            float power = 0f;
+            foreach (CharacterConfig config in _config.characterConfig.Configs.Values)
+            {
+                CharacterBaseInfo character;
+                if (characters.TryGetValue(config.Id, out character))
+                {
+                    power += CharacterPower(player.playerId, character);
+                }
+            }
+            return power;
+        }
+    }
+
     /// <summary>The players of a server, best first by level then exp (the earlier made first among equals).</summary>
     public List<GameServerPlayer> RankPlayersByLevel(int serverId)
     {
@@ -59,22 +213,11 @@ public partial class GameServerState
 
 public partial class GameServerConnection
 {
-    // the weekly ranks, at game start
+    // the weekly ranks as they stand, at game start
     private void StartRanking()
     {
-        ResCharacterRankingDataMessage characterWins = new ResCharacterRankingDataMessage();
-        characterWins.WeekComment = string.Empty;
-        foreach (int characterId in _state.Config.rankingSetting.GetConfigById(1).CharacterOrder)
-        {
-            CharacterRankingBean bean = new CharacterRankingBean();
-            bean.CharacterId = characterId;
-            characterWins.GetCharacterRankingData().Add(bean);
-        }
-        Send(characterWins);
-
-        ResGangBattleRankDataMessage gangBattle = new ResGangBattleRankDataMessage();
-        gangBattle.LuckyGang = new GangBattleRankBean();
-        Send(gangBattle);
+        Send(_state.CharacterWinRanking(_player.serverId));
+        Send(_state.GangBattleRanking(_player));
 
         ResSyncRechargeRankMessage recharge = new ResSyncRechargeRankMessage();
         DateTime start = DateTimeOffset.FromUnixTimeMilliseconds(_state.OpenTime).LocalDateTime.Date;
@@ -125,8 +268,10 @@ public partial class GameServerConnection
                 bean.PlayerName = player.name;
                 bean.VipLevel = player.vipLevel;
                 bean.GangName = string.Empty;
-                bean.CharacterId = DefaultCharacter();
-                bean.GrowthLevel = _state.Config.characterConfig.GetConfigById(bean.CharacterId).GrowthLevel;
+                CharacterBaseInfo strongest = StrongestCharacter(player);
+                bean.CharacterId = strongest.CharId;
+                bean.StageLevel = strongest.StageLevel;
+                bean.GrowthLevel = strongest.GrowthLevel;
                 bean.PlayerLevel = player.level;
                 bean.Rank = i + 1;
                 reply.GetPlayerLevelRankBean().Add(bean);
@@ -135,44 +280,87 @@ public partial class GameServerConnection
         }
         else if (type == RankType.PlayerPower)
         {
+            // by fight power as the client shows it; among equals, as they rank by level
+            List<GameServerPlayer> ranked = players.OrderByDescending(player => MathUtil.RoundToInt(_state.PlayerPower(player))).ToList();
             ResPlayerFightingRankDataMessage reply = new ResPlayerFightingRankDataMessage();
-            reply.Rank = selfRank;
-            foreach (GameServerPlayer player in players)
+            reply.Rank = ranked.FindIndex(player => player.playerId == _player.playerId) + 1;
+            foreach (GameServerPlayer player in ranked)
             {
+                CharacterBaseInfo strongest = StrongestCharacter(player);
                 PlayerFightingRankBean bean = new PlayerFightingRankBean();
                 bean.PlayerId = player.playerId;
                 bean.PlayerName = player.name;
                 bean.VipLevel = player.vipLevel;
                 bean.GangName = string.Empty;
-                bean.CharacterId = DefaultCharacter();
-                bean.GrowthLevel = _state.Config.characterConfig.GetConfigById(bean.CharacterId).GrowthLevel;
+                bean.CharacterId = strongest.CharId;
+                bean.StageLevel = strongest.StageLevel;
+                bean.GrowthLevel = strongest.GrowthLevel;
+                bean.Fighting = MathUtil.RoundToInt(_state.PlayerPower(player));
                 reply.GetPlayerFightingRankBean().Add(bean);
             }
             Send(reply);
         }
         else if (type == RankType.CharacterPower)
         {
-            // each character's best player: every player has only the character it starts with
+            // each character's best player by that character's fight power (among equals, as they rank by level)
             ResCharacterFightingRankDataMessage reply = new ResCharacterFightingRankDataMessage();
-            if (players.Count > 0)
+            foreach (int characterId in _state.Config.rankingSetting.GetConfigById(1).CharacterOrder)
             {
-                CharacterFightingRankBean bean = new CharacterFightingRankBean();
-                bean.PlayerId = players[0].playerId;
-                bean.PlayerName = players[0].name;
-                bean.VipLevel = players[0].vipLevel;
-                bean.GangName = string.Empty;
-                bean.CharacterId = DefaultCharacter();
-                bean.GrowthLevel = _state.Config.characterConfig.GetConfigById(bean.CharacterId).GrowthLevel;
-                reply.GetCharacterFightingRankBean().Add(bean);
+                GameServerPlayer best = null;
+                CharacterBaseInfo bestCharacter = null;
+                int bestPower = 0;
+                foreach (GameServerPlayer player in players)
+                {
+                    CharacterBaseInfo character;
+                    if (_state.GetCharacters(player).TryGetValue(characterId, out character))
+                    {
+                        int power = MathUtil.RoundToInt(_state.CharacterPower(player.playerId, character));
+                        if (best == null || power > bestPower)
+                        {
+                            best = player;
+                            bestCharacter = character;
+                            bestPower = power;
+                        }
+                    }
+                }
+                if (best != null)
+                {
+                    CharacterFightingRankBean bean = new CharacterFightingRankBean();
+                    bean.PlayerId = best.playerId;
+                    bean.PlayerName = best.name;
+                    bean.VipLevel = best.vipLevel;
+                    bean.GangName = string.Empty;
+                    bean.CharacterId = characterId;
+                    bean.StageLevel = bestCharacter.StageLevel;
+                    bean.GrowthLevel = bestCharacter.GrowthLevel;
+                    bean.Fighting = bestPower;
+                    reply.GetCharacterFightingRankBean().Add(bean);
+                }
             }
             Send(reply);
         }
     }
 
-    // the character every player starts with
-    private int DefaultCharacter()
+    // the player's character of the highest fight power (the first in the character table's order among equals), as the client picks it
+    private CharacterBaseInfo StrongestCharacter(GameServerPlayer player)
     {
-        return _state.Config.characterSetting.GetConfigById(1).DefaultFightCharacter;
+        Dictionary<int, CharacterBaseInfo> characters = _state.GetCharacters(player);
+        CharacterBaseInfo strongest = null;
+        float strongestPower = 0f;
+        foreach (CharacterConfig config in _state.Config.characterConfig.Configs.Values)
+        {
+            CharacterBaseInfo character;
+            if (characters.TryGetValue(config.Id, out character))
+            {
+                float power = _state.CharacterPower(player.playerId, character);
+                if (strongest == null || power > strongestPower)
+                {
+                    strongest = character;
+                    strongestPower = power;
+                }
+            }
+        }
+        return strongest;
     }
 
     private void OnRankPlayerInfo(long playerId)

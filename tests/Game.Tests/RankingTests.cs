@@ -14,6 +14,50 @@ namespace Game.Tests
             return content.GetComponentsInChildren<T>().OrderBy(row => -row.transform.localPosition.y).ToArray();
         }
 
+        // a player ranks his character up (no screen of the tree leads to rank up yet: through MainPlayer); another, of the
+        // tenth level, opens the rankings: the stronger one is first on power, with the power his own game computes
+        [Fact]
+        public void RanksTheStrongerPlayerFirstOnPower()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "strong", "Strong");
+                MainPlayer player = Singleton<GameManager>.Instance.MainPlayer;
+                Character character = player.GetCharacterById(1001);
+                float weakPower = player.FightAbility;
+                Assert.Equal(CharacterStageUpResult.Success, player.CharacterStageUp(character));
+                Assert.True(TestGame.Until(() => character.Stage == 1));
+                int strongPower = MathUtil.RoundToInt(player.FightAbility);
+                Assert.True(player.FightAbility > weakPower);
+                login = TestGame.Logout();
+
+                TestGame.EnterMainAsNewPlayer(login, "weak", "Weak");
+                server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "Weak", PlayerAttributeType.Level, 10); // the rankings open at level 10
+                SystemButton button = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(b => b.systemType == SystemType.Ranking);
+                Assert.True(TestGame.Until(() => button.gameObject.activeSelf));
+                TestGame.Click(button);
+                RankingPanel ranking = null;
+                Assert.True(TestGame.Until(() => (ranking = Object.FindObjectOfType<RankingPanel>()) != null));
+                Assert.True(TestGame.Opened(ranking));
+                PlayerPowerRankPanel power = ranking.playerPowerPanel.GetComponent<PlayerPowerRankPanel>();
+                Assert.True(TestGame.Opened(power));
+                CharacterRankMgr rankMgr = Singleton<GameManager>.Instance.CharacterRankMgr;
+                Assert.True(TestGame.Until(() => rankMgr.CurSelfPlayerPowerRank == 2));
+                Assert.Equal(new[] { "Strong VIP0", "Weak VIP0" }, Rows<PlayerPowerRankItem>(power.rankContent).Select(row => row.playerNameAndVipLab.text));
+                Assert.Equal(new[] { strongPower, MathUtil.RoundToInt(weakPower) }, rankMgr.PlayerPowerList.Select(rank => rank.Fighting));
+                Assert.Equal(MathUtil.RoundToInt(Singleton<GameManager>.Instance.MainPlayer.FightAbility), rankMgr.PlayerPowerList[1].Fighting);
+
+                // the character both have is the stronger one's, at his stage
+                TestGame.Click(ranking.characterPowerToggle);
+                CharacterPowerRankPanel characterPower = ranking.characterPowerPanel.GetComponent<CharacterPowerRankPanel>();
+                Assert.True(TestGame.Opened(characterPower));
+                CharacterPowerRankItem first = Rows<CharacterPowerRankItem>(characterPower.rankContent)[0];
+                Assert.Equal("Strong VIP0", first.playerNameAndVipLab.text);
+                Assert.Equal("Power " + strongPower, first.powerLab.text);
+                TestGame.Logout();
+            });
+        }
+
         // one player reaches the second level (a daily mission's and an achievement's exp); the other, raised to the
         // tenth by the operators, opens the rankings: level and fight power (equal for both: the level decides) list him first;
         // the recharge ranking lists them by what they paid
@@ -63,7 +107,7 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => gameMgr.CharacterRankMgr.SelfCountInCharacterPowerRankList == 1));
                 Assert.Equal("Follower VIP0", characters[0].playerNameAndVipLab.text);
 
-                // no battles, no gangs on the stand-in: the characters are listed without wins, no gang ranks
+                // no battles fought, no gang battle finished: the characters are listed without wins, no gang ranks
                 TestGame.Click(ranking.characterWinToggle);
                 CharacterWinRankPanel wins = ranking.characterWinPanel.GetComponent<CharacterWinRankPanel>();
                 Assert.True(TestGame.Opened(wins));
