@@ -1,6 +1,7 @@
 // Stand-in for the game server's player settings: the music and sound volumes (ten-thousandths), the
 // notification switch (0: on) and the control mode that the client saves (ReqPlayerSettingMessage, Changed)
 // are kept under the player and given back when the client asks at game start (Init), as ResPlayerSettingMessage.
+// A player's suggestions to the GM (ReqPlayerSuggestToGMMessage) are kept for the operators to read (GameServer.SuggestionsOf).
 using System.Collections.Generic;
 
 public partial class GameServerConnection
@@ -20,6 +21,13 @@ public partial class GameServerConnection
             }
             return true;
         }
+        ReqPlayerSuggestToGMMessage suggestion = message as ReqPlayerSuggestToGMMessage;
+        if (suggestion != null)
+        {
+            _state.Suggest(_player, suggestion.SuggestMsg);
+            System.Console.WriteLine("[GameServer] {0} suggests to the GM: {1}", _player.name, suggestion.SuggestMsg);
+            return true;
+        }
         ReqSyncPlayerControlModeMessage mode = message as ReqSyncPlayerControlModeMessage;
         if (mode != null)
         {
@@ -30,9 +38,41 @@ public partial class GameServerConnection
     }
 }
 
+public partial class GameServer
+{
+    /// <summary>What the operators read: the player's suggestions to the GM, in order.</summary>
+    public List<string> SuggestionsOf(int serverId, string playerName)
+    {
+        return _state.SuggestionsOf(_state.FindPlayer(serverId, playerName));
+    }
+}
+
 public partial class GameServerState
 {
     private Dictionary<long, ResPlayerSettingMessage> _settings = new Dictionary<long, ResPlayerSettingMessage>();
+    private Dictionary<long, List<string>> _suggestions = new Dictionary<long, List<string>>();
+
+    public void Suggest(GameServerPlayer player, string suggestion)
+    {
+        lock (_lock)
+        {
+            List<string> suggestions;
+            if (!_suggestions.TryGetValue(player.playerId, out suggestions))
+            {
+                suggestions = _suggestions[player.playerId] = new List<string>();
+            }
+            suggestions.Add(suggestion);
+        }
+    }
+
+    public List<string> SuggestionsOf(GameServerPlayer player)
+    {
+        lock (_lock)
+        {
+            List<string> suggestions;
+            return _suggestions.TryGetValue(player.playerId, out suggestions) ? new List<string>(suggestions) : new List<string>();
+        }
+    }
 
     /// <summary>The player's settings; a new player's are full volumes, notifications on, manual control.</summary>
     public ResPlayerSettingMessage GetSetting(GameServerPlayer player)

@@ -76,5 +76,46 @@ namespace Game.Tests
                 Assert.Contains("Double exp tonight", rolling.rollingTitle.titleLabel.text);
             });
         }
+
+        // the settings button opens the settings: the music and the notifications turned off there take effect, and after
+        // a restart of the game (logged out, logged in again: the settings come from the server at game start) they are kept
+        [Fact]
+        public void TheMusicAndNotificationsTurnedOffInTheSettingsAreKeptAfterARestart()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                GameSettingPanel settings = OpenSettings();
+                Assert.Equal(1f, settings.musicSlider.value);
+                Assert.True(settings.notificationToggle.value);
+                settings.musicSlider.value = 0f; // dragged to the left
+                TestGame.Click(settings.notificationToggle);
+                Assert.Equal(0f, DarkTonic.MasterAudio.PersistentAudioSettings.MusicVolume);
+                Assert.False(Singleton<NotificationManager>.Instance.IsShowNotification);
+                TestGame.Click(settings.closeBtn);
+                Assert.True(TestGame.Until(() => !settings.GetComponent<OpenClosePanel>().IsOpened));
+
+                login = TestGame.Logout();
+                login.userName.value = "linfeng";
+                login.passWord.value = "secret";
+                TestGame.Click(login.loginButton);
+                TestGame.LeaveFirstLevel(); // his first level was lost: the game starts there again
+                Assert.Equal(0f, DarkTonic.MasterAudio.PersistentAudioSettings.MusicVolume);
+                Assert.False(Singleton<NotificationManager>.Instance.IsShowNotification);
+                settings = OpenSettings();
+                Assert.Equal(0f, settings.musicSlider.value);
+                Assert.False(settings.notificationToggle.value);
+                Assert.Equal(1f, settings.soundSlider.value);
+            });
+        }
+
+        static GameSettingPanel OpenSettings()
+        {
+            TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>().First(button => button.systemType == SystemType.GameSetting));
+            GameSettingPanel settings = null;
+            Assert.True(TestGame.Until(() => (settings = Object.FindObjectOfType<GameSettingPanel>()) != null));
+            Assert.True(TestGame.Opened(settings));
+            return settings;
+        }
     }
 }

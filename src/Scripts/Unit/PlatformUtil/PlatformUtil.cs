@@ -172,7 +172,8 @@ public class PlatformUtil
     /// </summary>
     public static void ShowUserCenter()
     {
-        _sdkConnector.ShowUserCenter();
+        if (_sdkConnector != null)
+            _sdkConnector.ShowUserCenter();
         if (Global.DEBUG)
         {
             Debug.LogWarning("no platform support show user center");

@@ -97,6 +97,7 @@ public class GameManager : Singleton<GameManager>
     private HotSpringMgr _hotSpringMgr;
     private SoulResonanceMgr _soulResonanceMgr;
     private SelectSoulResonanceMgr _selectSoulResonanceMgr;
+    private GameSettingMgr _gameSettingMgr;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -181,6 +182,7 @@ public class GameManager : Singleton<GameManager>
     public HotSpringMgr HotSpringMgr { get { return _hotSpringMgr; } }
     public SoulResonanceMgr SoulResonanceMgr { get { return _soulResonanceMgr; } }
     public SelectSoulResonanceMgr SelectSoulResonanceMgr { get { return _selectSoulResonanceMgr; } }
+    public GameSettingMgr GameSettingMgr { get { return _gameSettingMgr; } }
 
     protected override void Awake()
     {
@@ -207,7 +209,7 @@ public class GameManager : Singleton<GameManager>
         _exchange = AddSystem(new ExchangeMgr());
         _friendMgr = AddSystem(new FriendMgr());
         _rechargeRankMgr = AddSystem(new RechargeRankMgr());
-        AddSystem(new GameSettingMgr());
+        _gameSettingMgr = AddSystem(new GameSettingMgr());
         _answerMgr = AddSystem(new AnswerMgr());
         _gangMgr = AddSystem(new GangManager());
         _appNoticHelpMgr = AddSystem(new AppNoticHelpMgr());

@@ -56,6 +56,7 @@ public class GameSettingMgr : GameSystem
         _gameSetting.SetControllMode(ControllMode.Manual);
         //解锁系统
         Singleton<GameManager>.Instance.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.GameSetting, true);
+        Singleton<GameManager>.Instance.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.Share, true); // 分享同设置一样没有开启条件
         ReqPlayerSetting(OperationType.Init);
     }
 
