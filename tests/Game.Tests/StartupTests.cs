@@ -48,6 +48,33 @@ namespace Game.Tests
         }
     
 
+        // more than the preload wait passes between connecting and game start (the new player takes his time over his name):
+        // the game-start managers are built a second time; a speed hack detected later still opens the cheat screen and is reported
+        [Fact]
+        public void ASpeedHackDetectedAfterASlowLoginOpensTheCheatScreenAndIsReported()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                Assert.True(TestGame.Until(() => Singleton<LoginManager>.Instance.CurServer != null));
+                login.userName.value = "qianmian";
+                login.passWord.value = "secret";
+                TestGame.Click(login.loginButton);
+                CreateCharacterPanel creator = login.loginMainPanel.createCharacterPanel.GetComponent<CreateCharacterPanel>();
+                Assert.True(TestGame.Opened(creator));
+                float connected = Time.realtimeSinceStartup;
+                while (Time.realtimeSinceStartup - connected <= init.preloadOnGameInitWaitTime) PlayerLoop.Update();
+                creator.nameInput.value = "QianMian";
+                TestGame.Click(creator.createCharacterButton);
+                TestGame.LeaveFirstLevel();
+
+                CheatDetectedPanel panel = GameObject.Find(Program.SHARED_ROOT).GetComponentInChildren<CheatDetectedPanel>(true);
+                SpeedHackDetector.Detect();
+                Assert.True(TestGame.Opened(panel));
+                Assert.True(TestGame.Until(() => server.CheatsOf(1, "QianMian").Count == 1));
+                Assert.Equal(CheatType.SpeedHack, server.CheatsOf(1, "QianMian")[0]);
+            });
+        }
+
         // the settings a player saved (here on another device: music at half, sound at a quarter, notifications off)
         // are given back at his next game start and applied: MasterAudio's volumes, the notification manager's switch
         [Fact]

@@ -1,6 +1,7 @@
 // Stand-in for Anti-Cheat Toolkit's detectors (CodeStage.AntiCheat.Detectors): they detect
-// nothing themselves; StartDetection keeps the callback and Detect() (called by a test or the
-// start) plays a detection by calling it.
+// nothing themselves; StartDetection starts a detector with its callback, and Detect() (called by a test or the
+// start) plays a detection by calling it. As the toolkit's detectors do, a running detector ignores another
+// StartDetection; it runs until the object whose callback it calls is destroyed.
 using System;
 
 namespace CodeStage.AntiCheat.Detectors
@@ -9,11 +10,14 @@ namespace CodeStage.AntiCheat.Detectors
     {
         static Action _callback;
 
-        public static void StartDetection(Action callback) { _callback = callback; }
+        public static void StartDetection(Action callback)
+        {
+            if (!Detectors.IsRunning(_callback)) _callback = callback;
+        }
 
         public static void Detect()
         {
-            if (_callback != null) _callback();
+            if (Detectors.IsRunning(_callback)) _callback();
         }
     }
 
@@ -21,11 +25,23 @@ namespace CodeStage.AntiCheat.Detectors
     {
         static Action _callback;
 
-        public static void StartDetection(Action callback) { _callback = callback; }
+        public static void StartDetection(Action callback)
+        {
+            if (!Detectors.IsRunning(_callback)) _callback = callback;
+        }
 
         public static void Detect()
         {
-            if (_callback != null) _callback();
+            if (Detectors.IsRunning(_callback)) _callback();
+        }
+    }
+
+    static class Detectors
+    {
+        // started, and its callback's object (when a Unity object) not destroyed
+        public static bool IsRunning(Action callback)
+        {
+            return callback != null && (!(callback.Target is UnityEngine.Object owner) || owner != null);
         }
     }
 }
