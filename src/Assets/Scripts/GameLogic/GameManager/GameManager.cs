@@ -97,6 +97,7 @@ public class GameManager : Singleton<GameManager>
     private HotSpringMgr _hotSpringMgr;
     private SoulResonanceMgr _soulResonanceMgr;
     private SelectSoulResonanceMgr _selectSoulResonanceMgr;
+    private GameSettingMgr _gameSettingMgr;
 
     public string GameVersion {
         get { return gameVersion; }
@@ -181,6 +182,7 @@ public class GameManager : Singleton<GameManager>
     public HotSpringMgr HotSpringMgr { get { return _hotSpringMgr; } }
     public SoulResonanceMgr SoulResonanceMgr { get { return _soulResonanceMgr; } }
     public SelectSoulResonanceMgr SelectSoulResonanceMgr { get { return _selectSoulResonanceMgr; } }
+    public GameSettingMgr GameSettingMgr { get { return _gameSettingMgr; } }
 
     protected override void Awake()
     {
@@ -188,6 +190,8 @@ public class GameManager : Singleton<GameManager>
         if (!ReferenceEquals(Singleton<GameManager>.Instance, this)) {
             return; // 重复的实例，已被销毁
         }
+        // 各系统的 Init 读配置：第一次用到 GameManager 的可能是异步加载配置之前到达的服务器列表(LoginManager.GameVersion)
+        Singleton<ConfigManager>.Instance.Load();
 
         // 先全部创建，各系统的 Init 会用到别的系统。
         // 树中其它的 GameSystem(ShopMgr……)还用到缺少的系统，能编译时再在这里创建并提供出来
@@ -205,7 +209,7 @@ public class GameManager : Singleton<GameManager>
         _exchange = AddSystem(new ExchangeMgr());
         _friendMgr = AddSystem(new FriendMgr());
         _rechargeRankMgr = AddSystem(new RechargeRankMgr());
-        AddSystem(new GameSettingMgr());
+        _gameSettingMgr = AddSystem(new GameSettingMgr());
         _answerMgr = AddSystem(new AnswerMgr());
         _gangMgr = AddSystem(new GangManager());
         _appNoticHelpMgr = AddSystem(new AppNoticHelpMgr());
