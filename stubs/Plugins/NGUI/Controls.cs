@@ -70,7 +70,10 @@ public class UIButton : MonoBehaviour
 public class UIToggle : MonoBehaviour
 {
     public static UIToggle current;
+    static readonly List<UIToggle> _enabled = new List<UIToggle>();
 
+    /// <summary>Toggles of one group (not 0) are radio buttons: one on turns the others off, and the one on stays on when clicked.</summary>
+    public int group;
     public bool startsActive;
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -84,9 +87,12 @@ public class UIToggle : MonoBehaviour
         set
         {
             if (!_started) startsActive = value;
-            else Set(value);
+            else if (group == 0 || value) Set(value);
         }
     }
+
+    void OnEnable() { _enabled.Add(this); }
+    void OnDisable() { _enabled.Remove(this); }
 
     void Start()
     {
@@ -98,6 +104,9 @@ public class UIToggle : MonoBehaviour
     void Set(bool state)
     {
         if (_isActive == state) return;
+        if (group != 0 && state)
+            foreach (UIToggle other in _enabled.ToArray())
+                if (other != this && other.group == group) { if (other._started) other.Set(false); else other.startsActive = false; }
         _isActive = state;
         startsActive = state;
         UIToggle was = current;

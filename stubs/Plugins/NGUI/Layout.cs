@@ -334,6 +334,14 @@ public class UIScrollView : MonoBehaviour
 
     static float Lerp(float a, float b, float t) { return a + (b - a) * Mathf.Clamp01(t); }
 
+    /// <summary>A drag over the list (NGUI's UIDragScrollView hands it on): the content follows it along the movement, kept within its bounds.</summary>
+    void OnDrag(Vector2 delta)
+    {
+        MoveRelative(new Vector3(CanMoveHorizontally ? delta.x : 0f, CanMoveVertically ? delta.y : 0f, 0f));
+        Vector2 amount = DragAmount;
+        SetDragAmount(amount.x, amount.y, true);
+    }
+
     /// <summary>Scrolls back to the top-left of the content.</summary>
     public void ResetPosition() { SetDragAmount(0f, 0f, true); }
 
