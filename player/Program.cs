@@ -84,10 +84,11 @@ public static class Program
         init.preloadOnGameInitWaitTime = 5;
         init.isLoadAllOnInit = false;
         init.allowDebugging = true;
-        // the managers' prefabs, created before the game goes on
+        // the managers' prefabs, created before the game goes on (and the skins' attached effects, ActorAttachEffectConfig)
         init.firstLoadPrefabList = new List<TagNamePair>();
         foreach (string name in new[] { "LevelLoader", "LevelManager", "UIManager", "LoginManager", "AlertMgr",
-            "MemoryManager", "MemoryOptimizeManager", "AtlasUnloaderManager", "NotificationManager", "ReYunMananger", "AppleStoreManager" })
+            "MemoryManager", "MemoryOptimizeManager", "AtlasUnloaderManager", "NotificationManager", "ReYunMananger", "AppleStoreManager",
+            "ActorAttachEffectConfig" })
         {
             init.firstLoadPrefabList.Add(new TagNamePair { tag = "Untagged", Name = name });
         }
@@ -197,10 +198,15 @@ public static class Program
         Create<MainSceneManager>(null);
         Create<MainSceneActorUtil>(null);
         Create<EscortScene>(null); // the escort road: the carts on it while the escort panel is open
+        Create<CharacterPreviewManager>(null); // the stage where the knife and Shuluoling panels show the character
         MainSceneUIManager systems = Create<MainSceneUIManager>(null);
         GameObject root = new GameObject("UI Root Main");
         root.SetActive(false);
         Create<MainSceneHUDRoot>(root.transform);
+        GameObject uiCamera = new GameObject("Camera", typeof(Camera)); // the UI root's camera, which the Shuluoling search finds by tag and layer
+        uiCamera.tag = "UICamera";
+        uiCamera.layer = LayerMask.NameToLayer("NGUI");
+        uiCamera.transform.SetParent(root.transform);
         MainPlayerInfo head = Create<MainPlayerInfo>(root.transform);
         GameObject headIcon = new GameObject("Head"); // the head's Facebook button, which MainPlayerInfo finds by path
         headIcon.transform.SetParent(head.transform);
