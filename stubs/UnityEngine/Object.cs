@@ -111,6 +111,12 @@ namespace UnityEngine
                 CopySerialized(value, copy, map);
                 return copy;
             }
+            if (vt.IsValueType && !vt.IsPrimitive && !vt.IsEnum && vt.Assembly != typeof(Object).Assembly && vt.Assembly != typeof(object).Assembly && vt.GetCustomAttribute<SerializableAttribute>() != null)
+            {
+                object copy = Activator.CreateInstance(vt); // a serialized struct (a list's item) whose references point into the clone
+                CopySerialized(value, copy, map);
+                return copy;
+            }
             return value;
         }
 

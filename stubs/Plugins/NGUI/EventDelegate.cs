@@ -1,5 +1,6 @@
 // Stand-in for NGUI's EventDelegate: a callback kept as a delegate, or as a target and a method
-// name (so that a cloned object's delegates point at the clone, as Unity's serialization does).
+// name (so that a cloned object's delegates point at the clone, as Unity's serialization does),
+// with the parameters that NGUI's inspector binds to fields of the target.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -12,6 +13,7 @@ public class EventDelegate
 
     [SerializeField] MonoBehaviour _target;
     [SerializeField] string _methodName;
+    [SerializeField] string[] _parameterFields; // a parameter a field of the target, whose value the call passes
     [NonSerialized] Callback _callback;
     [NonSerialized] bool _rawDelegate;
 
@@ -23,6 +25,10 @@ public class EventDelegate
     {
         _target = target;
         _methodName = methodName;
+    }
+    public EventDelegate(MonoBehaviour target, string methodName, string[] parameterFields) : this(target, methodName)
+    {
+        _parameterFields = parameterFields;
     }
 
     void Set(Callback call)
@@ -37,6 +43,15 @@ public class EventDelegate
     {
         if (_rawDelegate) return _callback;
         if (_target == null || string.IsNullOrEmpty(_methodName)) return null;
+        if (_parameterFields != null && _parameterFields.Length > 0)
+        {
+            MonoBehaviour target = _target;
+            string[] fields = _parameterFields;
+            MethodInfo method = Array.Find(target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic),
+                each => each.Name == _methodName && each.GetParameters().Length == fields.Length);
+            if (method == null) return null;
+            return () => method.Invoke(target, Array.ConvertAll(fields, field => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target)));
+        }
         if (_callback == null || !ReferenceEquals(_callback.Target, _target))
         {
             MethodInfo m = null;

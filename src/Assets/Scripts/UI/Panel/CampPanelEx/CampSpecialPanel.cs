@@ -252,6 +252,7 @@ public class CampSpecialPanel : MonoBehaviour
 
             _curSubPanel.OpenPanel();
             _curSubPanel.Init(mainGroup, subGroup);
+            _curSubPanel.Init(_entranceType); // the reward panel lists its entrance's activities
         }
         else if (Global.DEBUG)
             Debug.LogWarning(string.Format("Can't find campSubPanelType:{0}", panelType));
