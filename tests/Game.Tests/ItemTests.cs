@@ -156,6 +156,7 @@ namespace Game.Tests
                 Assert.True(Singleton<UIManager>.Instance.OpenPanel(PanelType.LotteryRewardPanel)); // as LotteryPanel shows them
                 rewardPanel.UpdateReward(lottery.RewardItems);
                 Assert.True(TestGame.Opened(rewardPanel));
+                Assert.True(TestGame.Until(() => rewardPanel.backBtn.isEnabled)); // shown one by one
                 Assert.Equal(10, rewardPanel.itemGrid.GetComponentsInChildren<CharacterPause>().Length);
                 foreach (LotteryRewardItem item in lottery.RewardItems)
                 {

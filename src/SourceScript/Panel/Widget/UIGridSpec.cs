@@ -48,7 +48,10 @@ public class UIGridSpec : UIGrid
 
     private void Start()
     {
-        Reposition();
+        if (!_isRepositioning)
+        {
+            Reposition(); // a delayed reposition begun before Start goes on
+        }
     }
 
     private void Update()
