@@ -180,6 +180,31 @@ namespace Game.Tests
             });
         }
     
+        // the knife's screen shows the knife on the Main scene's preview stage with its stars; its skin panel lists the
+        // skins; the screen closed with its skin panel open, the next level starts (closing the skin panel as it does)
+        [Fact]
+        public void TheKnifeScreenClosedWithItsSkinPanelLeavesTheNextLevelStarting()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "blade", "Blade");
+                Assert.True(Until(() => Game.KnifeMgr.IsSystemUnlock));
+                TestGame.Click(System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true), b => b.systemType == SystemType.Knife));
+                KnifePanel panel = null;
+                Assert.True(Until(() => (panel = Object.FindObjectOfType<KnifePanel>()) != null));
+                Assert.True(TestGame.Opened(panel));
+                Assert.Equal(Game.KnifeMgr.CurStageMaxStar, panel.knifeStar.starList.Count(star => star.gameObject.activeSelf));
+                TestGame.Click(panel.btnChageSkin);
+                KnifeChosePanel skins = panel.chosePanel.GetComponent<KnifeChosePanel>();
+                Assert.True(TestGame.Opened(skins));
+                Assert.Equal(3, skins.rankContent.GetComponentsInChildren<KnifeSkinItem>().Length);
+                TestGame.Click(panel.btnClose); // the skin panel still open
+                Assert.True(Until(() => !panel.GetComponent<OpenClosePanel>().IsOpened));
+
+                StoryLevelTests.FightFirstLevel(StoryLevelTests.OpenLevel(0));
+            });
+        }
+
         // the Main scene's Shuluoling button opens its panel; a search rewards gold and cools down, a level up takes gold
         [Fact]
         public void SearchesAndLevelsUpShuluolingFromItsPanel()

@@ -189,6 +189,42 @@ namespace Game.Tests
             });
         }
 
+        // a list longer than its rows: seven mails in the mail panel's few rows, which the player drags up to the last
+        // mail (the rows recycled as the list scrolls), reads and takes
+        [Fact]
+        public void TheMailListScrollsToAMailBeyondItsRows()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                for (int i = 0; i < 7; i++)
+                {
+                    server.PutMail(ServerId, "LinFeng", "Mail" + i, "GM", "Gift " + i, Souls(10));
+                }
+                Assert.True(TestGame.Until(() => Game.MailMgr.MailInfo.Count == 7));
+                TestGame.Click(System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true), b => b.systemType == SystemType.Mail));
+                MailPanel mail = null;
+                Assert.True(TestGame.Until(() => (mail = FindScreen<MailPanel>()) != null));
+                Assert.True(TestGame.Opened(mail));
+                MailItem[] rows = mail.wrapMail.GetComponentsInChildren<MailItem>();
+                Assert.True(rows.Length < 7);
+                Assert.Equal("Mail0", rows[0].labTitle.text);
+                for (int i = 0; i < 5; i++)
+                {
+                    mail.scrollView.SendMessage("OnDrag", new Vector2(0f, 100f));
+                    PlayerLoop.Update();
+                }
+                MailItem last = System.Array.Find(mail.wrapMail.GetComponentsInChildren<MailItem>(), row => row.labTitle.text == "Mail6");
+                int soul = Game.MainPlayer.PlayerInfo.Soul;
+                TestGame.Click(last.btnBack);
+                MailContent content = mail.mailContent.GetComponent<MailContent>();
+                Assert.True(TestGame.Until(() => mail.mailContent.IsOpened));
+                Assert.Equal("Gift 6", content.labContent.text);
+                TestGame.Click(content.btnPick);
+                Assert.True(TestGame.Until(() => Game.MainPlayer.PlayerInfo.Soul == soul + 10));
+            });
+        }
+
         // an attachment is given once: taking all takes each mail's, and nothing is left to take again
         [Fact]
         public void AnAttachmentIsTakenOnce()

@@ -17,6 +17,80 @@ namespace Game.Tests
             return levels;
         }
 
+        // the level panel's level opens its battle preparation (a story level's: its level screen)
+        internal static SingleBattlePanel OpenLevel(int index)
+        {
+            LevelPanel levels = OpenLevelPanel();
+            TestGame.Click(levels.levelList[0].levelGrid.GetComponentsInChildren<UIButton>(true)[index]);
+            SingleBattlePanel prepare = null;
+            Assert.True(TestGame.Until(() => (prepare = Object.FindObjectOfType<SingleBattlePanel>()) != null));
+            Assert.True(TestGame.Opened(prepare));
+            return prepare;
+        }
+
+        // the preparation's fight button: without the hot spring's buff, against a far stronger enemy; the first level comes up
+        internal static void FightFirstLevel(SingleBattlePanel prepare)
+        {
+            TestGame.Click(prepare.transform.Find("fightBtn"));
+            AlertMessage alert = null;
+            Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && TestGame.Opened(alert)));
+            bool reopened = false;
+            alert.GetComponent<OpenClosePanel>().OnOpenStartEvent += param => reopened = true;
+            TestGame.Click(alert.btnNoChoice);
+            Assert.True(TestGame.Until(() => reopened) && TestGame.Opened(alert));
+            TestGame.Click(alert.btnYesChoice);
+            LevelManager levelMgr = Singleton<LevelManager>.Instance;
+            Assert.True(TestGame.Until(() => levelMgr.CurLevel == "Level101" && levelMgr.GetLiveActorCount(Camp.Enemy) == 2));
+        }
+
+        // the sweep job: the level screen's sweep refuses a level without its 3 stars; won with them, it takes a ticket
+        // and the level's health and MissionCleanPanel shows the sweep's rewards
+        [Fact]
+        public void AThreeStarLevelIsSweptFromItsScreenAndANoStarOneRefused()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng"); // the first level lost: no star
+                PlayerBaseInfo me = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo;
+                server.GiveItems(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", MissionMgr.SweepTicketId, 2);
+                Assert.True(TestGame.Until(() => MissionMgr.SweepTickeCount == 2));
+                SingleBattlePanel prepare = OpenLevel(0);
+                StoryLevelBattle level = prepare.storyLevelPanel.GetComponent<StoryLevelBattle>();
+                Assert.True(TestGame.Opened(level));
+                int health = me.Health;
+                TestGame.Click(level.onceSweepBtn);
+                AlertMessage alert = null;
+                Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && TestGame.Opened(alert)));
+                Assert.Equal(2, MissionMgr.SweepTickeCount);
+                Assert.Equal(health, me.Health);
+                TestGame.Click(alert.btnYesChoice);
+
+                FightFirstLevel(prepare);
+                MissionMgr mission = Singleton<GameManager>.Instance.Mission;
+                PlayerLoop.Update();
+                TestGame.Click(Object.FindObjectOfType<AutoBattlePanel>().autoSwitchButton);
+                Assert.True(PlayerLoop.RunUntil(() => mission.IsCompleteFirstLevel(), 600));
+                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
+                MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
+                Assert.True(TestGame.Opened(settlement.starsPanel));
+                TestGame.Click(settlement.starsPanel.closeTrigger);
+                Assert.True(TestGame.Opened(settlement.buttonAreaPanel));
+                TestGame.Click(settlement.buttonAreaPanel.homeBtn);
+                Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
+
+                level = OpenLevel(0).storyLevelPanel.GetComponent<StoryLevelBattle>();
+                Assert.True(TestGame.Opened(level));
+                health = me.Health;
+                TestGame.Click(level.onceSweepBtn);
+                MissionCleanPanel clean = null;
+                Assert.True(TestGame.Until(() => (clean = Object.FindObjectOfType<MissionCleanPanel>()) != null && TestGame.Opened(clean)));
+                Assert.True(TestGame.Until(() => clean.mask.isEnabled)); // the rewards shown, the sweep over
+                Assert.Single(clean.rewardTable.GetComponentsInChildren<SingleCleanReward>());
+                Assert.Equal(1, MissionMgr.SweepTickeCount);
+                Assert.Equal(health - mission.DifficultyConfig.Cost, me.Health);
+            });
+        }
+
         [Fact]
         public void AWonLevelIsSweptAndItsRecordComesBackAtLogin()
         {

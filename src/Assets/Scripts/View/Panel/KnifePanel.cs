@@ -229,6 +229,10 @@ public class KnifePanel : MonoBehaviour
 
     void OnSpawanKnife()
     {
+        if (!_openClosePanel.IsOpened)
+        {
+            return; // the skin panel closed after the knife panel (as a level starts): no stage to show the knife on
+        }
         Singleton<GameManager>.Instance.KnifeMgr.SpawanPreviewKnife(KnifeId(), knifePos.localPosition);
     }
 
