@@ -155,6 +155,7 @@ namespace Game.Tests
                 TestGame.Click(alert.btnYesChoice);
                 Assert.True(TestGame.Until(() => lottery.RewardItems.Count == 10 && player.Soul == soul - tenCost));
                 Assert.True(TestGame.Opened(rewardPanel));
+                Assert.True(TestGame.Until(() => rewardPanel.backBtn.isEnabled)); // shown one by one
                 Assert.Equal(10, rewardPanel.itemGrid.GetComponentsInChildren<CharacterPause>().Length);
                 foreach (LotteryRewardItem item in lottery.RewardItems)
                 {
