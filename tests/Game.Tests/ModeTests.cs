@@ -88,7 +88,7 @@ namespace Game.Tests
             {
                 GameManager gm = EnterMainAtLevel(login, server, "Roader", 30);
                 MemoryRoadPanel panel = OpenFromEventMenu<MemoryRoadPanel>(SystemType.MemoryRoad);
-                Assert.Equal("Iron Will", panel.labelStageName.text);
+                Assert.Equal("Road of Memories", panel.labelStageName.text);
                 Assert.Equal("Challenges left today: 3", panel.labelLeftTimes.text);
                 TestGame.Click(panel.btnFight);
                 Fight(OpenedPanel<SingleBattlePanel>().transform.Find("fightBtn"));
