@@ -246,6 +246,7 @@ namespace Game.Tests
                 TopArenaMgr top = Singleton<GameManager>.Instance.TopArenaMgr;
                 PlayerBaseInfo player = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo;
                 server.SetPlayerAttribute(player.ServerId, player.PlayerName, PlayerAttributeType.Level, TopArenaMgr.GetTopArenaSetting().OpenLevel);
+                Assert.True(TestGame.Until(() => player.PlayerLevel == TopArenaMgr.GetTopArenaSetting().OpenLevel)); // the menu item opens with the level
                 TopArenaPanel panel = OpenMode<TopArenaPanel>(SystemType.TopArena);
                 Assert.True(TestGame.Opened(panel.searchPanel));
                 Assert.Equal("0", panel.searchPanel.labelScore.text);
