@@ -5,6 +5,9 @@
 // back the stars of every level difficulty he won (ResLevelInfosMessage). A level won with the stars the global
 // setting's SweepNeed asks can be swept (ReqCleanLevelMessage): each time costs the level's health and one sweep
 // ticket (LevelSetting.SweepNeedItem; when asked, SweepNeedSoul soul for each missing ticket) and pays its reward.
+// A battle's start (ReqBattleAttributeMessage) gets the battle attributes of the characters the server puts in it
+// (ResBattleAttributeMessage): an unlimit's boss (its config's Opponent of the player's boss type) as the game computes a
+// character's, his own first pieces at level 1 and his growth level, stage 0. The player's characters are left to the client.
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -98,6 +101,11 @@ public partial class GameServerConnection
 
     private bool HandleBattle(Message message)
     {
+        if (message is ReqBattleAttributeMessage)
+        {
+            Send(BattleAttributes((ReqBattleAttributeMessage)message));
+            return true;
+        }
         if (message is ReqCleanLevelMessage)
         {
             Send(CleanLevel((ReqCleanLevelMessage)message));
@@ -121,6 +129,29 @@ public partial class GameServerConnection
         }
         SendDeathPower(); // the stars won pay for death power
         return true;
+    }
+
+    private ResBattleAttributeMessage BattleAttributes(ReqBattleAttributeMessage request)
+    {
+        ResBattleAttributeMessage res = new ResBattleAttributeMessage();
+        GameServerModes modes = _state.GetModes(_player);
+        UnlimitFightBaseInfo info;
+        lock (modes)
+        {
+            if (request.SystemType == (int)BattleSystemType.Unlimit && modes.unlimits.TryGetValue(request.LevelId, out info))
+            {
+                UnlimitFightConfig unlimit = _state.Config.unlimitFightConfig.GetConfigById(request.LevelId);
+                CharacterConfig config = _state.Config.characterConfig.GetConfigById(unlimit.Opponent[info.BossType].charId);
+                CharacterAttributes attributes = _state.AttributesOf(GameServerState.NewEquips(config.Id), 0, config.GrowthLevel);
+                CharacterAttributeInfo boss = new CharacterAttributeInfo() { CharacterId = config.Id, GrowthLevel = config.GrowthLevel,
+                    Hp = (int)attributes.hp, MaxHp = (int)attributes.hp, Mp = (int)attributes.mp, Sta = (int)attributes.sta,
+                    Atk = (int)attributes.atk, Def = (int)attributes.def, Crit = (int)(attributes.crit * 10000),
+                    MaxTenacity = (int)(attributes.sta * config.Tough * 0.0001f), MaxFloatingValue = (int)config.FloatingValue,
+                    SpRecoverInterval = (int)config.SpRecoverInterval };
+                res.GetEnemyAttributes().Add(boss);
+            }
+        }
+        return res;
     }
 
     // a sweep: refused (0 times) when the level lacks the stars, the player the health, or the tickets (and the soul

@@ -56,19 +56,25 @@ public partial class GameServerState
             characters = new Dictionary<int, List<EquipInfo>>();
             foreach (CharacterConfig config in _config.characterConfig.Configs.Values)
             {
-                List<EquipInfo> equips = new List<EquipInfo>();
-                for (int slot = 1; slot <= 3; slot++)
-                {
-                    EquipInfo equip = new EquipInfo();
-                    equip.EquipmentId = config.Id * 10 + slot;
-                    equip.Level = 1;
-                    equips.Add(equip);
-                }
-                characters.Add(config.Id, equips);
+                characters.Add(config.Id, NewEquips(config.Id));
             }
             _equips.Add(playerId, characters);
         }
         return characters;
+    }
+
+    /// <summary>A character's first pieces: level 1 of stage 0.</summary>
+    public static List<EquipInfo> NewEquips(int characterId)
+    {
+        List<EquipInfo> equips = new List<EquipInfo>();
+        for (int slot = 1; slot <= 3; slot++)
+        {
+            EquipInfo equip = new EquipInfo();
+            equip.EquipmentId = characterId * 10 + slot;
+            equip.Level = 1;
+            equips.Add(equip);
+        }
+        return equips;
     }
 
     private static List<EquipInfo> CopyEquips(List<EquipInfo> equips)

@@ -96,13 +96,22 @@ public partial class GameServerState
         }
     }
 
-    /// <summary>A character's fight power as the game computes it (Character.UpdateAttributes, GetFightAbility): the stage
-    /// attributes of its pieces (equipment rank-up table) times their level, crit added, times its growth ratio, weighed by
-    /// the global setting's fight ability factors.</summary>
+    /// <summary>A character's fight power as the game computes it (GetFightAbility): its attributes weighed by the global
+    /// setting's fight ability factors.</summary>
     public float CharacterPower(long playerId, CharacterBaseInfo character)
     {
+        CharacterAttributes attributes = AttributesOf(GetCharacterEquips(playerId, character.CharId), character.StageLevel, character.GrowthLevel);
+        AttributeFightAbilityFactor factor = _config.globalSetting.GetConfigById(1).FightAbilityFactor;
+        return attributes.atk * factor.atk * (1 + attributes.crit * factor.crit) + attributes.def * factor.def
+            + attributes.hp * factor.hp + attributes.sta * factor.sta;
+    }
+
+    /// <summary>A character's attributes as the game computes them (Character.UpdateAttributes): the stage attributes of its
+    /// pieces (equipment rank-up table) times their level, crit added, times its growth ratio.</summary>
+    public CharacterAttributes AttributesOf(List<EquipInfo> equips, int stage, int growthLevel)
+    {
         CharacterAttributes attributes = new CharacterAttributes();
-        foreach (EquipInfo equip in GetCharacterEquips(playerId, character.CharId))
+        foreach (EquipInfo equip in equips)
         {
             EquipmentRankupConfig config = _config.equipStageConfig.FindConfigById(EquipmentRankupConfig.GetConfigId(equip.EquipmentId, equip.Stage));
             if (config == null || config.Attributes == null)
@@ -116,15 +125,13 @@ public partial class GameServerState
             attributes.sta += config.Attributes.sta * equip.Level;
             attributes.crit += config.Attributes.crit;
         }
-        float growthRatio = Character.GetGrowthRatio(character.StageLevel, character.GrowthLevel) * 0.01f;
+        float growthRatio = Character.GetGrowthRatio(stage, growthLevel) * 0.01f;
         attributes.hp *= growthRatio;
         attributes.mp *= growthRatio;
         attributes.atk *= growthRatio;
         attributes.def *= growthRatio;
         attributes.sta *= growthRatio;
-        AttributeFightAbilityFactor factor = _config.globalSetting.GetConfigById(1).FightAbilityFactor;
-        return attributes.atk * factor.atk * (1 + attributes.crit * factor.crit) + attributes.def * factor.def
-            + attributes.hp * factor.hp + attributes.sta * factor.sta;
+        return attributes;
     }
 
     /// <summary>A player's fight power as the game computes it (MainPlayer.UpdateFightAbility): his characters' sum, in the character table's order.</summary>

@@ -105,7 +105,7 @@ namespace Game.Tests
         }
 
         // from the event menu the unlimit panel lists its boss; the battle preparation offers the fight, not the mop, until he
-        // is beaten; beaten with a free time, the settlement's OK returns to the panel, where the mop takes the other free
+        // is beaten (auto battle); beaten with a free time, the settlement's OK returns to the panel, where the mop takes the other free
         // time and shows its rewards; with no free time and no ticket the mop is refused (the ticket is offered for sale)
         [Fact]
         public void AnUnlimitBossIsBeatenFromTheEventMenuThenMopped()
@@ -121,10 +121,9 @@ namespace Game.Tests
                 Fight(unlimit.btnFight);
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;
                 Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
-                Assert.Equal(1002, levelMgr.GetActorList(Camp.Enemy)[0].Id); // the normal boss, a character as strong as his (no character's
-                gm.Battle.FinishBattle(true); // battle attributes reach the client): won, as the level's finish conditions decide it
+                Assert.Equal(1002, levelMgr.GetActorList(Camp.Enemy)[0].Id); // the normal boss, with the battle attributes the server gives him
                 UnlimitWinController settlement = null;
-                Assert.True(TestGame.Until(() => (settlement = Object.FindObjectOfType<UnlimitWinController>()) != null && settlement.buttonAreaPanel.OpenClosePanel.IsOpened));
+                WinByAutoBattle(() => (settlement = Object.FindObjectOfType<UnlimitWinController>()) != null && settlement.buttonAreaPanel.OpenClosePanel.IsOpened);
                 Assert.Equal(4, gm.UnlimitMgr.RewardList[0].ItemId);
                 TestGame.Click(settlement.buttonAreaPanel.okBtn);
                 panel = OpenedPanel<UnlimitPanel>();

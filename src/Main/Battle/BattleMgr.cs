@@ -1,10 +1,11 @@
 using System.Collections.Generic;
+using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
 /// <summary>
 /// 当前战斗：所属玩法、出战角色、是否在战斗中与战斗结果，以及服务器给出的双方战斗属性
 /// (角色属性、全局属性、魂契与蜀罗技能)和敌人强化系数。EndBattle 离开战斗，需要时回到主场景。
-/// StartBattle 加载玩法的战斗关卡，关卡开始时战斗开始(OnBattleStartEvent)；玩家角色出生时它成为出战角色(OnPlayerSpawnEvent)；
+/// StartBattle 向服务器要双方角色的战斗属性(ReqBattleAttributeMessage)，收到后加载玩法的战斗关卡，关卡开始时战斗开始(OnBattleStartEvent)；玩家角色出生时它成为出战角色(OnPlayerSpawnEvent)；
 /// 玩家的实体角色都倒下、可出战的武将也已用完(或已达出战数上限)时战斗失败(OnBattleFinishedEvent)，关卡结束。
 /// </summary>
 public class BattleMgr : GameSystem
@@ -39,6 +40,7 @@ public class BattleMgr : GameSystem
     private List<CharacterExtra> _fightCharacterList = new List<CharacterExtra>(); // 本次战斗可出战的武将
     private int _maxFightCharacterCount;
     private int _fightCharacterCount; // 已出战的武将数
+    private string _levelName;
 
     private Dictionary<int, CharacterAttributeInfo> _playerAttributeDict = new Dictionary<int, CharacterAttributeInfo>();
     private Dictionary<int, CharacterAttributeInfo> _enemyAttributeDict = new Dictionary<int, CharacterAttributeInfo>();
@@ -89,6 +91,7 @@ public class BattleMgr : GameSystem
         levelMgr.LevelStartEvent += OnLevelStart;
         levelMgr.PlayerSpawnEvent += OnPlayerSpawn;
         levelMgr.PlayerDyingEvent += OnPlayerDying;
+        Singleton<UnityNetWork>.Instance.Protocol.OnResBattleAttributeMessage += OnResBattleAttribute;
     }
 
     public override void Unit()
@@ -99,6 +102,11 @@ public class BattleMgr : GameSystem
             levelMgr.LevelStartEvent -= OnLevelStart;
             levelMgr.PlayerSpawnEvent -= OnPlayerSpawn;
             levelMgr.PlayerDyingEvent -= OnPlayerDying;
+        }
+        UnityNetWork net = Singleton<UnityNetWork>.Instance;
+        if (net != null)
+        {
+            net.Protocol.OnResBattleAttributeMessage -= OnResBattleAttribute;
         }
     }
 
@@ -165,9 +173,41 @@ public class BattleMgr : GameSystem
         _isBattleFinished = false;
         _isBattleSuccess = false;
         _battleStartTime = Singleton<TimeManager>.Instance.FixedTime;
+        _levelName = levelName;
 
-        Singleton<LevelManager>.Instance.StartLevel(levelName);
+        ReqBattleAttributeMessage req = new ReqBattleAttributeMessage();
+        req.SystemType = (int)systemType;
+        req.LevelId = levelId;
+        Singleton<UnityNetWork>.Instance.SendMessage(req, false);
         return true;
+    }
+
+    // 服务器给出的属性是明文：生命、法力、攻击、防御、暴击按本地的密钥加密后交给 ActorInitializer(它读的是加密的值)；然后加载关卡
+    private void OnResBattleAttribute(Message msg)
+    {
+        ResBattleAttributeMessage message = (ResBattleAttributeMessage)msg;
+        SetAttributes(_playerAttributeDict, message.GetPlayerAttributes());
+        SetAttributes(_enemyAttributeDict, message.GetEnemyAttributes());
+        if (_isInBattle && _levelName != null)
+        {
+            Singleton<LevelManager>.Instance.StartLevel(_levelName);
+            _levelName = null;
+        }
+    }
+
+    private static void SetAttributes(Dictionary<int, CharacterAttributeInfo> attributeDict, List<CharacterAttributeInfo> attributes)
+    {
+        attributeDict.Clear();
+        foreach (CharacterAttributeInfo info in attributes)
+        {
+            info.Hp = ObscuredInt.Encrypt(info.Hp);
+            info.MaxHp = ObscuredInt.Encrypt(info.MaxHp);
+            info.Mp = ObscuredInt.Encrypt(info.Mp);
+            info.Atk = ObscuredInt.Encrypt(info.Atk);
+            info.Def = ObscuredInt.Encrypt(info.Def);
+            info.Crit = ObscuredInt.Encrypt(info.Crit);
+            attributeDict[info.CharacterId] = info;
+        }
     }
 
     private void OnLevelStart()

@@ -107,6 +107,11 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResArenaInfoMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResBattleAttributeMessage {
+		add { AddEvent(typeof(ResBattleAttributeMessage), value); }
+		remove { RemoveEvent(typeof(ResBattleAttributeMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResCampExtendInfoChangeMessage {
 		add { AddEvent(typeof(ResCampExtendInfoChangeMessage), value); }
 		remove { RemoveEvent(typeof(ResCampExtendInfoChangeMessage), value); }
