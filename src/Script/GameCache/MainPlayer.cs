@@ -66,6 +66,7 @@ public class MainPlayer : GameSystem
         protocol.OnResPlayerAttributeChangeMessage += ResPlayerAttributeChange;
         protocol.OnResCharacterListMessage += ResCharacterList;
         protocol.OnResCharacterInfoMessage += ResCharacterInfo;
+        Singleton<GameManager>.Instance.ItemMgr.OnItemInfoChangedEvent += OnItemInfoChanged;
     }
 
     public override void Destroy()
@@ -77,6 +78,11 @@ public class MainPlayer : GameSystem
             net.Protocol.OnResPlayerAttributeChangeMessage -= ResPlayerAttributeChange;
             net.Protocol.OnResCharacterListMessage -= ResCharacterList;
             net.Protocol.OnResCharacterInfoMessage -= ResCharacterInfo;
+        }
+        GameManager gameMgr = Singleton<GameManager>.Instance;
+        if (gameMgr != null)
+        {
+            gameMgr.ItemMgr.OnItemInfoChangedEvent -= OnItemInfoChanged;
         }
     }
 
@@ -170,6 +176,18 @@ public class MainPlayer : GameSystem
             OnCharacterAttributeChangedEvent(character, (int)AttributionChangeReason.ATTRIBUTION_CHANGE_REASON_STAGE_UPGRADE);
         }
         UpdateFightAbility((int)AttributionChangeReason.ATTRIBUTION_CHANGE_REASON_STAGE_UPGRADE);
+    }
+
+    // 武将碎片数量变化：通知该武将(解锁信息刷新碎片进度)
+    private void OnItemInfoChanged(ItemInfo item, int oldCount)
+    {
+        foreach (CharacterConfig config in Singleton<ConfigManager>.Instance.Character.Configs.Values)
+        {
+            if (config.PiecesId == item.ItemId && OnCharacterPieceCountChangedEvent != null)
+            {
+                OnCharacterPieceCountChangedEvent(config.Id);
+            }
+        }
     }
 
     /// <summary>
