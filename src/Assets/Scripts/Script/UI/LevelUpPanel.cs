@@ -87,6 +87,7 @@ public class LevelUpPanel : MonoBehaviour
             Singleton<TimerEventMgr>.Instance.Cancel(_delayTimer);
             _delayTimer = null;
         }
+        OpenLevelUpPanel(); // the effect plays on the opened panel
         levelUpEffect.PlayEffect();
     }
 
