@@ -39,7 +39,8 @@ public class DamageRankingPanel : MonoBehaviour {
 	{
 		GangActivityMgr gangActivityMgr = Singleton<GameManager>.Instance.GangActivityMgr;
 
-		int listNum = gangActivityMgr.CurActivityInfo.Info.GetDamageInfos().Count;
+		ActivityInfo curActivity = gangActivityMgr.CurActivityInfo; // none before an activity is entered: no rows
+		int listNum = curActivity == null ? 0 : curActivity.Info.GetDamageInfos().Count;
 
 		if (damageRankingContent.MaxIndex == listNum - 1)
 		{
