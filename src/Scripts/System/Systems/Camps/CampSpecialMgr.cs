@@ -336,7 +336,7 @@ public class CampSpecialMgr : GameSystem
     private void OnResRewardResult(Message message)
     {
         ResRewardResultMessage reward = (ResRewardResultMessage)message;
-        if (reward.SystemType != (int)SystemType.ChargeActivity)
+        if (reward.SystemType != (int)SystemType.ChargeActivity && reward.SystemType != (int)SystemType.Camp) // the camp panel shows both
             return;
         _rewardItems = reward.GetRewardInfo();
         _showCharacters.Clear();

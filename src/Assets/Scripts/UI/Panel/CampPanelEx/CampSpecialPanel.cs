@@ -44,6 +44,7 @@ public class CampSpecialPanel : MonoBehaviour
         campSpecialMgr.OnActivityRewardItemsEvent += OnActivityRewardItems;
         campSpecialMgr.SingleCampVoChangedEvent  += OnSingleCampVoChanged;
         campSpecialMgr.OnDeleteActivityEvent += OnActivityChange;
+        Singleton<GameManager>.Instance.CampMgr.SingleCampVoChangedEvent += OnSingleCampVoChanged; // its rows' activities
     }
 
     void OnDestroy()
@@ -69,6 +70,7 @@ public class CampSpecialPanel : MonoBehaviour
             gameMgr.CampSpecialMgr.OnActivityRewardItemsEvent -= OnActivityRewardItems;
             gameMgr.CampSpecialMgr.SingleCampVoChangedEvent  -= OnSingleCampVoChanged;
             gameMgr.CampSpecialMgr.OnDeleteActivityEvent -= OnActivityChange;
+            gameMgr.CampMgr.SingleCampVoChangedEvent -= OnSingleCampVoChanged;
         }
     }
 
@@ -118,6 +120,17 @@ public class CampSpecialPanel : MonoBehaviour
         _curSubPanel.UpdateInfo(campVo);
 
         mainTab.UpdateRewardState(); 
+        subTab.UpdateRewardState();
+    }
+
+    // a row's activity (CampMgr's) changed
+    private void OnSingleCampVoChanged(CampVo campVo)
+    {
+        if (!_openClosePanel.IsOpened || campVo.MainGroup != _curMainGroup || campVo.SubGroup != _curSubGroup)
+            return;
+
+        _curSubPanel.UpdateInfo(campVo);
+        mainTab.UpdateRewardState();
         subTab.UpdateRewardState();
     }
 

@@ -86,6 +86,14 @@ public class CrushRewardVoPanel : CampBasePanel
     }
 
     public override CampSubPanelType SubPanelType { get { return CampSubPanelType.MultipleReward; } }
+
+    // a sub tab's activities (the camp panel's); the crush panel gives only its entrance
+    public override void Init(int mainGroup, int subGroup)
+    {
+        _mainGroup = mainGroup;
+        _subGroup = subGroup;
+    }
+
     public override void Init(CampEntranceType entranceType)
     {
         _entranceType = entranceType;
@@ -125,6 +133,10 @@ public class CrushRewardVoPanel : CampBasePanel
 
     private List<CampVo> FindInfoList()
     {
+        if (_subGroup != 0)
+        {
+            return Singleton<GameManager>.Instance.CampMgr.GetCampVoList(_mainGroup, _subGroup);
+        }
         var dict = Singleton<GameManager>.Instance.CampMgr.FindInfoDicByEntranceType(_entranceType);
         if (dict == null)
         {
