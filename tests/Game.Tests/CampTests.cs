@@ -215,5 +215,30 @@ namespace Game.Tests
             swapped[pair[1]] = map[pair[0]];
             return GameServerState.CrushMatches(swapped).Count > 0;
         }
+
+        // on the activity panel each sub tab lists its own rewards; a reached one taken with its row's button shows the reward
+        // panel and leaves the button disabled
+        [Fact]
+        public void ARewardTakenFromItsRowShowsTheRewardAndDisablesTheRow()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                EnterWithActivities(login);
+                CampSpecialPanel panel = OpenActivities();
+                TestGame.Click(panel.mainTab.TabList.First(tab => tab.MainGroup == 2).select);
+                TestGame.Click(panel.mainTab.TabList.First(tab => tab.MainGroup == 1).select);
+                TestGame.Click(panel.subTab.GetComponentsInChildren<CampSubTabItem>().First(tab => tab.Group == 2).select);
+                Assert.Equal(new[] { 1002 }, panel.GetComponentsInChildren<CampRewardVoItem>().Select(row => row.Id)); // level 10 not reached
+                TestGame.Click(panel.subTab.GetComponentsInChildren<CampSubTabItem>().First(tab => tab.Group == 1).select);
+                CampRewardVoItem row = panel.GetComponentsInChildren<CampRewardVoItem>().Single();
+                Assert.Equal(1001, row.Id);
+                int soul = Soul;
+                TestGame.Click(row.btnGetReward);
+                RewardPanel reward = null;
+                Assert.True(TestGame.Until(() => (reward = Object.FindObjectOfType<RewardPanel>()) != null && reward.GetComponent<OpenClosePanel>().IsOpened));
+                Assert.Equal(soul + 50, Soul);
+                Assert.False(row.btnGetReward.isEnabled);
+            });
+        }
     }
 }

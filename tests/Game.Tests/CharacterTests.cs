@@ -322,5 +322,28 @@ namespace Game.Tests
                 Assert.True(Until(() => Game.MonthCardMgr.IsUsedFreePrivilegeCard && death.CanFastUpgrade));
             });
         }
+
+        // a head on the character list's rank-up board opens the character's details (name, stage, attributes), closed by its button
+        [Fact]
+        public void AHeadOnTheBoardShowsTheCharactersDetails()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "viewer", "Viewer");
+                SelectCharacterPanel1 list = OpenCharacterList();
+                CharacterRankUpPanel rankUp = list.boardRoot.GetComponent<CharacterRankUpPanel>();
+                Assert.True(TestGame.Opened(rankUp));
+                TestGame.Click(rankUp.GetComponentsInChildren<StageItemInfo>().First().characterHead.headIcon);
+                CharacterDetailPanel detail = null;
+                Assert.True(Until(() => (detail = Object.FindObjectOfType<CharacterDetailPanel>()) != null));
+                Assert.True(TestGame.Opened(detail));
+                Character character = Game.MainPlayer.GetCharacterById(1001);
+                Assert.Equal(LanUtil.GetLanStr(Singleton<ConfigManager>.Instance.Character.GetConfigById(1001).Name), detail.labName.text);
+                Assert.Equal(string.Format(LanUtil.GetLanStr(250), Mathf.CeilToInt(character.FinalAttributes.atk)), detail.labAttack.text);
+                TestGame.Click(detail.transform.Find("closeBtn"));
+                Assert.True(Until(() => !detail.GetComponent<OpenClosePanel>().IsOpened));
+                Assert.True(list.GetComponent<OpenClosePanel>().IsOpened);
+            });
+        }
     }
 }

@@ -492,5 +492,38 @@ namespace Game.Tests
                 }
             });
         }
+
+        // the gang screen's home button closes it with its join panel, and once a gang is founded from there, with the gang's panel
+        [Fact]
+        public void TheGangScreensHomeButtonClosesItsPanelsBackToMain()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                LevelTo10(server, "LinFeng");
+                SystemButton gangButton = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.systemType == SystemType.Gang);
+                TestGame.Click(gangButton);
+                GangJoinPanel join = null;
+                Assert.True(TestGame.Until(() => (join = Object.FindObjectOfType<GangJoinPanel>()) != null && TestGame.Opened(join)));
+                GangMainPanel gang = Object.FindObjectOfType<GangMainPanel>();
+                TestGame.Click(gang.goHomeBtn);
+                Assert.True(TestGame.Until(() => !gang.gameObject.activeSelf && !join.gameObject.activeInHierarchy));
+
+                TestGame.Click(gangButton);
+                Assert.True(TestGame.Opened(join));
+                TestGame.Click(join.createGangBtn);
+                CreateGangPanel create = null;
+                Assert.True(TestGame.Until(() => (create = Object.FindObjectOfType<CreateGangPanel>()) != null && TestGame.Opened(create)));
+                create.gangName.value = "Azure";
+                TestGame.Click(create.createBtn);
+                AlertMessage confirm = null;
+                Assert.True(TestGame.Until(() => (confirm = Object.FindObjectOfType<AlertMessage>()) != null && TestGame.Opened(confirm)));
+                TestGame.Click(confirm.btnYesChoice);
+                GangDetailPanel detail = null;
+                Assert.True(TestGame.Until(() => (detail = Object.FindObjectOfType<GangDetailPanel>()) != null && TestGame.Opened(detail)));
+                TestGame.Click(gang.goHomeBtn);
+                Assert.True(TestGame.Until(() => !gang.gameObject.activeSelf && !detail.gameObject.activeInHierarchy && !create.gameObject.activeSelf));
+            });
+        }
     }
 }

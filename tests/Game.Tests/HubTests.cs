@@ -116,5 +116,23 @@ namespace Game.Tests
             Assert.True(TestGame.Opened(settings));
             return settings;
         }
+
+        // a level up opens the level-up panel over the main panel with the new level; its close button returns to the main panel
+        [Fact]
+        public void ALevelUpOpensTheLevelUpPanelWhichClosesByItsButton()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                MainScenePanel main = TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", PlayerAttributeType.Level, 10);
+                LevelUpPanel levelUp = null;
+                Assert.True(TestGame.Until(() => (levelUp = Object.FindObjectOfType<LevelUpPanel>()) != null && levelUp.GetComponent<OpenClosePanel>().IsOpened));
+                Assert.True(TestGame.Opened(levelUp));
+                Assert.Equal(string.Format(LanUtil.GetLanStr(2419), 10), levelUp.labCurLevel.text);
+                TestGame.Click(levelUp.transform.Find("closeBtn"));
+                Assert.True(TestGame.Until(() => !levelUp.gameObject.activeSelf));
+                Assert.True(main.GetComponent<OpenClosePanel>().IsOpened);
+            });
+        }
     }
 }

@@ -322,5 +322,25 @@ namespace Game.Tests
             gm.Battle.EndBattle(true);
             Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
         }
+
+        // on the destiny panel the character picked (its difficulty panel next) and a harder difficulty picked there show
+        // that difficulty's recommended power
+        [Fact]
+        public void ADestinyDifficultyPickedShowsItsRecommendedPower()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                GameManager gm = EnterMainAtLevel(login, server, "Picker", 20);
+                DestinyPanel panel = OpenFromEventMenu<DestinyPanel>(SystemType.Destiny);
+                Assert.True(TestGame.Until(() => gm.DestinyMgr.DestinyInfos.Count == 2));
+                Assert.True(TestGame.Opened(panel.characterPanel));
+                Assert.Equal(string.Format(LanUtil.GetLanStr(3838), 100), panel.recommendFightPowerLabel.text);
+                TestGame.Click(panel.characterPanel.GetComponentsInChildren<DestinyCharacterItem>().First(item => item.CharId == 1001));
+                Assert.True(TestGame.Opened(panel.difficultyPanel));
+                TestGame.Click(panel.difficultyPanel.GetComponentsInChildren<DestinyDifficultyItem>()[1]);
+                Assert.True(TestGame.Until(() => panel.recommendFightPowerLabel.text == string.Format(LanUtil.GetLanStr(3838), 150)));
+                Assert.Equal(2, gm.DestinyMgr.FightDifficult);
+            });
+        }
     }
 }
