@@ -262,17 +262,24 @@ namespace Game.Tests
                 activities = Singleton<GameManager>.Instance.GangActivityMgr;
                 instance = OpenFromGangPanel<GangActivityPanel>(detail => detail.gangAcitivityBtn).template_instance;
                 Assert.True(TestGame.Until(() => instance.enterBtn.gameObject.activeSelf));
-                activities.FightingCharacter = Singleton<GameManager>.Instance.Mission.FightingCharacter;
                 TestGame.Click(instance.enterBtn);
                 SingleBattlePanel prepare = null;
                 Assert.True(TestGame.Until(() => (prepare = Object.FindObjectOfType<SingleBattlePanel>()) != null && TestGame.Opened(prepare)));
+                int character = Singleton<GameManager>.Instance.MainPlayer.CharacterList[0].Info.CharId;
+                TestGame.Click(prepare.selfInfoShow); // her fighter, picked in the character select panel
+                SelectCharacterPanel select = null;
+                Assert.True(TestGame.Until(() => (select = Object.FindObjectOfType<SelectCharacterPanel>()) != null && TestGame.Opened(select)));
+                TestGame.Click(select.headGrid.GetComponentsInChildren<SelectHeadInfo>(true).First(head => head.Info.CharId == character));
+                TestGame.Click(select.closeBtn);
+                Assert.True(TestGame.Until(() => activities.FightingCharacter == character));
                 int gold = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold;
                 TestGame.Click(prepare.transform.Find("fightBtn"));
                 AlertMessage spring = null; // the hot spring's question: she fights without its buff
                 Assert.True(TestGame.Until(() => (spring = Object.FindObjectOfType<AlertMessage>()) != null && TestGame.Opened(spring)));
                 TestGame.Click(spring.btnNoChoice);
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;
-                Assert.True(TestGame.Until(() => levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
+                Assert.True(TestGame.Until(() => levelMgr.GetLiveActorCount(Camp.Enemy) == 1 && levelMgr.MainPlayer != null));
+                Assert.Equal(character, levelMgr.MainPlayer.Id);
                 bool settled = false;
                 activities.OnGangActivityBattleFinishedEvent += () => settled = true;
                 Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = true;
@@ -307,9 +314,10 @@ namespace Game.Tests
                 GangInstanceDamageInfo damage = activities.GetDamageInfoByPlayerId(Gangs.SelfMemberInfo.PlayerId);
                 Assert.Equal(Singleton<ConfigManager>.Instance.MonsterConfig.GetConfigById(GangActivityMgr.GetActivityBoss(1)).Hp, damage.Hp);
                 Assert.Equal(1, damage.ChallengeNum);
+                Assert.Equal(character, damage.CharacterId); // fought with her character
                 TestGame.Click(first); // her row opens her fight's details
                 Assert.True(TestGame.Opened(first.singlePanel));
-                Assert.EndsWith("Lv.10", first.singlePanel.GetComponent<DamageRankingSingleInfo>().characterNameAndLevel.text);
+                Assert.Equal(string.Format(LanUtil.GetLanStr(4856), LanUtil.GetLanStr(Singleton<ConfigManager>.Instance.Character.GetConfigById(character).Name), 10), first.singlePanel.GetComponent<DamageRankingSingleInfo>().characterNameAndLevel.text);
             });
         }
 
