@@ -19,12 +19,19 @@ public class EscortPanel : MonoBehaviour
         }
 
         GetComponent<OpenClosePanel>().OnOpenStartEvent += OnPanelOpenStart;
+        GetComponent<OpenClosePanel>().OnCloseStartEvent += OnPanelCloseStart;
     }
 
     void OnPanelOpenStart(object param)
     {
         Singleton<GameManager>.Instance.EscortMgr.ReqEscortInfo();
         showTweenPanel.Open();
+    }
+
+    // 护送的选武将界面(EscortSelectCharacter 打开，不能自己关闭)随护送界面关闭，选择回到武将列表
+    void OnPanelCloseStart()
+    {
+        Singleton<UIManager>.Instance.ClosePanel(PanelType.CharacterSelectPanel);
     }
 
     /// <summary>标记跟着自己的镖车，没有时隐藏</summary>

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
@@ -89,9 +90,10 @@ namespace Game.Tests
             });
         }
 
-        // XiaoYu opens the escort from the event menu, picks her characters at random (shown in the heads), refreshes her cart's stars
-        // (shown lit), picks the soul resonances to take along and starts a transport whose cart moves on the road; LinFeng clicks the cart to rob it (the battle decided at once, as the
-        // level's finish conditions decide it) and takes the robbed share; a cart is robbed once
+        // XiaoYu opens the escort from the event menu, picks her character in the character select panel beside it (shown in the heads),
+        // refreshes her cart's stars (shown lit), picks the soul resonances to take along and starts a transport whose cart moves on the road;
+        // LinFeng picks at random and clicks the cart to rob it (the battle decided at once, as the level's finish conditions decide it) and
+        // takes the robbed share; back in the escort, a cart is robbed once
         [Fact]
         public void APlayersCartIsRobbedOnceOnTheEscortRoad()
         {
@@ -103,7 +105,9 @@ namespace Game.Tests
                 server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "XiaoYu", PlayerAttributeType.Level, 20); // soul resonance opens
                 EscortShowTweenPanel cargo = OpenEscort();
                 Assert.True(TestGame.Until(() => escort.EscortMainDetailInfo.StarNum == 1 && cargo.starList[0].CustomMaterial == null && cargo.starList[1].CustomMaterial != null));
-                TestGame.Click(cargo.selectCharacter.btnRandom);
+                SelectCharacterPanel heads = null; // the character select panel beside it: her characters, picked by hand
+                Assert.True(TestGame.Until(() => (heads = Object.FindObjectOfType<SelectCharacterPanel>()) != null && TestGame.Opened(heads)));
+                TestGame.Click(heads.headGrid.GetComponentsInChildren<SelectHeadInfo>(true).First(head => head.Info.CharId == 1001));
                 Assert.Equal(new[] { 1001 }, escort.SelectCharacters); // her one character
                 Assert.Equal(new[] { 1001, 0, 0 }, cargo.selectCharacter.headList.ConvertAll(head => head.CharacterId));
                 TestGame.Click(cargo.onceBtn);
@@ -132,6 +136,8 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => (cart = Object.FindObjectOfType<EscorItem>()) != null && cart.PlayerId == xiaoYu));
                 float x = cart.transform.position.x;
                 Assert.True(TestGame.Until(() => cart.transform.position.x > x)); // the cart moves on the road
+                TestGame.Click(Object.FindObjectOfType<EscortPanel>().transform.Find("backBtn")); // the select panel goes with the escort
+                Assert.True(TestGame.Until(() => !heads.GetComponent<OpenClosePanel>().IsOpened));
                 login = TestGame.Logout();
                 TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
                 server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", PlayerAttributeType.Level, 10); // the escort opens
@@ -143,8 +149,9 @@ namespace Game.Tests
                 alert = Object.FindObjectOfType<AlertMessage>();
                 Assert.True(TestGame.Opened(alert));
                 Assert.Equal(LanUtil.GetLanStr(101534), alert.labMessage.text);
-                TestGame.Click(cargo.selectCharacter.btnRandom);
+                TestGame.Click(cargo.selectCharacter.btnRandom); // his pick at random, shown in the heads
                 Assert.Equal(new[] { 1001 }, escort.SelectCharacters);
+                Assert.Equal(new[] { 1001, 0, 0 }, cargo.selectCharacter.headList.ConvertAll(head => head.CharacterId));
                 bool? won = null;
                 Callback<bool> onFinished = isSuccess => won = isSuccess;
                 escort.EscortBattleFinishedEvent += onFinished;
@@ -158,14 +165,17 @@ namespace Game.Tests
                 Assert.True(won.Value);
                 int gold = 1000 * (10000 + (star - 1) * GameServerState.EscortStarRatio) / 10000 * GameServerState.EscortRobbedShare / 10000;
                 Assert.Equal(gold, escort.RobReward[0].itemCount);
-                Assert.True(TestGame.Opened(Object.FindObjectOfType<EscortWinController>().winPanel));
+                EscortWinController settlement = Object.FindObjectOfType<EscortWinController>();
+                Assert.True(TestGame.Opened(settlement.winPanel));
                 Assert.True(TestGame.Until(() => player.PlayerInfo.Gold == GameServerState.NewPlayerGold + gold && escort.CargoDetailInfo[0].Info.IsRobbed == 1));
-                battle.EndBattle(true);
-                Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
+                Assert.True(TestGame.Opened(settlement.buttonAreaPanel));
+                TestGame.Click(settlement.buttonAreaPanel.okBtn); // back to the escort, where her robbed cart is refused
+                Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && (cart = Object.FindObjectOfType<EscorItem>()) != null && cart.PlayerId == xiaoYu));
+                PlayerLoop.Update();
                 int refused = 0;
                 Callback<int> onRefused = result => refused = result;
                 escort.OnRobRefusedEvent += onRefused;
-                escort.ReqCragoDetail(xiaoYu, true);
+                TestGame.Click(cart);
                 Assert.True(TestGame.Until(() => refused == 2));
                 escort.OnRobRefusedEvent -= onRefused;
             });
