@@ -31,28 +31,65 @@ namespace Game.Tests
             Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.SystemUnLockMgr.IsSystemUnlock(SystemType.Gang)));
         }
 
+        static T Opened<T>() where T : Component
+        {
+            T panel = null;
+            Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<T>()) != null && TestGame.Opened(panel)));
+            return panel;
+        }
+
+        // the gang button's join panel founds a gang of that name for its soul, once confirmed
+        static void FoundGang(string name)
+        {
+            TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(each => each.systemType == SystemType.Gang));
+            TestGame.Click(Opened<GangJoinPanel>().createGangBtn);
+            CreateGangPanel create = Opened<CreateGangPanel>();
+            create.gangName.value = name;
+            TestGame.Click(create.createBtn);
+            TestGame.Click(Opened<AlertMessage>().btnYesChoice);
+            Assert.True(TestGame.Until(() => Gangs.HasGang));
+        }
+
+        // the join panel's search finds the gang by its number; its join button applies
+        static JoinableGangSearchPanel ApplyTo(int queryId)
+        {
+            TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(each => each.systemType == SystemType.Gang));
+            TestGame.Click(Opened<GangJoinPanel>().searchBtn);
+            JoinableGangSearchPanel search = Opened<JoinableGangSearchPanel>();
+            search.gangIdInput.value = queryId.ToString();
+            TestGame.Click(search.searchBtn);
+            Assert.True(TestGame.Until(() => search.contentObj.activeSelf && search.joinBtn.gameObject.activeSelf));
+            TestGame.Click(search.joinBtn);
+            Assert.Equal(LanUtil.GetLanStr(4713), Opened<AlertMessage>().labMessage.text); // applied
+            return search;
+        }
+
+        // the gang settings' application list: the first applicant accepted
+        static void AcceptApplicant()
+        {
+            TestGame.Click(OpenFromGangPanel<GangSettingPanel>(detail => detail.openSettingPanelBtn).dealApplyBtn);
+            GangApplyListPanel list = Opened<GangApplyListPanel>();
+            GangApplyerInfoPanel row = null;
+            Assert.True(TestGame.Until(() => (row = list.GetComponentInChildren<GangApplyerInfoPanel>()) != null));
+            TestGame.Click(row.acceptBtn);
+        }
+
         // LinFeng founds Azure, MeiLan applies and LinFeng accepts her (who stays logged in)
         static LoginPanel MakeGangOfTwo(LoginPanel login, GameServer server)
         {
             TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
             LevelTo10(server, "LinFeng");
-            Gangs.GangJoinMgr.CreateGang(1, "Azure");
-            Assert.True(TestGame.Until(() => Gangs.HasGang));
+            FoundGang("Azure");
             int queryId = Gangs.GangDetail.Info.QueryId;
             login = TestGame.Logout();
 
             TestGame.EnterMainAsNewPlayer(login, "meilan", "MeiLan");
             LevelTo10(server, "MeiLan");
-            GangInfo found = null;
-            Gangs.GangJoinMgr.OnJoinableGangSearchResultEvent += gang => found = gang;
-            Gangs.GangJoinMgr.ReqJoinableGangInfoById(queryId);
-            Assert.True(TestGame.Until(() => found != null));
-            Gangs.GangJoinMgr.ApplyJoinGang(found.GangId);
+            ApplyTo(queryId);
             login = TestGame.Logout();
 
             EnterMain(login, "linfeng");
-            Assert.True(TestGame.Until(() => Gangs.GangApplyerMgr.ApplyerInfoList.Count == 1));
-            Gangs.GangApplyerMgr.DealApplyer(true, -1); // all applications
+            AcceptApplicant();
             Assert.True(TestGame.Until(() => Gangs.GangDetail.GetMembers().Count == 2));
             return login;
         }
@@ -65,19 +102,18 @@ namespace Game.Tests
                 // LinFeng: the gang button opens the join panel; an empty name is refused before asking the server
                 TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
                 LevelTo10(server, "LinFeng");
-                SystemButton gangButton = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.systemType == SystemType.Gang);
-                Assert.True(TestGame.Until(() => gangButton.gameObject.activeSelf));
-                TestGame.Click(gangButton);
-                GangJoinPanel joinPanel = null;
-                Assert.True(TestGame.Until(() => (joinPanel = Object.FindObjectOfType<GangJoinPanel>()) != null));
-                Assert.True(TestGame.Opened(joinPanel));
-                GangJoinMgr join = Gangs.GangJoinMgr;
-                Assert.Equal(GangJoinMgr.CheckGangNameResult.GangNameTooShort, join.CheckGangName(" "));
-                GangOperationResult checkResult = GangOperationResult.SystemError;
-                join.OnCheckGangNameResultEvent += result => checkResult = result;
-                Assert.Equal(GangJoinMgr.CheckGangNameResult.OK, join.CheckGangName("Azure"));
-                Assert.True(TestGame.Until(() => checkResult == GangOperationResult.Success));
-                join.CreateGang(1, "Azure");
+                TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.systemType == SystemType.Gang));
+                TestGame.Click(Opened<GangJoinPanel>().createGangBtn);
+                CreateGangPanel create = Opened<CreateGangPanel>();
+                create.gangName.value = " ";
+                TestGame.Click(create.createBtn);
+                AlertMessage alert = Opened<AlertMessage>();
+                Assert.Equal(LanUtil.GetLanStr(4625), alert.labMessage.text);
+                TestGame.Click(alert.btnYesHint);
+                create.gangName.value = "Azure";
+                TestGame.Click(create.createBtn);
+                Assert.True(TestGame.Until(() => alert.GetComponent<OpenClosePanel>().IsOpened)); // the server finds the name free: found it for the soul?
+                TestGame.Click(alert.btnYesChoice);
                 Assert.True(TestGame.Until(() => Gangs.HasGang));
                 Assert.True(TestGame.Opened(Object.FindObjectOfType<GangDetailPanel>())); // the gang's main panel shows the gang now
                 Assert.True(Gangs.SelfIsCaptain());
@@ -88,50 +124,46 @@ namespace Game.Tests
                 // MeiLan finds it by its number and applies
                 TestGame.EnterMainAsNewPlayer(login, "meilan", "MeiLan");
                 LevelTo10(server, "MeiLan");
-                GangInfo found = null;
-                join = Gangs.GangJoinMgr;
-                join.OnJoinableGangSearchResultEvent += gang => found = gang;
-                join.ReqJoinableGangInfoById(queryId);
-                Assert.True(TestGame.Until(() => found != null));
-                Assert.Equal("Azure", found.Name);
-                GangOperationResult applyResult = GangOperationResult.SystemError;
-                join.OnJoinGangResultEvent += result => applyResult = result;
-                Assert.True(join.ApplyJoinGang(found.GangId));
-                Assert.True(TestGame.Until(() => applyResult == GangOperationResult.Success));
+                Assert.Contains("Azure", ApplyTo(queryId).gangNameAndMemberCountLab.text);
                 login = TestGame.Logout();
 
-                // LinFeng accepts her, renames the gang and makes her an elder; the log tells it
+                // LinFeng accepts her, renames the gang and makes her an elder in his captain setting; the log tells it
                 EnterMain(login, "linfeng");
-                Assert.True(TestGame.Until(() => Gangs.GangApplyerMgr.ApplyerInfoList.Count == 1));
-                long meiLanId = Gangs.GangApplyerMgr.ApplyerInfoList[0].PlayerId;
-                Gangs.GangApplyerMgr.DealApplyer(true, meiLanId);
-                Assert.True(TestGame.Until(() => Gangs.IsGangMemberExist(meiLanId)));
-                Assert.Equal(ChangeGangNameResult.Success, Gangs.ChangeGangName("Azure Dragons"));
-                Gangs.SetMemberJob(meiLanId, 3);
+                AcceptApplicant();
+                long meiLanId = 0;
+                Assert.True(TestGame.Until(() => (meiLanId = Gangs.GangDetail.GetMembers().Select(member => member.PlayerId).FirstOrDefault(id => id != Gangs.SelfMemberInfo.PlayerId)) != 0));
+                Assert.Equal(ChangeGangNameResult.Success, Gangs.ChangeGangName("Azure Dragons")); // no screen of the tree opens GangNamePanel
+                GangSettingPanel settings = OpenFromGangPanel<GangSettingPanel>(detail => detail.openSettingPanelBtn);
+                TestGame.Click(settings.captainSettingBtn);
+                CaptainSettingPanel captain = Opened<CaptainSettingPanel>();
+                TestGame.Click(captain.memberGrid.GetComponentsInChildren<UILabel>().Single());
+                TestGame.Click(captain.jobGrid.GetComponentsInChildren<UILabel>().Single(job => job.text == LanUtil.GetLanStr(4634)));
                 Assert.True(TestGame.Until(() => Gangs.GangDetail.Info.Name == "Azure Dragons" && Gangs.GetGangMemberInfoByPlayerID(meiLanId).Job == 3));
                 string[] log = Gangs.GangLogMgr.GangLogList.Select(info => Gangs.GangLogMgr.GetLogString(info)).ToArray();
                 Assert.Equal(new[] { "LinFeng founded the gang Azure.", "MeiLan joined the gang.", "LinFeng renamed the gang from Azure to Azure Dragons.", "LinFeng made MeiLan job 3." }, log);
                 login = TestGame.Logout();
 
-                // MeiLan sees both of them, worships LinFeng (once) and leaves
+                // MeiLan sees both of them in her gang's panel, worships LinFeng (once) and leaves
                 EnterMain(login, "meilan");
                 Assert.True(TestGame.Until(() => Gangs.HasGang));
-                Assert.Equal(new[] { "LinFeng", "MeiLan" }, Gangs.GangDetail.GetMembers().Select(member => member.Name).ToArray());
-                long linFengId = Gangs.GangDetail.GetMembers().First(member => member.Name == "LinFeng").PlayerId;
-                Assert.Equal(WorshipOpertaionResult.Success, Gangs.WorshipGangMember(linFengId));
+                GangDetailPanel gangPanel = OpenGangPanel();
+                GangMemberInfoPanel[] members = gangPanel.memberContent.GetComponentsInChildren<GangMemberInfoPanel>().OrderBy(row => row.playerNameAndLevel.text).ToArray();
+                Assert.Equal(new[] { "LinFeng", "MeiLan" }, members.Select(row => row.playerNameAndLevel.text.Split(' ')[0]).ToArray());
+                long linFengId = members[0].PlayerId;
+                TestGame.Click(members[0].worshipBtn);
                 Assert.True(TestGame.Until(() => Gangs.CurWorshipedList.Contains(linFengId)));
+                Assert.True(TestGame.Until(() => !members[0].worshipBtn.gameObject.activeSelf)); // once
                 Assert.Equal(WorshipOpertaionResult.AlreadyWorshiped, Gangs.WorshipGangMember(linFengId));
-                GangOperationResult quitResult = GangOperationResult.SystemError;
-                Gangs.OnQuitGangResultEvent += (result, gangId) => quitResult = result;
-                Gangs.ExitGang();
-                Assert.True(TestGame.Until(() => quitResult == GangOperationResult.Success && !Gangs.HasGang));
+                TestGame.Click(OpenFromGangPanel<GangSettingPanel>(detail => detail.openSettingPanelBtn).exitGangBtn);
+                TestGame.Click(Opened<AlertMessage>().btnYesChoice);
+                Assert.True(TestGame.Until(() => !Gangs.HasGang));
                 login = TestGame.Logout();
 
-                // LinFeng takes the worship reward; MeiLan is gone from his gang
+                // LinFeng's gang panel takes the worship reward; MeiLan is gone from his gang
                 EnterMain(login, "linfeng");
                 Assert.True(TestGame.Until(() => Gangs.HasBeWorshipedReward));
                 int gold = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold;
-                Gangs.GetBeWorshipedReward();
+                OpenGangPanel();
                 Assert.True(TestGame.Until(() => !Gangs.HasBeWorshipedReward));
                 Assert.Equal(gold + GameServerState.GangWorshipRewardGold, Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold);
                 Assert.Equal(new[] { "LinFeng" }, Gangs.GangDetail.GetMembers().Select(member => member.Name).ToArray());
@@ -173,9 +205,15 @@ namespace Game.Tests
                 login = MakeGangOfTwo(login, server);
                 GangBagMgr bags = Gangs.GangBagMgr;
                 Assert.True(TestGame.Until(() => bags.GetGangBagGiveInfo(1) != null));
-                Assert.Equal(GangBagGiveBagResult.Success, bags.RequestGiveGangBag(1));
+                GiveGangBagInstance give = OpenFromGangPanel<GangBagPanel>(detail => detail.gangBagBtn).giveBags[0]; // LinFeng's gang bags: the first type given
+                TestGame.Click(give.sendBtn);
+                GiveBagDetailPanel giveDetail = give.giveBagDetailPanel.GetComponent<GiveBagDetailPanel>();
+                Assert.True(TestGame.Opened(giveDetail));
+                TestGame.Click(giveDetail.sendGangBagBtn);
+                TestGame.Click(Opened<AlertMessage>().btnYesChoice); // for its soul
                 Assert.True(TestGame.Until(() => bags.SelfGangBagInfoList.Count == 1));
-                Assert.Equal(GangBagGiveBagResult.AlreadySendBagType, bags.RequestGiveGangBag(1));
+                TestGame.Click(give.sendBtn);
+                Assert.Equal(LanUtil.GetLanStr(4835), Opened<AlertMessage>().labMessage.text); // already given today
                 login = TestGame.Logout();
 
                 // MeiLan opens the gang bags from her gang's panel and receives LinFeng's bag
@@ -235,13 +273,15 @@ namespace Game.Tests
                 GangInstanceConfig config = Singleton<ConfigManager>.Instance.GangInstancesConfig.GetConfigById(1);
                 GangActivityInstance instance = OpenFromGangPanel<GangActivityPanel>(detail => detail.gangAcitivityBtn).template_instance;
                 Assert.True(instance.openBtn.gameObject.activeSelf);
-                Assert.Equal(OpenGangActivityResult.NotEnoughActive, Singleton<GameManager>.Instance.GangActivityMgr.OpenGangActivity(1));
+                TestGame.Click(instance.openBtn);
+                Assert.Equal(LanUtil.GetLanStr(4622), Opened<AlertMessage>().labMessage.text); // not active enough
                 long linFengId = Gangs.SelfMemberInfo.PlayerId;
                 login = TestGame.Logout();
 
-                // MeiLan's worship gives the gang an active point, but her job may not open the activity: the server refuses
+                // MeiLan's worship (from her gang's panel) gives the gang an active point, but her job may not open the activity: no
+                // open button, and the server refuses her
                 EnterMain(login, "meilan");
-                Gangs.WorshipGangMember(linFengId);
+                TestGame.Click(OpenGangPanel().memberContent.GetComponentsInChildren<GangMemberInfoPanel>().First(row => row.PlayerId == linFengId).worshipBtn);
                 Assert.True(TestGame.Until(() => Gangs.GangDetail.Info.Active == config.Open));
                 Assert.False(GangActivityMgr.CheckCanOpenActivityByJob(Gangs.SelfMemberInfo.Job));
                 GangOperationResult opened = GangOperationResult.Success;
@@ -350,7 +390,7 @@ namespace Game.Tests
 
                 // MeiLan's assist characters panel, the gang's tab
                 EnterMain(login, "meilan");
-                Singleton<UIManager>.Instance.OpenPanel(PanelType.AssistCharacterPanel, false);
+                Singleton<UIManager>.Instance.OpenPanel(PanelType.AssistCharacterPanel, false); // its only button is the gang activity's battle preparation, to a player of two characters
                 AssistCharacterPanel assistCharacters = null;
                 Assert.True(TestGame.Until(() => (assistCharacters = Object.FindObjectOfType<AssistCharacterPanel>()) != null && TestGame.Opened(assistCharacters)));
                 TestGame.Click(assistCharacters.gangToggle);
@@ -367,7 +407,9 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => Gangs.IsSupporting && Gangs.SupportTime >= setting.SupportCd));
                 Assert.Equal(setting.MaxSupportMoney, Gangs.TotalSupportIncome);
                 int gold = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold;
-                Assert.Equal(SupportOperationResult.Success, Gangs.StopSupport());
+                mine = OpenFromGangPanel<GangAssistPanel>(detail => detail.assistBtn).myAssistInfoPanel.GetComponent<MyAssistCharacterInfo>();
+                Assert.True(TestGame.Until(() => TestGame.Opened(mine) && mine.endAssistBtn.isEnabled));
+                TestGame.Click(mine.endAssistBtn);
                 Assert.True(TestGame.Until(() => !Gangs.IsSupporting && Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Gold == gold + setting.MaxSupportMoney));
             });
         }
@@ -379,13 +421,11 @@ namespace Game.Tests
         {
             TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
             LevelTo10(server, "LinFeng");
-            Gangs.GangJoinMgr.CreateGang(1, "Azure");
-            Assert.True(TestGame.Until(() => Gangs.HasGang));
+            FoundGang("Azure");
             SocketPlayer meiLan = SocketPlayer.Enter(server, ServerId, "meilan", "MeiLan");
             server.SetPlayerAttribute(ServerId, "MeiLan", PlayerAttributeType.Level, 10);
             meiLan.Send(new ReqGangApplyMessage { GangId = Gangs.GangDetail.Info.GangId });
-            Assert.True(TestGame.Until(() => Gangs.GangApplyerMgr.ApplyerInfoList.Count == 1));
-            Gangs.GangApplyerMgr.DealApplyer(true, -1);
+            AcceptApplicant();
             Assert.True(TestGame.Until(() => Gangs.GangDetail.GetMembers().Count == 2));
             return meiLan;
         }
@@ -399,8 +439,7 @@ namespace Game.Tests
             {
                 TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
                 LevelTo10(server, "LinFeng");
-                Gangs.GangJoinMgr.CreateGang(1, "Azure");
-                Assert.True(TestGame.Until(() => Gangs.HasGang));
+                FoundGang("Azure");
                 using (SocketPlayer meiLan = SocketPlayer.Enter(server, ServerId, "meilan", "MeiLan"))
                 {
                     server.SetPlayerAttribute(ServerId, "MeiLan", PlayerAttributeType.Level, 10);

@@ -664,7 +664,13 @@ public class GangManager : GameSystem
 
     public override void OnLogout()
     {
+        long gangId = HasGang ? _gangDetail.Info.GangId : 0;
         _gangDetail = new GangDetailInfo();
+        // 登出时离开帮派，与服务器的帮派详情不再有帮派时一样：先通知退出(帮派界面回到加入界面)，再通知详情变化
+        if (gangId > 0 && OnQuitGangEvent != null)
+        {
+            OnQuitGangEvent(gangId);
+        }
         if (OnGangDetailChangeEvent != null)
         {
             OnGangDetailChangeEvent();
