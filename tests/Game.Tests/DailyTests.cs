@@ -194,10 +194,7 @@ namespace Game.Tests
                 Close(answerPanel);
 
                 // sharing the game: this device has none of the platforms' apps, nothing is shared
-                SceneSingleton<MainSceneUIManager>.Instance.OpenPanel(PanelType.SharePanel, false);
-                SharePanel share = null;
-                Assert.True(TestGame.Until(() => (share = Object.FindObjectOfType<SharePanel>()) != null));
-                Assert.True(TestGame.Opened(share));
+                SharePanel share = OpenSystem<SharePanel>(SystemType.Share);
                 TestGame.Click(share.btnQQfriend);
                 AlertMessage shareAlert = Object.FindObjectOfType<AlertMessage>();
                 Assert.True(TestGame.Opened(shareAlert));

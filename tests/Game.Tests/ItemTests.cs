@@ -11,34 +11,23 @@ namespace Game.Tests
         const int Ore = 31001;       // a material (price 5)
         const int Iron = 31002;      // composed from 3 ores, decomposed into 2 (price 20)
 
-        const string UIRoot = "UI Root Items";
-
-        // a new player in the Main scene, who logs out at the end; the job's screens (CreatePanel) go under a UI root there, which goes too
+        // a new player in the Main scene, who logs out at the end
         static void Play(string name, System.Action<GameManager, GameServer> job)
         {
             TestGame.Boot((init, login, server) =>
             {
-                try
-                {
-                    // the server list comes over HTTP: a login before it has no server to go to
-                    Assert.True(TestGame.Until(() => Singleton<LoginManager>.Instance.CurServer != null));
-                    TestGame.EnterMainAsNewPlayer(login, name, name);
-                    job(Singleton<GameManager>.Instance, server);
-                    TestGame.Logout(); // off the server before it stops, so that the next game starts clean
-                }
-                finally
-                {
-                    GameObject root = GameObject.Find(UIRoot);
-                    if (root != null) Object.DestroyImmediate(root);
-                }
+                // the server list comes over HTTP: a login before it has no server to go to
+                Assert.True(TestGame.Until(() => Singleton<LoginManager>.Instance.CurServer != null));
+                TestGame.EnterMainAsNewPlayer(login, name, name);
+                job(Singleton<GameManager>.Instance, server);
+                TestGame.Logout(); // off the server before it stops, so that the next game starts clean
             });
         }
 
-        static T CreatePanel<T>() where T : Component
+        static T Opened<T>() where T : Component
         {
-            GameObject root = GameObject.Find(UIRoot) ?? new GameObject(UIRoot);
-            T panel = Object.Instantiate(Resources.Load<T>(typeof(T).Name), root.transform);
-            PlayerLoop.Update(); // it starts closed
+            T panel = null;
+            Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<T>()) != null && TestGame.Opened(panel)));
             return panel;
         }
 
@@ -62,26 +51,22 @@ namespace Game.Tests
         {
             Play("bagger", (gameMgr, server) =>
             {
-                BagPanel bag = CreatePanel<BagPanel>();
-                SellItemTips tips = CreatePanel<SellItemTips>();
-                SellItemPanel sell = CreatePanel<SellItemPanel>();
                 Give(server, Piece, 3);
                 Give(server, Ore, 4);
                 Give(server, Iron, 1);
 
                 OpenSystem(SystemType.Bag);
-                Assert.True(TestGame.Opened(bag));
+                BagPanel bag = Opened<BagPanel>();
                 ItemGroup row = bag.wrapItemGroup.GetComponentInChildren<ItemGroup>();
                 Assert.Equal(new[] { Piece }, Shown(row)); // the soul pieces first
-                bag.soulChipToggle.value = false;
-                bag.breachToggle.value = true;
+                TestGame.Click(bag.breachToggle);
                 Assert.Equal(new[] { Ore, Iron }, Shown(row));
 
                 TestGame.Click(row.GetComponentsInChildren<ItemIconInfo>()[0]); // the ore's tip
-                Assert.True(TestGame.Opened(tips));
+                SellItemTips tips = Opened<SellItemTips>();
                 Assert.Equal("5", tips.sellPriceLable.text);
                 TestGame.Click(tips.sellBtn);
-                Assert.True(TestGame.Opened(sell));
+                SellItemPanel sell = Opened<SellItemPanel>();
                 TestGame.Click(sell.btnAdd);
                 Assert.Equal("10", sell.labTotalPrice.text);
                 int gold = gameMgr.MainPlayer.PlayerInfo.Gold;
@@ -98,21 +83,18 @@ namespace Game.Tests
         {
             Play("alchemist", (gameMgr, server) =>
             {
-                ReactorPanel reactor = CreatePanel<ReactorPanel>();
-                RewardPanel reward = CreatePanel<RewardPanel>();
                 ItemMgr items = gameMgr.ItemMgr;
                 Give(server, Ore, 4);
 
                 OpenSystem(SystemType.Reactor);
-                Assert.True(TestGame.Opened(reactor));
+                ReactorPanel reactor = Opened<ReactorPanel>();
                 ItemComposePanel compose = reactor.composePanel.GetComponent<ItemComposePanel>();
                 Assert.Equal(Iron, compose.ComposeItemId); // the first recipe
                 TestGame.Click(compose.composeBtn);
                 Assert.True(TestGame.Until(() => items.GetItemCount(Iron) == 1 && items.GetItemCount(Ore) == 1));
-                Assert.True(TestGame.Opened(reward));
-                Assert.Equal(Iron, reward.GetComponentInChildren<ItemIconInfo>().ItemId);
+                Assert.Equal(Iron, Opened<RewardPanel>().GetComponentInChildren<ItemIconInfo>().ItemId);
 
-                reactor.decomposeToggle.value = true;
+                TestGame.Click(reactor.decomposeToggle);
                 ItemDecomposePanel decompose = reactor.decomposePanel.GetComponent<ItemDecomposePanel>();
                 Assert.Equal(Iron, decompose.DecomposeItemId);
                 TestGame.Click(decompose.decomposeBtn);
@@ -127,8 +109,6 @@ namespace Game.Tests
         {
             Play("lucky", (gameMgr, server) =>
             {
-                CreatePanel<LotteryCharacter>();
-                LotteryRewardPanel rewardPanel = CreatePanel<LotteryRewardPanel>();
                 LotteryMgr lottery = gameMgr.Lottery;
                 PlayerBaseInfo player = gameMgr.MainPlayer.PlayerInfo;
                 Assert.Equal(StartLotteryResult.NotOpen, lottery.StartLottery(LotteryType.Gold));
@@ -154,7 +134,7 @@ namespace Game.Tests
                 Assert.True(TestGame.Opened(alert));
                 TestGame.Click(alert.btnYesChoice);
                 Assert.True(TestGame.Until(() => lottery.RewardItems.Count == 10 && player.Soul == soul - tenCost));
-                Assert.True(TestGame.Opened(rewardPanel));
+                LotteryRewardPanel rewardPanel = Opened<LotteryRewardPanel>();
                 Assert.True(TestGame.Until(() => rewardPanel.backBtn.isEnabled)); // shown one by one
                 Assert.Equal(10, rewardPanel.itemGrid.GetComponentsInChildren<CharacterPause>().Length);
                 foreach (LotteryRewardItem item in lottery.RewardItems)
@@ -174,7 +154,12 @@ namespace Game.Tests
                 LotteryCharacterItem shown = System.Array.Find(preview.characterGrid.GetComponentsInChildren<LotteryCharacterItem>(), item => item.gameObject.activeSelf);
                 Assert.True(shown.captainIcon.gameObject.activeSelf); // the special character is a captain
 
-                Assert.Equal(StartLotteryResult.NotSoul, lottery.StartLottery(LotteryType.TenSoul));
+                soul = player.Soul; // too little for ten more: a recharge offered, nothing drawn
+                TestGame.Click(lotteryPanel.btnSoulTen);
+                AlertMessage recharge = Object.FindObjectOfType<AlertMessage>();
+                Assert.True(TestGame.Opened(recharge));
+                Assert.Equal(LanUtil.GetLanStr(2103), recharge.labChoice.text);
+                Assert.Equal(soul, player.Soul);
             });
         }
 
@@ -199,7 +184,6 @@ namespace Game.Tests
         {
             Play("smith", (gameMgr, server) =>
             {
-                EquipUpgradePanel panel = CreatePanel<EquipUpgradePanel>();
                 PlayerBaseInfo player = gameMgr.MainPlayer.PlayerInfo;
                 SetAttribute(server, PlayerAttributeType.Level, 10); // the equipment opens at level 10
                 int charId = gameMgr.Mission.FightingCharacter;
@@ -207,8 +191,9 @@ namespace Game.Tests
                 float atk = character.FinalAttributes.atk;
                 Assert.True(atk > 0f); // the weapon's
 
-                Assert.True(Singleton<UIManager>.Instance.OpenPanel(PanelType.EquipEnhancePanel, false, charId));
-                Assert.True(TestGame.Opened(panel));
+                OpenSystem(SystemType.Equip); // the fighting character's
+                EquipUpgradePanel panel = null;
+                Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<EquipUpgradePanel>()) != null && TestGame.Opened(panel)));
                 Assert.True(panel.btnUpgrade.isEnabled);
                 int gold = player.Gold;
                 int cost = Singleton<ConfigManager>.Instance.EquipUpgrade.GetUpgradeNeededMoney(1);
@@ -219,7 +204,6 @@ namespace Game.Tests
                 Assert.Equal(string.Format(LanUtil.GetLanStr(2419), 2), panel.labNowLevel.text);
 
                 SetAttribute(server, PlayerAttributeType.Gold, 0);
-                Assert.Equal(EquipUpgradeResult.MoneyNotEnough, gameMgr.Equipment.ReqEquipLevelUp(charId, character.EquipmentList[0]));
                 TestGame.Click(panel.btnUpgrade);
                 for (int i = 0; i < 30; i++) PlayerLoop.Update();
                 Assert.Equal(2, character.EquipmentList[0].Level);
@@ -265,30 +249,26 @@ namespace Game.Tests
                 SetAttribute(server, PlayerAttributeType.Level, 10);
 
                 SetAttribute(server, PlayerAttributeType.Gold, 50);
-                Assert.Equal(StartLotteryResult.NotGold, gameMgr.Lottery.StartLottery(LotteryType.TenGold));
                 Assert.Equal(StartLotteryResult.Free, gameMgr.Lottery.CanStartLottery(LotteryType.Gold)); // free draws cost nothing
 
                 SetAttribute(server, PlayerAttributeType.Gold, 10000);
+                OpenSystem(SystemType.Equip); // the fighting character's weapon
+                EquipUpgradePanel panel = null;
+                Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<EquipUpgradePanel>()) != null && TestGame.Opened(panel)));
                 for (int level = 2; level <= 3; level++)
                 {
-                    Assert.Equal(EquipUpgradeResult.Success, gameMgr.Equipment.ReqEquipLevelUp(character.CharId, character.EquipmentList[0]));
+                    TestGame.Click(panel.btnUpgrade);
                     Assert.True(TestGame.Until(() => character.EquipmentList[0].Level == level));
                 }
                 Assert.True(EquipMgr.IsEquipmentNeedBreach(character.EquipmentList[0]));
-                Assert.Equal(EquipUpgradeResult.ItemNotEnough, gameMgr.Equipment.ReqEquipLevelUp(character.CharId, character.EquipmentList[0]));
+                TestGame.Click(panel.btnUpgrade);
+                AlertMessage alert = Object.FindObjectOfType<AlertMessage>();
+                Assert.True(TestGame.Opened(alert));
+                Assert.Equal(LanUtil.GetLanStr(2413), alert.labMessage.text); // the breach item lacks
+                TestGame.Click(alert.btnYesHint);
                 Give(server, Iron, 1);
-                EquipmentAttributeType? changed = null;
-                Callback<int, Equipment, EquipmentAttributeType> onChanged = (charId, equip, type) => changed = type;
-                gameMgr.Equipment.OnEquipInfoChangedEvent += onChanged;
-                try
-                {
-                    Assert.Equal(EquipUpgradeResult.Success, gameMgr.Equipment.ReqEquipLevelUp(character.CharId, character.EquipmentList[0]));
-                    Assert.True(TestGame.Until(() => changed == EquipmentAttributeType.Breach));
-                }
-                finally
-                {
-                    gameMgr.Equipment.OnEquipInfoChangedEvent -= onChanged;
-                }
+                TestGame.Click(panel.btnUpgrade);
+                Assert.True(TestGame.Until(() => character.EquipmentList[0].Stage == 1));
                 Assert.Equal(1, character.EquipmentList[0].Stage);
                 Assert.Equal(0, items.GetItemCount(Iron));
             });

@@ -14,8 +14,17 @@ namespace Game.Tests
             return content.GetComponentsInChildren<T>().OrderBy(row => -row.transform.localPosition.y).ToArray();
         }
 
-        // a player ranks his character up (no screen of the tree leads to rank up yet: through MainPlayer); another, of the
-        // tenth level, opens the rankings: the stronger one is first on power, with the power his own game computes
+        // the system's button in the Main scene opens its panel
+        static T OpenSystem<T>(SystemType system) where T : Component
+        {
+            TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>().First(b => b.systemType == system));
+            T panel = null;
+            Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<T>()) != null && TestGame.Opened(panel)));
+            return panel;
+        }
+
+        // a player ranks his character up (the character list's rank-up board); another, of the tenth level, opens the
+        // rankings: the stronger one is first on power, with the power his own game computes
         [Fact]
         public void RanksTheStrongerPlayerFirstOnPower()
         {
@@ -25,8 +34,9 @@ namespace Game.Tests
                 MainPlayer player = Singleton<GameManager>.Instance.MainPlayer;
                 Character character = player.GetCharacterById(1001);
                 float weakPower = player.FightAbility;
-                Assert.Equal(CharacterStageUpResult.Success, player.CharacterStageUp(character));
-                Assert.True(TestGame.Until(() => character.Stage == 1));
+                TestGame.Click(OpenSystem<SelectCharacterPanel1>(SystemType.Character).boardRoot.GetComponent<CharacterRankUpPanel>().btnRankUp);
+                StageUpAttributePanel shown = null; // after the rank-up's effect, the new attributes
+                Assert.True(TestGame.Until(() => character.Stage == 1 && (shown = Object.FindObjectOfType<StageUpAttributePanel>()) != null && TestGame.Opened(shown)));
                 int strongPower = MathUtil.RoundToInt(player.FightAbility);
                 Assert.True(player.FightAbility > weakPower);
                 login = TestGame.Logout();
@@ -68,10 +78,15 @@ namespace Game.Tests
             {
                 TestGame.EnterMainAsNewPlayer(login, "leader", "Leader");
                 GameManager gameMgr = Singleton<GameManager>.Instance;
-                gameMgr.Sign.ReqSignMessage(true);
+                SignPanel sign = OpenSystem<SignPanel>(SystemType.Sign);
+                TestGame.Click(sign.btnSign);
                 Assert.True(TestGame.Until(() => gameMgr.DailyMgr.FinishedDailyMissions.Contains(1)));
-                gameMgr.DailyMgr.ReqDailyMissionReward(1);
-                gameMgr.AchievementMgr.ReqAchievementRewardMsg(1);
+                TestGame.Click(sign.transform.Find("closeBtn"));
+                DailyMissionPanel missions = OpenSystem<DailyMissionPanel>(SystemType.DailyTask);
+                TestGame.Click(missions.dailyMissionContent.GetComponentsInChildren<DailyMissionItem>().First(row => row.DailyMissionId == 1).receiveBtn);
+                Assert.True(TestGame.Until(() => gameMgr.DailyMgr.GetDailyMissionInfo(1).Status == (int)CondtionRewardMissionStatus.Rewarded));
+                TestGame.Click(missions.transform.Find("closeBtn"));
+                TestGame.Click(OpenSystem<AchievementPanel>(SystemType.Achievement).achievementContent.GetComponentsInChildren<AchievementItem>().First(row => row.AchievementId == 1).receiveBtn);
                 Assert.True(TestGame.Until(() => gameMgr.MainPlayer.PlayerInfo.PlayerLevel == 2));
                 login = TestGame.Logout();
 
