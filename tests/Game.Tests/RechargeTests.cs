@@ -121,8 +121,7 @@ namespace Game.Tests
                 Assert.False(panel.btnGetReward.isEnabled);
                 Assert.True(panel.gettedReward.activeSelf);
                 welfare.RequestVipWelfareReward(); // refused: taken today
-                gameMgr.VipMgr.ReqReceiveVipGift(1);
-                Assert.True(TestGame.Until(() => gameMgr.ItemMgr.GetItemCount(31001) == 2)); // the server answered in turn
+                TestGame.Until(() => false, 0.5); // half a second for a reward that would come
                 Assert.Equal(1, gameMgr.ItemMgr.GetItemCount(21001));
                 TestGame.Logout();
             });

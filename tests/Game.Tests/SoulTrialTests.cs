@@ -61,12 +61,14 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => trial.IsSoulTrialOpen));
                 Assert.Equal(MopSoulTrialResult.VipNotEnough, trial.MopSoulTrial());
                 SoulTrialPanel panel = OpenSoulTrial();
-                trial.ReqGetSoulTrialOppenent();
+                TestGame.Click(panel.soulTrialLevel.GetComponent<SoulTrialLevelPanel>().btnLevel);
                 Assert.True(TestGame.Until(() => trial.CurSoulTrialState == SoulTrialState.Ready));
                 int character = trial.SoulTrialCharacters[0].charId;
                 Fight(panel, trial, false);
                 Assert.True(TestGame.Until(() => trial.SoulTrialCharacters[0].isUsed));
-                Singleton<GameManager>.Instance.Battle.EndBattle(true);
+                SoulTrialWinController settlement = Object.FindObjectOfType<SoulTrialWinController>();
+                Assert.True(TestGame.Opened(settlement.losePanel) && TestGame.Opened(settlement.buttonAreaPanel));
+                TestGame.Click(settlement.buttonAreaPanel.okBtn);
                 Assert.Equal(SoulTrialFailType.HpNotEnough, trial.StartSoulTrial(character));
                 Assert.Equal(1, trial.LeftResetTimes);
                 panel = BackInSoulTrial();
@@ -77,8 +79,10 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => !trial.SoulTrialCharacters[0].isUsed && trial.LeftResetTimes == 0));
                 Assert.Equal(SoulTrialState.Prepare, trial.CurSoulTrialState);
                 Assert.Equal(20001, trial.CurSoulTrialId);
-                trial.ReqRestartSoulTrial(); // none left: not even sent
-                trial.ReqGetSoulTrialOppenent();
+                TestGame.Click(panel.btnAgain); // none left
+                Assert.True(TestGame.Until(() => alert.GetComponent<OpenClosePanel>().IsOpened && alert.labMessage.text == LanUtil.GetLanStr(2902)));
+                TestGame.Click(alert.btnYesHint);
+                TestGame.Click(panel.soulTrialLevel.GetComponent<SoulTrialLevelPanel>().btnLevel);
                 Assert.True(TestGame.Until(() => trial.CurSoulTrialState == SoulTrialState.Ready));
                 Assert.Equal(0, trial.LeftResetTimes);
             });
@@ -114,13 +118,19 @@ namespace Game.Tests
             return panel;
         }
 
-        // to the drawn opponent's battle with the first character, as the preparation screen starts it: won with auto battle, or lost
-        // as the level's finish decides it
+        // to the drawn opponent's battle with the first character, from the battle preparation's fight (no hot spring bath before
+        // it): won with auto battle, or lost as the level's finish decides it
         static void Fight(SoulTrialPanel panel, SoulTrialMgr trial, bool win)
         {
             TestGame.Click(panel.transform.Find("prepareBtn")); // the battle preparation
-            Assert.Equal(SoulTrialFailType.Success, trial.StartSoulTrial(trial.SoulTrialCharacters[0].charId)); // its fight, with the first character
+            SingleBattlePanel prepare = null;
+            Assert.True(TestGame.Until(() => (prepare = Object.FindObjectOfType<SingleBattlePanel>()) != null && TestGame.Opened(prepare)));
+            Assert.Equal(trial.SoulTrialCharacters[0].charId, Singleton<GameManager>.Instance.BattlePrepareMgr.SelfFighterId);
+            TestGame.Click(prepare.transform.Find("fightBtn"));
             LevelManager levelMgr = Singleton<LevelManager>.Instance;
+            AlertMessage spring = null;
+            Assert.True(TestGame.Until(() => levelMgr.CurLevel == "SoulTrialLevel" || ((spring = Object.FindObjectOfType<AlertMessage>()) != null && spring.GetComponent<OpenClosePanel>().IsOpened)));
+            if (spring != null) TestGame.Click(spring.btnNoChoice);
             Assert.True(TestGame.Until(() => levelMgr.CurLevel == "SoulTrialLevel" && levelMgr.GetLiveActorCount(Camp.Player) == 1 && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
             bool? won = null;
             Callback<bool> onFinished = isSuccess => won = isSuccess;

@@ -42,8 +42,8 @@ namespace Game.Tests
                 Assert.False(gift.btnGet.isEnabled);
                 TestGame.Click(gift.btnGet); // off: taken once
                 vip.ReqReceiveVipGift(2); // refused: not reached
-                gameMgr.ItemMgr.ReqSellItem(31001, 1);
-                Assert.True(TestGame.Until(() => gameMgr.ItemMgr.GetItemCount(31001) == 1)); // the server answered in turn: no gift came
+                TestGame.Until(() => false, 0.5); // half a second for a gift that would come
+                Assert.Equal(2, gameMgr.ItemMgr.GetItemCount(31001));
                 Assert.False(vip.CheckVipGiftGetted(2));
                 TestGame.Logout();
             });
