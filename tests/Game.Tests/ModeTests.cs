@@ -27,11 +27,10 @@ namespace Game.Tests
                 Assert.Equal(1001, destiny.CharacterId);
                 Assert.Equal(1, destiny.FightDifficult);
                 Assert.Equal(StartDestinyResult.Success, destiny.CanStartDestiny());
-                gm.BattlePrepareMgr.ResetPrepareBattle(BattleSystemType.Destiny, 1001, 2001, null); // as the destiny panel prepares it
                 bool? won = null;
                 Callback<bool> onFinished = isSuccess => won = isSuccess;
                 destiny.DestinyFinishedEvent += onFinished;
-                destiny.StartDestiny();
+                Fight(panel.btnGotoFight);
                 WinByAutoBattle(() => won != null);
                 destiny.DestinyFinishedEvent -= onFinished;
                 Assert.True(won.Value);
@@ -39,7 +38,9 @@ namespace Game.Tests
                 Assert.True(TestGame.Opened(settlement.rewardItemPanel));
                 Assert.Equal(4, destiny.RewardItems[0].ItemId);
                 Assert.Equal(2, destiny.RewardItems[0].ItemCount);
-                BackToMain(gm);
+                Assert.True(TestGame.Opened(settlement.buttonAreaPanel));
+                TestGame.Click(settlement.buttonAreaPanel.okBtn); // back to the destiny panel
+                OpenedPanel<DestinyPanel>();
                 Assert.True(TestGame.Until(() => destiny.GetDestinyInfo(1001).LastDifficulty == 1 && gm.ItemMgr.GetItemCount(4) == 2));
                 Assert.Equal(GameServerState.NewPlayerHealth - 6, gm.MainPlayer.PlayerInfo.Health);
                 Assert.Equal(2, DestinyMgr.GetNewDifficulty(destiny.GetDestinyInfo(1001)));
@@ -182,22 +183,24 @@ namespace Game.Tests
 
                 AdvanceTrialMgr trial = gm.AdvanceTrialMgr;
                 Assert.False(trial.SelectBoss(2)); // locked
-                Assert.True(trial.SelectBoss(1));
                 for (int times = 2; times > 0; times--)
                 {
-                    Decide(gm, trial.StartAdvanceTrial, false);
+                    TestGame.Click(OpenFromEventMenu<AdvanceTrialPanel>(SystemType.AdvanceTrial).GetComponentsInChildren<AdvanceTrialItem>()[0]);
+                    Lose(OpenedPanel<SingleBattlePanel>().transform.Find("fightBtn"));
                     Assert.True(TestGame.Until(() => trial.LeftFightTimes == times - 1));
                 }
                 Assert.Equal(StartAdvanceTrialResult.NoTimes, trial.CanStartAdvanceTrial());
                 Assert.Equal(0, trial.GetRewardedStarCount(1)); // lost
-                Assert.Equal(BuyAdvanceTrialTimesResult.Success, trial.BuyAdvanceTrialTimes());
+                TestGame.Click(OpenFromEventMenu<AdvanceTrialPanel>(SystemType.AdvanceTrial).btnBuyTimes);
+                TestGame.Click(OpenedPanel<AlertMessage>().btnYesChoice);
                 Assert.True(TestGame.Until(() => trial.LeftFightTimes == 1 && gm.MainPlayer.PlayerInfo.Soul == GameServerState.NewPlayerSoul - 10));
                 Assert.Equal(20, trial.BuyTimesCost);
 
                 MemoryRoadMgr road = gm.MemoryRoadMgr;
                 for (int times = GameServerState.MemoryRoadTimesADay; times > 0; times--)
                 {
-                    Decide(gm, road.StartMemoryRoad, false);
+                    TestGame.Click(OpenFromEventMenu<MemoryRoadPanel>(SystemType.MemoryRoad).btnFight);
+                    Lose(OpenedPanel<SingleBattlePanel>().transform.Find("fightBtn"));
                     Assert.True(TestGame.Until(() => road.LeftTimes == times - 1));
                 }
                 Assert.Equal(StartMemoryRoadResult.NoTimes, road.CanStartMemoryRoad());
@@ -307,20 +310,19 @@ namespace Game.Tests
             Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
         }
 
-        // a battle decided at once (as its level's finish conditions decide it), back to the Main scene
-        static void Decide(GameManager gm, System.Action start, bool win)
+        // a battle from the battle preparation's fight, lost at once (as its level's finish conditions decide it); the settlement's
+        // OK (or home) button goes back to the Main scene
+        static void Lose(Component fightButton)
         {
-            start();
+            Fight(fightButton);
             LevelManager levelMgr = Singleton<LevelManager>.Instance;
             Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
-            gm.Battle.FinishBattle(win);
-            BackToMain(gm);
-        }
-
-        static void BackToMain(GameManager gm)
-        {
-            gm.Battle.EndBattle(true);
-            Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
+            Singleton<GameManager>.Instance.Battle.FinishBattle(false);
+            ButtonAreaPanel buttons = null;
+            Assert.True(TestGame.Until(() => (buttons = Object.FindObjectOfType<ScenePause>().transform.root.GetComponentsInChildren<ButtonAreaPanel>().FirstOrDefault(b => b.OpenClosePanel.IsOpened)) != null));
+            PlayerLoop.Update();
+            TestGame.Click(buttons.okBtn.gameObject.activeSelf ? buttons.okBtn : buttons.homeBtn);
+            Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
         }
     }
 }
