@@ -36,9 +36,7 @@ namespace Game.Tests
                 Assert.True(TestGame.Opened(won.Value ? (Component)settlement.winPanel : settlement.losePanel));
                 int rank = won.Value ? 1 : 2;
                 Assert.True(TestGame.Until(() => arena.Rank == rank && arena.LeftTimes == GameServerState.ArenaTimesADay - 1));
-                Singleton<GameManager>.Instance.Battle.EndBattle(true);
-                Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
-                panel = OpenMode<ArenaPanel>(SystemType.Arena);
+                panel = LeaveSettlement<ArenaPanel>(settlement.buttonAreaPanel); // back to the arena
                 Assert.True(TestGame.Until(() => panel.labelRank.text == "Rank " + rank && panel.labelLeftTimes.text == string.Format(LanUtil.GetLanStr(45), 4)));
                 Assert.Equal("Rank " + (3 - rank), panel.opponentGrid.GetComponentInChildren<ArenaOpponent>().opponentRank.text); // XiaoYu's rank
                 // XiaoYu's defence record
@@ -276,9 +274,7 @@ namespace Game.Tests
                 battle.FinishBattle(true);
                 Assert.True(TestGame.Opened(settlement.winPanel) && TestGame.Opened(settlement.battleTimesPanel));
                 Assert.True(!top.HasOpponent && top.CurScore == TopArenaMgr.WIN_SCORE && top.PreScore == 0 && top.GetCurBattleTimes().win == 1);
-                battle.EndBattle(true);
-                Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
-                panel = OpenMode<TopArenaPanel>(SystemType.TopArena);
+                panel = LeaveSettlement<TopArenaPanel>(settlement.buttonAreaPanel);
                 TestGame.Click(panel.btnRecord);
                 TopArenaRecordPanel records = null;
                 Assert.True(TestGame.Until(() => (records = Object.FindObjectOfType<TopArenaRecordPanel>()) != null));
@@ -310,8 +306,28 @@ namespace Game.Tests
             BattleMgr battle = Singleton<GameManager>.Instance.Battle;
             battle.FinishBattle(win);
             Assert.True(TestGame.Opened(settlement) && TestGame.Opened(result(settlement)) && TestGame.Opened(next(settlement)));
-            battle.EndBattle(true);
-            Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
+            LeaveSettlement<MainScenePanel>(settlement.GetComponentInChildren<ButtonAreaPanel>(true));
+        }
+
+        // the settlement's panels clicked on, those that close by a click (their EnableCloseTrigger), until its buttons show, whose OK
+        // goes back to the Main scene and the mode's panel
+        static T LeaveSettlement<T>(ButtonAreaPanel buttons) where T : Component
+        {
+            Assert.True(TestGame.Until(() =>
+            {
+                foreach (OpenClosePanel shown in buttons.transform.parent.GetComponentsInChildren<OpenClosePanel>())
+                {
+                    MonoBehaviour part = shown.GetComponents<MonoBehaviour>().FirstOrDefault(each => each.GetType().GetProperty("EnableCloseTrigger") != null);
+                    if (shown.IsOpened && part != null && (bool)part.GetType().GetProperty("EnableCloseTrigger").GetValue(part)) TestGame.Click(shown.transform.Find("closeTrigger"));
+                }
+                return buttons.OpenClosePanel.IsOpened;
+            }));
+            PlayerLoop.Update();
+            TestGame.Click(buttons.okBtn);
+            LevelManager levelMgr = Singleton<LevelManager>.Instance;
+            T panel = null;
+            Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && (panel = Object.FindObjectOfType<T>()) != null && TestGame.Opened(panel)));
+            return panel;
         }
 
         // XiaoYu enters the arena first (rank 1), then LinFeng (rank 2), each opening its panel, where he plays on with her as his opponent
@@ -339,7 +355,7 @@ namespace Game.Tests
         }
 
         // a challenge of the first opponent in the arena panel, its battle decided at once (as the level's finish conditions decide
-        // it), back to the Main scene and the arena panel
+        // it), back by the settlement's OK to the arena panel
         static ArenaPanel Fight(bool win)
         {
             ArenaMgr arena = Singleton<GameManager>.Instance.ArenaMgr;
@@ -356,9 +372,7 @@ namespace Game.Tests
             battle.FinishBattle(win);
             Assert.True(TestGame.Until(() => finished));
             arena.OnArenaFinishedEvent -= onFinished;
-            battle.EndBattle(true);
-            Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
-            return OpenMode<ArenaPanel>(SystemType.Arena);
+            return LeaveSettlement<ArenaPanel>(Object.FindObjectOfType<ArenaWinController>().buttonAreaPanel);
         }
     }
 }
