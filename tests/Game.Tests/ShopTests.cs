@@ -46,8 +46,12 @@ namespace Game.Tests
                 Assert.Equal(commodity.Times - 1, goods.ResNum);
                 Assert.True(TestGame.Until(() => shop.PuyuanShoppingTimes == 1));
 
-                ShopItemInfo dear = FindGoods(shop, CurrencyType.Soul);
-                Assert.Equal(CheckBuyResult.CurrencyNotEnough, shop.BuyShopItem(ShopType.PuyuanShop, dear.Index));
+                ShopItemInfo dear = FindGoods(shop, CurrencyType.Soul); // too dear: a recharge offered
+                TestGame.Click(buy.btnClose);
+                TestGame.Click(System.Array.Find(panel.GetComponentsInChildren<ShopItemIconInfo>(), item => item.Index == dear.Index));
+                TestGame.Click(Opened<BuyItemPanel>().btnBuy);
+                Assert.Equal(LanUtil.GetLanStr(2103), Opened<AlertMessage>().labChoice.text);
+                TestGame.Click(Object.FindObjectOfType<AlertMessage>().btnNoChoice);
 
                 ShopInfo before = shop.GetShopInfo(ShopType.PuyuanShop);
                 List<ShopItemInfo> items = before.ItemList;

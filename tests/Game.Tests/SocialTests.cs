@@ -108,7 +108,7 @@ namespace Game.Tests
         {
             TestGame.Boot((init, login, server) =>
             {
-                MainScenePanel main = TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
                 FriendMgr friendMgr = Game.FriendMgr;
                 List<AddRelationshipResult> results = new List<AddRelationshipResult>();
                 friendMgr.OnAddRelationshipEvent += (type, result) => results.Add(result);
@@ -132,19 +132,19 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => results.Count == 2));
                 Assert.Equal(new[] { AddRelationshipResult.Success, AddRelationshipResult.InvalidOperation }, results);
 
-                OtherPlayerInfo info = Object.Instantiate(Resources.Load<OtherPlayerInfo>("OtherPlayerInfo"), main.transform.parent);
                 TestGame.Click(item.viewBtn);
-                Assert.True(TestGame.Until(() => info.GetComponent<OpenClosePanel>().IsOpened));
+                OtherPlayerInfo info = null;
+                Assert.True(TestGame.Until(() => (info = Object.FindObjectOfType<OtherPlayerInfo>()) != null && TestGame.Opened(info)));
                 Assert.Equal("MeiLan", info.labName.text);
                 TestGame.Click(info.addBlackBtn);
                 Confirm();
                 Assert.True(TestGame.Until(() => friendMgr.IsInRelationshipList(RelationshipType.BlackList, meiLanId)));
                 Assert.Equal(0, friendMgr.GetCurrentPlayerCount(RelationshipType.FriendsList));
 
-                friends.blackToggle.value = true;
+                TestGame.Click(friends.blackToggle);
                 BlackListPanel blackList = friends.blackListPanel.GetComponent<BlackListPanel>();
                 Assert.True(TestGame.Opened(blackList));
-                blackList.GetComponentInChildren<RelationshipPlayerItem>().selectToggle.value = true;
+                TestGame.Click(blackList.GetComponentInChildren<RelationshipPlayerItem>().selectToggle);
                 TestGame.Click(blackList.removePlayerBtn);
                 Confirm();
                 Assert.True(TestGame.Until(() => friendMgr.GetCurrentPlayerCount(RelationshipType.BlackList) == 0));
