@@ -162,17 +162,26 @@ namespace Game.Tests
                 TestGame.Click(first.upgradeBtnBack);
                 Assert.True(Until(() => soul.FindSoulAbilityInfo(1001, 1).SoulAbilityLevel == 3 && soul.SkillPoint == 8));
                 TestGame.Click(first.upgradeBtnBack); // level 15 > weapon 10
-                Assert.Equal(LanUtil.GetLanStr(2410), OpenedAlert().labMessage.text);
+                AlertMessage alert = OpenedAlert();
+                Assert.Equal(LanUtil.GetLanStr(2410), alert.labMessage.text);
+                TestGame.Click(alert.btnYesHint);
 
-                player.CharacterStageUp(player.GetCharacterById(1001));
+                TestGame.Click(panel.transform.Find("backBtn")); // the list's rank-up board: stage 1 activates the second
+                Assert.True(TestGame.Opened(list));
+                TestGame.Click(list.boardRoot.GetComponent<CharacterRankUpPanel>().btnRankUp);
                 Assert.True(Until(() => soul.FindSoulAbilityInfo(1001, 2) != null));
+                TestGame.Click(soulButton);
+                Assert.True(TestGame.Opened(panel));
 
                 server.NextDay();
                 Assert.True(PlayerLoop.RunUntil(() => soul.SkillPoint == 10, 2000)); // asked when the count-down ends
 
-                soul.ReqUpgradeSoulAbility(1001, 2);
+                TestGame.Click(panel.soulAbilityItemGrid.GetComponentsInChildren<SoulAbilityItem>()[1].upgradeBtnBack);
                 Assert.True(Until(() => soul.SkillPoint == 9));
-                Assert.Equal(BuySkillPointResult.Valid, soul.BuySkillPoint());
+                TestGame.Click(panel.skillPoint.AddSkillPointBtn); // bought for soul
+                BuySkillPointPanel buy = panel.skillPoint.buySkillPointPanel.GetComponent<BuySkillPointPanel>();
+                Assert.True(TestGame.Opened(buy));
+                TestGame.Click(buy.okBtn);
                 Assert.True(Until(() => soul.SkillPoint == 19 && player.PlayerInfo.Soul == 80));
 
                 // the panel's upgrade-all takes the free privilege card first; with it, what the weapon allows goes up a level
@@ -187,7 +196,8 @@ namespace Game.Tests
                 int gold = soul.GetAllSoulAllSoulAbilityUpMoney(ref requireSkillPoint, ref isWeaponEnough);
                 Assert.Equal(2, requireSkillPoint); // the second and the support ability; the first waits for the weapon
                 Assert.False(isWeaponEnough);
-                Assert.Equal(UpgradeSoulAbilityResult.Valid, soul.UpAllSoulAbility());
+                TestGame.Click(panel.allUpBtn);
+                TestGame.Click(OpenedAlert().btnYesChoice);
                 Assert.True(Until(() => soul.FindSoulAbilityInfo(1001, 2).SoulAbilityLevel == 3 && soul.SkillPoint == 17 && player.PlayerInfo.Gold == 1000 - gold));
             });
         }
@@ -218,10 +228,17 @@ namespace Game.Tests
 
                 Assert.Equal(1, knife.CurKnifeSkinId);
                 Assert.Equal(KnifeSkinChangeResult.NotActivated, knife.ChangeKnifeSkin(2));
-                Assert.Equal(KnifeSkinBuyResult.Success, knife.BuyKnifeSkin(2, knife.KnifeSkinConfigList[1].GetRewardItem()[0])); // 7 days, 30 soul
+                TestGame.Click(panel.btnChageSkin); // the skin panel: the second skin's button buys it (its first offer: 7 days, 30 soul)
+                KnifeChosePanel skins = panel.chosePanel.GetComponent<KnifeChosePanel>();
+                Assert.True(TestGame.Opened(skins));
+                KnifeSkinItem second = skins.rankContent.GetComponentsInChildren<KnifeSkinItem>()[1];
+                TestGame.Click(second.useStateBtn);
+                KnifeControl buy = skins.buyPanel.GetComponent<KnifeControl>();
+                Assert.True(TestGame.Opened(buy));
+                TestGame.Click(buy.BuyButton);
                 Assert.True(Until(() => knife.IsSkinActive(2) && Game.MainPlayer.PlayerInfo.Soul == 70));
                 Assert.Equal(KnifeMgr.TimeMode.TimeBond, knife.GetSkin(2).TimeMode);
-                Assert.Equal(KnifeSkinChangeResult.Success, knife.ChangeKnifeSkin(2));
+                TestGame.Click(second.useStateBtn); // now put in use
                 Assert.True(Until(() => knife.CurKnifeSkinId == 2));
             });
         }
@@ -267,11 +284,15 @@ namespace Game.Tests
                 Assert.True(TestGame.Opened(panel));
 
                 int gold = Game.MainPlayer.PlayerInfo.Gold;
-                Assert.Equal(ShuluoSerchResult.Success, shuluoling.CanSerch()); // asks the search
+                TestGame.Click(panel.serch); // the search panel's search
+                ShuluoSerchPanel search = panel.chosePanel.GetComponent<ShuluoSerchPanel>();
+                Assert.True(TestGame.Opened(search));
+                TestGame.Click(search.SerchBtn);
                 Assert.True(Until(() => shuluoling.LeftTimes == 4 && Game.MainPlayer.PlayerInfo.Gold > gold));
                 Assert.Equal(ShuluoSerchResult.TimeNotEnough, shuluoling.CanSerch()); // cooling down
 
-                Assert.Equal(ShuluolingUpResult.Success, shuluoling.UpgradeSoulPress());
+                TestGame.Click(search.home_btn);
+                TestGame.Click(panel.btnUpgrade);
                 Assert.True(Until(() => shuluoling.CurSoulPressId == 101));
             });
         }
@@ -286,9 +307,8 @@ namespace Game.Tests
                 TestGame.EnterMainAsNewPlayer(login, "killer", "Killer");
                 DeathPowerMgr death = Game.DeathPowerMgr;
                 Assert.False(death.CanUpgradeDeathPower); // no stars yet
-                Game.Mission.PrepareLevel(101, LevelDifficulty.Normal);
-                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = true;
-                Assert.Equal(StartLevelResult.Success, Game.Mission.StartLevel());
+                StoryLevelTests.FightFirstLevel(StoryLevelTests.OpenLevel(0));
+                TestGame.AutoBattle();
                 Assert.True(PlayerLoop.RunUntil(() => death.Star == 3, 1200)); // won with three stars
                 Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
                 MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
@@ -308,7 +328,9 @@ namespace Game.Tests
                 Assert.Equal(1, death.CurDeathPowerId);
                 Assert.Equal(1, death.Star);
                 Assert.Equal(10f, death.TotalAttributes.atk);
-                panel.upgradeCompletePanel.Close();
+                GameObject close = panel.upgradeCompletePanel.GetComponent<DeathPowerUpgradeResultPanel>().closeBtn;
+                Assert.True(Until(() => close.activeSelf));
+                TestGame.Click(close.transform);
                 Assert.True(Until(() => !panel.upgradeCompletePanel.IsOpened));
 
                 TestGame.Click(panel.upgradeBtn); // the next level takes 3 stars

@@ -322,7 +322,7 @@ namespace Game.Tests
                 Assert.Equal(character, levelMgr.MainPlayer.Id);
                 bool settled = false;
                 activities.OnGangActivityBattleFinishedEvent += () => settled = true;
-                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = true;
+                TestGame.AutoBattle();
                 Assert.True(PlayerLoop.RunUntil(() => settled, 3000));
                 Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
                 GangActivityFinishedController settlement = Object.FindObjectOfType<GangActivityFinishedController>();

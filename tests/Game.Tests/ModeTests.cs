@@ -305,7 +305,7 @@ namespace Game.Tests
         {
             LevelManager levelMgr = Singleton<LevelManager>.Instance;
             Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Player) == 1 && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
-            Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = true;
+            TestGame.AutoBattle();
             Assert.True(PlayerLoop.RunUntil(finished, 3000));
             Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
         }

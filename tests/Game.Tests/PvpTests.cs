@@ -28,7 +28,7 @@ namespace Game.Tests
                 TestGame.Click(row);
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;
                 Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Player) == 1 && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
-                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = true;
+                TestGame.AutoBattle();
                 Assert.True(PlayerLoop.RunUntil(() => won != null, 3000));
                 arena.OnArenaFinishedEvent -= onFinished;
                 Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;

@@ -137,7 +137,7 @@ namespace Game.Tests
             trial.OnSoulTrialFinishedEvent += onFinished;
             if (win)
             {
-                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = true;
+                TestGame.AutoBattle();
             }
             else
             {

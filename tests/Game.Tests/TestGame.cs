@@ -86,6 +86,16 @@ namespace Game.Tests
             button.SendMessage("OnClick");
         }
 
+        /// <summary>The battle HUD's auto battle switch turned on, clicked once it answers (not while the level's start holds the actors).</summary>
+        public static void AutoBattle()
+        {
+            AutoBattlePanel auto = null;
+            Assert.True(Until(() => (auto = Object.FindObjectOfType<AutoBattlePanel>()) != null && auto.autoSwitchButton.isEnabled));
+            PlayerLoop.Update(); // it shows before the player clicks
+            if (!Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled) Click(auto.autoSwitchButton);
+            Assert.True(Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled);
+        }
+
         /// <summary>Logs in with a new account from the login screen, creates the character and plays the first
         /// level as a new player does, leaving it from the pause panel, to the Main scene's main panel.</summary>
         public static MainScenePanel EnterMainAsNewPlayer(LoginPanel login, string account, string playerName)

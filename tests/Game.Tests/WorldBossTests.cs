@@ -68,7 +68,7 @@ namespace Game.Tests
                     // the fight starts: XiaoYu's report and LinFeng's hits (auto battle) take the boss's HP down
                     Assert.True(TestGame.Until(() => worldBoss.IsFightStart, 30));
                     xiaoYu.Send(new ReqCharatorDamageMessage { CharatorId = 1001, BossHurt = 1000 });
-                    Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = true;
+                    TestGame.AutoBattle();
                     ActorBasicState boss = Object.FindObjectsOfType<ActorBasicState>().First(a => a.MiscType == ActorMiscType.FinalBoss);
                     Assert.Equal(BossHp, boss.MaxHealth); // the stand-in's, not the monster table's
                     // both see the same HP left, below what XiaoYu's report alone leaves
