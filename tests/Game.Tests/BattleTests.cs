@@ -55,21 +55,34 @@ namespace Game.Tests
             });
         }
 
-        // the second level lends the player a character too weak for its boss: he falls, the level is lost and the lose panel shows
+        // the second level (opened by the first, won with auto battle) lends the player a character too weak for its boss: started
+        // from the level panel, he falls, the level is lost and the lose panel shows
         [Fact]
         public void AStoryLevelIsLostWhenThePlayersCharacterFalls()
         {
             TestGame.Boot((init, login, server) =>
             {
-                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                TestGame.CreateNewPlayer(login, "linfeng", "LinFeng");
+                TestGame.AutoBattle();
                 MissionMgr mission = Singleton<GameManager>.Instance.Mission;
+                Assert.True(PlayerLoop.RunUntil(() => mission.IsCompleteFirstLevel(), 600));
+                MissionWinController first = Object.FindObjectOfType<MissionWinController>();
+                Assert.True(TestGame.Opened(first.starsPanel));
+                TestGame.Click(first.starsPanel.closeTrigger);
+                Assert.True(TestGame.Opened(first.buttonAreaPanel));
+                TestGame.Click(first.buttonAreaPanel.homeBtn);
+                Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
                 bool? won = null;
                 Callback<bool> onFinished = isSuccess => won = isSuccess;
                 mission.OnLevelFinishedEvent += onFinished;
-                mission.PrepareLevel(102, LevelDifficulty.Normal);
-                Assert.Equal(StartLevelResult.Success, mission.StartLevel());
+                TestGame.Click(StoryLevelTests.OpenLevel(1).transform.Find("fightBtn")); // no hot spring bath; the stronger enemy fought anyway
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;
-                Assert.True(TestGame.Until(() => levelMgr.CurLevel == "Level102" && levelMgr.MainPlayer != null));
+                Assert.True(TestGame.Until(() =>
+                {
+                    AlertMessage alert = Object.FindObjectOfType<AlertMessage>();
+                    if (alert != null && alert.GetComponent<OpenClosePanel>().IsOpened) TestGame.Click(alert.labChoice.text == LanUtil.GetLanStr(4024) ? alert.btnNoChoice : alert.btnYesChoice);
+                    return levelMgr.CurLevel == "Level102" && levelMgr.MainPlayer != null;
+                }));
                 ActorBasicState player = levelMgr.MainPlayer;
                 Assert.Equal(100f, player.MaxHealth); // the level's temporary character
                 Assert.True(PlayerLoop.RunUntil(() => won != null, 600));
@@ -77,10 +90,11 @@ namespace Game.Tests
                 Assert.False(won.Value);
                 Assert.False(player.IsAlive);
                 Assert.Equal(0f, player.Health);
-                Assert.Equal(0, mission.GetLastLevel(LevelDifficulty.Normal)); // the record stays
+                Assert.Equal(101, mission.GetLastLevel(LevelDifficulty.Normal)); // the record stays
                 MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
                 Assert.True(TestGame.Opened(settlement.losePanel));
                 Assert.Null(server.GetLevelStars(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", 1021));
+                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
             });
         }
 

@@ -43,6 +43,16 @@ namespace Game.Tests
             Assert.True(TestGame.Until(() => !cdKey.GetComponent<OpenClosePanel>().IsOpened));
         }
 
+        // the activity panel's first tab and sub tab: the login reward's row
+        static CampRewardVoItem LoginRewardRow(CampSpecialPanel panel)
+        {
+            TestGame.Click(panel.mainTab.TabList.First(tab => tab.MainGroup == 1).select);
+            TestGame.Click(panel.subTab.GetComponentsInChildren<CampSubTabItem>().First(tab => tab.Group == 1).select);
+            CampRewardVoItem row = null;
+            Assert.True(TestGame.Until(() => (row = panel.GetComponentInChildren<CampRewardVoItem>()) != null));
+            return row;
+        }
+
         // the last activity reward result the server sent
         static List<int> WatchRewardResults()
         {
@@ -72,16 +82,17 @@ namespace Game.Tests
                 Assert.Equal(CampRewardState.NotReach, camps.GetCampVoList(1, 2)[0].RewardState); // level 10 not reached
                 Assert.True(gm.BaseCampMgr.CanGetReward(1, 0));
 
+                // the Main scene's activity button opens the activity panel: the login reward's row takes it
                 int soul = Soul;
                 bool rewarded = false;
                 camps.OnActivityRewardItemsEvent += () => rewarded = true;
-                camps.ReqGetReward(login1.Id, 1, 1);
+                CampSpecialPanel panel = OpenActivities();
+                TestGame.Click(LoginRewardRow(panel).btnGetReward);
                 Assert.True(TestGame.Until(() => rewarded && Soul == soul + 50));
                 Assert.Equal(CampRewardState.Rewarded, camps.GetCampVo(login1.Id, 1, 1).RewardState);
                 Assert.True(gm.BaseCampMgr.IsSubGetAllReward(1, 1));
 
-                // the Main scene's activity button opens the activity panel; its exchange tab shows 100 gold for 10 soul, three times
-                CampSpecialPanel panel = OpenActivities();
+                // its exchange tab shows 100 gold for 10 soul, three times
                 TestGame.Click(panel.mainTab.TabList.First(tab => tab.MainGroup == 2).select);
                 TestGame.Click(panel.subTab.GetComponentsInChildren<CampSubTabItem>().First(tab => tab.Group == 1).select);
                 CampExchangeVoItem exchange = null;
@@ -105,7 +116,7 @@ namespace Game.Tests
             });
         }
 
-        // a reward is taken once: the second take is refused and gives nothing
+        // a reward is taken once (by its row's button): the second take is refused and gives nothing
         [Fact]
         public void AnActivityRewardIsTakenOnce()
         {
@@ -115,8 +126,8 @@ namespace Game.Tests
                 CampMgr camps = Singleton<GameManager>.Instance.CampMgr;
                 List<int> results = WatchRewardResults();
                 int soul = Soul;
-                camps.ReqGetReward(1001, 1, 1);
-                camps.ReqGetReward(1001, 1, 1);
+                TestGame.Click(LoginRewardRow(OpenActivities()).btnGetReward);
+                camps.ReqGetReward(1001, 1, 1); // again, which its row no longer offers
                 camps.ReqGetReward(1002, 1, 2); // level 10 not reached
                 Assert.True(TestGame.Until(() => results.Count == 3));
                 Assert.Equal(new[] { 0, 3, 2 }, results);
