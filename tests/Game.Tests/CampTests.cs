@@ -195,19 +195,34 @@ namespace Game.Tests
                 CrushMgr.SwapeResult result = CrushMgr.SwapeResult.OtherErr;
                 crush.OnSwapeResultEvent += swap => result = swap;
 
+                TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.campEntranceType == CampEntranceType.Crush));
+                CrushPanel panel = null;
+                Assert.True(TestGame.Until(() => (panel = Object.FindObjectOfType<CrushPanel>()) != null && TestGame.Opened(panel)));
                 int[] miss = Swaps().First(pair => !MakesLine(map, pair));
-                crush.SendSwapMessage(miss.ToList());
+                Swap(panel, miss);
                 Assert.True(TestGame.Until(() => result == CrushMgr.SwapeResult.Faild));
                 Assert.Equal(map, crush.CrushInfomation._mapInfo);
                 Assert.Equal(steps, crush.CrushInfomation._stepNum);
 
                 int[] hit = Swaps().First(pair => MakesLine(map, pair));
-                crush.SendSwapMessage(hit.ToList());
+                Swap(panel, hit);
                 Assert.True(TestGame.Until(() => result == CrushMgr.SwapeResult.Success));
                 Assert.True(crush.CrushInfomation._score >= 30);
                 Assert.Equal(steps - 1, crush.CrushInfomation._stepNum);
                 Assert.Equal(crush.CrushInfomation._score, crush.SwapeResultStepList.Sum(step => step.AddScore));
             });
+        }
+
+        // the crush game's two neighbouring items, clicked one after the other once they stand still
+        static void Swap(CrushPanel panel, int[] pair)
+        {
+            foreach (int index in pair)
+            {
+                CrushItem item = null;
+                Assert.True(TestGame.Until(() => (item = panel.GetComponentsInChildren<CrushItem>().FirstOrDefault(each => each.Index == index)) != null));
+                PlayerLoop.Update();
+                TestGame.Click(item.btn);
+            }
         }
 
         static IEnumerable<int[]> Swaps()
