@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
@@ -27,7 +28,7 @@ namespace Game.Tests
                 TestGame.Click(row);
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;
                 Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Player) == 1 && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
-                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = true;
+                TestGame.AutoBattle();
                 Assert.True(PlayerLoop.RunUntil(() => won != null, 3000));
                 arena.OnArenaFinishedEvent -= onFinished;
                 Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
@@ -35,9 +36,7 @@ namespace Game.Tests
                 Assert.True(TestGame.Opened(won.Value ? (Component)settlement.winPanel : settlement.losePanel));
                 int rank = won.Value ? 1 : 2;
                 Assert.True(TestGame.Until(() => arena.Rank == rank && arena.LeftTimes == GameServerState.ArenaTimesADay - 1));
-                Singleton<GameManager>.Instance.Battle.EndBattle(true);
-                Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
-                panel = OpenMode<ArenaPanel>(SystemType.Arena);
+                panel = LeaveSettlement<ArenaPanel>(settlement.buttonAreaPanel); // back to the arena
                 Assert.True(TestGame.Until(() => panel.labelRank.text == "Rank " + rank && panel.labelLeftTimes.text == string.Format(LanUtil.GetLanStr(45), 4)));
                 Assert.Equal("Rank " + (3 - rank), panel.opponentGrid.GetComponentInChildren<ArenaOpponent>().opponentRank.text); // XiaoYu's rank
                 // XiaoYu's defence record
@@ -89,9 +88,10 @@ namespace Game.Tests
             });
         }
 
-        // XiaoYu opens the escort from the event menu, picks her characters at random (shown in the heads), refreshes her cart's stars
-        // (shown lit), picks the soul resonances to take along and starts a transport whose cart moves on the road; LinFeng clicks the cart to rob it (the battle decided at once, as the
-        // level's finish conditions decide it) and takes the robbed share; a cart is robbed once
+        // XiaoYu opens the escort from the event menu, picks her character in the character select panel beside it (shown in the heads),
+        // refreshes her cart's stars (shown lit), picks the soul resonances to take along and starts a transport whose cart moves on the road;
+        // LinFeng picks at random and clicks the cart to rob it (the battle decided at once, as the level's finish conditions decide it) and
+        // takes the robbed share; back in the escort, a cart is robbed once
         [Fact]
         public void APlayersCartIsRobbedOnceOnTheEscortRoad()
         {
@@ -103,7 +103,9 @@ namespace Game.Tests
                 server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "XiaoYu", PlayerAttributeType.Level, 20); // soul resonance opens
                 EscortShowTweenPanel cargo = OpenEscort();
                 Assert.True(TestGame.Until(() => escort.EscortMainDetailInfo.StarNum == 1 && cargo.starList[0].CustomMaterial == null && cargo.starList[1].CustomMaterial != null));
-                TestGame.Click(cargo.selectCharacter.btnRandom);
+                SelectCharacterPanel heads = null; // the character select panel beside it: her characters, picked by hand
+                Assert.True(TestGame.Until(() => (heads = Object.FindObjectOfType<SelectCharacterPanel>()) != null && TestGame.Opened(heads)));
+                TestGame.Click(heads.headGrid.GetComponentsInChildren<SelectHeadInfo>(true).First(head => head.Info.CharId == 1001));
                 Assert.Equal(new[] { 1001 }, escort.SelectCharacters); // her one character
                 Assert.Equal(new[] { 1001, 0, 0 }, cargo.selectCharacter.headList.ConvertAll(head => head.CharacterId));
                 TestGame.Click(cargo.onceBtn);
@@ -132,6 +134,8 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => (cart = Object.FindObjectOfType<EscorItem>()) != null && cart.PlayerId == xiaoYu));
                 float x = cart.transform.position.x;
                 Assert.True(TestGame.Until(() => cart.transform.position.x > x)); // the cart moves on the road
+                TestGame.Click(Object.FindObjectOfType<EscortPanel>().transform.Find("backBtn")); // the select panel goes with the escort
+                Assert.True(TestGame.Until(() => !heads.GetComponent<OpenClosePanel>().IsOpened));
                 login = TestGame.Logout();
                 TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
                 server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", PlayerAttributeType.Level, 10); // the escort opens
@@ -143,8 +147,9 @@ namespace Game.Tests
                 alert = Object.FindObjectOfType<AlertMessage>();
                 Assert.True(TestGame.Opened(alert));
                 Assert.Equal(LanUtil.GetLanStr(101534), alert.labMessage.text);
-                TestGame.Click(cargo.selectCharacter.btnRandom);
+                TestGame.Click(cargo.selectCharacter.btnRandom); // his pick at random, shown in the heads
                 Assert.Equal(new[] { 1001 }, escort.SelectCharacters);
+                Assert.Equal(new[] { 1001, 0, 0 }, cargo.selectCharacter.headList.ConvertAll(head => head.CharacterId));
                 bool? won = null;
                 Callback<bool> onFinished = isSuccess => won = isSuccess;
                 escort.EscortBattleFinishedEvent += onFinished;
@@ -158,14 +163,17 @@ namespace Game.Tests
                 Assert.True(won.Value);
                 int gold = 1000 * (10000 + (star - 1) * GameServerState.EscortStarRatio) / 10000 * GameServerState.EscortRobbedShare / 10000;
                 Assert.Equal(gold, escort.RobReward[0].itemCount);
-                Assert.True(TestGame.Opened(Object.FindObjectOfType<EscortWinController>().winPanel));
+                EscortWinController settlement = Object.FindObjectOfType<EscortWinController>();
+                Assert.True(TestGame.Opened(settlement.winPanel));
                 Assert.True(TestGame.Until(() => player.PlayerInfo.Gold == GameServerState.NewPlayerGold + gold && escort.CargoDetailInfo[0].Info.IsRobbed == 1));
-                battle.EndBattle(true);
-                Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
+                Assert.True(TestGame.Opened(settlement.buttonAreaPanel));
+                TestGame.Click(settlement.buttonAreaPanel.okBtn); // back to the escort, where her robbed cart is refused
+                Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && (cart = Object.FindObjectOfType<EscorItem>()) != null && cart.PlayerId == xiaoYu));
+                PlayerLoop.Update();
                 int refused = 0;
                 Callback<int> onRefused = result => refused = result;
                 escort.OnRobRefusedEvent += onRefused;
-                escort.ReqCragoDetail(xiaoYu, true);
+                TestGame.Click(cart);
                 Assert.True(TestGame.Until(() => refused == 2));
                 escort.OnRobRefusedEvent -= onRefused;
             });
@@ -267,9 +275,7 @@ namespace Game.Tests
                 battle.FinishBattle(true);
                 Assert.True(TestGame.Opened(settlement.winPanel) && TestGame.Opened(settlement.battleTimesPanel));
                 Assert.True(!top.HasOpponent && top.CurScore == TopArenaMgr.WIN_SCORE && top.PreScore == 0 && top.GetCurBattleTimes().win == 1);
-                battle.EndBattle(true);
-                Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
-                panel = OpenMode<TopArenaPanel>(SystemType.TopArena);
+                panel = LeaveSettlement<TopArenaPanel>(settlement.buttonAreaPanel);
                 TestGame.Click(panel.btnRecord);
                 TopArenaRecordPanel records = null;
                 Assert.True(TestGame.Until(() => (records = Object.FindObjectOfType<TopArenaRecordPanel>()) != null));
@@ -301,8 +307,28 @@ namespace Game.Tests
             BattleMgr battle = Singleton<GameManager>.Instance.Battle;
             battle.FinishBattle(win);
             Assert.True(TestGame.Opened(settlement) && TestGame.Opened(result(settlement)) && TestGame.Opened(next(settlement)));
-            battle.EndBattle(true);
-            Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
+            LeaveSettlement<MainScenePanel>(settlement.GetComponentInChildren<ButtonAreaPanel>(true));
+        }
+
+        // the settlement's panels clicked on, those that close by a click (their EnableCloseTrigger), until its buttons show, whose OK
+        // goes back to the Main scene and the mode's panel
+        static T LeaveSettlement<T>(ButtonAreaPanel buttons) where T : Component
+        {
+            Assert.True(TestGame.Until(() =>
+            {
+                foreach (OpenClosePanel shown in buttons.transform.parent.GetComponentsInChildren<OpenClosePanel>())
+                {
+                    MonoBehaviour part = shown.GetComponents<MonoBehaviour>().FirstOrDefault(each => each.GetType().GetProperty("EnableCloseTrigger") != null);
+                    if (shown.IsOpened && part != null && (bool)part.GetType().GetProperty("EnableCloseTrigger").GetValue(part)) TestGame.Click(shown.transform.Find("closeTrigger"));
+                }
+                return buttons.OpenClosePanel.IsOpened;
+            }));
+            PlayerLoop.Update();
+            TestGame.Click(buttons.okBtn);
+            LevelManager levelMgr = Singleton<LevelManager>.Instance;
+            T panel = null;
+            Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && (panel = Object.FindObjectOfType<T>()) != null && TestGame.Opened(panel)));
+            return panel;
         }
 
         // XiaoYu enters the arena first (rank 1), then LinFeng (rank 2), each opening its panel, where he plays on with her as his opponent
@@ -330,7 +356,7 @@ namespace Game.Tests
         }
 
         // a challenge of the first opponent in the arena panel, its battle decided at once (as the level's finish conditions decide
-        // it), back to the Main scene and the arena panel
+        // it), back by the settlement's OK to the arena panel
         static ArenaPanel Fight(bool win)
         {
             ArenaMgr arena = Singleton<GameManager>.Instance.ArenaMgr;
@@ -347,9 +373,7 @@ namespace Game.Tests
             battle.FinishBattle(win);
             Assert.True(TestGame.Until(() => finished));
             arena.OnArenaFinishedEvent -= onFinished;
-            battle.EndBattle(true);
-            Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
-            return OpenMode<ArenaPanel>(SystemType.Arena);
+            return LeaveSettlement<ArenaPanel>(Object.FindObjectOfType<ArenaWinController>().buttonAreaPanel);
         }
     }
 }
