@@ -124,9 +124,11 @@ namespace Game.Tests
             TestGame.Boot((init, login, server) =>
             {
                 MainScenePanel main = TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                OpenClosePanel panel = null;
+                Assert.True(TestGame.Until(() => (panel = Singleton<UIManager>.Instance.GetPanel(PanelType.LevelUpPanel)) != null)); // preloaded with the Main level
+                LevelUpPanel levelUp = panel.GetComponent<LevelUpPanel>();
                 server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", PlayerAttributeType.Level, 10);
-                LevelUpPanel levelUp = null;
-                Assert.True(TestGame.Until(() => (levelUp = Object.FindObjectOfType<LevelUpPanel>()) != null && levelUp.GetComponent<OpenClosePanel>().IsOpened));
+                Assert.True(TestGame.Until(() => levelUp.GetComponent<OpenClosePanel>().IsOpened));
                 Assert.True(TestGame.Opened(levelUp));
                 Assert.Equal(string.Format(LanUtil.GetLanStr(2419), 10), levelUp.labCurLevel.text);
                 TestGame.Click(levelUp.transform.Find("closeBtn"));
