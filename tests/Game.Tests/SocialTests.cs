@@ -91,7 +91,7 @@ namespace Game.Tests
                 chat.worldMsgContentInput.value = "";
                 TestGame.Click(chat.sendMsgBtn);
 
-                server.Silence(ServerId, "LinFeng", 60000);
+                server.Silence(ServerId, "LinFeng", 2000);
                 Assert.True(TestGame.Until(() => Game.ChatMgr.IsSilence));
                 chat.worldMsgContentInput.value = "Is anyone there?";
                 TestGame.Click(chat.sendMsgBtn);
@@ -99,6 +99,7 @@ namespace Game.Tests
                 TestGame.Until(() => false, 0.5); // half a second for a line that would come back
                 Assert.Empty(Game.ChatMgr.GetChatMsgList(ChatChannel.World));
                 Assert.Equal(soul, Game.MainPlayer.PlayerInfo.Soul);
+                Assert.True(TestGame.Until(() => !Game.ChatMgr.IsSilence)); // the silence runs out (and leaves no later game silenced)
             });
         }
 
