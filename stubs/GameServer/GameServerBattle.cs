@@ -6,8 +6,11 @@
 // setting's SweepNeed asks can be swept (ReqCleanLevelMessage): each time costs the level's health and one sweep
 // ticket (LevelSetting.SweepNeedItem; when asked, SweepNeedSoul soul for each missing ticket) and pays its reward.
 // A battle's start (ReqBattleAttributeMessage) gets the battle attributes of the characters the server puts in it
-// (ResBattleAttributeMessage): an unlimit's boss (its config's Opponent of the player's boss type) as the game computes a
-// character's, his own first pieces at level 1 and his growth level, stage 0. The player's characters are left to the client.
+// (ResBattleAttributeMessage), each computed as the game computes a character's: an unlimit's boss (its config's Opponent of the
+// player's boss type: his own first pieces at level 1 and his growth level, stage 0); in a battle against another player (the
+// arena's, limit arena's, warriors', butterfly's and top arena's opponent, the robbed cart's owner) both players' characters, from
+// the pieces, stage and growth the stand-in keeps. Otherwise (the story levels and the other modes) the player's characters are
+// left to the client.
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -53,6 +56,32 @@ public partial class GameServerState
             _levelDifficulties.TryGetValue(levelDifficultId, out config);
             return config;
         }
+    }
+
+    /// <summary>A character's battle attributes as the game computes them (AttributesOf) from its pieces, stage and growth.</summary>
+    public CharacterAttributeInfo BattleAttributesOf(List<EquipInfo> equips, int characterId, int stage, int growthLevel)
+    {
+        CharacterConfig config = _config.characterConfig.GetConfigById(characterId);
+        CharacterAttributes attributes = AttributesOf(equips, stage, growthLevel);
+        return new CharacterAttributeInfo() { CharacterId = characterId, Stage = stage, GrowthLevel = growthLevel,
+            Hp = (int)attributes.hp, MaxHp = (int)attributes.hp, Mp = (int)attributes.mp, Sta = (int)attributes.sta,
+            Atk = (int)attributes.atk, Def = (int)attributes.def, Crit = (int)(attributes.crit * 10000),
+            MaxTenacity = (int)(attributes.sta * config.Tough * 0.0001f), MaxFloatingValue = (int)config.FloatingValue,
+            SpRecoverInterval = (int)config.SpRecoverInterval };
+    }
+
+    /// <summary>The battle attributes of each of the player's characters, from the pieces, stage and growth kept for them.</summary>
+    public List<CharacterAttributeInfo> BattleAttributesOf(GameServerPlayer player)
+    {
+        List<CharacterAttributeInfo> attributes = new List<CharacterAttributeInfo>();
+        lock (_lock)
+        {
+            foreach (CharacterBaseInfo character in GetCharacters(player).Values)
+            {
+                attributes.Add(BattleAttributesOf(GetCharacterEquips(player.playerId, character.CharId), character.CharId, character.StageLevel, character.GrowthLevel));
+            }
+        }
+        return attributes;
     }
 
     /// <summary>Every level difficulty a player has won, with its stars.</summary>
@@ -142,16 +171,38 @@ public partial class GameServerConnection
             {
                 UnlimitFightConfig unlimit = _state.Config.unlimitFightConfig.GetConfigById(request.LevelId);
                 CharacterConfig config = _state.Config.characterConfig.GetConfigById(unlimit.Opponent[info.BossType].charId);
-                CharacterAttributes attributes = _state.AttributesOf(GameServerState.NewEquips(config.Id), 0, config.GrowthLevel);
-                CharacterAttributeInfo boss = new CharacterAttributeInfo() { CharacterId = config.Id, GrowthLevel = config.GrowthLevel,
-                    Hp = (int)attributes.hp, MaxHp = (int)attributes.hp, Mp = (int)attributes.mp, Sta = (int)attributes.sta,
-                    Atk = (int)attributes.atk, Def = (int)attributes.def, Crit = (int)(attributes.crit * 10000),
-                    MaxTenacity = (int)(attributes.sta * config.Tough * 0.0001f), MaxFloatingValue = (int)config.FloatingValue,
-                    SpRecoverInterval = (int)config.SpRecoverInterval };
-                res.GetEnemyAttributes().Add(boss);
+                res.GetEnemyAttributes().Add(_state.BattleAttributesOf(GameServerState.NewEquips(config.Id), config.Id, 0, config.GrowthLevel));
             }
         }
+        long opponentId = PvpOpponentId((BattleSystemType)request.SystemType);
+        if (opponentId != 0)
+        {
+            res.GetPlayerAttributes().AddRange(_state.BattleAttributesOf(_player));
+            res.GetEnemyAttributes().AddRange(_state.BattleAttributesOf(_state.FindPlayerById(opponentId)));
+        }
         return res;
+    }
+
+    // the other player of the player's battle of that mode going on (the one its challenge picked), 0 when it is no such battle
+    private long PvpOpponentId(BattleSystemType type)
+    {
+        switch (type)
+        {
+            case BattleSystemType.Arena:
+                return _state.GetArena(_player).opponentId;
+            case BattleSystemType.LimitArena:
+                return _state.GetPvp(_player, SystemType.LimitArena).opponentId;
+            case BattleSystemType.Warriors:
+                return _state.GetPvp(_player, SystemType.Warriors).opponentId;
+            case BattleSystemType.Butterfly:
+                return _state.GetPvp(_player, SystemType.Butterfly).opponentId;
+            case BattleSystemType.TopArena:
+                return _state.GetTopArena(_player).opponentId;
+            case BattleSystemType.Escort:
+                GameServerCart cart = _state.GetEscort(_player).robbing;
+                return cart != null ? cart.ownerId : 0;
+        }
+        return 0;
     }
 
     // a sweep: refused (0 times) when the level lacks the stars, the player the health, or the tickets (and the soul

@@ -8,10 +8,11 @@ namespace Game.Tests
     // the player-versus-player modes as two players on the stand-in play them
     public class PvpTests
     {
-        // XiaoYu enters the arena first; LinFeng's arena panel shows his rank and times and her as his opponent, whose row he clicks
-        // to fight her character with auto battle; the ranks, his times left and her defence record follow the result
+        // XiaoYu enters the arena first; LinFeng's arena panel shows his rank and times and her as his opponent; he ranks his character
+        // up from the character list's board, then clicks her row and his stronger character beats hers with auto battle: the ranks swap,
+        // his times left and her defence record follow
         [Fact]
-        public void APlayerChallengesAnotherInTheArena()
+        public void AStrongerPlayerChallengesAnotherInTheArena()
         {
             TestGame.Boot((init, login, server) =>
             {
@@ -22,23 +23,22 @@ namespace Game.Tests
                 ArenaOpponent row = panel.opponentGrid.GetComponentInChildren<ArenaOpponent>();
                 Assert.Equal("XiaoYu", row.opponentName.text);
                 Assert.Equal("Rank 1", row.opponentRank.text);
+                RankUp();
+                panel = OpenMode<ArenaPanel>(SystemType.Arena);
+                Assert.True(TestGame.Until(() => (row = panel.opponentGrid.GetComponentInChildren<ArenaOpponent>()) != null));
                 bool? won = null;
                 Callback<bool> onFinished = isSuccess => won = isSuccess;
                 arena.OnArenaFinishedEvent += onFinished;
                 TestGame.Click(row);
-                LevelManager levelMgr = Singleton<LevelManager>.Instance;
-                Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Player) == 1 && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
-                TestGame.AutoBattle();
-                Assert.True(PlayerLoop.RunUntil(() => won != null, 3000));
+                PlayToTheEnd(() => won != null);
                 arena.OnArenaFinishedEvent -= onFinished;
-                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
+                Assert.True(won.Value);
                 ArenaWinController settlement = Object.FindObjectOfType<ArenaWinController>();
-                Assert.True(TestGame.Opened(won.Value ? (Component)settlement.winPanel : settlement.losePanel));
-                int rank = won.Value ? 1 : 2;
-                Assert.True(TestGame.Until(() => arena.Rank == rank && arena.LeftTimes == GameServerState.ArenaTimesADay - 1));
+                Assert.True(TestGame.Opened(settlement.winPanel));
+                Assert.True(TestGame.Until(() => arena.Rank == 1 && arena.LeftTimes == GameServerState.ArenaTimesADay - 1));
                 panel = LeaveSettlement<ArenaPanel>(settlement.buttonAreaPanel); // back to the arena
-                Assert.True(TestGame.Until(() => panel.labelRank.text == "Rank " + rank && panel.labelLeftTimes.text == string.Format(LanUtil.GetLanStr(45), 4)));
-                Assert.Equal("Rank " + (3 - rank), panel.opponentGrid.GetComponentInChildren<ArenaOpponent>().opponentRank.text); // XiaoYu's rank
+                Assert.True(TestGame.Until(() => panel.labelRank.text == "Rank 1" && panel.labelLeftTimes.text == string.Format(LanUtil.GetLanStr(45), 4)));
+                Assert.Equal("Rank 2", panel.opponentGrid.GetComponentInChildren<ArenaOpponent>().opponentRank.text); // XiaoYu's rank
                 // XiaoYu's defence record
                 login = TestGame.Logout();
                 login.userName.value = "xiaoyu";
@@ -49,7 +49,7 @@ namespace Game.Tests
                 ArenaDefendItem defend = null;
                 Assert.True(TestGame.Until(() => (defend = panel.defendGrid.GetComponentInChildren<ArenaDefendItem>()) != null));
                 Assert.Equal("LinFeng challenged you", defend.opponentName.text);
-                Assert.Equal(won.Value ? "Defense lost" : "Defended", defend.bSuccesLabel.text);
+                Assert.Equal("Defense lost", defend.bSuccesLabel.text);
             });
         }
 
@@ -197,6 +197,7 @@ namespace Game.Tests
             TestGame.Boot((init, login, server) =>
             {
                 EnterArenaAfterXiaoYu(login);
+                RankUp(); // his character stronger than hers
                 GameManager gameMgr = Singleton<GameManager>.Instance;
                 PlayerBaseInfo player = gameMgr.MainPlayer.PlayerInfo;
                 server.SetPlayerAttribute(player.ServerId, "XiaoYu", PlayerAttributeType.Butterfly, 10);
@@ -284,6 +285,31 @@ namespace Game.Tests
             });
         }
 
+        // the player ranks his fighting character up from the character list's board (its cost within a new player's gold) and
+        // closes the list
+        static void RankUp()
+        {
+            TestGame.Click(System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(), b => b.systemType == SystemType.Character));
+            SelectCharacterPanel1 list = null;
+            Assert.True(TestGame.Until(() => (list = Object.FindObjectOfType<SelectCharacterPanel1>()) != null && TestGame.Opened(list)));
+            TestGame.Click(list.boardRoot.GetComponent<CharacterRankUpPanel>().btnRankUp);
+            MainPlayer player = Singleton<GameManager>.Instance.MainPlayer;
+            Character character = player.GetCharacterById(Singleton<GameManager>.Instance.Mission.FightingCharacter);
+            Assert.True(TestGame.Until(() => character.Stage == 1));
+            TestGame.Click(list.transform.Find("closeBtn"));
+            Assert.True(TestGame.Until(() => !list.GetComponent<OpenClosePanel>().IsOpened));
+        }
+
+        // the challenged battle's level, where each side's character comes in and the player's fights with auto battle until the end
+        static void PlayToTheEnd(System.Func<bool> finished)
+        {
+            LevelManager levelMgr = Singleton<LevelManager>.Instance;
+            Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Player) == 1 && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
+            TestGame.AutoBattle();
+            Assert.True(PlayerLoop.RunUntil(finished, 3000));
+            Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
+        }
+
         // the Main scene's challenge button opens the event menu
         static EventMenuPanel OpenEventMenu()
         {
@@ -296,16 +322,28 @@ namespace Game.Tests
             return menu;
         }
 
-        // a challenge from the mode's panel, decided at once (as the level's finish conditions decide it); its settlement shows the result
-        // and what follows it, then back to the Main scene
+        // a challenge from the mode's panel, won by the stronger player's auto battle, or lost at once (as the level's finish conditions
+        // decide it); its settlement shows the result and what follows it, then back to the Main scene
         static void Battle<T>(UIButton challenge, bool win, System.Func<T, Component> result, System.Func<T, Component> next) where T : Component
         {
             TestGame.Click(challenge);
-            LevelManager levelMgr = Singleton<LevelManager>.Instance;
-            Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
-            T settlement = Object.FindObjectOfType<T>();
             BattleMgr battle = Singleton<GameManager>.Instance.Battle;
-            battle.FinishBattle(win);
+            LevelManager levelMgr = Singleton<LevelManager>.Instance;
+            if (win)
+            {
+                bool? won = null;
+                Callback<bool> onFinished = isSuccess => won = isSuccess;
+                battle.OnBattleFinishedEvent += onFinished;
+                PlayToTheEnd(() => won != null);
+                battle.OnBattleFinishedEvent -= onFinished;
+                Assert.True(won.Value);
+            }
+            else
+            {
+                Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
+                battle.FinishBattle(false);
+            }
+            T settlement = Object.FindObjectOfType<T>();
             Assert.True(TestGame.Opened(settlement) && TestGame.Opened(result(settlement)) && TestGame.Opened(next(settlement)));
             LeaveSettlement<MainScenePanel>(settlement.GetComponentInChildren<ButtonAreaPanel>(true));
         }
