@@ -12,7 +12,7 @@ namespace Game.Tests
         // up from the character list's board, then clicks her row and his stronger character beats hers with auto battle: the ranks swap,
         // his times left and her defence record follow
         [Fact]
-        public void AStrongerPlayerChallengesAnotherInTheArena()
+        public void APlayerChallengesAnotherInTheArena()
         {
             TestGame.Boot((init, login, server) =>
             {
@@ -189,8 +189,8 @@ namespace Game.Tests
         }
 
         // from the Main scene the challenge button opens the event menu (the modes locked below their open level); LinFeng plays
-        // the limit arena, warriors and butterfly from their panels against XiaoYu's character: each settlement shows its result, the
-        // panels show the streak, score and robbed butterflies that follow, the limit arena's losses run out and the next challenge is refused
+        // the limit arena, warriors and butterfly from their panels against XiaoYu's character, his ranked up beating hers by auto battle
+        // (the limit arena's losses lost at once): each settlement shows its result, the panels show the streak, score and robbed butterflies that follow, the limit arena's losses run out and the next challenge is refused
         [Fact]
         public void LimitArenaWarriorsAndButterflyBattlesShowTheirResults()
         {
@@ -327,8 +327,10 @@ namespace Game.Tests
         static void Battle<T>(UIButton challenge, bool win, System.Func<T, Component> result, System.Func<T, Component> next) where T : Component
         {
             TestGame.Click(challenge);
-            BattleMgr battle = Singleton<GameManager>.Instance.Battle;
             LevelManager levelMgr = Singleton<LevelManager>.Instance;
+            Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
+            T settlement = Object.FindObjectOfType<T>();
+            BattleMgr battle = Singleton<GameManager>.Instance.Battle;
             if (win)
             {
                 bool? won = null;
@@ -340,10 +342,8 @@ namespace Game.Tests
             }
             else
             {
-                Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
                 battle.FinishBattle(false);
             }
-            T settlement = Object.FindObjectOfType<T>();
             Assert.True(TestGame.Opened(settlement) && TestGame.Opened(result(settlement)) && TestGame.Opened(next(settlement)));
             LeaveSettlement<MainScenePanel>(settlement.GetComponentInChildren<ButtonAreaPanel>(true));
         }
