@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// 可选中的按钮(页签)：点击时选中并发出 SelectEvent；选中时显示 selectedObj，
-/// 未选中时按 SetValue 的 isShowBackLight 显示背光 backLightObj
+/// 未选中时按 SetValue 的 isShowBackLight 显示背光 backLightObj；SetValue 选中一个未选中的按钮时也发出 SelectEvent
 /// </summary>
 public class CustomButton : MonoBehaviour
 {
@@ -21,18 +21,23 @@ public class CustomButton : MonoBehaviour
 
     public void SetValue(bool value, bool isShowBackLight)
     {
+        bool selected = value && !_value;
         _value = value;
         _isShowBackLight = isShowBackLight;
         selectedObj.SetActive(value);
         backLightObj.SetActive(!value && isShowBackLight);
+        if (selected && SelectEvent != null)
+        {
+            SelectEvent();
+        }
     }
 
     void OnClick()
     {
-        SetValue(true, _isShowBackLight);
-        if (SelectEvent != null)
+        if (_value && SelectEvent != null)
         {
             SelectEvent();
         }
+        SetValue(true, _isShowBackLight);
     }
 }
