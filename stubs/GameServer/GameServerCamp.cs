@@ -32,6 +32,7 @@ public partial class GameServerState
         public int rewardCount;
         public int needItemId;
         public int needCount;
+        public int originalPrice;   // a charge sale's price before its discount (Ext3), beside its price (the need items)
     }
 
     /// <summary>What one player has done in the activities.</summary>
@@ -57,7 +58,8 @@ public partial class GameServerState
         new CampDef { id = 3001, type = (int)CampType.Crush, name = "消消乐积分", mainTab = "消消乐", subTab = "积分奖励", mainGroup = 3, subGroup = 1,
             panelType = CampSubPanelType.MultipleReward, describe = "积分达到100", denominator = 100, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 20 },
         new CampDef { id = 5001, type = (int)CampTypeExtend.LimitCharge, isExtend = true, name = "限时充值", mainTab = "限时充值", subTab = "充6元", mainGroup = 101, subGroup = 1,
-            describe = "累计充值6元", denominator = 6, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 60 },
+            describe = "累计充值6元", denominator = 6, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 60,
+            needItemId = (int)PlayerAttributeType.Gold, needCount = 100, originalPrice = 200 },
         new CampDef { id = 5101, type = (int)CampTypeExtend.RechargeDaysGold, isExtend = true, name = "充值送元宝", mainTab = "充值送元宝", subTab = "充值1次", mainGroup = 102, subGroup = 1,
             describe = "充值1次", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 100 },
     };
@@ -273,8 +275,10 @@ public partial class GameServerConnection
         record.rewardedTimes.TryGetValue(def.id, out taken);
         if (taken >= def.totalTimes)
             return CampRewardState.Rewarded;
-        if (def.needItemId != 0)
-            return AttributeOf((PlayerAttributeType)def.needItemId) >= def.needCount ? CampRewardState.Reached : CampRewardState.NotReach;
+        if (def.needItemId != 0 && AttributeOf((PlayerAttributeType)def.needItemId) < def.needCount)
+            return CampRewardState.NotReach;
+        if (def.needItemId != 0 && !def.isExtend)
+            return CampRewardState.Reached; // an exchange asks only its need items; a charge sale its charge as well
         return CampNumerator(def, record) >= def.denominator ? CampRewardState.Reached : CampRewardState.NotReach;
     }
 
@@ -318,7 +322,7 @@ public partial class GameServerConnection
         info.LeftTime = 7 * 24 * 3600;
         info.Ext1 = string.Empty;
         info.Ext2 = "0";
-        info.Ext3 = "0";
+        info.Ext3 = def.originalPrice.ToString();
         info.Ext4 = "0";
         return info;
     }

@@ -135,7 +135,8 @@ namespace Game.Tests
             });
         }
 
-        // a charge counts only once the operators recorded it paid: before that the charge activity's reward stays locked
+        // a charge counts only once the operators recorded it paid: before that the limit sale's row (its Main scene button's
+        // screen) can't be bought, and the server refuses it; once paid, the row's button buys it for its price
         [Fact]
         public void AnUnpaidChargeUnlocksNothing()
         {
@@ -146,17 +147,30 @@ namespace Game.Tests
                 List<int> results = WatchRewardResults();
                 bool failed = false;
                 special.OnRewardFailEvent += () => failed = true;
-                int soul = Soul;
-                special.ReqExchange(5001);
+                int soul = Soul, gold = Gold;
+                TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.campEntranceType == CampEntranceType.LimitCharge));
+                LimitChargeVoItem row = Opened<LimitChargePanel>().GetComponentInChildren<LimitChargeVoItem>();
+                Assert.Equal("100", row.nowPriceLab.text);
+                Assert.False(row.btnExchange.isEnabled);
+                special.ReqExchange(5001); // sent all the same, as the row doesn't
                 Assert.True(TestGame.Until(() => failed));
                 Assert.Equal(new[] { 2 }, results);
                 Assert.Equal(soul, Soul);
+                TestGame.Click(Opened<AlertMessage>().btnYesChoice); // the failure's tip
 
                 server.Recharge(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", 6);
-                Assert.True(TestGame.Until(() => special.GetCampVo(5001, 101, 1).RewardState == CampRewardState.Reached));
-                special.ReqExchange(5001);
-                Assert.True(TestGame.Until(() => Soul == soul + 60 && special.RewardItems.Count == 1));
+                Assert.True(TestGame.Until(() => row.btnExchange.isEnabled));
+                TestGame.Click(row.btnExchange);
+                TestGame.Click(Opened<AlertMessage>().btnYesChoice);
+                Assert.True(TestGame.Until(() => Soul == soul + 60 && Gold == gold - 100 && special.RewardItems.Count == 1));
             });
+        }
+
+        static T Opened<T>() where T : Component
+        {
+            T screen = null;
+            Assert.True(TestGame.Until(() => (screen = Object.FindObjectOfType<T>()) != null && TestGame.Opened(screen)));
+            return screen;
         }
 
         // an exchange code the server knows works once; one it doesn't know is refused (sent from the activity panel's CD key screen)
