@@ -362,7 +362,8 @@ namespace Game.Tests
         }
 
         // LinFeng puts his character in support of the gang from the assist panel: it shows his support, its income and cool-down
-        // (no stop before it ends); MeiLan finds his character among her assist characters; a day on he stops it and takes the income
+        // (no stop before it ends); MeiLan finds his character among her assist characters (from the gang activity's battle
+        // preparation, once she has two characters); a day on he stops it and takes the income
         [Fact]
         public void AMemberSupportsTheGangWithACharacterAndStopsItAfterTheCoolDown()
         {
@@ -388,11 +389,29 @@ namespace Game.Tests
                 Assert.Equal(SupportOperationResult.InSupportCD, Gangs.StopSupport());
                 login = TestGame.Logout();
 
-                // MeiLan's assist characters panel, the gang's tab
+                // MeiLan unlocks a second character from its pieces in the character list, and her worship gives the gang the
+                // active point that LinFeng opens its activity with; its battle preparation opens her assist characters, the gang's tab
+                server.GiveItems(ServerId, "MeiLan", 21002, 30);
                 EnterMain(login, "meilan");
-                Singleton<UIManager>.Instance.OpenPanel(PanelType.AssistCharacterPanel, false); // its only button is the gang activity's battle preparation, to a player of two characters
-                AssistCharacterPanel assistCharacters = null;
-                Assert.True(TestGame.Until(() => (assistCharacters = Object.FindObjectOfType<AssistCharacterPanel>()) != null && TestGame.Opened(assistCharacters)));
+                TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(each => each.systemType == SystemType.Character));
+                SelectCharacterPanel1 list = Opened<SelectCharacterPanel1>();
+                TestGame.Click(list.headGrid.GetComponentsInChildren<SelectHeadInfo1>(true).First(head => head.Info.CharId == 1002).btnSelect);
+                TestGame.Click(list.GetComponentInChildren<LockCharacterInfo>(true).unlockBtn);
+                Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.MainPlayer.IsCharacterUnlocked(1002)));
+                TestGame.Click(OpenGangPanel().memberContent.GetComponentsInChildren<GangMemberInfoPanel>().First(row => row.PlayerId == linFengId).worshipBtn);
+                Assert.True(TestGame.Until(() => Gangs.GangDetail.Info.Active > 0));
+                login = TestGame.Logout();
+                EnterMain(login, "linfeng");
+                GangActivityInstance instance = OpenFromGangPanel<GangActivityPanel>(detail => detail.gangAcitivityBtn).template_instance;
+                TestGame.Click(instance.openBtn);
+                Assert.True(TestGame.Until(() => instance.enterBtn.gameObject.activeSelf));
+                login = TestGame.Logout();
+                EnterMain(login, "meilan");
+                instance = OpenFromGangPanel<GangActivityPanel>(detail => detail.gangAcitivityBtn).template_instance;
+                Assert.True(TestGame.Until(() => instance.enterBtn.gameObject.activeSelf));
+                TestGame.Click(instance.enterBtn);
+                TestGame.Click(Opened<SingleBattlePanel>().assistFightCharacter);
+                AssistCharacterPanel assistCharacters = Opened<AssistCharacterPanel>();
                 TestGame.Click(assistCharacters.gangToggle);
                 AssistCharacterItem item = null;
                 Assert.True(TestGame.Until(() => (item = assistCharacters.GetComponentsInChildren<AssistCharacterItem>().FirstOrDefault(each => each.AssistCharacter != null)) != null));
