@@ -1,6 +1,6 @@
 // Stand-in for NGUI's controls (UIButton, UIToggle, UIEventTrigger, UIEventListener, UIPlayTween,
 // UIInput, UIProgressBar, UISlider, UIScrollBar) and UICamera. Input reaches them as NGUI sends
-// it: SendMessage("OnClick") (and OnDrag, OnDragEnd) on the object that was touched.
+// it: SendMessage("OnClick") (and OnPress, OnDrag, OnDragEnd) on the object that was touched.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -124,10 +124,17 @@ public class UIToggle : MonoBehaviour
 public class UIEventTrigger : MonoBehaviour
 {
     public List<EventDelegate> onClick = new List<EventDelegate>();
+    public List<EventDelegate> onPress = new List<EventDelegate>();
+    public List<EventDelegate> onRelease = new List<EventDelegate>();
 
     void OnClick()
     {
         if (enabled) EventDelegate.Execute(onClick);
+    }
+
+    void OnPress(bool isPressed)
+    {
+        if (enabled) EventDelegate.Execute(isPressed ? onPress : onRelease);
     }
 }
 
