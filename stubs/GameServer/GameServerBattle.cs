@@ -9,8 +9,8 @@
 // (ResBattleAttributeMessage), each computed as the game computes a character's: an unlimit's boss (its config's Opponent of the
 // player's boss type: his own first pieces at level 1 and his growth level, stage 0); in a battle against another player (the
 // arena's, limit arena's, warriors', butterfly's and top arena's opponent, the robbed cart's owner) both players' characters, from
-// the pieces, stage and growth the stand-in keeps. Otherwise (the story levels and the other modes) the player's characters are
-// left to the client.
+// the pieces, stage and growth the stand-in keeps; in every battle the player's own characters so, and in a story level the
+// character it lends him (its level difficulty's TempCharacter, a row of the character table) from its own first pieces.
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -174,10 +174,20 @@ public partial class GameServerConnection
                 res.GetEnemyAttributes().Add(_state.BattleAttributesOf(GameServerState.NewEquips(config.Id), config.Id, 0, config.GrowthLevel));
             }
         }
+        res.GetPlayerAttributes().AddRange(_state.BattleAttributesOf(_player));
+        LevelConfig level = request.SystemType == (int)BattleSystemType.Mission ? _state.Config.levelConfig.FindConfigById(request.LevelId) : null;
+        foreach (int difficulty in level != null ? new[] { level.Normal, level.Hard, level.Death } : new int[0])
+        {
+            LevelDifficultyConfig config = _state.Config.levelDifficultyConfig.FindConfigById(difficulty);
+            if (config != null && config.TempCharacter != 0) // the character the story level lends him: its own first pieces, stage 0
+            {
+                res.GetPlayerAttributes().Add(_state.BattleAttributesOf(GameServerState.NewEquips(config.TempCharacter), config.TempCharacter, 0,
+                    _state.Config.characterConfig.GetConfigById(config.TempCharacter).GrowthLevel));
+            }
+        }
         long opponentId = PvpOpponentId((BattleSystemType)request.SystemType);
         if (opponentId != 0)
         {
-            res.GetPlayerAttributes().AddRange(_state.BattleAttributesOf(_player));
             res.GetEnemyAttributes().AddRange(_state.BattleAttributesOf(_state.FindPlayerById(opponentId)));
         }
         return res;

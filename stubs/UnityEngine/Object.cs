@@ -60,7 +60,7 @@ namespace UnityEngine
             if (go == null)
             {
                 Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopySerialized(original, copy, new Dictionary<object, object>());
+                CopySerialized(original, copy, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
@@ -310,7 +310,7 @@ namespace UnityEngine
 
         internal static GameObject Clone(GameObject original, Transform parent, bool worldPositionStays)
         {
-            Dictionary<object, object> map = new Dictionary<object, object>();
+            Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance); // by identity, as Unity clones: equal delegates with other parameters stay apart
             List<GameObject> made = new List<GameObject>();
             GameObject root = CloneTree(original, map, made);
             root.name = original.name + "(Clone)";

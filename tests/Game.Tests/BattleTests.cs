@@ -55,8 +55,8 @@ namespace Game.Tests
             });
         }
 
-        // the second level (opened by the first, won with auto battle) lends the player a character too weak for its boss: started
-        // from the level panel, he falls, the level is lost and the lose panel shows
+        // the second level (opened by the first, won with auto battle), started from the level panel, is lost by play: the
+        // player turns auto battle off, the character the level lends him falls, the lose panel shows
         [Fact]
         public void AStoryLevelIsLostWhenThePlayersCharacterFalls()
         {
@@ -66,26 +66,21 @@ namespace Game.Tests
                 TestGame.AutoBattle();
                 MissionMgr mission = Singleton<GameManager>.Instance.Mission;
                 Assert.True(PlayerLoop.RunUntil(() => mission.IsCompleteFirstLevel(), 600));
-                MissionWinController first = Object.FindObjectOfType<MissionWinController>();
-                Assert.True(TestGame.Opened(first.starsPanel));
-                TestGame.Click(first.starsPanel.closeTrigger);
-                Assert.True(TestGame.Opened(first.buttonAreaPanel));
-                TestGame.Click(first.buttonAreaPanel.homeBtn);
-                Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
+                GoHome();
                 bool? won = null;
                 Callback<bool> onFinished = isSuccess => won = isSuccess;
                 mission.OnLevelFinishedEvent += onFinished;
-                TestGame.Click(StoryLevelTests.OpenLevel(1).transform.Find("fightBtn")); // no hot spring bath; the stronger enemy fought anyway
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;
-                Assert.True(TestGame.Until(() =>
-                {
-                    AlertMessage alert = Object.FindObjectOfType<AlertMessage>();
-                    if (alert != null && alert.GetComponent<OpenClosePanel>().IsOpened) TestGame.Click(alert.labChoice.text == LanUtil.GetLanStr(4024) ? alert.btnNoChoice : alert.btnYesChoice);
-                    return levelMgr.CurLevel == "Level102" && levelMgr.MainPlayer != null;
-                }));
+                StartLevel(1, "Level102");
                 ActorBasicState player = levelMgr.MainPlayer;
-                Assert.Equal(100f, player.MaxHealth); // the level's temporary character
-                Assert.True(PlayerLoop.RunUntil(() => won != null, 600));
+                Assert.Equal(3002, player.Id); // the level's temporary character, with the attributes the server gives it
+                Assert.Equal(149f, player.MaxHealth); // its pieces' 125 HP times its growth ratio 1.2, as the server computes it, rounded down
+                AutoBattlePanel auto = Object.FindObjectOfType<AutoBattlePanel>();
+                Assert.True(TestGame.Until(() => auto.autoSwitchButton.isEnabled));
+                PlayerLoop.Update(); // it shows before the player clicks
+                TestGame.Click(auto.autoSwitchButton); // auto battle off: he stands
+                Assert.False(Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled);
+                Assert.True(PlayerLoop.RunUntil(() => won != null, 3000));
                 mission.OnLevelFinishedEvent -= onFinished;
                 Assert.False(won.Value);
                 Assert.False(player.IsAlive);
@@ -94,8 +89,101 @@ namespace Game.Tests
                 MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
                 Assert.True(TestGame.Opened(settlement.losePanel));
                 Assert.Null(server.GetLevelStars(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", 1021));
+            });
+        }
+
+        // the three story levels won in order by auto battle; the third is the first his own character fights: ranked up and its
+        // weapon upgraded, it hits harder there than before, and the damage statistics show its name and damage
+        [Fact]
+        public void ARankedUpCharacterDealsMoreDamageInTheThirdLevel()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.CreateNewPlayer(login, "ranker", "Ranker");
+                TestGame.AutoBattle();
+                MissionMgr mission = Singleton<GameManager>.Instance.Mission;
+                Assert.True(PlayerLoop.RunUntil(() => mission.IsCompleteFirstLevel(), 600));
+                GoHome();
+                StartLevel(1, "Level102");
+                TestGame.AutoBattle();
+                Assert.True(PlayerLoop.RunUntil(() => mission.GetLastLevel(LevelDifficulty.Normal) == 102, 3000));
+                GoHome();
+                float before = WinThirdLevel();
+                Assert.Equal(103, mission.GetLastLevel(LevelDifficulty.Normal));
+
+                // the character list's rank-up board and the weapon's upgrade (the equipment opens at level 10)
+                MainPlayer me = Singleton<GameManager>.Instance.MainPlayer;
+                server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "Ranker", PlayerAttributeType.Level, 10);
+                Assert.True(TestGame.Until(() => me.PlayerInfo.PlayerLevel == 10));
+                TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(b => b.systemType == SystemType.Character));
+                SelectCharacterPanel1 list = null;
+                Assert.True(TestGame.Until(() => (list = Object.FindObjectOfType<SelectCharacterPanel1>()) != null) && TestGame.Opened(list));
+                TestGame.Click(list.boardRoot.GetComponent<CharacterRankUpPanel>().btnRankUp);
+                Assert.True(TestGame.Until(() => me.GetCharacterById(1001).Stage == 1));
+                TestGame.Click(list.GetComponentsInChildren<SystemButton>(true).First(b => b.systemType == SystemType.Equip));
+                EquipUpgradePanel equip = null;
+                Assert.True(TestGame.Until(() => (equip = Object.FindObjectOfType<EquipUpgradePanel>()) != null) && TestGame.Opened(equip));
+                TestGame.Click(equip.btnUpgrade);
+                Assert.True(TestGame.Until(() => me.GetCharacterById(1001).EquipmentList[0].Level == 2));
+                TestGame.Click(equip.transform.Find("backBtn"));
+                Assert.True(TestGame.Opened(list));
+
+                Assert.True(WinThirdLevel() > before);
                 Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
             });
+        }
+
+        // from the settlement's stars to its buttons, whose home button goes back to the Main scene
+        internal static void GoHome()
+        {
+            MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
+            Assert.True(TestGame.Opened(settlement.starsPanel));
+            TestGame.Click(settlement.starsPanel.closeTrigger);
+            Assert.True(TestGame.Opened(settlement.buttonAreaPanel));
+            TestGame.Click(settlement.buttonAreaPanel.homeBtn);
+            Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
+        }
+
+        // the level panel's level, fought from its battle preparation (no hot spring bath; a stronger enemy fought anyway)
+        static void StartLevel(int index, string level)
+        {
+            TestGame.Click(StoryLevelTests.OpenLevel(index).transform.Find("fightBtn"));
+            LevelManager levelMgr = Singleton<LevelManager>.Instance;
+            Assert.True(TestGame.Until(() =>
+            {
+                AlertMessage alert = Object.FindObjectOfType<AlertMessage>();
+                if (alert != null && alert.GetComponent<OpenClosePanel>().IsOpened) TestGame.Click(alert.labChoice.text == LanUtil.GetLanStr(4024) ? alert.btnNoChoice : alert.btnYesChoice);
+                return levelMgr.CurLevel == level && levelMgr.MainPlayer != null;
+            }));
+        }
+
+        // the third level won by auto battle with his fighting character: the damage of its first hit; the settlement's damage
+        // statistics show its name and the whole damage it dealt (both enemies' HP); back to the Main scene
+        static float WinThirdLevel()
+        {
+            StartLevel(2, "Level103");
+            TestGame.AutoBattle();
+            ActorStatistics hero = BattleStatisticsManager.Instance.GetPlayerStatistics(1001);
+            Assert.True(PlayerLoop.RunUntil(() => hero.TotalDamage > 0, 600));
+            float hit = hero.TotalDamage;
+            MissionMgr mission = Singleton<GameManager>.Instance.Mission;
+            bool won = false;
+            Callback<bool> onFinished = isSuccess => won = isSuccess;
+            mission.OnLevelFinishedEvent += onFinished;
+            Assert.True(PlayerLoop.RunUntil(() => won, 3000));
+            mission.OnLevelFinishedEvent -= onFinished;
+            MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
+            Assert.True(TestGame.Opened(settlement.starsPanel));
+            TestGame.Click(settlement.starsPanel.closeTrigger);
+            Assert.True(TestGame.Opened(settlement.buttonAreaPanel));
+            TestGame.Click(settlement.buttonAreaPanel.btnDamage);
+            DamageStatisticsPanel damage = Object.FindObjectOfType<DamageStatisticsPanel>();
+            Assert.True(TestGame.Opened(damage));
+            Assert.StartsWith("Kaito Lv.", damage.playerList[0].labelName.text);
+            Assert.True(TestGame.Until(() => damage.playerList[0].labelDamage.GetComponent<UILabel>().text == "72"));
+            TestGame.Click(settlement.buttonAreaPanel.homeBtn);
+            Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
+            return hit;
         }
 
         // the rules the fight rests on: a hit takes the attacker's damage off the sufferer's health and counts to the

@@ -309,14 +309,14 @@ namespace Game.Tests
             Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
         }
 
-        // a battle from the battle preparation's fight, lost at once (as its level's finish conditions decide it); the settlement's
-        // OK (or home) button goes back to the Main scene
+        // a battle from the battle preparation's fight, lost by play: without auto battle his character stands until it falls; the
+        // settlement's OK (or home) button goes back to the Main scene
         static void Lose(Component fightButton)
         {
             Fight(fightButton);
             LevelManager levelMgr = Singleton<LevelManager>.Instance;
             Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
-            Singleton<GameManager>.Instance.Battle.FinishBattle(false);
+            Assert.False(Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled);
             ButtonAreaPanel buttons = null;
             Assert.True(TestGame.Until(() => (buttons = Object.FindObjectOfType<ScenePause>().transform.root.GetComponentsInChildren<ButtonAreaPanel>().FirstOrDefault(b => b.OpenClosePanel.IsOpened)) != null));
             PlayerLoop.Update();

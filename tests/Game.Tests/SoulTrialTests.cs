@@ -119,7 +119,7 @@ namespace Game.Tests
         }
 
         // to the drawn opponent's battle with the first character, from the battle preparation's fight (no hot spring bath before
-        // it): won with auto battle, or lost as the level's finish decides it
+        // it): won with auto battle, or lost by play (without it his character stands until it falls)
         static void Fight(SoulTrialPanel panel, SoulTrialMgr trial, bool win)
         {
             TestGame.Click(panel.transform.Find("prepareBtn")); // the battle preparation
@@ -138,10 +138,6 @@ namespace Game.Tests
             if (win)
             {
                 TestGame.AutoBattle();
-            }
-            else
-            {
-                Singleton<GameManager>.Instance.Battle.FinishBattle(false);
             }
             Assert.True(PlayerLoop.RunUntil(() => won != null, 3000));
             trial.OnSoulTrialFinishedEvent -= onFinished;

@@ -28,17 +28,13 @@ namespace Game.Tests
             return prepare;
         }
 
-        // the preparation's fight button: without the hot spring's buff, against a far stronger enemy; the first level comes up
+        // the preparation's fight button: without the hot spring's buff; the first level comes up
         internal static void FightFirstLevel(SingleBattlePanel prepare)
         {
             TestGame.Click(prepare.transform.Find("fightBtn"));
             AlertMessage alert = null;
             Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && TestGame.Opened(alert)));
-            bool reopened = false;
-            alert.GetComponent<OpenClosePanel>().OnOpenStartEvent += param => reopened = true;
             TestGame.Click(alert.btnNoChoice);
-            Assert.True(TestGame.Until(() => reopened) && TestGame.Opened(alert));
-            TestGame.Click(alert.btnYesChoice);
             LevelManager levelMgr = Singleton<LevelManager>.Instance;
             Assert.True(TestGame.Until(() => levelMgr.CurLevel == "Level101" && levelMgr.GetLiveActorCount(Camp.Enemy) == 2));
         }
@@ -71,12 +67,7 @@ namespace Game.Tests
                 TestGame.Click(Object.FindObjectOfType<AutoBattlePanel>().autoSwitchButton);
                 Assert.True(PlayerLoop.RunUntil(() => mission.IsCompleteFirstLevel(), 600));
                 Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
-                MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
-                Assert.True(TestGame.Opened(settlement.starsPanel));
-                TestGame.Click(settlement.starsPanel.closeTrigger);
-                Assert.True(TestGame.Opened(settlement.buttonAreaPanel));
-                TestGame.Click(settlement.buttonAreaPanel.homeBtn);
-                Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
+                BattleTests.GoHome();
 
                 level = OpenLevel(0).storyLevelPanel.GetComponent<StoryLevelBattle>();
                 Assert.True(TestGame.Opened(level));
@@ -88,6 +79,17 @@ namespace Game.Tests
                 Assert.Single(clean.rewardTable.GetComponentsInChildren<SingleCleanReward>());
                 Assert.Equal(1, MissionMgr.SweepTickeCount);
                 Assert.Equal(health - mission.DifficultyConfig.Cost, me.Health);
+
+                // the ten sweep, with ten tickets and the health the operators give: ten rewards, ten times the level's health
+                int serverId = Singleton<LoginManager>.Instance.CurServer.id;
+                server.GiveItems(serverId, "LinFeng", MissionMgr.SweepTicketId, 9);
+                server.SetPlayerAttribute(serverId, "LinFeng", PlayerAttributeType.Health, 100);
+                Assert.True(TestGame.Until(() => MissionMgr.SweepTickeCount == 10 && me.Health == 100));
+                TestGame.Click(clean.mask);
+                TestGame.Click(level.mutiplySweepBtn);
+                Assert.True(TestGame.Until(() => clean.rewardTable.GetComponentsInChildren<SingleCleanReward>().Length == 10 && clean.mask.isEnabled));
+                Assert.Equal(0, MissionMgr.SweepTickeCount);
+                Assert.True(TestGame.Until(() => me.Health == 100 - 10 * mission.DifficultyConfig.Cost));
             });
         }
 
@@ -105,17 +107,12 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => (prepare = Object.FindObjectOfType<SingleBattlePanel>()) != null));
                 Assert.True(TestGame.Opened(prepare));
                 Assert.Equal(101, mission.CurLevel);
-                Assert.Equal("100", prepare.enemyInfoShow.fightPowerLab.text); // the level's enemy
+                Assert.Equal("24", prepare.enemyInfoShow.fightPowerLab.text); // the level's enemy
                 TestGame.Click(prepare.transform.Find("fightBtn"));
-                // the hot spring is open and he has no bath's buff: he fights without it; the enemy is far stronger: he fights anyway
+                // the hot spring is open and he has no bath's buff: he fights without it
                 AlertMessage alert = null;
                 Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && TestGame.Opened(alert)));
-                OpenClosePanel alertPanel = alert.GetComponent<OpenClosePanel>();
-                bool reopened = false;
-                alertPanel.OnOpenStartEvent += param => reopened = true;
                 TestGame.Click(alert.btnNoChoice);
-                Assert.True(TestGame.Until(() => reopened) && TestGame.Opened(alert));
-                TestGame.Click(alert.btnYesChoice);
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;
                 Assert.True(TestGame.Until(() => levelMgr.CurLevel == "Level101" && levelMgr.GetLiveActorCount(Camp.Enemy) == 2));
                 AutoBattlePanel auto = Object.FindObjectOfType<AutoBattlePanel>();

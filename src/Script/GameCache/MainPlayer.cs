@@ -249,6 +249,10 @@ public class MainPlayer : GameSystem
         _characterDic.Clear();
         foreach (CharacterConfig config in configMgr.Character.Configs.Values)
         {
+            if (config.IsHide1)
+            {
+                continue; // 剧情关卡借给玩家的临时角色不是他的武将
+            }
             CharacterBaseInfo info = new CharacterBaseInfo();
             info.CharId = config.Id;
             info.StageLevel = 0;

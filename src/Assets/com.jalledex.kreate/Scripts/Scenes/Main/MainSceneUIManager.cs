@@ -82,9 +82,24 @@ public class MainSceneUIManager : SceneSingleton<MainSceneUIManager>
         Singleton<UIManager>.Instance.ClosePanel(panelType);
     }
 
-    /// <summary>关闭当前独占界面，回到上一个打开的系统；没有时回到主界面</summary>
+    /// <summary>关闭当前独占界面，回到上一个打开的系统；没有时回到主界面。独占界面上打开的界面先关，回到打开它的界面</summary>
     public void OpenPreSystem()
     {
+        UIManager uiMgr = Singleton<UIManager>.Instance;
+        List<OpenClosePanel> openedList = uiMgr.CurOpenedPanelList;
+        for (int i = openedList.Count - 1; i >= 0; i--)
+        {
+            OpenClosePanel opened = openedList[i];
+            if (opened.PrePanel != null && opened.PanelGroup == PanelGroup.Main && !_exclusivePanelList.Contains(opened.panelType))
+            {
+                opened.Close(false);
+                if (!opened.PrePanel.IsOpened)
+                {
+                    uiMgr.OpenPrePanel(opened);
+                }
+                return;
+            }
+        }
         ForgetClosedSystems();
         int count = _exclusivePanelList.Count;
         if (count == 0)
@@ -93,7 +108,6 @@ public class MainSceneUIManager : SceneSingleton<MainSceneUIManager>
             return;
         }
 
-        UIManager uiMgr = Singleton<UIManager>.Instance;
         uiMgr.ClosePanel(_exclusivePanelList[count - 1]);
         _exclusivePanelList.RemoveAt(count - 1);
         if (count > 1)
