@@ -1,5 +1,5 @@
 // The start: does Unity's part and no more. It creates what the first scene holds (GameInitializer
-// with its inspector values), gives the Login, Main and story battle scenes their screens when the
+// with its inspector values), gives the Login, Main, story battle and Ichigo trial scenes their screens when the
 // game loads them (the scenes are not written, the screens are the game's prefabs), then runs the
 // frame loop until the game quits. An optional frame limit (the first argument, or $GAME_MAX_FRAMES) ends the run early.
 // The server list comes from $GAME_SERVERLIST_URL; without it the player starts the stand-in game
@@ -112,6 +112,10 @@ public static class Program
         if (scene.name == levelMgr.MainLevel)
         {
             CreateMainScene();
+        }
+        else if (scene.name == TrialMgr.TRIAL_LEVEL)
+        {
+            CreateIchigoTrialScene(); // no battle: the trial's balls, the player's character and the score's HUD
         }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Mission)
         {
@@ -298,6 +302,25 @@ public static class Program
         }
         root.SetActive(true);
         return pause;
+    }
+
+    /// <summary>The Ichigo trial's level: the characters' art, the spawn manager, the level's own objects (the player's spawner,
+    /// IchigoTrialBallManager with its roads and heights, the balls' prefabs) and, under the UI group IchigoTrial's root,
+    /// IchigoTrialPanel showing the score, the time left and the Ichigo currency.</summary>
+    public static IchigoTrialPanel CreateIchigoTrialScene()
+    {
+        Create<CharacterResourceConfig>(null);
+        if (UnityEngine.Object.FindObjectOfType<SpawnManager>() == null)
+        {
+            Create<SpawnManager>(null);
+        }
+        CreateLevelObjects(TrialMgr.TRIAL_LEVEL);
+        GameObject root = new GameObject("UI Root Battle IchigoTrial");
+        root.SetActive(false);
+        IchigoTrialPanel hud = Create<IchigoTrialPanel>(root.transform);
+        hud.GetComponent<OpenClosePanel>().isInitialOpened = true;
+        root.SetActive(true);
+        return hud;
     }
 
     /// <summary>A level's own objects as its scene holds them, from src/Resources/Prefabs/&lt;level&gt;.json: each object's name, parent,

@@ -116,11 +116,11 @@ public class LevelManager : Singleton<LevelManager>
             _levelContext = new LevelContext();
         }
         _curLevel = level;
-        // 界面按关卡换 UI 组：登录、主场景、战斗
+        // 界面按关卡换 UI 组：登录、主场景、战斗(一护试炼的关卡有它自己的)
         UIManager uiMgr = FindObjectOfType<UIManager>();
         if (uiMgr != null)
         {
-            uiMgr.CurUiGroupType = IsLoginLevel ? UIGroupType.Login : (IsMainLevel ? UIGroupType.MainWorld : UIGroupType.Battle);
+            uiMgr.CurUiGroupType = IsLoginLevel ? UIGroupType.Login : (IsMainLevel ? UIGroupType.MainWorld : (level == TrialMgr.TRIAL_LEVEL ? UIGroupType.IchigoTrial : UIGroupType.Battle));
         }
 
         if (LevelStartLoadingEvent != null)

@@ -113,7 +113,7 @@ public partial class GameServerConnection
     {
         List<IchigoTrialSphereConfig> kinds = _state.Config.ichigoTrialSphereConfig.ConfigList.FindAll(c => c.Id != (int)IchigoTrialBallManager.BallType.Time);
         ResIchigoBallMessage res = new ResIchigoBallMessage();
-        foreach (int road in roadIds)
+        foreach (int road in roadIds.FindAll(road => road >= 0)) // the time ball's road (-1) asks nothing
         {
             while (res.GetBalls().Count <= road)
             {

@@ -1,6 +1,6 @@
 // Stand-in for Unity's player loop: the frame loop that only the start (player/) and the tests
 // call. Each Update() runs one frame on a simulated clock that advances by a fixed step, calling
-// Start, FixedUpdate (once a frame), Update, coroutines, Invoke, LateUpdate and the end-of-frame destroys in Unity's order.
+// Start, FixedUpdate (once a frame), the 2D bodies' moves, Update, coroutines, Invoke, LateUpdate and the end-of-frame destroys in Unity's order.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -41,6 +41,9 @@ namespace UnityEngine
                 CallMessage(mb, "Start", null);
             }
             foreach (MonoBehaviour mb in Live()) CallMessage(mb, "FixedUpdate", null);
+            // the physics step, plainly: a 2D body moves its object by its velocity (no forces, no collisions)
+            foreach (Rigidbody2D body in GameObject.All.ToArray().Where(g => g.activeInHierarchy).SelectMany(g => g.Components.OfType<Rigidbody2D>().ToArray()))
+                body.transform.position += new Vector3(body.velocity.x, body.velocity.y, 0f) * Time.deltaTime;
             foreach (MonoBehaviour mb in Live()) CallMessage(mb, "Update", null);
             foreach (KeyValuePair<float, Action> s in _scheduled.Where(s => s.Key <= Time.time).ToArray())
             {

@@ -211,8 +211,9 @@ namespace Game.Tests
             });
         }
 
-        // the Ichigo trial from its button in Main: started, balls fall on its roads; caught plus balls add their kind to the
-        // score shown, bombs cut the run's time: the third ends it, the score stays shown and is paid in Ichigo currency
+        // the Ichigo trial from its button in Main: its start loads the trial's level, where balls fall on its roads; two plus
+        // balls tapped add their kinds to the score shown, one left to fall counts nothing, bombs tapped cut the run's time
+        // until it ends: the score and the Ichigo currency it paid are shown, and its home button goes back to Main
         [Fact]
         public void IchigoTrialBallsAreCaughtUntilBombsEndTheRun()
         {
@@ -220,24 +221,54 @@ namespace Game.Tests
             {
                 TestGame.EnterMainAsNewPlayer(login, "ichigo", "Ichigo");
                 TestGame.Click(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>().First(b => b.systemType == SystemType.IchigoTrial));
-                IchigoTrialPanel panel = OpenedPanel<IchigoTrialPanel>();
-                TestGame.Click(panel.btnStart);
-                int score = 0, bombs = 0;
-                bool seenTime = false;
-                System.Func<UIButton, int> kindOf = b => int.Parse(b.GetComponent<UILabel>().text);
-                while (bombs < 3)
+                TestGame.Click(OpenedPanel<IchigoTrialPanel>().btnStart);
+                LevelManager levelMgr = Singleton<LevelManager>.Instance;
+                Assert.True(TestGame.Until(() => levelMgr.CurLevel == TrialMgr.TRIAL_LEVEL && levelMgr.MainPlayer != null));
+                IchigoTrialPanel hud = OpenedPanel<IchigoTrialPanel>(); // under the UI group IchigoTrial
+                TrialMgr trial = Singleton<GameManager>.Instance.TrialMgr;
+                HashSet<string> tapped = new HashSet<string>();
+                System.Func<System.Func<int, bool>, IchigoTrialBall> falling = kind => Object.FindObjectsOfType<IchigoTrialBall>().FirstOrDefault(b =>
+                    b.RoadId >= 0 && kind(b.BallId) && !tapped.Contains(b.UId) && b.transform.position.y < 5f && b.transform.position.y > 2f);
+                System.Func<System.Func<int, bool>, IchigoTrialBall> tap = kind =>
                 {
-                    UIButton ball = null; // a falling plus ball or bomb: caught
-                    Assert.True(TestGame.Until(() => (ball = panel.GetComponentsInChildren<UIButton>().FirstOrDefault(b => b.name.StartsWith("templateBall") && (kindOf(b) <= 4 || kindOf(b) == 9))) != null));
-                    score += kindOf(ball) == 9 ? 0 : kindOf(ball);
-                    bombs += kindOf(ball) == 9 ? 1 : 0;
+                    IchigoTrialBall ball = null;
+                    Assert.True(TestGame.Until(() => (ball = falling(kind)) != null));
+                    tapped.Add(ball.UId);
                     TestGame.Click(ball);
-                    seenTime |= panel.labelTime.text != string.Empty;
+                    return ball;
+                };
+                int score = tap(k => k <= 4).BallId;
+                score += tap(k => k <= 4).BallId;
+                Assert.True(TestGame.Until(() => trial.Score == score && hud.labelScore.text == score.ToString()));
+
+                IchigoTrialBall missed = null; // left to fall: gone below the roads, nothing counted
+                Assert.True(TestGame.Until(() => (missed = falling(k => k <= 4)) != null));
+                string missedUid = missed.UId;
+                Assert.True(TestGame.Until(() => !missed.gameObject.activeInHierarchy || missed.UId != missedUid));
+                Assert.True(TestGame.Until(() => trial.LeftTime > 0 && Object.FindObjectsOfType<IchigoTrialBall>().Any(b => b.RoadId == missed.RoadId && b.UId != missedUid)));
+                Assert.Equal(score, trial.Score);
+
+                bool over = false;
+                Callback onOver = () => over = true;
+                trial.OnRecieveGameOverEvnet += onOver;
+                int left = trial.LeftTime;
+                tap(k => k == 9);
+                Assert.True(TestGame.Until(() => over || trial.LeftTime <= left - GameServerState.IchigoBombSeconds + 1)); // its toll
+                while (!over)
+                {
+                    IchigoTrialBall bomb = null;
+                    Assert.True(TestGame.Until(() => over || (bomb = falling(k => k == 9)) != null));
+                    if (bomb != null) { tapped.Add(bomb.UId); TestGame.Click(bomb); }
                 }
-                Assert.True(seenTime);
-                Assert.True(TestGame.Until(() => panel.btnStart.isEnabled)); // over
-                Assert.Equal(score.ToString(), panel.labelScore.text);
+                trial.OnRecieveGameOverEvnet -= onOver;
                 Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.IchigoCurrency == score));
+                Assert.Equal(score.ToString(), hud.labelScore.text);
+                PlayerLoop.Update();
+                Assert.Equal(score.ToString(), hud.labelCurrency.text);
+                Assert.Empty(Object.FindObjectsOfType<IchigoTrialBall>()); // the manager took them in
+                TestGame.Click(hud.btnHome);
+                Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && Object.FindObjectOfType<MainScenePanel>() != null));
+                Assert.Equal(score.ToString(), OpenedPanel<IchigoTrialPanel>().labelScore.text); // back on the trial's screen
             });
         }
 

@@ -5,10 +5,12 @@ using System.Collections.Generic;
 /// (有时还有一个从左或右滚来的时间球)，发出 RefreshNormalBallEvent; 主角接住或打到的球交给服务器结算(ReqNormalBallClick):
 /// 加分球加分、减分球减分、炸弹(没有防御时)和时间球增减剩余时间(新球带来得分和剩余秒数: Score, LeftTime);
 /// 时间用完时服务器发放得分的一护币并结束试炼，发出 OnRecieveGameOverEvnet。试炼设置在配置里时试炼开放。
+/// 试炼在它自己的关卡(TRIAL_LEVEL)里进行: StartTrial 进入, LeaveTrial 回到主场景。
 /// </summary>
 public class TrialMgr : GameSystem
 {
     public const int BALL_DROP_TIME = 3000; // 球落到底的毫秒数
+    public const string TRIAL_LEVEL = "IchigoTrialLevel"; // 试炼的关卡
 
     public event Callback<List<RoadBall>, bool, bool, string> RefreshNormalBallEvent; // 各路的新球, 是否有时间球, 时间球是否从右边来, 时间球的 uid
     public event Callback OnRecieveGameOverEvnet;
@@ -48,6 +50,20 @@ public class TrialMgr : GameSystem
     public override void OnStart(bool isInit)
     {
         Singleton<GameManager>.Instance.SystemUnLockMgr.UpdateSystemUnlockState(SystemType.IchigoTrial, Singleton<ConfigManager>.Instance.IchigoTrialSetting.FindConfigById(1) != null);
+    }
+
+    /// <summary>开始试炼: 进入试炼的关卡, 关卡开始时它的 IchigoTrialBallManager 开始要球</summary>
+    public void StartTrial()
+    {
+        Singleton<LevelManager>.Instance.StartLevel(TRIAL_LEVEL);
+    }
+
+    /// <summary>离开试炼的关卡, 回到主场景的试炼界面</summary>
+    public void LeaveTrial()
+    {
+        MainSceneUIManager.SetCurSystem(SystemType.IchigoTrial);
+        LevelManager levelMgr = Singleton<LevelManager>.Instance;
+        levelMgr.StartLevel(levelMgr.MainLevel);
     }
 
     /// <summary>球落到底的毫秒数</summary>
