@@ -48,20 +48,20 @@ public partial class GameServerState
 
     public static readonly List<CampDef> Camps = new List<CampDef>
     {
-        new CampDef { id = 1001, type = (int)CampType.Login, name = "登录有礼", mainTab = "新手活动", subTab = "登录有礼", mainGroup = 1, subGroup = 1,
-            panelType = CampSubPanelType.MultipleReward, describe = "登录1天", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 50 },
-        new CampDef { id = 1002, type = (int)CampType.Level, name = "冲级奖励", mainTab = "新手活动", subTab = "冲级奖励", mainGroup = 1, subGroup = 2,
-            panelType = CampSubPanelType.MultipleReward, describe = "达到10级", denominator = 10, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Gold, rewardCount = 500 },
-        new CampDef { id = 2001, type = (int)CampType.Exchange, name = "铜板换灵魂", mainTab = "兑换活动", subTab = "限时兑换", mainGroup = 2, subGroup = 1,
-            panelType = CampSubPanelType.MultipleExchange, describe = "100铜板换10灵魂", denominator = 1, totalTimes = 3,
+        new CampDef { id = 1001, type = (int)CampType.Login, name = "Login gift", mainTab = "Newcomers", subTab = "Login gift", mainGroup = 1, subGroup = 1,
+            panelType = CampSubPanelType.MultipleReward, describe = "Log in 1 day", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 50 },
+        new CampDef { id = 1002, type = (int)CampType.Level, name = "Level reward", mainTab = "Newcomers", subTab = "Level reward", mainGroup = 1, subGroup = 2,
+            panelType = CampSubPanelType.MultipleReward, describe = "Reach level 10", denominator = 10, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Gold, rewardCount = 500 },
+        new CampDef { id = 2001, type = (int)CampType.Exchange, name = "Gold for soul", mainTab = "Exchanges", subTab = "Limited exchange", mainGroup = 2, subGroup = 1,
+            panelType = CampSubPanelType.MultipleExchange, describe = "100 gold for 10 soul", denominator = 1, totalTimes = 3,
             rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 10, needItemId = (int)PlayerAttributeType.Gold, needCount = 100 },
-        new CampDef { id = 3001, type = (int)CampType.Crush, name = "消消乐积分", mainTab = "消消乐", subTab = "积分奖励", mainGroup = 3, subGroup = 1,
-            panelType = CampSubPanelType.MultipleReward, describe = "积分达到100", denominator = 100, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 20 },
-        new CampDef { id = 5001, type = (int)CampTypeExtend.LimitCharge, isExtend = true, name = "限时充值", mainTab = "限时充值", subTab = "充6元", mainGroup = 101, subGroup = 1,
-            describe = "累计充值6元", denominator = 6, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 60,
+        new CampDef { id = 3001, type = (int)CampType.Crush, name = "Crush score", mainTab = "Crush", subTab = "Score rewards", mainGroup = 3, subGroup = 1,
+            panelType = CampSubPanelType.MultipleReward, describe = "Score 100", denominator = 100, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 20 },
+        new CampDef { id = 5001, type = (int)CampTypeExtend.LimitCharge, isExtend = true, name = "Limited charge", mainTab = "Limited charge", subTab = "Charge 6 yuan", mainGroup = 101, subGroup = 1,
+            describe = "Charge 6 yuan in all", denominator = 6, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 60,
             needItemId = (int)PlayerAttributeType.Gold, needCount = 100, originalPrice = 200 },
-        new CampDef { id = 5101, type = (int)CampTypeExtend.RechargeDaysGold, isExtend = true, name = "充值送元宝", mainTab = "充值送元宝", subTab = "充值1次", mainGroup = 102, subGroup = 1,
-            describe = "充值1次", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 100 },
+        new CampDef { id = 5101, type = (int)CampTypeExtend.RechargeDaysGold, isExtend = true, name = "Recharge gift", mainTab = "Recharge gift", subTab = "Charge once", mainGroup = 102, subGroup = 1,
+            describe = "Charge once", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 100 },
     };
 
     /// <summary>The exchange codes the server knows, and what each gives (each code works once).</summary>
@@ -303,6 +303,8 @@ public partial class GameServerConnection
         info.RewardedTimes = taken;
         info.LeftRewardTimes = def.totalTimes - taken;
         info.TotalRewardTimes = def.totalTimes;
+        info.StartTime = (int)(_state.OpenTime / 1000); // each activity runs a week from the servers' opening
+        info.OverTime = info.StartTime + 7 * 24 * 3600;
         info.Condition = string.Empty;
         info.TargetSystem = string.Empty;
         info.SystenParam = "[]";
@@ -319,7 +321,7 @@ public partial class GameServerConnection
     {
         CampExtendInfo info = new CampExtendInfo();
         info.CampInfo = ToCampInfo(def, record);
-        info.LeftTime = 7 * 24 * 3600;
+        info.LeftTime = info.CampInfo.OverTime - (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         info.Ext1 = string.Empty;
         info.Ext2 = "0";
         info.Ext3 = def.originalPrice.ToString();
@@ -403,8 +405,8 @@ public partial class GameServerConnection
             }
             else
             {
-                GiveItem(item);
-                SendReward(SystemType.Camp, item);
+                _state.PutMail(_player.playerId, "Exchange code", "GM", code, new List<ItemInfo> { item }); // the reward comes by mail
+                SendMailbox();
             }
         }
         Send(result);

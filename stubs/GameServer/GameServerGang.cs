@@ -103,6 +103,7 @@ public partial class GameServerState
             info.Level = player.level;
             info.Vip = player.vipLevel;
             info.Job = member.job;
+            info.FightPower = MathUtil.RoundToInt(PlayerPower(player));
             info.OfflineTime = FindOnline(player.playerId) != null ? -1 : 0;
             info.TodayActive = member.todayActive;
             info.TotalActive = member.totalActive;
@@ -163,6 +164,7 @@ public partial class GameServerState
                 info.Name = player.name;
                 info.Level = player.level;
                 info.VipLevel = player.vipLevel;
+                info.FightPower = MathUtil.RoundToInt(PlayerPower(player));
                 info.OfflineTime = FindOnline(player.playerId) != null ? -1 : 0;
                 applyers.GetApplyerInfo().Add(info);
             }

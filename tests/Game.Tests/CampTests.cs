@@ -75,7 +75,7 @@ namespace Game.Tests
                 // main tabs (the new player's activities and the exchanges), each with its sub tabs and rewards
                 List<BaseMainCamp> mainTabs = gm.BaseCampMgr.GetMainCamp(CampEntranceType.Activity);
                 Assert.Equal(new[] { 1, 2 }, mainTabs.Select(tab => tab.Group));
-                Assert.Equal(new[] { "登录有礼", "冲级奖励" }, mainTabs[0].SubTabInfoList.Select(vo => vo.SubTab));
+                Assert.Equal(new[] { "Login gift", "Level reward" }, mainTabs[0].SubTabInfoList.Select(vo => vo.SubTab));
                 CampVo login1 = camps.GetCampVoList(1, 1)[0];
                 Assert.Equal((int)PlayerAttributeType.Soul, login1.GetRewardItemList()[0].ItemInfo.ItemId);
                 Assert.Equal(CampRewardState.Reached, login1.RewardState);
@@ -97,7 +97,7 @@ namespace Game.Tests
                 TestGame.Click(panel.subTab.GetComponentsInChildren<CampSubTabItem>().First(tab => tab.Group == 1).select);
                 CampExchangeVoItem exchange = null;
                 Assert.True(TestGame.Until(() => (exchange = panel.GetComponentInChildren<CampExchangeVoItem>()) != null && exchange.Id == camps.GetCampVoList(2, 1)[0].Id));
-                Assert.Equal("100铜板换10灵魂", exchange.labelCampDescribe.text);
+                Assert.Equal("100 gold for 10 soul", exchange.labelCampDescribe.text);
                 Assert.True(exchange.btnExchange.isEnabled);
                 int gold = Gold;
                 TestGame.Click(exchange.btnExchange);
@@ -106,7 +106,7 @@ namespace Game.Tests
                 int result = -1;
                 camps.OnExchangeCodeRewardEvent += code => result = code;
                 SendCDKey(panel, "WELCOME2018");
-                Assert.True(TestGame.Until(() => result == 0 && Soul == soul + 148));
+                Assert.True(TestGame.Until(() => result == 0 && gm.MailMgr.MailInfo.Count == 1 && gm.MailMgr.MailInfo[0].GetAttachInfo()[0].ItemCount == 88)); // by mail
 
                 // the charge activities: nothing paid, nothing to take
                 CampVoExtend charge = gm.CampSpecialMgr.GetInfoDicByEntranceType(CampEntranceType.LimitCharge).First().Value[0];
@@ -183,14 +183,13 @@ namespace Game.Tests
                 CampMgr camps = Singleton<GameManager>.Instance.CampMgr;
                 List<int> results = new List<int>();
                 camps.OnExchangeCodeRewardEvent += results.Add;
-                int gold = Gold;
                 CampSpecialPanel panel = OpenActivities();
                 SendCDKey(panel, "GOLDGIFT");
                 SendCDKey(panel, "GOLDGIFT");
                 SendCDKey(panel, "NOSUCHCODE");
                 Assert.True(TestGame.Until(() => results.Count == 3));
                 Assert.Equal(new[] { 0, 4, 1 }, results);
-                Assert.Equal(gold + 888, Gold);
+                Assert.Equal(888, Singleton<GameManager>.Instance.MailMgr.MailInfo.Single().GetAttachInfo().Single().ItemCount); // once, by mail
             });
         }
 

@@ -449,7 +449,7 @@ namespace Game.Tests
             return meiLan;
         }
 
-        // MeiLan's Jade applies to the gang battle first, then LinFeng from his gang's battle entrance; the stand-in fights it out:
+        // MeiLan's Jade applies to the gang battle first, then LinFeng, logged in again, from his gang's battle entrance; the stand-in fights it out:
         // his battle info shows the result's score and rank, the scores decide them, and the gang battle ranking lists both gangs
         [Fact]
         public void AGangSignsUpForTheGangBattleAndSeesItsResult()
@@ -467,6 +467,7 @@ namespace Game.Tests
                     meiLan.Send(new ReqGangBattleApplyMessage());
                     meiLan.WaitFor<ResGangBattleInfoMessage>(m => m.GetApplyedInfos().Count == 1);
                 }
+                EnterMain(TestGame.Logout(), "linfeng"); // the entrance opens with the gang panel after a level change
 
                 GangBattlePanel entrance = OpenGangPanel().GetComponentInChildren<GangBattlePanel>(); // the gang battle's entrance
                 TestGame.Click(entrance.gangBattleBtn);

@@ -152,6 +152,7 @@ public class JoinableGangSearchPanel : MonoBehaviour
             GangInfo gangInfo = GameManager.Instance.GangMgr.GangJoinMgr.CurSelectedGang;
             if (gangInfo.ApplyFlag == (int)GangJoinNeedApplyFlag.Need)
             {
+                UpdateGangInfo(gangInfo); // 已申请
                 AlertMgr.Instance.OpenSimpleTips(LanUtil.GetLanStr(4713), null);
             }
             else

@@ -179,6 +179,9 @@ public class GangDetailPanel : MonoBehaviour
 
         // 更新帮派详情
         OnGangDetailInfoChanged();
+
+        // 帮战入口随帮派面板打开(换关卡时所有面板都被关闭)
+        GetComponentInChildren<GangBattlePanel>(true).GetComponent<OpenClosePanel>().Open(true);
     }
 
     private void OnPanelFinishClose()
@@ -188,7 +191,7 @@ public class GangDetailPanel : MonoBehaviour
 
     private void OnGangDetailInfoChanged()
     {
-        if (_selfOpenClosePanel.IsOpened == false)
+        if (_selfOpenClosePanel.IsOpened == false || !Singleton<GameManager>.Instance.GangMgr.HasGang)
         {
             return;
         }
