@@ -10,7 +10,7 @@ namespace Game.Tests
     {
         // XiaoYu enters the arena first; LinFeng's arena panel shows his rank and times and her as his opponent; he ranks his character
         // up from the character list's board, then clicks her row and his stronger character beats hers with auto battle: the ranks swap,
-        // his times left and her defence record follow
+        // his times left and her defence record follow; after his battle she ranks hers up twice from the board and beats him back
         [Fact]
         public void APlayerChallengesAnotherInTheArena()
         {
@@ -50,6 +50,20 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => (defend = panel.defendGrid.GetComponentInChildren<ArenaDefendItem>()) != null));
                 Assert.Equal("LinFeng challenged you", defend.opponentName.text);
                 Assert.Equal("Defense lost", defend.bSuccesLabel.text);
+                PlayerBaseInfo player = Singleton<GameManager>.Instance.MainPlayer.PlayerInfo;
+                server.SetPlayerAttribute(player.ServerId, "XiaoYu", PlayerAttributeType.Gold, 1500); // the operators' gift: two rank ups' gold
+                Assert.True(TestGame.Until(() => player.Gold == 1500));
+                RankUp(); // after his battle, twice: hers now the stronger
+                RankUp();
+                panel = OpenMode<ArenaPanel>(SystemType.Arena);
+                Assert.True(TestGame.Until(() => (row = panel.opponentGrid.GetComponentInChildren<ArenaOpponent>()) != null && row.opponentName.text == "LinFeng"));
+                won = null;
+                arena.OnArenaFinishedEvent += onFinished;
+                TestGame.Click(row);
+                PlayToTheEnd(() => won != null);
+                arena.OnArenaFinishedEvent -= onFinished;
+                Assert.True(won.Value);
+                Assert.True(TestGame.Until(() => arena.Rank == 1));
             });
         }
 
@@ -292,10 +306,11 @@ namespace Game.Tests
             TestGame.Click(System.Array.Find(Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(), b => b.systemType == SystemType.Character));
             SelectCharacterPanel1 list = null;
             Assert.True(TestGame.Until(() => (list = Object.FindObjectOfType<SelectCharacterPanel1>()) != null && TestGame.Opened(list)));
-            TestGame.Click(list.boardRoot.GetComponent<CharacterRankUpPanel>().btnRankUp);
             MainPlayer player = Singleton<GameManager>.Instance.MainPlayer;
             Character character = player.GetCharacterById(Singleton<GameManager>.Instance.Mission.FightingCharacter);
-            Assert.True(TestGame.Until(() => character.Stage == 1));
+            int stage = character.Stage;
+            TestGame.Click(list.boardRoot.GetComponent<CharacterRankUpPanel>().btnRankUp);
+            Assert.True(TestGame.Until(() => character.Stage == stage + 1));
             TestGame.Click(list.transform.Find("closeBtn"));
             Assert.True(TestGame.Until(() => !list.GetComponent<OpenClosePanel>().IsOpened));
         }

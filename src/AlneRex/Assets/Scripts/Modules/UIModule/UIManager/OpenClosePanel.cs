@@ -184,6 +184,11 @@ public class OpenClosePanel : MonoBehaviour
         {
             return;
         }
+        // 随界面一起打开的子界面(isInitialOpened)被关闭所有界面(切换关卡时)关掉后，随它再打开
+        foreach (OpenClosePanel sub in GetComponentsInChildren<OpenClosePanel>(true))
+        {
+            if (sub != this && sub.isInitialOpened && sub._isStarted && !sub._isOpened) sub.Open(true);
+        }
 
         if (noTween || tweenDuration <= 0)
         {
