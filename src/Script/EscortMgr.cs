@@ -11,6 +11,7 @@ public class EscortMgr : LevelUnlockSystem
     public const int ESCORT_LEVEL = 9002; // 打劫的战斗关卡(LevelResourceConfig)
     public const int MAX_ESCORT_CHARACTER = 3;
     public const int ROAD_LINE_COUNT = 3;
+    private static readonly int[] ROB_REFUSED_TIPS = { 101521, 101528, 101529 }; // 打劫被拒绝的提示：1 没有打劫次数，2 镖车不在或已被打劫，3 不能打劫自己
 
     public enum CargoUpdateMode
     {
@@ -51,7 +52,6 @@ public class EscortMgr : LevelUnlockSystem
     public event Callback EscortFightCharChangedEvent;
     public event Callback RefeshPlayersEvent;
     public event Callback<long, CargoUpdateMode, bool> RefeshPlayerEvent;
-    public event Callback<int> OnRobRefusedEvent; // 打劫被拒绝：1 没有打劫次数，2 镖车不在或已被打劫，3 不能打劫自己
     public event Callback<bool> EscortBattleFinishedEvent;
     public event Callback TickEvent; // 每秒：路上的镖车往前走
 
@@ -403,10 +403,7 @@ public class EscortMgr : LevelUnlockSystem
         ResEscortRobMessage res = (ResEscortRobMessage)message;
         if (res.Result != 0)
         {
-            if (OnRobRefusedEvent != null)
-            {
-                OnRobRefusedEvent(res.Result);
-            }
+            Singleton<AlertMgr>.Instance.OpenSimpleTips(LanUtil.GetLanStr(ROB_REFUSED_TIPS[res.Result - 1]));
             return;
         }
 

@@ -66,7 +66,10 @@ public partial class GameServerConnection
             _state.SetOffline(_player, this);
             StopFriends();
         }
-        _client.Close();
+        lock (_stream)
+        {
+            _client.Close();
+        }
     }
 
     private void Handle(Message message)
@@ -208,7 +211,7 @@ public partial class GameServerConnection
         Send(change);
     }
 
-    /// <summary>Sends a message to this client; other connections' threads send on it too.</summary>
+    /// <summary>Sends a message to this client while its connection is open; other connections' threads send on it too.</summary>
     public void Send(Message message)
     {
         MemoryStream body = new MemoryStream();
@@ -219,7 +222,10 @@ public partial class GameServerConnection
         body.WriteTo(frame);
         lock (_stream)
         {
-            frame.WriteTo(_stream);
+            if (_client.Connected) // not closed: its player is still here
+            {
+                frame.WriteTo(_stream);
+            }
         }
     }
 

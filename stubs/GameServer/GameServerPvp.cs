@@ -60,7 +60,7 @@ public partial class GameServerState
         }
     }
 
-    /// <summary>The player's characters as a team for a battle.</summary>
+    /// <summary>The player's characters as a team for a battle, with their fight power.</summary>
     public List<ArenaFightCharacterInfo> GetFightCharacters(GameServerPlayer player)
     {
         List<ArenaFightCharacterInfo> team = new List<ArenaFightCharacterInfo>();
@@ -72,6 +72,7 @@ public partial class GameServerState
                 info.CharacterId = character.CharId;
                 info.CharacterStageLevel = character.StageLevel;
                 info.GrowthLevel = character.GrowthLevel;
+                info.Fighting = MathUtil.RoundToInt(CharacterPower(player.playerId, character));
                 team.Add(info);
             }
         }

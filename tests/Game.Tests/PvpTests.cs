@@ -184,12 +184,8 @@ namespace Game.Tests
                 TestGame.Click(settlement.buttonAreaPanel.okBtn); // back to the escort, where her robbed cart is refused
                 Assert.True(TestGame.Until(() => levelMgr.CurLevel == levelMgr.MainLevel && (cart = Object.FindObjectOfType<EscorItem>()) != null && cart.PlayerId == xiaoYu));
                 PlayerLoop.Update();
-                int refused = 0;
-                Callback<int> onRefused = result => refused = result;
-                escort.OnRobRefusedEvent += onRefused;
                 TestGame.Click(cart);
-                Assert.True(TestGame.Until(() => refused == 2));
-                escort.OnRobRefusedEvent -= onRefused;
+                Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && TestGame.Opened(alert) && alert.labMessage.text == LanUtil.GetLanStr(101528)));
             });
         }
 

@@ -26,6 +26,7 @@ public class WarriorsMgr : PvpModeMgr
     public event Callback<bool> BattleFinishedEvent;
 
     private bool _isLastWin;
+    private bool _hasOpponent;
 
     public static WarriorsSetting GetWarriorsSetting()
     {
@@ -65,7 +66,7 @@ public class WarriorsMgr : PvpModeMgr
     /// <summary>正在与对手战斗(战斗开始到结算)</summary>
     public bool HasOpponent
     {
-        get { return _curOpponentInfo != null; }
+        get { return _hasOpponent; }
     }
 
     /// <summary>今天已领到每日胜场奖励</summary>
@@ -92,10 +93,15 @@ public class WarriorsMgr : PvpModeMgr
         return new BattleTimes { win = _winTimes, lose = _loseTimes };
     }
 
+    protected override void OnOpponentFound(PlayerBaseInfo opponent)
+    {
+        _hasOpponent = true;
+    }
+
     protected override void OnFinished(bool isWin, int gain)
     {
         _isLastWin = isWin;
-        _curOpponentInfo = null;
+        _hasOpponent = false;
         if (BattleFinishedEvent != null)
         {
             BattleFinishedEvent(isWin);
