@@ -179,9 +179,6 @@ public class GangDetailPanel : MonoBehaviour
 
         // 更新帮派详情
         OnGangDetailInfoChanged();
-
-        // 帮战入口随帮派面板打开(换关卡时所有面板都被关闭)
-        GetComponentInChildren<GangBattlePanel>(true).GetComponent<OpenClosePanel>().Open(true);
     }
 
     private void OnPanelFinishClose()
