@@ -100,14 +100,14 @@ public static class Program
     public static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
         LevelManager levelMgr = Singleton<LevelManager>.Instance;
+        if (GameObject.Find(SHARED_ROOT) == null)
+        {
+            CreateSharedScreens(); // before the scene's own screens, whose first alerts they show
+        }
         if (scene.name == "Login")
         {
             CreateLoginScene();
             return;
-        }
-        if (GameObject.Find(SHARED_ROOT) == null)
-        {
-            CreateSharedScreens(); // after the login, when UIManager is up to register them
         }
         if (scene.name == levelMgr.MainLevel)
         {
@@ -189,7 +189,7 @@ public static class Program
     public const string SHARED_ROOT = "UI Root Shared";
 
     /// <summary>The screens that every scene shares: the alert message box, found by UIManager under its panel type,
-    /// what opens the server announcements when the Main level first starts, and the cheat detected screen.</summary>
+    /// what opens the server announcements when the Main level first starts, the cheat detected screen and the reconnect panel.</summary>
     public static AlertMessage CreateSharedScreens()
     {
         GameObject root = new GameObject(SHARED_ROOT);
@@ -199,6 +199,7 @@ public static class Program
         alert.GetComponent<OpenClosePanel>().panelType = PanelType.AlertMessage;
         root.AddComponent<ServerAnnouncePanelControl>();
         Create<CheatDetectedPanel>(root.transform); // opens when the anti-cheat detects a cheat
+        Create<ReconnectPanel>(root.transform); // opens when the connection drops; its button reconnects
         root.SetActive(true);
         return alert;
     }

@@ -137,6 +137,19 @@ public partial class GameServer
         }
     }
 
+    /// <summary>The game server goes down, as in a crash: its players drop; what it keeps stays.</summary>
+    public void StopGame()
+    {
+        _socket.Stop();
+    }
+
+    /// <summary>The game server up again after StopGame, on its port, with what it kept.</summary>
+    public void StartGame()
+    {
+        _socket = new GameServerSocket(ResolveAddress(_host), (int)_serverGroups[0].serverList[0].port);
+        _socket.Start(_state);
+    }
+
     /// <summary>The operators set what the resource update reward gives.</summary>
     public void SetResourceUpdateReward(List<ItemInfo> items)
     {

@@ -77,5 +77,29 @@ namespace Game.Tests
                 TestGame.Logout();
             });
         }
+
+        // the stand-in game server goes down under a player in the Main level: the reconnect panel shows while the game tries
+        // again, then its button; once the server is up again the button brings the player back in, and the panel closes
+        [Fact]
+        public void ADroppedConnectionShowsTheReconnectPanelWhoseButtonBringsThePlayerBack()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "erin", "Erin");
+                ReconnectPanel reconnect = GameObject.Find(Program.SHARED_ROOT).GetComponentInChildren<ReconnectPanel>(true);
+                server.StopGame();
+                Assert.True(Opened(reconnect));
+                Assert.True(reconnect.connectingPanel.gameObject.activeSelf);
+                Assert.True(TestGame.Until(() => reconnect.reconnectPanel.gameObject.activeSelf, 60)); // the game's own tries failed
+                Assert.Equal("Reconnect", reconnect.confirmBtnLabel.text);
+
+                server.StartGame();
+                Click(reconnect.confirmBtn);
+                Assert.True(TestGame.Until(() => !reconnect.GetComponent<OpenClosePanel>().IsOpened));
+                Assert.Equal(LoginState.GameStart, Singleton<LoginManager>.Instance.State);
+                Assert.Equal("Main", SceneManager.GetActiveScene().name);
+                Assert.Equal("Erin", Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.PlayerName);
+            });
+        }
     }
 }
