@@ -47,6 +47,7 @@ public partial class GameServerState
     public const int GangWorshipTimes = 24;      // GangSetting.Worshiptime
     public const int GangWorshipRewardGold = 100; // gold for each time a member was worshiped
     public const int GangMaxLogCount = 50;       // GangSetting.MaxLogCount
+    public const int GangPrayItemCount = 10;     // the items a wish asks for
     private static readonly int[] GangMaxMembers = { 0, 20, 25, 30 }; // by gang level (the gang level table's MaxGangMemberNum)
 
     // the gang log's types (the gang log table)
@@ -188,6 +189,17 @@ public partial class GameServerState
         if (gang.log.Count > GangMaxLogCount)
         {
             gang.log.RemoveAt(0);
+        }
+    }
+
+    // the gang's wishes, to every member online
+    private void SendGangPrayers(GameServerGang gang)
+    {
+        foreach (GameServerGangMember member in gang.members)
+        {
+            ResGangPrayListMessage reply = new ResGangPrayListMessage();
+            reply.SetPrayInfo(new List<GangPrayInfo>(gang.prayers));
+            SendToPlayer(member.playerId, reply);
         }
     }
 
@@ -457,17 +469,40 @@ public partial class GameServerState
                 reply.SetPrayInfo(gang == null ? new List<GangPrayInfo>() : new List<GangPrayInfo>(gang.prayers));
                 connection.Send(reply);
             }
+            else if (message is ReqGangPrayMessage)
+            {
+                // a member's new wish takes the place of his old one
+                if (gang != null)
+                {
+                    gang.prayers.RemoveAll(each => each.PlayerId == player.playerId);
+                    GangPrayInfo prayer = new GangPrayInfo();
+                    prayer.PlayerId = player.playerId;
+                    prayer.ItemId = ((ReqGangPrayMessage)message).ItemId;
+                    prayer.MaxItemCount = GangPrayItemCount;
+                    gang.prayers.Add(prayer);
+                    SendGangPrayers(gang);
+                }
+            }
             else if (message is ReqGangGivePrayItemMessage)
             {
+                // the giver's item goes to the member who wished for it
                 long playerId = ((ReqGangGivePrayItemMessage)message).PlayerId;
                 GangPrayInfo prayer = gang == null ? null : gang.prayers.Find(each => each.PlayerId == playerId);
-                if (prayer != null && playerId != player.playerId && prayer.ItemCount < prayer.MaxItemCount)
+                List<ItemInfo> item = prayer == null ? null : new List<ItemInfo> { NewItemInfo(prayer.ItemId, 1) };
+                if (prayer != null && playerId != player.playerId && prayer.ItemCount < prayer.MaxItemCount && connection.TakeItems(item))
                 {
                     prayer.ItemCount++;
+                    GameServerConnection wisher = FindOnline(playerId);
+                    if (wisher != null)
+                    {
+                        wisher.GiveItems(item);
+                    }
+                    else
+                    {
+                        ChangeItems(playerId, item, 1);
+                    }
+                    SendGangPrayers(gang);
                 }
-                ResGangPrayListMessage reply = new ResGangPrayListMessage();
-                reply.SetPrayInfo(gang == null ? new List<GangPrayInfo>() : new List<GangPrayInfo>(gang.prayers));
-                connection.Send(reply);
             }
             else
             {

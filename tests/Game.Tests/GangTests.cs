@@ -591,5 +591,42 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => !gang.gameObject.activeSelf && !detail.gameObject.activeInHierarchy && !create.gameObject.activeSelf));
             });
         }
+
+        // MeiLan wishes for Rina's soul pieces from the gang's wish screen; LinFeng, who has some, grants her one from it:
+        // the piece leaves his bag for hers, and her wish shows the one given
+        [Fact]
+        public void AMemberWishesForAnItemAndAnotherGrantsIt()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                login = MakeGangOfTwo(login, server);
+                login = TestGame.Logout();
+                EnterMain(login, "meilan");
+                GangWishPanel wish = OpenFromGangPanel<GangWishPanel>(detail => detail.gangWishBtn);
+                Assert.True(TestGame.Until(() => wish.wishBtn.gameObject.activeSelf)); // no wish of hers yet
+                TestGame.Click(wish.wishBtn);
+                Assert.True(wish.selectItemPanel.activeSelf);
+                TestGame.Click(wish.selectItemGrid.GetComponentsInChildren<SelectWishItem>().Single(item => item.ItemId == 21002).btnSelect);
+                GangMemberWishInfoPanel row = null;
+                Assert.True(TestGame.Until(() => (row = wish.wishGrid.GetComponentInChildren<GangMemberWishInfoPanel>()) != null));
+                Assert.Equal("0/10", row.labelProgress.text);
+                Assert.False(wish.wishBtn.gameObject.activeSelf);
+                Assert.False(row.giveBtn.gameObject.activeSelf); // her own wish
+                login = TestGame.Logout();
+
+                server.GiveItems(ServerId, "LinFeng", 21002, 3);
+                EnterMain(login, "linfeng");
+                wish = OpenFromGangPanel<GangWishPanel>(detail => detail.gangWishBtn);
+                Assert.True(TestGame.Until(() => (row = wish.wishGrid.GetComponentInChildren<GangMemberWishInfoPanel>()) != null && row.giveBtn.gameObject.activeSelf));
+                Assert.StartsWith("MeiLan", row.playerNameAndLevel.text);
+                TestGame.Click(row.giveBtn);
+                Assert.True(TestGame.Until(() => row.labelProgress.text == "1/10"));
+                Assert.Equal(2, Singleton<GameManager>.Instance.ItemMgr.GetItemCount(21002));
+                login = TestGame.Logout();
+
+                EnterMain(login, "meilan");
+                Assert.Equal(1, Singleton<GameManager>.Instance.ItemMgr.GetItemCount(21002));
+            });
+        }
     }
 }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// 帮派祈愿：帮派成员的祈愿列表(服务器发来)，给成员赠送他祈愿的道具；登出时清空
+/// 帮派祈愿：帮派成员的祈愿列表(服务器发来)，自己祈愿一种道具(角色碎片)，给成员赠送他祈愿的道具；登出时清空
 /// </summary>
 public class GangWishMgr : GameSystem
 {
@@ -30,7 +30,11 @@ public class GangWishMgr : GameSystem
         public int MaxItemCount { get { return _info.MaxItemCount; } }
     }
 
+    public event Callback OnGangPrayListChangedEvent;
+
     private List<GangPray> _gangPrayList = new List<GangPray>();
+
+    public List<GangPray> GangPrayList { get { return _gangPrayList; } }
 
     public override void Init()
     {
@@ -55,6 +59,28 @@ public class GangWishMgr : GameSystem
     public void InitGangPrayList()
     {
         Singleton<UnityNetWork>.Instance.SendMessage(new ReqGangPrayListMessage(), false);
+    }
+
+    /// <summary>可以祈愿的道具：道具表里的角色碎片</summary>
+    public List<int> GetPrayItemIds()
+    {
+        List<int> itemIds = new List<int>();
+        foreach (ItemConfig config in Singleton<ConfigManager>.Instance.Item.Configs.Values)
+        {
+            if (config.Character.characterId != 0)
+            {
+                itemIds.Add(config.ItemID);
+            }
+        }
+        return itemIds;
+    }
+
+    /// <summary>祈愿一种道具，服务器发回新的祈愿列表</summary>
+    public void Pray(int itemId)
+    {
+        ReqGangPrayMessage req = new ReqGangPrayMessage();
+        req.ItemId = itemId;
+        Singleton<UnityNetWork>.Instance.SendMessage(req, false);
     }
 
     private GangPray GetGangPray(long playerId)
@@ -110,6 +136,10 @@ public class GangWishMgr : GameSystem
         for (int i = 0; i < infoList.Count; i++)
         {
             _gangPrayList.Add(new GangPray(infoList[i]));
+        }
+        if (OnGangPrayListChangedEvent != null)
+        {
+            OnGangPrayListChangedEvent();
         }
     }
 }
