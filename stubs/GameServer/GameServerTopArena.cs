@@ -4,6 +4,7 @@
 // for a team fought or missing). When every team was fought (ReqTopArenaFinishMessage) or the player gives up (the rest lost), the
 // match ends: TopArenaMgr.WIN_SCORE a won battle, less LOSE_SCORE a lost one (not below 0), and a record for the player. The
 // settlement is at the stand-in's midnight. Every answer is the top arena's state (ResTopArenaInfoMessage) with what caused it.
+// The ranking (ReqTopArenaRankMessage) lists the players of the server in the top arena by score.
 using System;
 using System.Collections.Generic;
 
@@ -25,6 +26,25 @@ public partial class GameServerState
                 _topArenas.Add(player.playerId, topArena);
             }
             return topArena;
+        }
+    }
+
+    /// <summary>The players of the server in the top arena, the highest score first.</summary>
+    public List<GameServerPlayer> RankTopArena(int serverId)
+    {
+        lock (_lock)
+        {
+            List<GameServerPlayer> players = new List<GameServerPlayer>();
+            foreach (long playerId in _topArenas.Keys)
+            {
+                GameServerPlayer player = FindPlayerById(playerId);
+                if (player.serverId == serverId)
+                {
+                    players.Add(player);
+                }
+            }
+            players.Sort((a, b) => _topArenas[b.playerId].score.CompareTo(_topArenas[a.playerId].score));
+            return players;
         }
     }
 }
@@ -50,6 +70,16 @@ public partial class GameServerConnection
     {
         GameServerTopArena topArena = message is ReqTopArenaInfoMessage || message is ReqTopArenaSearchMessage || message is ReqTopArenaChallengeMessage
             || message is ReqTopArenaFinishMessage || message is ReqTopArenaGiveUpMessage ? _state.GetTopArena(_player) : null;
+        if (message is ReqTopArenaRankMessage)
+        {
+            ResTopArenaRankMessage rank = new ResTopArenaRankMessage();
+            foreach (GameServerPlayer player in _state.RankTopArena(_player.serverId))
+            {
+                rank.GetRankList().Add(ToFightersInfo(player, _state.GetTopArena(player), null));
+            }
+            Send(rank);
+            return true;
+        }
         if (topArena == null)
         {
             return false;

@@ -40,6 +40,7 @@ public class TopArenaMgr : LevelUnlockSystem
     public event Callback GiveUpEvent;
     public event Callback FightRecordsChangedEvent;
     public event Callback<bool> TopArenaFinishedEvent;
+    public event Callback RankListChangedEvent;
 
     private int _curScore;
     private int _preScore;
@@ -51,6 +52,7 @@ public class TopArenaMgr : LevelUnlockSystem
     private TopArenaFightersInfo _opponentInfo = new TopArenaFightersInfo();
     private List<int> _foughtTeams = new List<int>();
     private List<TopArenaFightRecord> _fightRecords = new List<TopArenaFightRecord>();
+    private List<TopArenaFightersInfo> _rankList = new List<TopArenaFightersInfo>();
     private FighterGroup _opponetFightGroup = new FighterGroup(FighterGroupType.Enemy);
     private List<int> _selfCharacterList = new List<int>();
     private List<CharacterExtra> _topArenaExtraList = new List<CharacterExtra>();
@@ -134,6 +136,12 @@ public class TopArenaMgr : LevelUnlockSystem
         get { return _fightRecords; }
     }
 
+    /// <summary>排行榜(服务器发来)：按积分从高到低</summary>
+    public List<TopArenaFightersInfo> RankList
+    {
+        get { return _rankList; }
+    }
+
     /// <summary>选中的对手队伍</summary>
     public FighterGroup OpponetFightGroup
     {
@@ -158,6 +166,7 @@ public class TopArenaMgr : LevelUnlockSystem
         Protocol protocol = Singleton<UnityNetWork>.Instance.Protocol;
         protocol.OnResTopArenaInfoMessage += OnResTopArenaInfo;
         protocol.OnResTopArenaChallengeMessage += OnResTopArenaChallenge;
+        protocol.OnResTopArenaRankMessage += OnResTopArenaRank;
         Singleton<GameManager>.Instance.Battle.OnBattleFinishedEvent += OnBattleFinished;
     }
 
@@ -169,6 +178,7 @@ public class TopArenaMgr : LevelUnlockSystem
         {
             network.Protocol.OnResTopArenaInfoMessage -= OnResTopArenaInfo;
             network.Protocol.OnResTopArenaChallengeMessage -= OnResTopArenaChallenge;
+            network.Protocol.OnResTopArenaRankMessage -= OnResTopArenaRank;
         }
         GameManager gameMgr = Singleton<GameManager>.Instance;
         if (gameMgr != null)
@@ -194,6 +204,7 @@ public class TopArenaMgr : LevelUnlockSystem
         _opponentInfo = new TopArenaFightersInfo();
         _foughtTeams.Clear();
         _fightRecords.Clear();
+        _rankList.Clear();
         if (_settlementTimer != null)
         {
             _settlementTimer.Cancel();
@@ -265,6 +276,21 @@ public class TopArenaMgr : LevelUnlockSystem
         ReqTopArenaChallengeMessage req = new ReqTopArenaChallengeMessage();
         req.Rarity = (int)_selectedTeam;
         Singleton<UnityNetWork>.Instance.SendMessage(req);
+    }
+
+    /// <summary>向服务器要排行榜</summary>
+    public void RequestRankList()
+    {
+        Singleton<UnityNetWork>.Instance.SendMessage(new ReqTopArenaRankMessage());
+    }
+
+    private void OnResTopArenaRank(Message message)
+    {
+        _rankList = ((ResTopArenaRankMessage)message).GetRankList();
+        if (RankListChangedEvent != null)
+        {
+            RankListChangedEvent();
+        }
     }
 
     /// <summary>放弃这一轮未打的战斗(算输)</summary>

@@ -777,6 +777,11 @@ public class Protocol {
 		remove { RemoveEvent(typeof(ResTopArenaInfoMessage), value); }
 	}
 
+	public event MessageEvent.MessageDelegate OnResTopArenaRankMessage {
+		add { AddEvent(typeof(ResTopArenaRankMessage), value); }
+		remove { RemoveEvent(typeof(ResTopArenaRankMessage), value); }
+	}
+
 	public event MessageEvent.MessageDelegate OnResUnlimitInfoMessage {
 		add { AddEvent(typeof(ResUnlimitInfoMessage), value); }
 		remove { RemoveEvent(typeof(ResUnlimitInfoMessage), value); }
