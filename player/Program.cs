@@ -109,6 +109,11 @@ public static class Program
             CreateLoginScene();
             return;
         }
+        Transform shared = GameObject.Find(SHARED_ROOT).transform;
+        if (shared.GetComponentInChildren<CheatDetectedPanel>(true) == null)
+        {
+            Create<CheatDetectedPanel>(shared); // opens when the anti-cheat detects a cheat (its manager comes with the game's start)
+        }
         if (scene.name == levelMgr.MainLevel)
         {
             CreateMainScene();
@@ -189,7 +194,7 @@ public static class Program
     public const string SHARED_ROOT = "UI Root Shared";
 
     /// <summary>The screens that every scene shares: the alert message box, found by UIManager under its panel type,
-    /// what opens the server announcements when the Main level first starts, the cheat detected screen and the reconnect panel.</summary>
+    /// what opens the server announcements when the Main level first starts and the reconnect panel.</summary>
     public static AlertMessage CreateSharedScreens()
     {
         GameObject root = new GameObject(SHARED_ROOT);
@@ -198,7 +203,6 @@ public static class Program
         AlertMessage alert = Create<AlertMessage>(root.transform);
         alert.GetComponent<OpenClosePanel>().panelType = PanelType.AlertMessage;
         root.AddComponent<ServerAnnouncePanelControl>();
-        Create<CheatDetectedPanel>(root.transform); // opens when the anti-cheat detects a cheat
         Create<ReconnectPanel>(root.transform); // opens when the connection drops; its button reconnects
         root.SetActive(true);
         return alert;
