@@ -93,6 +93,7 @@ public static class Program
             init.firstLoadPrefabList.Add(new TagNamePair { tag = "Untagged", Name = name });
         }
         init.gameStartAsyncPreloadPrefabList = new List<TagNamePair>();
+        go.AddComponent<QuitGameUtil>(); // the back key's quit confirmation, kept with GameInitializer through the scenes
         go.SetActive(true);
         return init;
     }

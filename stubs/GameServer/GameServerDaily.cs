@@ -417,23 +417,30 @@ public partial class GameServerConnection
         }
     }
 
-    // a finished mission's rewards, once
+    // a finished mission's rewards, once; an unfinished one's for its quick complete cost (soul), with the VIP privilege
     private void OnDailyMissionReward(ReqDailyMissionRewardMessage request)
     {
         ResDailyMissionRewardMessage reply = new ResDailyMissionRewardMessage();
         reply.MissionId = request.MissionId;
         DailyMissionInfo mission;
         _daily.missions.TryGetValue(request.MissionId, out mission);
+        int cost = mission == null ? 0 : _state.Config.dailyConfig.GetConfigById(mission.MissionId).QuickCompleteCost;
+        bool isQuick = mission != null && mission.Status == (int)CondtionRewardMissionStatus.NotComplete && cost > 0 && _player.soul >= cost
+            && GameServerState.VipPrivilegeValue(_player.vipLevel, PrivilegeID.FastDailyMission) > 0;
         if (mission == null)
         {
             reply.Result = 3;
         }
-        else if (mission.Status != (int)CondtionRewardMissionStatus.Completed)
+        else if (mission.Status != (int)CondtionRewardMissionStatus.Completed && !isQuick)
         {
             reply.Result = mission.Status == (int)CondtionRewardMissionStatus.Rewarded ? 2 : 1;
         }
         else
         {
+            if (isQuick)
+            {
+                ChangeAttribute(PlayerAttributeType.Soul, _player.soul - cost);
+            }
             mission.Status = (int)CondtionRewardMissionStatus.Rewarded;
             foreach (RewardItem reward in _state.Config.dailyConfig.GetConfigById(mission.MissionId).RewardItem)
             {

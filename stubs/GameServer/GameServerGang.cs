@@ -70,6 +70,16 @@ public partial class GameServerState
         }
     }
 
+    /// <summary>The name of the player's gang, empty when he is in no gang.</summary>
+    public string GangNameOf(long playerId)
+    {
+        lock (_lock)
+        {
+            GameServerGang gang = FindGangOf(playerId);
+            return gang == null ? string.Empty : gang.name;
+        }
+    }
+
     private GangInfo ToGangInfo(GameServerGang gang, long viewerId)
     {
         GangInfo info = new GangInfo();

@@ -23,6 +23,7 @@ public partial class GameServerState
             info.CommodityID = row[0];
             info.Price = row[1];
             info.CommodityIcon = row[2];
+            info.CommodityName = _config.itemConfig.GetConfigById(row[2]).ItemName; // the item's name (language table id)
             info.ShopItemDetail = NewItemInfo(row[2], row[3]);
             store.Add(info);
         }

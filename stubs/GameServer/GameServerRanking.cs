@@ -230,7 +230,7 @@ public partial class GameServerConnection
                 bean.PlayerId = player.playerId;
                 bean.PlayerName = player.name;
                 bean.VipLevel = player.vipLevel;
-                bean.GangName = string.Empty;
+                bean.GangName = _state.GangNameOf(player.playerId);
                 CharacterBaseInfo strongest = StrongestCharacter(player);
                 bean.CharacterId = strongest.CharId;
                 bean.StageLevel = strongest.StageLevel;
@@ -254,7 +254,7 @@ public partial class GameServerConnection
                 bean.PlayerId = player.playerId;
                 bean.PlayerName = player.name;
                 bean.VipLevel = player.vipLevel;
-                bean.GangName = string.Empty;
+                bean.GangName = _state.GangNameOf(player.playerId);
                 bean.CharacterId = strongest.CharId;
                 bean.StageLevel = strongest.StageLevel;
                 bean.GrowthLevel = strongest.GrowthLevel;
@@ -292,7 +292,7 @@ public partial class GameServerConnection
                     bean.PlayerId = best.playerId;
                     bean.PlayerName = best.name;
                     bean.VipLevel = best.vipLevel;
-                    bean.GangName = string.Empty;
+                    bean.GangName = _state.GangNameOf(best.playerId);
                     bean.CharacterId = characterId;
                     bean.StageLevel = bestCharacter.StageLevel;
                     bean.GrowthLevel = bestCharacter.GrowthLevel;
@@ -336,6 +336,13 @@ public partial class GameServerConnection
         ResRankPlayerInfoMessage reply = new ResRankPlayerInfoMessage();
         reply.PlayerSyncInfo = found.ToSyncInfo();
         reply.PlayerSyncInfo.OfflineTime = _state.FindOnline(playerId) != null ? -1 : 0;
+        reply.PlayerSyncInfo.VipLevel = found.vipLevel;
+        reply.PlayerSyncInfo.Fighting = MathUtil.RoundToInt(_state.PlayerPower(found)); // his power and characters, as the other player's info shows them
+        foreach (CharacterBaseInfo character in _state.GetCharacters(found).Values)
+        {
+            reply.PlayerSyncInfo.GetCharacterSyncInfo().Add(new CharacterSyncInfo { CharacterId = character.CharId, StageLevel = character.StageLevel,
+                GrowthLevel = character.GrowthLevel, Fighting = MathUtil.RoundToInt(_state.CharacterPower(found.playerId, character)) });
+        }
         Send(reply);
     }
 

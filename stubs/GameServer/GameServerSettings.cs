@@ -1,7 +1,8 @@
 // Stand-in for the game server's player settings: the music and sound volumes (ten-thousandths), the
 // notification switch (0: on) and the control mode that the client saves (ReqPlayerSettingMessage, Changed)
 // are kept under the player and given back when the client asks at game start (Init), as ResPlayerSettingMessage.
-// A player's suggestions to the GM (ReqPlayerSuggestToGMMessage) are kept for the operators to read (GameServer.SuggestionsOf).
+// A player's suggestions to the GM (ReqPlayerSuggestToGMMessage) are kept for the operators to read (GameServer.SuggestionsOf)
+// and answer (GameServer.AnswerSuggestion: ResGmSuggestToPlayerMessage to the player online).
 using System.Collections.Generic;
 
 public partial class GameServerConnection
@@ -44,6 +45,18 @@ public partial class GameServer
     public List<string> SuggestionsOf(int serverId, string playerName)
     {
         return _state.SuggestionsOf(_state.FindPlayer(serverId, playerName));
+    }
+
+    /// <summary>The operators answer the player's suggestion: he hears it when online (his settings screen shows it).</summary>
+    public void AnswerSuggestion(int serverId, string playerName, string answer)
+    {
+        GameServerConnection connection = _state.FindOnline(_state.FindPlayer(serverId, playerName).playerId);
+        if (connection != null)
+        {
+            ResGmSuggestToPlayerMessage message = new ResGmSuggestToPlayerMessage();
+            message.Context = answer;
+            connection.Send(message);
+        }
     }
 }
 

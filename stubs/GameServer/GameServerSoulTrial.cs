@@ -1,7 +1,7 @@
 // Stand-in for the game server's soul trial: each player's trial round (GameServerSoulTrial): the last trial won and whether
 // its reward was taken, the opponent drawn for the next trial (a monster of the game's monster table, the weaker the
 // earlier the trial, with his power as the client rates a monster), each of his characters' HP left (ten-thousandths; a character that lost a fight has none left), the restarts used
-// today (SoulTrialRestartsADay) and whether the round was mopped. The trials are the game's SoulTrialConfig rows from
+// today (SoulTrialRestartsADay, more with the VIP privilege) and whether the round was mopped. The trials are the game's SoulTrialConfig rows from
 // SoulTrialSetting.FirstLevel on; the trial opens at SoulTrialSetting.NeedPlayerLevel. A fight (ReqStartSoulTrialMessage)
 // starts against the drawn opponent with a character that has HP left; its end comes as ReqLevelFinishMessage with the
 // trial's id: a win makes it the last trial won, its reward waiting (ReqRewardSoulTrialMessage: the trial's gold, trial
@@ -159,7 +159,7 @@ public partial class GameServerConnection
         }
         if (message is ReqRestartSoulTrialMessage)
         {
-            if (trial.usedRestarts >= GameServerState.SoulTrialRestartsADay || IsSoulTrialRewardWaiting(trial))
+            if (trial.usedRestarts >= GameServerState.SoulTrialRestartsADay + GameServerState.VipPrivilegeValue(_player.vipLevel, PrivilegeID.SoulTrialResetTimes) || IsSoulTrialRewardWaiting(trial))
             {
                 Console.WriteLine("soul trial: " + _player.name + " can't restart");
                 return true;

@@ -16,7 +16,29 @@ public partial class GameServerState
         new[] { 1, (int)PrivilegeID.AutoBattle, 1 }, new[] { 1, (int)PrivilegeID.FreeWorldSpeak, 1 },
         new[] { 2, (int)PrivilegeID.HundredSweep, 1 }, new[] { 2, (int)PrivilegeID.FillSign, 1 },
         new[] { 2, (int)PrivilegeID.MopDestiny, 1 }, new[] { 2, (int)PrivilegeID.MaxMopSoulTrialLevel, 3 },
+        new[] { 1, (int)PrivilegeID.FastDailyMission, 1 }, new[] { 1, (int)PrivilegeID.PuyuanShopRefresh, 1 },
+        new[] { 1, (int)PrivilegeID.ArenaShopRefresh, 1 }, new[] { 1, (int)PrivilegeID.SoulTrialShopRefresh, 1 },
+        new[] { 1, (int)PrivilegeID.GangShopRefresh, 1 }, new[] { 1, (int)PrivilegeID.RankingShopRefresh, 1 },
+        new[] { 1, (int)PrivilegeID.WorldBossRefresh, 1 }, new[] { 2, (int)PrivilegeID.FastMopUnlimitFight, 1 },
+        new[] { 2, (int)PrivilegeID.DetinyRefreshTimes, 1 }, new[] { 3, (int)PrivilegeID.DetinyRefreshTimes, 2 },
+        new[] { 2, (int)PrivilegeID.SoulTrialResetTimes, 1 }, new[] { 3, (int)PrivilegeID.SoulTrialResetTimes, 2 },
     };
+
+    /// <summary>A privilege's value at a VIP level: its row of the highest level not above it, 0 when none grants it.</summary>
+    public static int VipPrivilegeValue(int vipLevel, PrivilegeID id)
+    {
+        int value = 0;
+        int valueLv = -1;
+        foreach (int[] row in VipPrivileges)
+        {
+            if (row[1] == (int)id && row[0] <= vipLevel && row[0] > valueLv)
+            {
+                value = row[2];
+                valueLv = row[0];
+            }
+        }
+        return value;
+    }
 
     private Dictionary<long, List<int>> _vipGifts = new Dictionary<long, List<int>>(); // by player id: the VIP levels whose gift he took
 

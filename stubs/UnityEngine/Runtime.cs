@@ -75,7 +75,7 @@ namespace UnityEngine
         }
         /// <summary>Read-only data shipped with the program: the StreamingAssets folder beside it.</summary>
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } } // the game's platform
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static bool isLoadingLevel { get { return SceneManagement.SceneManager.IsLoading; } }
         public static bool isQuitting { get; private set; }
@@ -131,12 +131,16 @@ namespace UnityEngine
 
     public enum KeyCode { None = 0, Escape = 27, Space = 32 }
 
-    /// <summary>Input with nothing pressed; a test or the start may press a key for one frame.</summary>
+    /// <summary>Input with nothing pressed; a test or the start may press a key for one frame (PressKey).</summary>
     public static class Input
     {
+        static KeyCode _key;
+        static int _downFrame = -2;
         public static Vector3 mousePosition { get; set; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
+        /// <summary>The key goes down in the next frame and up in the frame after.</summary>
+        public static void PressKey(KeyCode key) { _key = key; _downFrame = Time.frameCount; }
+        public static bool GetKeyDown(KeyCode key) { return key == _key && Time.frameCount == _downFrame; }
+        public static bool GetKeyUp(KeyCode key) { return key == _key && Time.frameCount == _downFrame + 1; }
     }
 
     public static class SystemInfo

@@ -156,6 +156,35 @@ namespace Game.Tests
             });
         }
 
+        // a daily mission's quick complete: none without the VIP privilege; with it (VIP 1) an unfinished mission is
+        // completed for its cost in soul and its reward taken
+        [Fact]
+        public void QuickCompletesADailyMissionForSoulAtTheVipLevelThatGrantsIt()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "quick", "Quick");
+                DailyMgr daily = Singleton<GameManager>.Instance.DailyMgr;
+                DailyMissionPanel missionPanel = OpenSystem<DailyMissionPanel>(SystemType.DailyTask);
+                DailyMissionItem signRow = missionPanel.dailyMissionContent.GetComponentsInChildren<DailyMissionItem>()[0];
+                Assert.Equal(1, signRow.DailyMissionId);
+                Assert.False(signRow.quickCompleteBtn.gameObject.activeSelf); // VIP 0
+
+                server.Recharge(Singleton<LoginManager>.Instance.CurServer.id, "Quick", 150); // VIP 1
+                Assert.True(TestGame.Until(() => signRow.quickCompleteBtn.gameObject.activeSelf));
+                Assert.Equal("20", signRow.quickCompleteCostLab.text);
+                int soul = Player.PlayerInfo.Soul;
+                TestGame.Click(signRow.quickCompleteBtn);
+                AlertMessage alert = Object.FindObjectOfType<AlertMessage>();
+                Assert.True(TestGame.Opened(alert));
+                TestGame.Click(alert.btnYesChoice);
+                Assert.True(TestGame.Until(() => daily.GetDailyMissionInfo(1).Status == (int)CondtionRewardMissionStatus.Rewarded));
+                Assert.True(TestGame.Until(() => Player.PlayerInfo.Soul == soul - 20 && Player.PlayerInfo.Exp == 60));
+                Close(missionPanel);
+                TestGame.Logout();
+            });
+        }
+
         // the quiz: a right and a wrong answer, the reward the right one reaches; sharing, which shares nothing;
         // the next day the missed sign-in mission's exp is retrieved in part for its soul, and one of the day's
         // health exchanges
