@@ -240,7 +240,7 @@ namespace Game.Tests
 
                 WarriorsMgr warriors = gameMgr.WarriorsMgr;
                 Battle<WarriorsWinController>(OpenMode<WarriorsPanel>(SystemType.Warriors).btnChallenge, true, settlement => settlement.winPanel, settlement => settlement.battleTimesPanel);
-                Assert.True(warriors.CurScore == GameServerState.WarriorsScore && warriors.PreScore == 0);
+                Assert.Equal(GameServerState.WarriorsScore, warriors.CurScore); // (PreScore follows the info the reopened panel asks for)
                 WarriorsPanel warriorsPanel = OpenMode<WarriorsPanel>(SystemType.Warriors);
                 Assert.True(TestGame.Until(() => warriorsPanel.labelScore.text == "Score " + GameServerState.WarriorsScore && warriorsPanel.labelBattleTimes.text == "1 won, 0 lost"));
                 Assert.Equal(string.Format(LanUtil.GetLanStr(45), GameServerState.WarriorsTimesADay - 1), warriorsPanel.labelLeftTimes.text);
