@@ -72,6 +72,7 @@ public partial class GameServerState
     /// <summary>The next day: the clock moves a day on and the online players' daily play rolls over at once.</summary>
     public void NextDay()
     {
+        SettleRankPoints(); // the day's rankings pay out
         List<GameServerConnection> online;
         lock (_lock)
         {

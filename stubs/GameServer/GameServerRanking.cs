@@ -172,6 +172,40 @@ public partial class GameServerState
             : a.exp != b.exp ? b.exp.CompareTo(a.exp) : a.playerId.CompareTo(b.playerId));
         return players;
     }
+
+    /// <summary>The players of a server, best first by fight power as the client shows it; among equals, as they rank by level.</summary>
+    public List<GameServerPlayer> RankPlayersByPower(int serverId)
+    {
+        return RankPlayersByLevel(serverId).OrderByDescending(player => MathUtil.RoundToInt(PlayerPower(player))).ToList();
+    }
+
+    /// <summary>Midnight: each player earns the ranking points of his ranks in fight power and level (the rankingAward
+    /// table), kept until he takes them; the players online hear of theirs.</summary>
+    public void SettleRankPoints()
+    {
+        foreach (int serverId in _serverIds)
+        {
+            List<GameServerPlayer> byPower = RankPlayersByPower(serverId);
+            List<GameServerPlayer> byLevel = RankPlayersByLevel(serverId);
+            foreach (GameServerPlayer player in byLevel)
+            {
+                int powerRank = byPower.IndexOf(player) + 1, levelRank = byLevel.IndexOf(player) + 1;
+                lock (_lock)
+                {
+                    foreach (RankingAward award in _config.rankingAward.ConfigList)
+                    {
+                        player.rankAwardPoint += (powerRank >= award.MinRank && powerRank <= award.MaxRank ? award.FightingRankingPoint : 0)
+                            + (levelRank >= award.MinRank && levelRank <= award.MaxRank ? award.LevelRankingPoint : 0);
+                    }
+                }
+                GameServerConnection connection = FindOnline(player.playerId);
+                if (connection != null)
+                {
+                    connection.SendRankPoint();
+                }
+            }
+        }
+    }
 }
 
 public partial class GameServerConnection
@@ -179,6 +213,7 @@ public partial class GameServerConnection
     // the weekly ranks as they stand, at game start
     private void StartRanking()
     {
+        SendRankPoint();
         Send(_state.CharacterWinRanking(_player.serverId));
         Send(_state.GetGangBattleRanking(_player.serverId, _player.playerId));
 
@@ -207,6 +242,10 @@ public partial class GameServerConnection
         else if (message is ReqRechargeRankListMessage)
         {
             OnRechargeRankList();
+        }
+        else if (message is ReqRankRewardMessage)
+        {
+            OnRankReward();
         }
         else
         {
@@ -243,8 +282,7 @@ public partial class GameServerConnection
         }
         else if (type == RankType.PlayerPower)
         {
-            // by fight power as the client shows it; among equals, as they rank by level
-            List<GameServerPlayer> ranked = players.OrderByDescending(player => MathUtil.RoundToInt(_state.PlayerPower(player))).ToList();
+            List<GameServerPlayer> ranked = _state.RankPlayersByPower(_player.serverId);
             ResPlayerFightingRankDataMessage reply = new ResPlayerFightingRankDataMessage();
             reply.Rank = ranked.FindIndex(player => player.playerId == _player.playerId) + 1;
             foreach (GameServerPlayer player in ranked)
@@ -302,6 +340,24 @@ public partial class GameServerConnection
             }
             Send(reply);
         }
+    }
+
+    /// <summary>The ranking points the player has to take.</summary>
+    public void SendRankPoint()
+    {
+        ResPlayerRankPointMessage point = new ResPlayerRankPointMessage();
+        point.Point = _player.rankAwardPoint;
+        Send(point);
+    }
+
+    // the points taken: his ranking shop's currency grows by them
+    private void OnRankReward()
+    {
+        int point = _player.rankAwardPoint;
+        _player.rankAwardPoint = 0;
+        ChangeAttribute(PlayerAttributeType.RankPoint, _player.rankPoint + point);
+        SendRankPoint();
+        Send(new ResRankRewardMessage());
     }
 
     // the player's character of the highest fight power (the first in the character table's order among equals), as the client picks it

@@ -39,7 +39,7 @@ public partial class GameServerState
         new CommodityDef { id = 2001, shop = ShopType.ArenaShop, priceType = CurrencyType.ArenaPoint, price = 100, times = 1, itemId = 21001, count = 2 },
         new CommodityDef { id = 3001, shop = ShopType.GangShop, priceType = CurrencyType.GangContributePoint, price = 10, times = 1, itemId = 21002, count = 2 },
         new CommodityDef { id = 4001, shop = ShopType.SoulTrialShop, priceType = CurrencyType.SoulTrialPoint, price = 100, times = 1, itemId = 21003, count = 2 },
-        new CommodityDef { id = 5001, shop = ShopType.RankingShop, priceType = CurrencyType.RankPoint, price = 100, times = 1, itemId = 31001, count = 2 },
+        new CommodityDef { id = 5001, shop = ShopType.RankingShop, priceType = CurrencyType.RankPoint, price = 20, times = 1, itemId = 31001, count = 2 },
         new CommodityDef { id = 7001, shop = ShopType.WorldBossShop, priceType = CurrencyType.WorldBossPoint, price = 100, times = 1, itemId = 31002, count = 2 },
         new CommodityDef { id = 6001, shop = SpecialShopType, priceType = CurrencyType.Gold, price = 50, times = 2, itemId = 21002, count = 3 },
         new CommodityDef { id = 6002, shop = SpecialShopType, priceType = CurrencyType.Soul, price = 30, times = 1, itemId = 31001, count = 1 },
@@ -228,11 +228,11 @@ public partial class GameServerConnection
         }
     }
 
-    /// <summary>Takes the price in gold, soul or gang contribution (the record has no other currency); false when he lacks it.</summary>
+    /// <summary>Takes the price in gold, soul, gang contribution or ranking points (the record has no other currency); false when he lacks it.</summary>
     private bool PayCurrency(CurrencyType type, int price)
     {
-        PlayerAttributeType attribute = type == CurrencyType.Gold ? PlayerAttributeType.Gold : type == CurrencyType.GangContributePoint ? PlayerAttributeType.Contribution : PlayerAttributeType.Soul;
-        int have = type == CurrencyType.Gold || type == CurrencyType.Soul || type == CurrencyType.GangContributePoint ? _player.GetAttribute(attribute) : 0;
+        PlayerAttributeType attribute = type == CurrencyType.Gold ? PlayerAttributeType.Gold : type == CurrencyType.GangContributePoint ? PlayerAttributeType.Contribution : type == CurrencyType.RankPoint ? PlayerAttributeType.RankPoint : PlayerAttributeType.Soul;
+        int have = type == CurrencyType.Gold || type == CurrencyType.Soul || type == CurrencyType.GangContributePoint || type == CurrencyType.RankPoint ? _player.GetAttribute(attribute) : 0;
         if (have < price)
         {
             return false;

@@ -30,6 +30,8 @@ public class GameServerPlayer
     public int contribution; // to the gang
     public long createTime; // ms since 1970
     public int puyuanShoppingTimes; // purchases in the Puyuan shop
+    public int rankPoint; // the ranking shop's currency
+    public int rankAwardPoint; // ranking points settled at midnight, not yet taken
 
     /// <summary>The player as ResPlayerSyncMessage carries it.</summary>
     public PlayerSyncInfo ToSyncInfo()
@@ -57,6 +59,7 @@ public class GameServerPlayer
             case PlayerAttributeType.ChargeSoul: charge = value; break;
             case PlayerAttributeType.IchigoCurrency: ichigoCurrency = value; break;
             case PlayerAttributeType.Contribution: contribution = value; break;
+            case PlayerAttributeType.RankPoint: rankPoint = value; break;
         }
     }
 
@@ -75,6 +78,7 @@ public class GameServerPlayer
             case PlayerAttributeType.ChargeSoul: return charge;
             case PlayerAttributeType.IchigoCurrency: return ichigoCurrency;
             case PlayerAttributeType.Contribution: return contribution;
+            case PlayerAttributeType.RankPoint: return rankPoint;
             default: return 0;
         }
     }
@@ -97,6 +101,7 @@ public class GameServerPlayer
         info.IchigoCurrency = ichigoCurrency;
         info.ButterflyCount = butterflyCount;
         info.Contribution = contribution;
+        info.RankPoint = rankPoint;
         return info;
     }
 }

@@ -152,5 +152,39 @@ namespace Game.Tests
                 TestGame.Logout(); // leaves the game as a player does, so nothing of it runs on
             });
         }
+    
+        // LinFeng, first of the power ranking, takes the points the night settled (the rankingAward table's) and buys a good
+        // with them in the ranking shop that the rankings' shop button opens
+        [Fact]
+        public void TheFirstTakesHisRankingPointsAndBuysInTheRankingShop()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                GameManager gameMgr = Singleton<GameManager>.Instance;
+                server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", PlayerAttributeType.Level, 10); // the rankings open at level 10
+                server.NextDay();
+                RankingAward award = Singleton<ConfigManager>.Instance.RankingAward.ConfigList.First(row => row.MinRank == 1);
+                int points = award.FightingRankingPoint + award.LevelRankingPoint; // first in power and in level
+                Assert.True(TestGame.Until(() => gameMgr.CharacterRankMgr.CurRankAwardPoint == points));
+                RankingPanel ranking = OpenSystem<RankingPanel>(SystemType.Ranking);
+                Assert.True(ranking.getRewardBtn.isEnabled);
+                TestGame.Click(ranking.getRewardBtn);
+                Assert.True(TestGame.Until(() => gameMgr.MainPlayer.GetCurrency(CurrencyType.RankPoint) == points && !ranking.getRewardBtn.isEnabled));
+
+                TestGame.Click(ranking.rankShopBtn);
+                ShopPanel shop = null;
+                Assert.True(TestGame.Until(() => (shop = Object.FindObjectsOfType<ShopPanel>().FirstOrDefault(panel => panel.shopType == ShopType.RankingShop)) != null && TestGame.Opened(shop)));
+                ShopItemIconInfo good = null;
+                Assert.True(TestGame.Until(() => (good = shop.GetComponentsInChildren<ShopItemIconInfo>().FirstOrDefault()) != null));
+                TestGame.Click(good);
+                BuyItemPanel buy = null;
+                Assert.True(TestGame.Until(() => (buy = Object.FindObjectOfType<BuyItemPanel>()) != null && TestGame.Opened(buy)));
+                TestGame.Click(buy.btnBuy);
+                int price = gameMgr.Shop.GetShopBaseInfo(gameMgr.Shop.FindShopInfo(ShopType.RankingShop).ItemList.First(item => item.Index == good.Index).ShopItemId).Price;
+                Assert.True(TestGame.Until(() => gameMgr.MainPlayer.GetCurrency(CurrencyType.RankPoint) == points - price));
+                TestGame.Logout();
+            });
+        }
     }
 }

@@ -131,6 +131,9 @@ public class MainPlayer : GameSystem
             case PlayerAttributeType.Contribution:
                 _playerInfo.Contribution = value;
                 break;
+            case PlayerAttributeType.RankPoint:
+                _playerInfo.RankPoint = value;
+                break;
         }
 
         if (OnPlayerAttributeChangedEvent != null)
@@ -295,6 +298,8 @@ public class MainPlayer : GameSystem
                 return _playerInfo.IchigoCurrency;
             case PlayerAttributeType.Contribution:
                 return _playerInfo.Contribution;
+            case PlayerAttributeType.RankPoint:
+                return _playerInfo.RankPoint;
             default:
                 return 0;
         }

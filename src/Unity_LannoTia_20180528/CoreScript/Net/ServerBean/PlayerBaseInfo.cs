@@ -16,6 +16,7 @@ public class PlayerBaseInfo : IMessageSerialize {
 	private int _ichigoCurrency;
 	private int _butterflyCount;
 	private int _contribution; // 帮派贡献
+	private int _rankPoint; // 排行积分(排行商店的货币)
 	public PlayerBaseInfo() {
 	}
 
@@ -34,6 +35,7 @@ public class PlayerBaseInfo : IMessageSerialize {
 		SerializeUtils.WriteInt(stream, _ichigoCurrency);
 		SerializeUtils.WriteInt(stream, _butterflyCount);
 		SerializeUtils.WriteInt(stream, _contribution);
+		SerializeUtils.WriteInt(stream, _rankPoint);
 	}
 
 	public void Deserialize(System.IO.Stream stream) {
@@ -51,6 +53,7 @@ public class PlayerBaseInfo : IMessageSerialize {
 		_ichigoCurrency = SerializeUtils.ReadInt(stream);
 		_butterflyCount = SerializeUtils.ReadInt(stream);
 		_contribution = SerializeUtils.ReadInt(stream);
+		_rankPoint = SerializeUtils.ReadInt(stream);
 	}
 
 	public long AccountId {
@@ -121,5 +124,10 @@ public class PlayerBaseInfo : IMessageSerialize {
 	public int Contribution {
 		get { return _contribution; }
 		set { _contribution = value; }
+	}
+
+	public int RankPoint {
+		get { return _rankPoint; }
+		set { _rankPoint = value; }
 	}
 }
