@@ -61,7 +61,7 @@ public partial class GameServerConnection
 
     public void Close()
     {
-        if (_player != null)
+        if (_player != null && !_closed)
         {
             _state.SetOffline(_player, this);
             StopFriends();
@@ -93,7 +93,7 @@ public partial class GameServerConnection
             reply.ServerOpenTime = _state.OpenTime;
             Send(reply);
         }
-        else if (_player == null || !HandlePlayer(message))
+        else if (_player == null || _closed || !HandlePlayer(message))
         {
             Console.WriteLine("[GameServer] {0} ({1}) not answered, ignored", message.GetType().Name, message.GetId());
         }
@@ -154,6 +154,12 @@ public partial class GameServerConnection
             _state.SetOffline(_player, this);
         }
         _player = player;
+        _closed = false;
+        GameServerConnection elsewhere = _state.FindOnline(player.playerId);
+        if (elsewhere != null && elsewhere != this)
+        {
+            elsewhere.CloseGame(CloseGameServerResult.AccountConflicting); // the account started again here
+        }
         _state.SetOnline(player, this);
         ResPlayerSyncMessage sync = new ResPlayerSyncMessage();
         sync.SetPlayerSyncInfo(new List<PlayerSyncInfo> { player.ToSyncInfo() });

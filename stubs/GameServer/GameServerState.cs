@@ -9,6 +9,7 @@ public class GameServerAccount
     public long accountId;
     public string name;
     public string password;
+    public bool banned; // by the operators: its logins are refused
     public Dictionary<int, GameServerPlayer> players = new Dictionary<int, GameServerPlayer>(); // by server id
 }
 
@@ -161,6 +162,14 @@ public partial class GameServerState
             else if (found.password != password)
             {
                 return LoginResult.AccountOrPasswordInvalid;
+            }
+            if (_maintenance)
+            {
+                return LoginResult.ServerNotOpen;
+            }
+            if (found.banned)
+            {
+                return LoginResult.BannedAccount;
             }
             account = found;
             return LoginResult.GameServerLoginSuccess;

@@ -77,5 +77,24 @@ namespace Game.Tests
                 TestGame.Logout();
             });
         }
+    
+        // LinFeng starts the game on a second device: the first is told the account logged in elsewhere, and its alert's
+        // button logs it out to the login screen
+        [Fact]
+        public void TheAccountStartedOnASecondDeviceLogsTheFirstOut()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                using (SocketPlayer second = SocketPlayer.Enter(server, Singleton<LoginManager>.Instance.CurServer.id, "linfeng", "LinFeng"))
+                {
+                    AlertMessage alert = null;
+                    Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && Opened(alert)));
+                    Assert.Equal(LanUtil.GetLanStr(5626), alert.labHint.text);
+                    Click(alert.btnYesHint);
+                    Assert.True(TestGame.Until(() => SceneManager.GetActiveScene().name == "Login" && (login = Object.FindObjectOfType<LoginPanel>()) != null && Opened(login)));
+                }
+            });
+        }
     }
 }
