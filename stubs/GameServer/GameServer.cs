@@ -202,6 +202,16 @@ public partial class GameServer
         _state.SendToAllOnline(message);
     }
 
+    /// <summary>The operators' system announcement to every player online: a row of the announcement table with its parameters
+    /// (its channel, rolling and notice are the row's).</summary>
+    public void AnnounceSystem(int announcementId, params string[] parameters)
+    {
+        ResAnnouncementIMMessage message = new ResAnnouncementIMMessage();
+        message.AnnouncementId = announcementId;
+        message.SetParameters(new List<string>(parameters));
+        _state.SendToAllOnline(message);
+    }
+
     /// <summary>The operators silence a player for a while (ms): his chat lines are refused until then.</summary>
     public void Silence(int serverId, string playerName, long durationMs)
     {

@@ -103,6 +103,21 @@ namespace Game.Tests
             });
         }
 
+        // the operators' system announcement (a row of the announcement table) shows in the chat panel's world channel
+        [Fact]
+        public void ASystemAnnouncementShowsInTheWorldChannel()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                server.AnnounceSystem(1, "The hot spring opens at eight");
+                string line = string.Format(LanUtil.GetLanStr(Singleton<ConfigManager>.Instance.AnnouncementConfig.GetConfigById(1).AnnouncementContentID), "The hot spring opens at eight");
+                Assert.True(TestGame.Until(() => Game.ChatMgr.GetChatMsgList(ChatChannel.World).Exists(msg => msg.Content.Contains(line))));
+                ChatPanel chat = OpenScreen<ChatPanel>(SystemType.Chat);
+                Assert.True(TestGame.Until(() => System.Array.Exists(chat.chatContent.GetComponentsInChildren<ChatContentItem>(), item => item.textLab.Text.Contains(line))));
+            });
+        }
+
         // the friends job: MeiLan added by name (an unknown name refused), listed, viewed, moved to the blacklist and back
         [Fact]
         public void AddsAFriendByNameViewsHerAndMovesHerToTheBlacklistAndBack()
