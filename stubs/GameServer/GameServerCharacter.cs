@@ -5,6 +5,7 @@
 // new stage (ResCharacterInfoMessage). Refused requests (a locked character, the highest stage, a cost not
 // met) change nothing and are logged. A locked character is unlocked from its pieces (CharacterConfig PiecesId, PiecesCount
 // taken from the bag) and told (ResCharacterInfoMessage). A stage up or an unlock may activate soul abilities (GameServerSoulAbility.cs).
+// The other players online on the server, with their characters, are sent at game start and to ReqPlayerSync (the Main scene shows them).
 using System;
 using System.Collections.Generic;
 
@@ -27,6 +28,27 @@ public partial class GameServerState
             }
             return characters;
         }
+    }
+
+    /// <summary>The player as the other players' clients see him (ResPlayerSyncMessage): his record, fight power and characters.</summary>
+    public PlayerSyncInfo SyncInfoOf(GameServerPlayer player)
+    {
+        PlayerSyncInfo info = player.ToSyncInfo();
+        info.VipLevel = player.vipLevel;
+        info.Fighting = MathUtil.RoundToInt(PlayerPower(player));
+        lock (_lock)
+        {
+            foreach (CharacterBaseInfo character in GetCharacters(player).Values)
+            {
+                CharacterSyncInfo sync = new CharacterSyncInfo();
+                sync.CharacterId = character.CharId;
+                sync.StageLevel = character.StageLevel;
+                sync.GrowthLevel = character.GrowthLevel;
+                sync.Fighting = MathUtil.RoundToInt(CharacterPower(player.playerId, character));
+                info.GetCharacterSyncInfo().Add(sync);
+            }
+        }
+        return info;
     }
 
     public CharacterBaseInfo NewCharacter(int charId)
@@ -61,8 +83,27 @@ public partial class GameServerConnection
         return character;
     }
 
+    // the other players online on the server, whose characters walk in the Main scene
+    private void SendPlayerSync()
+    {
+        ResPlayerSyncMessage sync = new ResPlayerSyncMessage();
+        foreach (GameServerPlayer other in _state.FindOnlinePlayers(_player.serverId))
+        {
+            if (other != _player)
+            {
+                sync.GetPlayerSyncInfo().Add(_state.SyncInfoOf(other));
+            }
+        }
+        Send(sync);
+    }
+
     private bool HandleCharacter(Message message)
     {
+        if (message is ReqPlayerSyncMessage)
+        {
+            SendPlayerSync();
+            return true;
+        }
         if (message is ReqCharacterStageUpMessage)
         {
             StageUp(((ReqCharacterStageUpMessage)message).CharId);

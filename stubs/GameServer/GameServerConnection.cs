@@ -161,9 +161,7 @@ public partial class GameServerConnection
             elsewhere.CloseGame(CloseGameServerResult.AccountConflicting); // the account started again here
         }
         _state.SetOnline(player, this);
-        ResPlayerSyncMessage sync = new ResPlayerSyncMessage();
-        sync.SetPlayerSyncInfo(new List<PlayerSyncInfo> { player.ToSyncInfo() });
-        Send(sync);
+        SendPlayerSync();
         ResPlayerBaseInfoMessage baseInfo = new ResPlayerBaseInfoMessage();
         baseInfo.PlayerBaseInfo = player.ToBaseInfo();
         Send(baseInfo);

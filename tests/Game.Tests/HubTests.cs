@@ -32,6 +32,23 @@ namespace Game.Tests
             });
         }
 
+        // MeiLan, online on the same server (on a device of her own), walks in LinFeng's Main scene with her character
+        [Fact]
+        public void AnotherPlayerOnlineWalksInTheMainScene()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                using (SocketPlayer meiLan = SocketPlayer.Enter(server, Singleton<LoginManager>.Instance.CurServer.id, "meilan", "MeiLan"))
+                {
+                    TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                    MainSceneMgr sceneMgr = Singleton<GameManager>.Instance.MainSceneMgr;
+                    Assert.True(TestGame.Until(() => sceneMgr.OtherPlayerList.Count == 1 && Object.FindObjectsOfType<ActorBasicStateLite>().Length == 2)); // his character and hers
+                    Assert.Equal(meiLan.PlayerId, sceneMgr.OtherPlayerList[0].player.PlayerId);
+                    Assert.Equal(Singleton<ConfigManager>.Instance.CharacterSetting.GetConfigById(1).DefaultFightCharacter, sceneMgr.OtherPlayerList[0].character.CharacterId);
+                }
+            });
+        }
+
         // a system button opens its system's panel through MainSceneUIManager and UIManager's prefab config; its close button returns to the main panel
         [Fact]
         public void ASystemButtonOpensItsPanelAndItsCloseButtonReturnsToTheMainPanel()
