@@ -6,12 +6,29 @@
 // met) change nothing and are logged. A locked character is unlocked from its pieces (CharacterConfig PiecesId, PiecesCount
 // taken from the bag) and told (ResCharacterInfoMessage). A stage up or an unlock may activate soul abilities (GameServerSoulAbility.cs).
 // The other players online on the server, with their characters, are sent at game start and to ReqPlayerSync (the Main scene shows them).
+// The assist skills that the player takes into his battles (ids of the assist skill table) are kept, enabled and disabled on request.
 using System;
 using System.Collections.Generic;
 
 public partial class GameServerState
 {
     private Dictionary<long, Dictionary<int, CharacterBaseInfo>> _characters = new Dictionary<long, Dictionary<int, CharacterBaseInfo>>(); // by player id, then character id
+    private Dictionary<long, List<int>> _assistSkills = new Dictionary<long, List<int>>(); // by player id: the assist skills he takes into battle
+
+    /// <summary>The player's assist skills taken into battle (each connection locks it while it works on it).</summary>
+    public List<int> GetAssistSkills(long playerId)
+    {
+        lock (_lock)
+        {
+            List<int> skills;
+            if (!_assistSkills.TryGetValue(playerId, out skills))
+            {
+                skills = new List<int>();
+                _assistSkills.Add(playerId, skills);
+            }
+            return skills;
+        }
+    }
 
     /// <summary>The player's unlocked characters by id (each connection locks it while it works on it); a new player has the default fighting character.</summary>
     public Dictionary<int, CharacterBaseInfo> GetCharacters(GameServerPlayer player)
@@ -73,6 +90,33 @@ public partial class GameServerConnection
             }
         }
         Send(list);
+        SendAssistSkills();
+    }
+
+    private void SendAssistSkills()
+    {
+        ResSkillAssistSkillMessage skills = new ResSkillAssistSkillMessage();
+        skills.Info = new AssistSkillInfo();
+        lock (_player)
+        {
+            skills.Info.GetId().AddRange(_state.GetAssistSkills(_player.playerId));
+        }
+        Send(skills);
+    }
+
+    // an assist skill of the table taken into battle, or left out
+    private void ChangeAssistSkill(int skillId, bool isEnabled)
+    {
+        lock (_player)
+        {
+            List<int> skills = _state.GetAssistSkills(_player.playerId);
+            skills.Remove(skillId);
+            if (isEnabled && _state.Config.assistConfigs.FindConfigById(skillId) != null)
+            {
+                skills.Add(skillId);
+            }
+        }
+        SendAssistSkills();
     }
 
     // the character as the client gets it: with its equipment as the equipment store keeps it
@@ -102,6 +146,12 @@ public partial class GameServerConnection
         if (message is ReqPlayerSyncMessage)
         {
             SendPlayerSync();
+            return true;
+        }
+        if (message is ReqGirlEnableAssistSkillMessage || message is ReqGirlDisableAssistSkillMessage)
+        {
+            bool isEnabled = message is ReqGirlEnableAssistSkillMessage;
+            ChangeAssistSkill(isEnabled ? ((ReqGirlEnableAssistSkillMessage)message).AssistSkill : ((ReqGirlDisableAssistSkillMessage)message).AssistSkill, isEnabled);
             return true;
         }
         if (message is ReqCharacterStageUpMessage)

@@ -105,6 +105,33 @@ namespace Game.Tests
             });
         }
 
+        // once a won story level opened the assist skills (the girls' system), the memory road's battle preparation's assist
+        // skill button opens AssistSkillPanel: the skill switched on there is among the fighter's skills in the level
+        [Fact]
+        public void AnAssistSkillChosenInThePreparationIsAmongTheFightersSkills()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                StoryLevelTests.WinFirstLevel(StoryLevelTests.OpenLevel(0));
+                server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", PlayerAttributeType.Level, 30);
+                TestGame.Click(OpenFromEventMenu<MemoryRoadPanel>(SystemType.MemoryRoad).btnFight);
+                SingleBattlePanel prepare = OpenedPanel<SingleBattlePanel>();
+                Assert.True(prepare.assistSkill.gameObject.activeSelf);
+                TestGame.Click(prepare.assistSkill.changeAssistSkillBtn);
+                AssistSkillPanel skills = OpenedPanel<AssistSkillPanel>();
+                AssistSkillConfig skill = Singleton<ConfigManager>.Instance.AssistSkill.ConfigList[0]; // its first level needs no girl
+                TestGame.Click(skills.skillGrid.GetComponentsInChildren<UIToggle>().Single());
+                Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.Assist.SelectedIds.Contains(skill.Id)));
+                TestGame.Click(skills.transform.Find("closeBtn"));
+                Fight(prepare.transform.Find("fightBtn"));
+                LevelManager levelMgr = Singleton<LevelManager>.Instance;
+                Assert.True(TestGame.Until(() => levelMgr.CurLevel == "ArenaLevel" && levelMgr.GetLiveActorCount(Camp.Player) == 1 && levelMgr.GetLiveActorCount(Camp.Enemy) == 1));
+                ActorInitializer fighter = Object.FindObjectsOfType<ActorInitializer>().First(actor => actor.GetComponent<ActorAttackState>().Camp == Camp.Player);
+                Assert.Contains(skill.SkillId, fighter.attack.skills.Select(each => each.id));
+            });
+        }
+
         // from the event menu the unlimit panel lists its boss; the battle preparation offers the fight, not the mop, until he
         // is beaten (auto battle); beaten with a free time, the settlement's OK returns to the panel, where the mop takes the other free
         // time and shows its rewards; with no free time and no ticket the mop is refused (the ticket is offered for sale)

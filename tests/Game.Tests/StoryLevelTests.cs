@@ -43,6 +43,23 @@ namespace Game.Tests
             Assert.True(TestGame.Until(() => levelMgr.CurLevel == "Level101" && levelMgr.GetLiveActorCount(Camp.Enemy) == 2));
         }
 
+        // the first level fought from its preparation and won with auto battle (3 stars); the settlement's home button returns to Main
+        internal static void WinFirstLevel(SingleBattlePanel prepare)
+        {
+            FightFirstLevel(prepare);
+            MissionMgr mission = Singleton<GameManager>.Instance.Mission;
+            PlayerLoop.Update();
+            TestGame.Click(Object.FindObjectOfType<AutoBattlePanel>().autoSwitchButton);
+            Assert.True(PlayerLoop.RunUntil(() => mission.IsCompleteFirstLevel(), 600));
+            Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
+            MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
+            Assert.True(TestGame.Opened(settlement.starsPanel));
+            TestGame.Click(settlement.starsPanel.closeTrigger);
+            Assert.True(TestGame.Opened(settlement.buttonAreaPanel));
+            TestGame.Click(settlement.buttonAreaPanel.homeBtn);
+            Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
+        }
+
         // the sweep job: the level screen's sweep refuses a level without its 3 stars; won with them, it takes a ticket
         // and the level's health and MissionCleanPanel shows the sweep's rewards
         [Fact]
@@ -65,18 +82,8 @@ namespace Game.Tests
                 Assert.Equal(health, me.Health);
                 TestGame.Click(alert.btnYesChoice);
 
-                FightFirstLevel(prepare);
+                WinFirstLevel(prepare);
                 MissionMgr mission = Singleton<GameManager>.Instance.Mission;
-                PlayerLoop.Update();
-                TestGame.Click(Object.FindObjectOfType<AutoBattlePanel>().autoSwitchButton);
-                Assert.True(PlayerLoop.RunUntil(() => mission.IsCompleteFirstLevel(), 600));
-                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
-                MissionWinController settlement = Object.FindObjectOfType<MissionWinController>();
-                Assert.True(TestGame.Opened(settlement.starsPanel));
-                TestGame.Click(settlement.starsPanel.closeTrigger);
-                Assert.True(TestGame.Opened(settlement.buttonAreaPanel));
-                TestGame.Click(settlement.buttonAreaPanel.homeBtn);
-                Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
 
                 level = OpenLevel(0).storyLevelPanel.GetComponent<StoryLevelBattle>();
                 Assert.True(TestGame.Opened(level));

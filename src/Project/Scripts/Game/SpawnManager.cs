@@ -172,7 +172,7 @@ public class SpawnManager : Singleton<SpawnManager>
                 SkillPrefabConfig skillEffectConfig = Singleton<SkillPrefabConfig>.Instance;
                 SkillPrefabConfig.PrefabConfig config = skillEffectConfig.GetPrefabConfig(skill_id);
 
-                if (prefabConfig == null)
+                if (config == null)
                 {
                     continue;
                 }
@@ -275,7 +275,7 @@ public class SpawnManager : Singleton<SpawnManager>
                 SkillPrefabConfig skillEffectConfig = Singleton<SkillPrefabConfig>.Instance;
                 SkillPrefabConfig.PrefabConfig config = skillEffectConfig.GetPrefabConfig(skill_id);
 
-                if (prefabConfig == null)
+                if (config == null)
                 {
                     continue;
                 }

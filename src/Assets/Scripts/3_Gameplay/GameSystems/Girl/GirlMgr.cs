@@ -70,6 +70,11 @@ public sealed class GirlMgr : GameSystem
         }
         _isSystemUnlock = false;
         OnLevelRecordChanged();
+        // 开始游戏时的食灵信息(服务器没有下发结识的食灵)：辅助技能按它计算等级
+        if (OnInitGirlInfoEvent != null)
+        {
+            OnInitGirlInfoEvent();
+        }
     }
 
     #region 食灵信息
