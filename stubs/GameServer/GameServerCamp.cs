@@ -2,7 +2,9 @@
 // (ResCampListMessage, ResCampExtendListMessage for the charge activities), their rewards and exchanges judged from
 // what the player has done (logins, level, items, paid charges, crush score), the exchange codes it knows (each used
 // once), and the crush mini-game (its map, swaps, score and score exchanges). Charges count only once the operators
-// record them as paid (GameServer.Recharge): the billing stand-in answers unpaid.
+// record them as paid (GameServer.Recharge): the billing stand-in answers unpaid. The rebate plan's activities (recharge welfare,
+// investment, old server rebate: their days charged) and the charge days (a day's reward, the total charged) are charge
+// activities too; the investment is bought for its soul (ReqInvestMessage, refused without it) and pays back once bought.
 using System;
 using System.Collections.Generic;
 
@@ -32,7 +34,7 @@ public partial class GameServerState
         public int rewardCount;
         public int needItemId;
         public int needCount;
-        public int originalPrice;   // a charge sale's price before its discount (Ext3), beside its price (the need items)
+        public int originalPrice;   // a charge sale's price before its discount (Ext3), beside its price (the need items); the investment's soul
     }
 
     /// <summary>What one player has done in the activities.</summary>
@@ -44,6 +46,7 @@ public partial class GameServerState
         public int crushScore;
         public int crushSteps = CrushStartSteps;
         public Dictionary<int, int> crushExchanged = new Dictionary<int, int>(); // commodity id -> times
+        public bool invested;                                                    // the investment bought
     }
 
     public static readonly List<CampDef> Camps = new List<CampDef>
@@ -62,6 +65,16 @@ public partial class GameServerState
             needItemId = (int)PlayerAttributeType.Gold, needCount = 100, originalPrice = 200 },
         new CampDef { id = 5101, type = (int)CampTypeExtend.RechargeDaysGold, isExtend = true, name = "充值送元宝", mainTab = "充值送元宝", subTab = "充值1次", mainGroup = 102, subGroup = 1,
             describe = "充值1次", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 100 },
+        new CampDef { id = 5201, type = (int)CampTypeExtend.rechargeWelfare, isExtend = true, name = "充值福利", mainTab = "充值福利", subTab = "充值1天", mainGroup = 103, subGroup = 1,
+            panelType = CampSubPanelType.rechargeWelfare, describe = "1", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 100 },
+        new CampDef { id = 5301, type = (int)CampTypeExtend.touziFanli, isExtend = true, name = "投资返利", mainTab = "投资返利", subTab = "投资", mainGroup = 104, subGroup = 1,
+            panelType = CampSubPanelType.touzifanli, describe = "1", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 2000, originalPrice = 1000 },
+        new CampDef { id = 5401, type = (int)CampTypeExtend.laofufanli, isExtend = true, name = "老服返利", mainTab = "老服返利", subTab = "充值1天", mainGroup = 105, subGroup = 1,
+            panelType = CampSubPanelType.laofuFanLi, describe = "1", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Gold, rewardCount = 1000 },
+        new CampDef { id = 5501, type = (int)CampTypeExtend.newRechargeDay, isExtend = true, name = "连续充值", mainTab = "连续充值", subTab = "第1天", mainGroup = 106, subGroup = 1,
+            describe = "充值1天", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 50 },
+        new CampDef { id = 5601, type = (int)CampTypeExtend.newCountinue, isExtend = true, name = "累计充值", mainTab = "累计充值", subTab = "累计充值", mainGroup = 107, subGroup = 1,
+            describe = "累计充值6元", denominator = 600, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 300 },
     };
 
     /// <summary>The exchange codes the server knows, and what each gives (each code works once).</summary>
@@ -213,6 +226,10 @@ public partial class GameServerConnection
         {
             ExchangeCrushScore(((ReqPopExchangeMessage)message).CommodityId);
         }
+        else if (message is ReqInvestMessage)
+        {
+            Invest();
+        }
         else
         {
             return false;
@@ -251,6 +268,12 @@ public partial class GameServerConnection
     // the player's progress towards an activity
     private int CampNumerator(GameServerState.CampDef def, GameServerState.CampRecord record)
     {
+        if (def.isExtend && def.type == (int)CampTypeExtend.newCountinue)
+            return Sum(record.paidCharges); // the total charged
+        if (def.isExtend && def.type == (int)CampTypeExtend.touziFanli)
+            return record.invested ? 1 : 0;
+        if (def.isExtend && def.type != (int)CampTypeExtend.LimitCharge)
+            return record.paidCharges.Count; // the days charged
         switch (def.type)
         {
             case (int)CampType.Login: return 1; // logged in today
@@ -324,7 +347,37 @@ public partial class GameServerConnection
         info.Ext2 = "0";
         info.Ext3 = def.originalPrice.ToString();
         info.Ext4 = "0";
+        if (def.panelType == CampSubPanelType.rechargeWelfare || def.panelType == CampSubPanelType.touzifanli || def.panelType == CampSubPanelType.laofuFanLi)
+        {
+            info.Ext1 = "0"; // the rebates' fight power: none asked
+            info.Ext2 = record.paidCharges.Count.ToString(); // their days charged
+        }
+        else if (def.type == (int)CampTypeExtend.newRechargeDay)
+        {
+            info.CampInfo.Condition = def.subGroup.ToString(); // its day
+        }
         return info;
+    }
+
+    // the investment bought for its soul (refused without it, or bought already): its activities pay back from then on
+    private void Invest()
+    {
+        ResInvestResultMessage result = new ResInvestResultMessage();
+        lock (_state.CampLock)
+        {
+            GameServerState.CampRecord record = _state.GetCampRecord(_player.playerId);
+            List<GameServerState.CampDef> plan = GameServerState.Camps.FindAll(camp => camp.type == (int)CampTypeExtend.touziFanli);
+            int price = plan[0].originalPrice;
+            result.Result = record.invested || _player.soul < price ? 1 : 0;
+            if (result.Result == 0)
+            {
+                record.invested = true;
+                ChangeAttribute(PlayerAttributeType.Soul, _player.soul - price);
+                plan.ForEach(def => SendCampChange(def, record));
+            }
+        }
+        Console.WriteLine("[GameServer] {0} invests: {1}", _player.name, result.Result);
+        Send(result);
     }
 
     /// <summary>Tells the client an activity's new state.</summary>

@@ -166,6 +166,43 @@ namespace Game.Tests
             });
         }
 
+        // the charge activities' buttons show while they run: the charge days' screen opens from its own; the rebate plan's investment
+        // is refused without its soul and, once he has it, bought for it (the plan marked bought)
+        [Fact]
+        public void TheChargeActivitiesShowAndTheInvestmentIsBoughtForItsSoul()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                EnterWithActivities(login);
+                GameManager gm = Singleton<GameManager>.Instance;
+                SystemButton[] buttons = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true);
+                SystemButton rebate = buttons.First(button => button.systemType == SystemType.RebatePlan);
+                SystemButton chargeDays = buttons.First(button => button.campEntranceType == CampEntranceType.newContinueChargeDay);
+                Assert.True(TestGame.Until(() => rebate.gameObject.activeSelf && chargeDays.gameObject.activeSelf));
+                TestGame.Click(chargeDays);
+                NewChrageDayPanel days = Opened<NewChrageDayPanel>();
+                TestGame.Click(days.closeBtn);
+                Assert.True(TestGame.Until(() => !days.GetComponent<OpenClosePanel>().IsOpened));
+
+                TestGame.Click(rebate);
+                RebatePlanPanel plan = Opened<RebatePlanPanel>();
+                TestGame.Click(plan.mainTab.TabList.First(tab => tab.MainGroup == 104).select); // the investment's tab
+                TouZiFanliPanel investment = plan.GetComponentInChildren<TouZiFanliPanel>();
+                Assert.True(TestGame.Opened(investment));
+                int cost = gm.RechargeWelfareMgr.SoulNum;
+                Assert.True(Soul < cost);
+                TestGame.Click(investment.rechargeButton);
+                AlertMessage alert = Opened<AlertMessage>();
+                Assert.Equal(LanUtil.GetLanStr(101493), alert.labChoice.text); // not enough soul: recharge?
+                TestGame.Click(alert.btnNoChoice);
+
+                server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", PlayerAttributeType.Soul, cost);
+                Assert.True(TestGame.Until(() => Soul == cost));
+                TestGame.Click(investment.rechargeButton);
+                Assert.True(TestGame.Until(() => Soul == 0 && gm.RechargeWelfareMgr.IsTouZiRecharge && !investment.rechargeButton.gameObject.activeSelf));
+            });
+        }
+
         static T Opened<T>() where T : Component
         {
             T screen = null;

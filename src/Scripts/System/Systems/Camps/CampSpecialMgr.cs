@@ -284,6 +284,7 @@ public class CampSpecialMgr : GameSystem
         SystemUnlockMgr unlockMgr = Singleton<GameManager>.Instance.SystemUnLockMgr;
         unlockMgr.UpdateSystemUnlockState(SystemType.Camp, FindMainCampByEntranceType(CampEntranceType.LimitCharge) != null, (int)CampEntranceType.LimitCharge);
         unlockMgr.UpdateSystemUnlockState(SystemType.Camp, FindMainCampByEntranceType(CampEntranceType.RechargeLimit) != null, (int)CampEntranceType.RechargeLimit);
+        unlockMgr.UpdateSystemUnlockState(SystemType.Camp, FindMainCampByEntranceType(CampEntranceType.newContinueChargeDay) != null, (int)CampEntranceType.newContinueChargeDay);
 
         if (OnActivitiesChangeEvent != null)
             OnActivitiesChangeEvent();

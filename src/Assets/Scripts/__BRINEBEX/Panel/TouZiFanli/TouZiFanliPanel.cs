@@ -162,6 +162,10 @@ public class TouZiFanliPanel : CampSpecialBasePanel
         {
             alertMgr.OpenYesOrNoPanel(LanUtil.GetLanStr(101493), OnRechargeCallBack);
         }
+        else if (result == TouZiResult.Success)
+        {
+            Singleton<GameManager>.Instance.RechargeWelfareMgr.ReqTouZi();
+        }
     }
     private void OnRechargeCallBack(bool yesOrNo)
     {
