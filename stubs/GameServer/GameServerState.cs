@@ -9,6 +9,7 @@ public class GameServerAccount
     public long accountId;
     public string name;
     public string password;
+    public bool banned; // by the operators: its logins are refused
     public Dictionary<int, GameServerPlayer> players = new Dictionary<int, GameServerPlayer>(); // by server id
 }
 
@@ -30,6 +31,8 @@ public class GameServerPlayer
     public int contribution; // to the gang
     public long createTime; // ms since 1970
     public int puyuanShoppingTimes; // purchases in the Puyuan shop
+    public int rankPoint; // the ranking shop's currency
+    public int rankAwardPoint; // ranking points settled at midnight, not yet taken
 
     /// <summary>The player as ResPlayerSyncMessage carries it.</summary>
     public PlayerSyncInfo ToSyncInfo()
@@ -57,6 +60,7 @@ public class GameServerPlayer
             case PlayerAttributeType.ChargeSoul: charge = value; break;
             case PlayerAttributeType.IchigoCurrency: ichigoCurrency = value; break;
             case PlayerAttributeType.Contribution: contribution = value; break;
+            case PlayerAttributeType.RankPoint: rankPoint = value; break;
         }
     }
 
@@ -75,6 +79,7 @@ public class GameServerPlayer
             case PlayerAttributeType.ChargeSoul: return charge;
             case PlayerAttributeType.IchigoCurrency: return ichigoCurrency;
             case PlayerAttributeType.Contribution: return contribution;
+            case PlayerAttributeType.RankPoint: return rankPoint;
             default: return 0;
         }
     }
@@ -97,6 +102,7 @@ public class GameServerPlayer
         info.IchigoCurrency = ichigoCurrency;
         info.ButterflyCount = butterflyCount;
         info.Contribution = contribution;
+        info.RankPoint = rankPoint;
         return info;
     }
 }
@@ -156,6 +162,14 @@ public partial class GameServerState
             else if (found.password != password)
             {
                 return LoginResult.AccountOrPasswordInvalid;
+            }
+            if (_maintenance)
+            {
+                return LoginResult.ServerNotOpen;
+            }
+            if (found.banned)
+            {
+                return LoginResult.BannedAccount;
             }
             account = found;
             return LoginResult.GameServerLoginSuccess;
