@@ -119,7 +119,9 @@ public static class Program
         }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Arena)
         {
-            Create<ArenaWinController>(CreateMissionScene().transform.parent); // the battle HUD with the arena's settlement
+            Transform hud = CreateMissionScene().transform.parent;
+            Create<ArenaWinController>(hud); // the battle HUD with the arena's settlement
+            Create<MultipleBattleHudManager>(hud); // and the PvP HUD: the "opponent changed" notice
         }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Escort)
         {
@@ -147,7 +149,9 @@ public static class Program
         }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Butterfly)
         {
-            Create<ButterflyWinController>(CreateMissionScene().transform.parent);
+            Transform hud = CreateMissionScene().transform.parent;
+            Create<ButterflyWinController>(hud);
+            Create<MultipleBattleHudManager>(hud);
         }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Destiny)
         {
@@ -199,6 +203,9 @@ public static class Program
         alert.GetComponent<OpenClosePanel>().panelType = PanelType.AlertMessage;
         root.AddComponent<ServerAnnouncePanelControl>();
         Create<CheatDetectedPanel>(root.transform); // opens when the anti-cheat detects a cheat
+        FightAbilityTextRoll roll = Create<AttributeChangedBubble>(root.transform).fightAbilityTextRoll; // the floating power change and exchange results
+        roll.hide.tweenTarget = roll.show.gameObject; // the roll's hide tween hides what its show tween shows
+        Create<LockMsgPanel>(root.transform); // the waiting mask while a request is out
         root.SetActive(true);
         return alert;
     }

@@ -33,6 +33,7 @@ public partial class GameServerState
         public int needItemId;
         public int needCount;
         public int originalPrice;   // a charge sale's price before its discount (Ext3), beside its price (the need items)
+        public string targetSystem; // the systems its links open (TextTargetSystem rows)
     }
 
     /// <summary>What one player has done in the activities.</summary>
@@ -57,6 +58,10 @@ public partial class GameServerState
             rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 10, needItemId = (int)PlayerAttributeType.Gold, needCount = 100 },
         new CampDef { id = 3001, type = (int)CampType.Crush, name = "消消乐积分", mainTab = "消消乐", subTab = "积分奖励", mainGroup = 3, subGroup = 1,
             panelType = CampSubPanelType.MultipleReward, describe = "积分达到100", denominator = 100, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 20 },
+        new CampDef { id = 4001, type = (int)CampType.Login, name = "Server Opening", mainTab = "Notices", subTab = "Server Opening", mainGroup = 4, subGroup = 1,
+            panelType = CampSubPanelType.Announcement, describe = "Welcome to the new server!" },
+        new CampDef { id = 4002, type = (int)CampType.FightReward, name = "Soul Trial", mainTab = "Notices", subTab = "Soul Trial", mainGroup = 4, subGroup = 2,
+            panelType = CampSubPanelType.System, describe = "Take on the soul trial and open its chests.", targetSystem = "[{\"systemType\": " + (int)SystemType.Soultrial + "}]" },
         new CampDef { id = 5001, type = (int)CampTypeExtend.LimitCharge, isExtend = true, name = "限时充值", mainTab = "限时充值", subTab = "充6元", mainGroup = 101, subGroup = 1,
             describe = "累计充值6元", denominator = 6, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 60,
             needItemId = (int)PlayerAttributeType.Gold, needCount = 100, originalPrice = 200 },
@@ -304,7 +309,7 @@ public partial class GameServerConnection
         info.LeftRewardTimes = def.totalTimes - taken;
         info.TotalRewardTimes = def.totalTimes;
         info.Condition = string.Empty;
-        info.TargetSystem = string.Empty;
+        info.TargetSystem = def.targetSystem ?? string.Empty;
         info.SystenParam = "[]";
         CampRewardInfo reward = new CampRewardInfo();
         reward.Describe = def.describe;

@@ -333,6 +333,7 @@ public partial class GameServerState
                     : string.IsNullOrWhiteSpace(name) ? ChangeGangNameResult.NameTooShort
                     : name == gang.name ? ChangeGangNameResult.EqualCurGangName
                     : IsGangNameUsed(player.serverId, name) ? ChangeGangNameResult.IllegalCharacter
+                    : !connection.TakeItems(new List<ItemInfo> { NewItemInfo(_config.gangSettings.GetConfigById(1).GangNameChangeItemID, 1) }) ? ChangeGangNameResult.NoChangeItem // it takes the rename item
                     : ChangeGangNameResult.Success;
                 if (result == ChangeGangNameResult.Success)
                 {

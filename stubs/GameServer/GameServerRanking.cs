@@ -4,6 +4,7 @@
 // equipment store keeps them, their stage and growth; a player's is his characters' sum; among equals the level
 // decides), the characters' win rates (the arena's and the PvP modes' battles: each battle counts for each of the
 // player's characters) and the gang battle (the gangs that applied, by their score once the battle is finished).
+// The recharge ranking's reward tiers come with its dates at game start (the stand-in never pays them).
 // The weekly ranks that the client never asks for (character wins, gang battle) come at game start and again
 // to the players online on the server when they change.
 using System;
@@ -190,8 +191,20 @@ public partial class GameServerConnection
         recharge.Recharge.StartTime = start.ToString(RetrieveMgr.DATE_FORMAT);
         recharge.Recharge.EndTime = start.AddDays(GameServerState.RechargeRankDays - 1).ToString(RetrieveMgr.DATE_FORMAT);
         recharge.Recharge.TodayLeftTime = (int)(now.Date.AddDays(1) - now).TotalSeconds;
+        recharge.Recharge.SetDayReward(new List<RankingReward> { RechargeRankReward("1", 1, 1, 100), RechargeRankReward("2-3", 2, 3, 50) });
+        recharge.Recharge.SetSumReward(new List<RankingReward> { RechargeRankReward("1", 1, 1, 500), RechargeRankReward("2-3", 2, 3, 200) });
         recharge.Consume = new RechargeRankDate();
         Send(recharge);
+    }
+
+    // the soul that the ranks from first to last get
+    private static RankingReward RechargeRankReward(string tag, int first, int last, int soul)
+    {
+        RankingReward reward = new RankingReward();
+        reward.Tag = tag;
+        reward.SetLevel(new List<int> { first, last });
+        reward.SetReward(new List<ItemInfo> { GameServerState.NewItemInfo((int)PlayerAttributeType.Soul, soul) });
+        return reward;
     }
 
     private bool HandleRanking(Message message)

@@ -38,6 +38,7 @@ public partial class GameServerState
         new CommodityDef { id = 1005, shop = ShopType.PuyuanShop, priceType = CurrencyType.Soul, price = 8000, times = 1, itemId = 31002, count = 1 },
         new CommodityDef { id = 2001, shop = ShopType.ArenaShop, priceType = CurrencyType.ArenaPoint, price = 100, times = 1, itemId = 21001, count = 2 },
         new CommodityDef { id = 3001, shop = ShopType.GangShop, priceType = CurrencyType.GangContributePoint, price = 10, times = 1, itemId = 21002, count = 2 },
+        new CommodityDef { id = 3002, shop = ShopType.GangShop, priceType = CurrencyType.GangContributePoint, price = 20, times = 1, itemId = 30001, count = 1 }, // the gang rename card
         new CommodityDef { id = 4001, shop = ShopType.SoulTrialShop, priceType = CurrencyType.SoulTrialPoint, price = 100, times = 1, itemId = 21003, count = 2 },
         new CommodityDef { id = 5001, shop = ShopType.RankingShop, priceType = CurrencyType.RankPoint, price = 100, times = 1, itemId = 31001, count = 2 },
         new CommodityDef { id = 7001, shop = ShopType.WorldBossShop, priceType = CurrencyType.WorldBossPoint, price = 100, times = 1, itemId = 31002, count = 2 },

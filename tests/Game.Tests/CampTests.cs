@@ -72,9 +72,9 @@ namespace Game.Tests
                 CampMgr camps = gm.CampMgr;
                 Assert.True(gm.SystemUnLockMgr.IsSystemUnlock(SystemType.Camp, (int)CampEntranceType.Activity));
 
-                // main tabs (the new player's activities and the exchanges), each with its sub tabs and rewards
+                // main tabs (the new player's activities, the exchanges and the notices), each with its sub tabs and rewards
                 List<BaseMainCamp> mainTabs = gm.BaseCampMgr.GetMainCamp(CampEntranceType.Activity);
-                Assert.Equal(new[] { 1, 2 }, mainTabs.Select(tab => tab.Group));
+                Assert.Equal(new[] { 1, 2, 4 }, mainTabs.Select(tab => tab.Group));
                 Assert.Equal(new[] { "登录有礼", "冲级奖励" }, mainTabs[0].SubTabInfoList.Select(vo => vo.SubTab));
                 CampVo login1 = camps.GetCampVoList(1, 1)[0];
                 Assert.Equal((int)PlayerAttributeType.Soul, login1.GetRewardItemList()[0].ItemInfo.ItemId);

@@ -132,10 +132,16 @@ namespace Game.Tests
                 AcceptApplicant();
                 long meiLanId = 0;
                 Assert.True(TestGame.Until(() => (meiLanId = Gangs.GangDetail.GetMembers().Select(member => member.PlayerId).FirstOrDefault(id => id != Gangs.SelfMemberInfo.PlayerId)) != 0));
-                Assert.Equal(ChangeGangNameResult.Success, Gangs.ChangeGangName("Azure Dragons")); // no screen of the tree opens GangNamePanel
+                int renameCard = Singleton<ConfigManager>.Instance.GangSetting.GangNameChangeItemID;
+                server.GiveItems(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", renameCard, 1);
+                Assert.True(TestGame.Until(() => ItemUtil.GetItemCount(renameCard) == 1));
                 GangSettingPanel settings = OpenFromGangPanel<GangSettingPanel>(detail => detail.openSettingPanelBtn);
                 TestGame.Click(settings.captainSettingBtn);
                 CaptainSettingPanel captain = Opened<CaptainSettingPanel>();
+                TestGame.Click(captain.transform.Find("renameBtn"));
+                GangNamePanel rename = Opened<GangNamePanel>();
+                rename.gangNameInput.value = "Azure Dragons";
+                TestGame.Click(rename.changeNameBtn); // it takes the rename card
                 TestGame.Click(captain.memberGrid.GetComponentsInChildren<UILabel>().Single());
                 TestGame.Click(captain.jobGrid.GetComponentsInChildren<UILabel>().Single(job => job.text == LanUtil.GetLanStr(4634)));
                 Assert.True(TestGame.Until(() => Gangs.GangDetail.Info.Name == "Azure Dragons" && Gangs.GetGangMemberInfoByPlayerID(meiLanId).Job == 3));

@@ -79,6 +79,62 @@ namespace Game.Tests
             });
         }
 
+        // a click on MeiLan's name in her world line opens the player popup: its whisper button puts her name in the private
+        // channel, its view button opens her info, its blacklist button puts her on his blacklist once confirmed
+        [Fact]
+        public void APlayersNameInTheChatOpensHerPopup()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                using (SocketPlayer meiLan = EnterMeiLan(server))
+                {
+                    meiLan.Send(new ReqSendWorldMessage { Content = "Welcome to the server" });
+                    ChatPanel chat = OpenScreen<ChatPanel>(SystemType.Chat);
+                    PlayerLinkPanel popup = chat.playerLinkPanel.GetComponent<PlayerLinkPanel>();
+                    ClickName(chat);
+                    Assert.True(TestGame.Opened(popup));
+                    TestGame.Click(popup.whisperChatBtn);
+                    Assert.True(TestGame.Until(() => !popup.GetComponent<OpenClosePanel>().IsOpened));
+                    Assert.True(chat.whisperChannelToggle.value);
+                    Assert.Equal("MeiLan", chat.whisperMsgPlayerInput.value);
+
+                    TestGame.Click(chat.worldToggle);
+                    ClickName(chat);
+                    Assert.True(TestGame.Opened(popup));
+                    TestGame.Click(popup.viewBtn);
+                    OtherPlayerInfo info = null;
+                    Assert.True(TestGame.Until(() => (info = Object.FindObjectOfType<OtherPlayerInfo>()) != null && TestGame.Opened(info)));
+                    Assert.Equal("MeiLan", info.labName.text);
+                    TestGame.Click(info.transform.Find("closeBtn"));
+
+                    ClickName(chat);
+                    Assert.True(TestGame.Opened(popup));
+                    TestGame.Click(popup.blackBtn);
+                    Confirm();
+                    Assert.True(TestGame.Until(() => Game.FriendMgr.IsInRelationshipList(RelationshipType.BlackList, "MeiLan")));
+                }
+            });
+        }
+
+        // the player taps the underlined name printed in MeiLan's world line
+        static void ClickName(ChatPanel chat)
+        {
+            ChatContentItem line = null;
+            Assert.True(TestGame.Until(() => (line = chat.chatContent.GetComponentInChildren<ChatContentItem>()) != null && line.textLab.Text.Contains("Welcome")));
+            UILabel label = line.textLab.lab;
+            for (float x = -label.width / 2f; x < label.width / 2f; x++)
+            {
+                Vector3 point = label.transform.TransformPoint(new Vector3(x, label.height / 2f - 1, 0));
+                if (label.GetUrlAtPosition(point) != null)
+                {
+                    UICamera.lastHit.point = point;
+                    break;
+                }
+            }
+            TestGame.Click(line.textLab);
+        }
+
         // an empty line, or any line of a silenced player, is never sent
         [Fact]
         public void AnEmptyOrSilencedLineIsNotSent()

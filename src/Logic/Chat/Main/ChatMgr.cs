@@ -933,5 +933,12 @@ public class ChatMgr : GameSystem
             }
             return type;
         }
+
+        // 写出的类型名是 BindToType 认得的类名
+        public override void BindToName(Type serializedType, out string assemblyName, out string typeName)
+        {
+            assemblyName = null;
+            typeName = serializedType.FullName;
+        }
     }
 }

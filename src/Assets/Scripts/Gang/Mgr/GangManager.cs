@@ -292,7 +292,7 @@ public class GangManager : GameSystem
         return Singleton<GameManager>.Instance.GangLevelMgr.GetPrivilegeValue(_gangDetail.Level, id);
     }
 
-    /// <summary>改帮派名(帮主)，本地检查通过后发给服务器，服务器的结果在 OnGangNameChangeEvent</summary>
+    /// <summary>改帮派名(帮主，用掉一个改名道具)，本地检查通过后发给服务器，服务器的结果在 OnGangNameChangeEvent</summary>
     public ChangeGangNameResult ChangeGangName(string newName)
     {
         if (string.IsNullOrEmpty(newName))
@@ -306,6 +306,10 @@ public class GangManager : GameSystem
         if (!SelfIsCaptain())
         {
             return ChangeGangNameResult.NoLimit;
+        }
+        if (ItemUtil.GetItemCount(Singleton<ConfigManager>.Instance.GangSetting.GangNameChangeItemID) <= 0)
+        {
+            return ChangeGangNameResult.NoChangeItem;
         }
         ReqGangChangeNameMessage req = new ReqGangChangeNameMessage();
         req.Name = newName;
