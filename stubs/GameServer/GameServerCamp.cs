@@ -65,7 +65,7 @@ public partial class GameServerState
         new CampDef { id = 5001, type = (int)CampTypeExtend.LimitCharge, isExtend = true, name = "限时充值", mainTab = "限时充值", subTab = "充6元", mainGroup = 101, subGroup = 1,
             describe = "累计充值6元", denominator = 6, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 60,
             needItemId = (int)PlayerAttributeType.Gold, needCount = 100, originalPrice = 200 },
-        new CampDef { id = 5101, type = (int)CampTypeExtend.RechargeDaysGold, isExtend = true, name = "充值送元宝", mainTab = "充值送元宝", subTab = "充值1次", mainGroup = 102, subGroup = 1,
+        new CampDef { id = 5101, type = (int)CampTypeExtend.RechargeDaysGold, isExtend = true, name = "充值送元宝", mainTab = "充值送元宝", subTab = "充值1次", mainGroup = 102, subGroup = 0, // the days' charge screen shows its sub groups by their index, from 0
             describe = "充值1次", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 100 },
     };
 
@@ -325,7 +325,7 @@ public partial class GameServerConnection
         CampExtendInfo info = new CampExtendInfo();
         info.CampInfo = ToCampInfo(def, record);
         info.LeftTime = 7 * 24 * 3600;
-        info.Ext1 = string.Empty;
+        info.Ext1 = def.type == (int)CampTypeExtend.RechargeDaysGold ? CampNumerator(def, record).ToString() : string.Empty; // the days' charge: the days charged
         info.Ext2 = "0";
         info.Ext3 = def.originalPrice.ToString();
         info.Ext4 = "0";
