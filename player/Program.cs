@@ -114,6 +114,8 @@ public static class Program
         if (shared.GetComponentInChildren<CheatDetectedPanel>(true) == null)
         {
             Create<CheatDetectedPanel>(shared); // opens when the anti-cheat detects a cheat (its manager comes with the game's start)
+            FightAbilityTextRoll roll = Create<AttributeChangedBubble>(shared).fightAbilityTextRoll; // the floating power change and exchange results
+            roll.hide.tweenTarget = roll.show.gameObject; // the roll's hide tween hides what its show tween shows
         }
         if (scene.name == levelMgr.MainLevel)
         {
@@ -125,7 +127,9 @@ public static class Program
         }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Arena)
         {
-            Create<ArenaWinController>(CreateMissionScene().transform.parent); // the battle HUD with the arena's settlement
+            Transform hud = CreateMissionScene().transform.parent;
+            Create<ArenaWinController>(hud); // the battle HUD with the arena's settlement
+            Create<MultipleBattleHudManager>(hud); // and the PvP HUD: the "opponent changed" notice
         }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Escort)
         {
@@ -153,7 +157,9 @@ public static class Program
         }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Butterfly)
         {
-            Create<ButterflyWinController>(CreateMissionScene().transform.parent);
+            Transform hud = CreateMissionScene().transform.parent;
+            Create<ButterflyWinController>(hud);
+            Create<MultipleBattleHudManager>(hud);
         }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Destiny)
         {
@@ -205,6 +211,7 @@ public static class Program
         alert.GetComponent<OpenClosePanel>().panelType = PanelType.AlertMessage;
         root.AddComponent<ServerAnnouncePanelControl>();
         Create<ReconnectPanel>(root.transform); // opens when the connection drops; its button reconnects
+        Create<LockMsgPanel>(root.transform); // the waiting mask while a request is out
         root.SetActive(true);
         return alert;
     }

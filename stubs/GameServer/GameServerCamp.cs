@@ -35,6 +35,7 @@ public partial class GameServerState
         public int needItemId;
         public int needCount;
         public int originalPrice;   // a charge sale's price before its discount (Ext3), beside its price (the need items); the investment's soul
+        public string targetSystem; // the systems its links open (TextTargetSystem rows)
     }
 
     /// <summary>What one player has done in the activities.</summary>
@@ -60,10 +61,14 @@ public partial class GameServerState
             rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 10, needItemId = (int)PlayerAttributeType.Gold, needCount = 100 },
         new CampDef { id = 3001, type = (int)CampType.Crush, name = "Crush score", mainTab = "Crush", subTab = "Score rewards", mainGroup = 3, subGroup = 1,
             panelType = CampSubPanelType.MultipleReward, describe = "Score 100", denominator = 100, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 20 },
+        new CampDef { id = 4001, type = (int)CampType.Login, name = "Server Opening", mainTab = "Notices", subTab = "Server Opening", mainGroup = 4, subGroup = 1,
+            panelType = CampSubPanelType.Announcement, describe = "Welcome to the new server!" },
+        new CampDef { id = 4002, type = (int)CampType.FightReward, name = "Soul Trial", mainTab = "Notices", subTab = "Soul Trial", mainGroup = 4, subGroup = 2,
+            panelType = CampSubPanelType.System, describe = "Take on the soul trial and open its chests.", targetSystem = "[{\"systemType\": " + (int)SystemType.Soultrial + "}]" },
         new CampDef { id = 5001, type = (int)CampTypeExtend.LimitCharge, isExtend = true, name = "Limited charge", mainTab = "Limited charge", subTab = "Charge 6 yuan", mainGroup = 101, subGroup = 1,
             describe = "Charge 6 yuan in all", denominator = 6, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 60,
             needItemId = (int)PlayerAttributeType.Gold, needCount = 100, originalPrice = 200 },
-        new CampDef { id = 5101, type = (int)CampTypeExtend.RechargeDaysGold, isExtend = true, name = "Recharge gift", mainTab = "Recharge gift", subTab = "Charge once", mainGroup = 102, subGroup = 1,
+        new CampDef { id = 5101, type = (int)CampTypeExtend.RechargeDaysGold, isExtend = true, name = "Recharge gift", mainTab = "Recharge gift", subTab = "Charge once", mainGroup = 102, subGroup = 0, // the days' charge screen shows its sub groups by their index, from 0
             describe = "Charge once", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 100 },
         new CampDef { id = 5201, type = (int)CampTypeExtend.rechargeWelfare, isExtend = true, name = "Recharge welfare", mainTab = "Recharge welfare", subTab = "Charge 1 day", mainGroup = 103, subGroup = 1,
             panelType = CampSubPanelType.rechargeWelfare, describe = "1", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 100 },
@@ -329,7 +334,7 @@ public partial class GameServerConnection
         info.StartTime = (int)(_state.OpenTime / 1000); // each activity runs a week from the servers' opening
         info.OverTime = info.StartTime + 7 * 24 * 3600;
         info.Condition = string.Empty;
-        info.TargetSystem = string.Empty;
+        info.TargetSystem = def.targetSystem ?? string.Empty;
         info.SystenParam = "[]";
         CampRewardInfo reward = new CampRewardInfo();
         reward.Describe = def.describe;
@@ -345,7 +350,7 @@ public partial class GameServerConnection
         CampExtendInfo info = new CampExtendInfo();
         info.CampInfo = ToCampInfo(def, record);
         info.LeftTime = info.CampInfo.OverTime - (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-        info.Ext1 = string.Empty;
+        info.Ext1 = def.type == (int)CampTypeExtend.RechargeDaysGold ? CampNumerator(def, record).ToString() : string.Empty; // the days' charge: the days charged
         info.Ext2 = "0";
         info.Ext3 = def.originalPrice.ToString();
         info.Ext4 = "0";
