@@ -93,6 +93,7 @@ public static class Program
             init.firstLoadPrefabList.Add(new TagNamePair { tag = "Untagged", Name = name });
         }
         init.gameStartAsyncPreloadPrefabList = new List<TagNamePair>();
+        go.AddComponent<QuitGameUtil>(); // the back key's quit confirmation, kept with GameInitializer through the scenes
         go.SetActive(true);
         return init;
     }
@@ -100,14 +101,21 @@ public static class Program
     public static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
         LevelManager levelMgr = Singleton<LevelManager>.Instance;
+        if (GameObject.Find(SHARED_ROOT) == null)
+        {
+            CreateSharedScreens(); // before the scene's own screens, whose first alerts they show
+        }
         if (scene.name == "Login")
         {
             CreateLoginScene();
             return;
         }
-        if (GameObject.Find(SHARED_ROOT) == null)
+        Transform shared = GameObject.Find(SHARED_ROOT).transform;
+        if (shared.GetComponentInChildren<CheatDetectedPanel>(true) == null)
         {
-            CreateSharedScreens(); // after the login, when UIManager is up to register them
+            Create<CheatDetectedPanel>(shared); // opens when the anti-cheat detects a cheat (its manager comes with the game's start)
+            FightAbilityTextRoll roll = Create<AttributeChangedBubble>(shared).fightAbilityTextRoll; // the floating power change and exchange results
+            roll.hide.tweenTarget = roll.show.gameObject; // the roll's hide tween hides what its show tween shows
         }
         if (scene.name == levelMgr.MainLevel)
         {
@@ -123,7 +131,9 @@ public static class Program
         }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Arena)
         {
-            Create<ArenaWinController>(CreateMissionScene().transform.parent); // the battle HUD with the arena's settlement
+            Transform hud = CreateMissionScene().transform.parent;
+            Create<ArenaWinController>(hud); // the battle HUD with the arena's settlement
+            Create<MultipleBattleHudManager>(hud); // and the PvP HUD: the "opponent changed" notice
         }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Escort)
         {
@@ -151,7 +161,9 @@ public static class Program
         }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Butterfly)
         {
-            Create<ButterflyWinController>(CreateMissionScene().transform.parent);
+            Transform hud = CreateMissionScene().transform.parent;
+            Create<ButterflyWinController>(hud);
+            Create<MultipleBattleHudManager>(hud);
         }
         else if (Singleton<GameManager>.Instance.Battle.CurBattleSystemType == BattleSystemType.Destiny)
         {
@@ -193,7 +205,7 @@ public static class Program
     public const string SHARED_ROOT = "UI Root Shared";
 
     /// <summary>The screens that every scene shares: the alert message box, found by UIManager under its panel type,
-    /// what opens the server announcements when the Main level first starts, and the cheat detected screen.</summary>
+    /// what opens the server announcements when the Main level first starts and the reconnect panel.</summary>
     public static AlertMessage CreateSharedScreens()
     {
         GameObject root = new GameObject(SHARED_ROOT);
@@ -202,7 +214,8 @@ public static class Program
         AlertMessage alert = Create<AlertMessage>(root.transform);
         alert.GetComponent<OpenClosePanel>().panelType = PanelType.AlertMessage;
         root.AddComponent<ServerAnnouncePanelControl>();
-        Create<CheatDetectedPanel>(root.transform); // opens when the anti-cheat detects a cheat
+        Create<ReconnectPanel>(root.transform); // opens when the connection drops; its button reconnects
+        Create<LockMsgPanel>(root.transform); // the waiting mask while a request is out
         root.SetActive(true);
         return alert;
     }

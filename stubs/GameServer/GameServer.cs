@@ -137,6 +137,19 @@ public partial class GameServer
         }
     }
 
+    /// <summary>The game server goes down, as in a crash: its players drop; what it keeps stays.</summary>
+    public void StopGame()
+    {
+        _socket.Stop();
+    }
+
+    /// <summary>The game server up again after StopGame, on its port, with what it kept.</summary>
+    public void StartGame()
+    {
+        _socket = new GameServerSocket(ResolveAddress(_host), (int)_serverGroups[0].serverList[0].port);
+        _socket.Start(_state);
+    }
+
     /// <summary>The operators set what the resource update reward gives.</summary>
     public void SetResourceUpdateReward(List<ItemInfo> items)
     {
@@ -199,6 +212,16 @@ public partial class GameServer
         message.Content = content;
         message.Prompting = 1;
         message.Socroll = 1;
+        _state.SendToAllOnline(message);
+    }
+
+    /// <summary>The operators' system announcement to every player online: a row of the announcement table with its parameters
+    /// (its channel, rolling and notice are the row's).</summary>
+    public void AnnounceSystem(int announcementId, params string[] parameters)
+    {
+        ResAnnouncementIMMessage message = new ResAnnouncementIMMessage();
+        message.AnnouncementId = announcementId;
+        message.SetParameters(new List<string>(parameters));
         _state.SendToAllOnline(message);
     }
 

@@ -9,8 +9,8 @@
 // (ResBattleAttributeMessage), each computed as the game computes a character's: an unlimit's boss (its config's Opponent of the
 // player's boss type: his own first pieces at level 1 and his growth level, stage 0); in a battle against another player (the
 // arena's, limit arena's, warriors', butterfly's and top arena's opponent, the robbed cart's owner) both players' characters, from
-// the pieces, stage and growth the stand-in keeps; in every battle the player's own characters so, and in a story level the
-// character it lends him (its level difficulty's TempCharacter, a row of the character table) from its own first pieces.
+// the pieces, stage and growth the stand-in keeps; in every battle the player's own characters so, with the assist skills he takes
+// in, and in a story level the character it lends him (its level difficulty's TempCharacter, a row of the character table) from its own first pieces.
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -175,6 +175,16 @@ public partial class GameServerConnection
             }
         }
         res.GetPlayerAttributes().AddRange(_state.BattleAttributesOf(_player));
+        lock (_player)
+        {
+            foreach (CharacterAttributeInfo character in res.GetPlayerAttributes())
+            {
+                foreach (int assist in _state.GetAssistSkills(_player.playerId)) // the assist skills he takes into battle, at their base level
+                {
+                    character.GetActiveSkills().Add(new SkillInfo() { SkillId = _state.Config.assistConfigs.GetConfigById(assist).SkillId });
+                }
+            }
+        }
         LevelConfig level = request.SystemType == (int)BattleSystemType.Mission ? _state.Config.levelConfig.FindConfigById(request.LevelId) : null;
         foreach (int difficulty in level != null ? new[] { level.Normal, level.Hard, level.Death } : new int[0])
         {

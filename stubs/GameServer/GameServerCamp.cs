@@ -2,7 +2,9 @@
 // (ResCampListMessage, ResCampExtendListMessage for the charge activities), their rewards and exchanges judged from
 // what the player has done (logins, level, items, paid charges, crush score), the exchange codes it knows (each used
 // once), and the crush mini-game (its map, swaps, score and score exchanges). Charges count only once the operators
-// record them as paid (GameServer.Recharge): the billing stand-in answers unpaid.
+// record them as paid (GameServer.Recharge): the billing stand-in answers unpaid. The rebate plan's activities (recharge welfare,
+// investment, old server rebate: their days charged) and the charge days (a day's reward, the total charged) are charge
+// activities too; the investment is bought for its soul (ReqInvestMessage, refused without it) and pays back once bought.
 using System;
 using System.Collections.Generic;
 
@@ -32,7 +34,8 @@ public partial class GameServerState
         public int rewardCount;
         public int needItemId;
         public int needCount;
-        public int originalPrice;   // a charge sale's price before its discount (Ext3), beside its price (the need items)
+        public int originalPrice;   // a charge sale's price before its discount (Ext3), beside its price (the need items); the investment's soul
+        public string targetSystem; // the systems its links open (TextTargetSystem rows)
     }
 
     /// <summary>What one player has done in the activities.</summary>
@@ -44,24 +47,39 @@ public partial class GameServerState
         public int crushScore;
         public int crushSteps = CrushStartSteps;
         public Dictionary<int, int> crushExchanged = new Dictionary<int, int>(); // commodity id -> times
+        public bool invested;                                                    // the investment bought
     }
 
     public static readonly List<CampDef> Camps = new List<CampDef>
     {
-        new CampDef { id = 1001, type = (int)CampType.Login, name = "登录有礼", mainTab = "新手活动", subTab = "登录有礼", mainGroup = 1, subGroup = 1,
-            panelType = CampSubPanelType.MultipleReward, describe = "登录1天", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 50 },
-        new CampDef { id = 1002, type = (int)CampType.Level, name = "冲级奖励", mainTab = "新手活动", subTab = "冲级奖励", mainGroup = 1, subGroup = 2,
-            panelType = CampSubPanelType.MultipleReward, describe = "达到10级", denominator = 10, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Gold, rewardCount = 500 },
-        new CampDef { id = 2001, type = (int)CampType.Exchange, name = "铜板换灵魂", mainTab = "兑换活动", subTab = "限时兑换", mainGroup = 2, subGroup = 1,
-            panelType = CampSubPanelType.MultipleExchange, describe = "100铜板换10灵魂", denominator = 1, totalTimes = 3,
+        new CampDef { id = 1001, type = (int)CampType.Login, name = "Login gift", mainTab = "Newcomers", subTab = "Login gift", mainGroup = 1, subGroup = 1,
+            panelType = CampSubPanelType.MultipleReward, describe = "Log in 1 day", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 50 },
+        new CampDef { id = 1002, type = (int)CampType.Level, name = "Level reward", mainTab = "Newcomers", subTab = "Level reward", mainGroup = 1, subGroup = 2,
+            panelType = CampSubPanelType.MultipleReward, describe = "Reach level 10", denominator = 10, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Gold, rewardCount = 500 },
+        new CampDef { id = 2001, type = (int)CampType.Exchange, name = "Gold for soul", mainTab = "Exchanges", subTab = "Limited exchange", mainGroup = 2, subGroup = 1,
+            panelType = CampSubPanelType.MultipleExchange, describe = "100 gold for 10 soul", denominator = 1, totalTimes = 3,
             rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 10, needItemId = (int)PlayerAttributeType.Gold, needCount = 100 },
-        new CampDef { id = 3001, type = (int)CampType.Crush, name = "消消乐积分", mainTab = "消消乐", subTab = "积分奖励", mainGroup = 3, subGroup = 1,
-            panelType = CampSubPanelType.MultipleReward, describe = "积分达到100", denominator = 100, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 20 },
-        new CampDef { id = 5001, type = (int)CampTypeExtend.LimitCharge, isExtend = true, name = "限时充值", mainTab = "限时充值", subTab = "充6元", mainGroup = 101, subGroup = 1,
-            describe = "累计充值6元", denominator = 6, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 60,
+        new CampDef { id = 3001, type = (int)CampType.Crush, name = "Crush score", mainTab = "Crush", subTab = "Score rewards", mainGroup = 3, subGroup = 1,
+            panelType = CampSubPanelType.MultipleReward, describe = "Score 100", denominator = 100, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 20 },
+        new CampDef { id = 4001, type = (int)CampType.Login, name = "Server Opening", mainTab = "Notices", subTab = "Server Opening", mainGroup = 4, subGroup = 1,
+            panelType = CampSubPanelType.Announcement, describe = "Welcome to the new server!" },
+        new CampDef { id = 4002, type = (int)CampType.FightReward, name = "Soul Trial", mainTab = "Notices", subTab = "Soul Trial", mainGroup = 4, subGroup = 2,
+            panelType = CampSubPanelType.System, describe = "Take on the soul trial and open its chests.", targetSystem = "[{\"systemType\": " + (int)SystemType.Soultrial + "}]" },
+        new CampDef { id = 5001, type = (int)CampTypeExtend.LimitCharge, isExtend = true, name = "Limited charge", mainTab = "Limited charge", subTab = "Charge 6 yuan", mainGroup = 101, subGroup = 1,
+            describe = "Charge 6 yuan in all", denominator = 6, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 60,
             needItemId = (int)PlayerAttributeType.Gold, needCount = 100, originalPrice = 200 },
-        new CampDef { id = 5101, type = (int)CampTypeExtend.RechargeDaysGold, isExtend = true, name = "充值送元宝", mainTab = "充值送元宝", subTab = "充值1次", mainGroup = 102, subGroup = 1,
-            describe = "充值1次", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 100 },
+        new CampDef { id = 5101, type = (int)CampTypeExtend.RechargeDaysGold, isExtend = true, name = "Recharge gift", mainTab = "Recharge gift", subTab = "Charge once", mainGroup = 102, subGroup = 0, // the days' charge screen shows its sub groups by their index, from 0
+            describe = "Charge once", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 100 },
+        new CampDef { id = 5201, type = (int)CampTypeExtend.rechargeWelfare, isExtend = true, name = "Recharge welfare", mainTab = "Recharge welfare", subTab = "Charge 1 day", mainGroup = 103, subGroup = 1,
+            panelType = CampSubPanelType.rechargeWelfare, describe = "1", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 100 },
+        new CampDef { id = 5301, type = (int)CampTypeExtend.touziFanli, isExtend = true, name = "Investment rebate", mainTab = "Investment rebate", subTab = "Invest", mainGroup = 104, subGroup = 1,
+            panelType = CampSubPanelType.touzifanli, describe = "1", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 2000, originalPrice = 1000 },
+        new CampDef { id = 5401, type = (int)CampTypeExtend.laofufanli, isExtend = true, name = "Old server rebate", mainTab = "Old server rebate", subTab = "Charge 1 day", mainGroup = 105, subGroup = 1,
+            panelType = CampSubPanelType.laofuFanLi, describe = "1", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Gold, rewardCount = 1000 },
+        new CampDef { id = 5501, type = (int)CampTypeExtend.newRechargeDay, isExtend = true, name = "Charge days", mainTab = "Charge days", subTab = "Day 1", mainGroup = 106, subGroup = 1,
+            describe = "Charge 1 day", denominator = 1, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 50 },
+        new CampDef { id = 5601, type = (int)CampTypeExtend.newCountinue, isExtend = true, name = "Total charged", mainTab = "Total charged", subTab = "Total charged", mainGroup = 107, subGroup = 1,
+            describe = "Charge 6 in all", denominator = 600, totalTimes = 1, rewardItemId = (int)PlayerAttributeType.Soul, rewardCount = 300 },
     };
 
     /// <summary>The exchange codes the server knows, and what each gives (each code works once).</summary>
@@ -213,6 +231,10 @@ public partial class GameServerConnection
         {
             ExchangeCrushScore(((ReqPopExchangeMessage)message).CommodityId);
         }
+        else if (message is ReqInvestMessage)
+        {
+            Invest();
+        }
         else
         {
             return false;
@@ -251,6 +273,12 @@ public partial class GameServerConnection
     // the player's progress towards an activity
     private int CampNumerator(GameServerState.CampDef def, GameServerState.CampRecord record)
     {
+        if (def.isExtend && def.type == (int)CampTypeExtend.newCountinue)
+            return Sum(record.paidCharges); // the total charged
+        if (def.isExtend && def.type == (int)CampTypeExtend.touziFanli)
+            return record.invested ? 1 : 0;
+        if (def.isExtend && def.type != (int)CampTypeExtend.LimitCharge)
+            return record.paidCharges.Count; // the days charged
         switch (def.type)
         {
             case (int)CampType.Login: return 1; // logged in today
@@ -303,8 +331,10 @@ public partial class GameServerConnection
         info.RewardedTimes = taken;
         info.LeftRewardTimes = def.totalTimes - taken;
         info.TotalRewardTimes = def.totalTimes;
+        info.StartTime = (int)(_state.OpenTime / 1000); // each activity runs a week from the servers' opening
+        info.OverTime = info.StartTime + 7 * 24 * 3600;
         info.Condition = string.Empty;
-        info.TargetSystem = string.Empty;
+        info.TargetSystem = def.targetSystem ?? string.Empty;
         info.SystenParam = "[]";
         CampRewardInfo reward = new CampRewardInfo();
         reward.Describe = def.describe;
@@ -319,12 +349,42 @@ public partial class GameServerConnection
     {
         CampExtendInfo info = new CampExtendInfo();
         info.CampInfo = ToCampInfo(def, record);
-        info.LeftTime = 7 * 24 * 3600;
-        info.Ext1 = string.Empty;
+        info.LeftTime = info.CampInfo.OverTime - (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        info.Ext1 = def.type == (int)CampTypeExtend.RechargeDaysGold ? CampNumerator(def, record).ToString() : string.Empty; // the days' charge: the days charged
         info.Ext2 = "0";
         info.Ext3 = def.originalPrice.ToString();
         info.Ext4 = "0";
+        if (def.panelType == CampSubPanelType.rechargeWelfare || def.panelType == CampSubPanelType.touzifanli || def.panelType == CampSubPanelType.laofuFanLi)
+        {
+            info.Ext1 = "0"; // the rebates' fight power: none asked
+            info.Ext2 = record.paidCharges.Count.ToString(); // their days charged
+        }
+        else if (def.type == (int)CampTypeExtend.newRechargeDay)
+        {
+            info.CampInfo.Condition = def.subGroup.ToString(); // its day
+        }
         return info;
+    }
+
+    // the investment bought for its soul (refused without it, or bought already): its activities pay back from then on
+    private void Invest()
+    {
+        ResInvestResultMessage result = new ResInvestResultMessage();
+        lock (_state.CampLock)
+        {
+            GameServerState.CampRecord record = _state.GetCampRecord(_player.playerId);
+            List<GameServerState.CampDef> plan = GameServerState.Camps.FindAll(camp => camp.type == (int)CampTypeExtend.touziFanli);
+            int price = plan[0].originalPrice;
+            result.Result = record.invested || _player.soul < price ? 1 : 0;
+            if (result.Result == 0)
+            {
+                record.invested = true;
+                ChangeAttribute(PlayerAttributeType.Soul, _player.soul - price);
+                plan.ForEach(def => SendCampChange(def, record));
+            }
+        }
+        Console.WriteLine("[GameServer] {0} invests: {1}", _player.name, result.Result);
+        Send(result);
     }
 
     /// <summary>Tells the client an activity's new state.</summary>
@@ -403,8 +463,8 @@ public partial class GameServerConnection
             }
             else
             {
-                GiveItem(item);
-                SendReward(SystemType.Camp, item);
+                _state.PutMail(_player.playerId, "Exchange code", "GM", code, new List<ItemInfo> { item }); // the reward comes by mail
+                SendMailbox();
             }
         }
         Send(result);

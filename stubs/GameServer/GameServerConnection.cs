@@ -61,12 +61,15 @@ public partial class GameServerConnection
 
     public void Close()
     {
-        if (_player != null)
+        if (_player != null && !_closed)
         {
             _state.SetOffline(_player, this);
             StopFriends();
         }
-        _client.Close();
+        lock (_stream)
+        {
+            _client.Close();
+        }
     }
 
     private void Handle(Message message)
@@ -93,7 +96,7 @@ public partial class GameServerConnection
             reply.ServerOpenTime = _state.OpenTime;
             Send(reply);
         }
-        else if (_player == null || !HandlePlayer(message))
+        else if (_player == null || _closed || !HandlePlayer(message))
         {
             Console.WriteLine("[GameServer] {0} ({1}) not answered, ignored", message.GetType().Name, message.GetId());
         }
@@ -154,10 +157,14 @@ public partial class GameServerConnection
             _state.SetOffline(_player, this);
         }
         _player = player;
+        _closed = false;
+        GameServerConnection elsewhere = _state.FindOnline(player.playerId);
+        if (elsewhere != null && elsewhere != this)
+        {
+            elsewhere.CloseGame(CloseGameServerResult.AccountConflicting); // the account started again here
+        }
         _state.SetOnline(player, this);
-        ResPlayerSyncMessage sync = new ResPlayerSyncMessage();
-        sync.SetPlayerSyncInfo(new List<PlayerSyncInfo> { player.ToSyncInfo() });
-        Send(sync);
+        SendPlayerSync();
         ResPlayerBaseInfoMessage baseInfo = new ResPlayerBaseInfoMessage();
         baseInfo.PlayerBaseInfo = player.ToBaseInfo();
         Send(baseInfo);
@@ -208,7 +215,7 @@ public partial class GameServerConnection
         Send(change);
     }
 
-    /// <summary>Sends a message to this client; other connections' threads send on it too.</summary>
+    /// <summary>Sends a message to this client while its connection is open; other connections' threads send on it too.</summary>
     public void Send(Message message)
     {
         MemoryStream body = new MemoryStream();
@@ -219,7 +226,10 @@ public partial class GameServerConnection
         body.WriteTo(frame);
         lock (_stream)
         {
-            frame.WriteTo(_stream);
+            if (_client.Connected) // not closed: its player is still here
+            {
+                frame.WriteTo(_stream);
+            }
         }
     }
 

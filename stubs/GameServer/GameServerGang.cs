@@ -47,6 +47,7 @@ public partial class GameServerState
     public const int GangWorshipTimes = 24;      // GangSetting.Worshiptime
     public const int GangWorshipRewardGold = 100; // gold for each time a member was worshiped
     public const int GangMaxLogCount = 50;       // GangSetting.MaxLogCount
+    public const int GangPrayItemCount = 10;     // the items a wish asks for
     private static readonly int[] GangMaxMembers = { 0, 20, 25, 30 }; // by gang level (the gang level table's MaxGangMemberNum)
 
     // the gang log's types (the gang log table)
@@ -67,6 +68,16 @@ public partial class GameServerState
         {
             GameServerGang gang = FindGangOf(playerId);
             return gang == null ? new List<long>() : gang.members.ConvertAll(member => member.playerId);
+        }
+    }
+
+    /// <summary>The name of the player's gang, empty when he is in no gang.</summary>
+    public string GangNameOf(long playerId)
+    {
+        lock (_lock)
+        {
+            GameServerGang gang = FindGangOf(playerId);
+            return gang == null ? string.Empty : gang.name;
         }
     }
 
@@ -103,6 +114,7 @@ public partial class GameServerState
             info.Level = player.level;
             info.Vip = player.vipLevel;
             info.Job = member.job;
+            info.FightPower = MathUtil.RoundToInt(PlayerPower(player));
             info.OfflineTime = FindOnline(player.playerId) != null ? -1 : 0;
             info.TodayActive = member.todayActive;
             info.TotalActive = member.totalActive;
@@ -163,6 +175,7 @@ public partial class GameServerState
                 info.Name = player.name;
                 info.Level = player.level;
                 info.VipLevel = player.vipLevel;
+                info.FightPower = MathUtil.RoundToInt(PlayerPower(player));
                 info.OfflineTime = FindOnline(player.playerId) != null ? -1 : 0;
                 applyers.GetApplyerInfo().Add(info);
             }
@@ -188,6 +201,17 @@ public partial class GameServerState
         if (gang.log.Count > GangMaxLogCount)
         {
             gang.log.RemoveAt(0);
+        }
+    }
+
+    // the gang's wishes, to every member online
+    private void SendGangPrayers(GameServerGang gang)
+    {
+        foreach (GameServerGangMember member in gang.members)
+        {
+            ResGangPrayListMessage reply = new ResGangPrayListMessage();
+            reply.SetPrayInfo(new List<GangPrayInfo>(gang.prayers));
+            SendToPlayer(member.playerId, reply);
         }
     }
 
@@ -333,6 +357,7 @@ public partial class GameServerState
                     : string.IsNullOrWhiteSpace(name) ? ChangeGangNameResult.NameTooShort
                     : name == gang.name ? ChangeGangNameResult.EqualCurGangName
                     : IsGangNameUsed(player.serverId, name) ? ChangeGangNameResult.IllegalCharacter
+                    : !connection.TakeItems(new List<ItemInfo> { NewItemInfo(_config.gangSettings.GetConfigById(1).GangNameChangeItemID, 1) }) ? ChangeGangNameResult.NoChangeItem // it takes the rename item
                     : ChangeGangNameResult.Success;
                 if (result == ChangeGangNameResult.Success)
                 {
@@ -457,17 +482,40 @@ public partial class GameServerState
                 reply.SetPrayInfo(gang == null ? new List<GangPrayInfo>() : new List<GangPrayInfo>(gang.prayers));
                 connection.Send(reply);
             }
+            else if (message is ReqGangPrayMessage)
+            {
+                // a member's new wish takes the place of his old one
+                if (gang != null)
+                {
+                    gang.prayers.RemoveAll(each => each.PlayerId == player.playerId);
+                    GangPrayInfo prayer = new GangPrayInfo();
+                    prayer.PlayerId = player.playerId;
+                    prayer.ItemId = ((ReqGangPrayMessage)message).ItemId;
+                    prayer.MaxItemCount = GangPrayItemCount;
+                    gang.prayers.Add(prayer);
+                    SendGangPrayers(gang);
+                }
+            }
             else if (message is ReqGangGivePrayItemMessage)
             {
+                // the giver's item goes to the member who wished for it
                 long playerId = ((ReqGangGivePrayItemMessage)message).PlayerId;
                 GangPrayInfo prayer = gang == null ? null : gang.prayers.Find(each => each.PlayerId == playerId);
-                if (prayer != null && playerId != player.playerId && prayer.ItemCount < prayer.MaxItemCount)
+                List<ItemInfo> item = prayer == null ? null : new List<ItemInfo> { NewItemInfo(prayer.ItemId, 1) };
+                if (prayer != null && playerId != player.playerId && prayer.ItemCount < prayer.MaxItemCount && connection.TakeItems(item))
                 {
                     prayer.ItemCount++;
+                    GameServerConnection wisher = FindOnline(playerId);
+                    if (wisher != null)
+                    {
+                        wisher.GiveItems(item);
+                    }
+                    else
+                    {
+                        ChangeItems(playerId, item, 1);
+                    }
+                    SendGangPrayers(gang);
                 }
-                ResGangPrayListMessage reply = new ResGangPrayListMessage();
-                reply.SetPrayInfo(gang == null ? new List<GangPrayInfo>() : new List<GangPrayInfo>(gang.prayers));
-                connection.Send(reply);
             }
             else
             {

@@ -4,6 +4,7 @@
 // equipment store keeps them, their stage and growth; a player's is his characters' sum; among equals the level
 // decides), the characters' win rates (the arena's and the PvP modes' battles: each battle counts for each of the
 // player's characters) and the gang battle (the gangs that applied, by their score once the battle is finished).
+// The recharge ranking's reward tiers come with its dates at game start (the stand-in never pays them).
 // The weekly ranks that the client never asks for (character wins, gang battle) come at game start and again
 // to the players online on the server when they change.
 using System;
@@ -172,6 +173,40 @@ public partial class GameServerState
             : a.exp != b.exp ? b.exp.CompareTo(a.exp) : a.playerId.CompareTo(b.playerId));
         return players;
     }
+
+    /// <summary>The players of a server, best first by fight power as the client shows it; among equals, as they rank by level.</summary>
+    public List<GameServerPlayer> RankPlayersByPower(int serverId)
+    {
+        return RankPlayersByLevel(serverId).OrderByDescending(player => MathUtil.RoundToInt(PlayerPower(player))).ToList();
+    }
+
+    /// <summary>Midnight: each player earns the ranking points of his ranks in fight power and level (the rankingAward
+    /// table), kept until he takes them; the players online hear of theirs.</summary>
+    public void SettleRankPoints()
+    {
+        foreach (int serverId in _serverIds)
+        {
+            List<GameServerPlayer> byPower = RankPlayersByPower(serverId);
+            List<GameServerPlayer> byLevel = RankPlayersByLevel(serverId);
+            foreach (GameServerPlayer player in byLevel)
+            {
+                int powerRank = byPower.IndexOf(player) + 1, levelRank = byLevel.IndexOf(player) + 1;
+                lock (_lock)
+                {
+                    foreach (RankingAward award in _config.rankingAward.ConfigList)
+                    {
+                        player.rankAwardPoint += (powerRank >= award.MinRank && powerRank <= award.MaxRank ? award.FightingRankingPoint : 0)
+                            + (levelRank >= award.MinRank && levelRank <= award.MaxRank ? award.LevelRankingPoint : 0);
+                    }
+                }
+                GameServerConnection connection = FindOnline(player.playerId);
+                if (connection != null)
+                {
+                    connection.SendRankPoint();
+                }
+            }
+        }
+    }
 }
 
 public partial class GameServerConnection
@@ -179,6 +214,7 @@ public partial class GameServerConnection
     // the weekly ranks as they stand, at game start
     private void StartRanking()
     {
+        SendRankPoint();
         Send(_state.CharacterWinRanking(_player.serverId));
         Send(_state.GetGangBattleRanking(_player.serverId, _player.playerId));
 
@@ -190,8 +226,20 @@ public partial class GameServerConnection
         recharge.Recharge.StartTime = start.ToString(RetrieveMgr.DATE_FORMAT);
         recharge.Recharge.EndTime = start.AddDays(GameServerState.RechargeRankDays - 1).ToString(RetrieveMgr.DATE_FORMAT);
         recharge.Recharge.TodayLeftTime = (int)(now.Date.AddDays(1) - now).TotalSeconds;
+        recharge.Recharge.SetDayReward(new List<RankingReward> { RechargeRankReward("1", 1, 1, 100), RechargeRankReward("2-3", 2, 3, 50) });
+        recharge.Recharge.SetSumReward(new List<RankingReward> { RechargeRankReward("1", 1, 1, 500), RechargeRankReward("2-3", 2, 3, 200) });
         recharge.Consume = new RechargeRankDate();
         Send(recharge);
+    }
+
+    // the soul that the ranks from first to last get
+    private static RankingReward RechargeRankReward(string tag, int first, int last, int soul)
+    {
+        RankingReward reward = new RankingReward();
+        reward.Tag = tag;
+        reward.SetLevel(new List<int> { first, last });
+        reward.SetReward(new List<ItemInfo> { GameServerState.NewItemInfo((int)PlayerAttributeType.Soul, soul) });
+        return reward;
     }
 
     private bool HandleRanking(Message message)
@@ -207,6 +255,10 @@ public partial class GameServerConnection
         else if (message is ReqRechargeRankListMessage)
         {
             OnRechargeRankList();
+        }
+        else if (message is ReqRankRewardMessage)
+        {
+            OnRankReward();
         }
         else
         {
@@ -230,7 +282,7 @@ public partial class GameServerConnection
                 bean.PlayerId = player.playerId;
                 bean.PlayerName = player.name;
                 bean.VipLevel = player.vipLevel;
-                bean.GangName = string.Empty;
+                bean.GangName = _state.GangNameOf(player.playerId);
                 CharacterBaseInfo strongest = StrongestCharacter(player);
                 bean.CharacterId = strongest.CharId;
                 bean.StageLevel = strongest.StageLevel;
@@ -243,8 +295,7 @@ public partial class GameServerConnection
         }
         else if (type == RankType.PlayerPower)
         {
-            // by fight power as the client shows it; among equals, as they rank by level
-            List<GameServerPlayer> ranked = players.OrderByDescending(player => MathUtil.RoundToInt(_state.PlayerPower(player))).ToList();
+            List<GameServerPlayer> ranked = _state.RankPlayersByPower(_player.serverId);
             ResPlayerFightingRankDataMessage reply = new ResPlayerFightingRankDataMessage();
             reply.Rank = ranked.FindIndex(player => player.playerId == _player.playerId) + 1;
             foreach (GameServerPlayer player in ranked)
@@ -254,7 +305,7 @@ public partial class GameServerConnection
                 bean.PlayerId = player.playerId;
                 bean.PlayerName = player.name;
                 bean.VipLevel = player.vipLevel;
-                bean.GangName = string.Empty;
+                bean.GangName = _state.GangNameOf(player.playerId);
                 bean.CharacterId = strongest.CharId;
                 bean.StageLevel = strongest.StageLevel;
                 bean.GrowthLevel = strongest.GrowthLevel;
@@ -292,7 +343,7 @@ public partial class GameServerConnection
                     bean.PlayerId = best.playerId;
                     bean.PlayerName = best.name;
                     bean.VipLevel = best.vipLevel;
-                    bean.GangName = string.Empty;
+                    bean.GangName = _state.GangNameOf(best.playerId);
                     bean.CharacterId = characterId;
                     bean.StageLevel = bestCharacter.StageLevel;
                     bean.GrowthLevel = bestCharacter.GrowthLevel;
@@ -302,6 +353,24 @@ public partial class GameServerConnection
             }
             Send(reply);
         }
+    }
+
+    /// <summary>The ranking points the player has to take.</summary>
+    public void SendRankPoint()
+    {
+        ResPlayerRankPointMessage point = new ResPlayerRankPointMessage();
+        point.Point = _player.rankAwardPoint;
+        Send(point);
+    }
+
+    // the points taken: his ranking shop's currency grows by them
+    private void OnRankReward()
+    {
+        int point = _player.rankAwardPoint;
+        _player.rankAwardPoint = 0;
+        ChangeAttribute(PlayerAttributeType.RankPoint, _player.rankPoint + point);
+        SendRankPoint();
+        Send(new ResRankRewardMessage());
     }
 
     // the player's character of the highest fight power (the first in the character table's order among equals), as the client picks it
@@ -336,6 +405,13 @@ public partial class GameServerConnection
         ResRankPlayerInfoMessage reply = new ResRankPlayerInfoMessage();
         reply.PlayerSyncInfo = found.ToSyncInfo();
         reply.PlayerSyncInfo.OfflineTime = _state.FindOnline(playerId) != null ? -1 : 0;
+        reply.PlayerSyncInfo.VipLevel = found.vipLevel;
+        reply.PlayerSyncInfo.Fighting = MathUtil.RoundToInt(_state.PlayerPower(found)); // his power and characters, as the other player's info shows them
+        foreach (CharacterBaseInfo character in _state.GetCharacters(found).Values)
+        {
+            reply.PlayerSyncInfo.GetCharacterSyncInfo().Add(new CharacterSyncInfo { CharacterId = character.CharId, StageLevel = character.StageLevel,
+                GrowthLevel = character.GrowthLevel, Fighting = MathUtil.RoundToInt(_state.CharacterPower(found.playerId, character)) });
+        }
         Send(reply);
     }
 

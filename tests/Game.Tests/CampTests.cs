@@ -72,10 +72,10 @@ namespace Game.Tests
                 CampMgr camps = gm.CampMgr;
                 Assert.True(gm.SystemUnLockMgr.IsSystemUnlock(SystemType.Camp, (int)CampEntranceType.Activity));
 
-                // main tabs (the new player's activities and the exchanges), each with its sub tabs and rewards
+                // main tabs (the new player's activities, the exchanges and the notices), each with its sub tabs and rewards
                 List<BaseMainCamp> mainTabs = gm.BaseCampMgr.GetMainCamp(CampEntranceType.Activity);
-                Assert.Equal(new[] { 1, 2 }, mainTabs.Select(tab => tab.Group));
-                Assert.Equal(new[] { "登录有礼", "冲级奖励" }, mainTabs[0].SubTabInfoList.Select(vo => vo.SubTab));
+                Assert.Equal(new[] { 1, 2, 4 }, mainTabs.Select(tab => tab.Group));
+                Assert.Equal(new[] { "Login gift", "Level reward" }, mainTabs[0].SubTabInfoList.Select(vo => vo.SubTab));
                 CampVo login1 = camps.GetCampVoList(1, 1)[0];
                 Assert.Equal((int)PlayerAttributeType.Soul, login1.GetRewardItemList()[0].ItemInfo.ItemId);
                 Assert.Equal(CampRewardState.Reached, login1.RewardState);
@@ -97,7 +97,7 @@ namespace Game.Tests
                 TestGame.Click(panel.subTab.GetComponentsInChildren<CampSubTabItem>().First(tab => tab.Group == 1).select);
                 CampExchangeVoItem exchange = null;
                 Assert.True(TestGame.Until(() => (exchange = panel.GetComponentInChildren<CampExchangeVoItem>()) != null && exchange.Id == camps.GetCampVoList(2, 1)[0].Id));
-                Assert.Equal("100铜板换10灵魂", exchange.labelCampDescribe.text);
+                Assert.Equal("100 gold for 10 soul", exchange.labelCampDescribe.text);
                 Assert.True(exchange.btnExchange.isEnabled);
                 int gold = Gold;
                 TestGame.Click(exchange.btnExchange);
@@ -106,7 +106,7 @@ namespace Game.Tests
                 int result = -1;
                 camps.OnExchangeCodeRewardEvent += code => result = code;
                 SendCDKey(panel, "WELCOME2018");
-                Assert.True(TestGame.Until(() => result == 0 && Soul == soul + 148));
+                Assert.True(TestGame.Until(() => result == 0 && gm.MailMgr.MailInfo.Count == 1 && gm.MailMgr.MailInfo[0].GetAttachInfo()[0].ItemCount == 88)); // by mail
 
                 // the charge activities: nothing paid, nothing to take
                 CampVoExtend charge = gm.CampSpecialMgr.GetInfoDicByEntranceType(CampEntranceType.LimitCharge).First().Value[0];
@@ -166,6 +166,43 @@ namespace Game.Tests
             });
         }
 
+        // the charge activities' buttons show while they run: the charge days' screen opens from its own; the rebate plan's investment
+        // is refused without its soul and, once he has it, bought for it (the plan marked bought)
+        [Fact]
+        public void TheChargeActivitiesShowAndTheInvestmentIsBoughtForItsSoul()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                EnterWithActivities(login);
+                GameManager gm = Singleton<GameManager>.Instance;
+                SystemButton[] buttons = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true);
+                SystemButton rebate = buttons.First(button => button.systemType == SystemType.RebatePlan);
+                SystemButton chargeDays = buttons.First(button => button.campEntranceType == CampEntranceType.newContinueChargeDay);
+                Assert.True(TestGame.Until(() => rebate.gameObject.activeSelf && chargeDays.gameObject.activeSelf));
+                TestGame.Click(chargeDays);
+                NewChrageDayPanel days = Opened<NewChrageDayPanel>();
+                TestGame.Click(days.closeBtn);
+                Assert.True(TestGame.Until(() => !days.GetComponent<OpenClosePanel>().IsOpened));
+
+                TestGame.Click(rebate);
+                RebatePlanPanel plan = Opened<RebatePlanPanel>();
+                TestGame.Click(plan.mainTab.TabList.First(tab => tab.MainGroup == 104).select); // the investment's tab
+                TouZiFanliPanel investment = plan.GetComponentInChildren<TouZiFanliPanel>();
+                Assert.True(TestGame.Opened(investment));
+                int cost = gm.RechargeWelfareMgr.SoulNum;
+                Assert.True(Soul < cost);
+                TestGame.Click(investment.rechargeButton);
+                AlertMessage alert = Opened<AlertMessage>();
+                Assert.Equal(LanUtil.GetLanStr(101493), alert.labChoice.text); // not enough soul: recharge?
+                TestGame.Click(alert.btnNoChoice);
+
+                server.SetPlayerAttribute(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", PlayerAttributeType.Soul, cost);
+                Assert.True(TestGame.Until(() => Soul == cost));
+                TestGame.Click(investment.rechargeButton);
+                Assert.True(TestGame.Until(() => Soul == 0 && gm.RechargeWelfareMgr.IsTouZiRecharge && !investment.rechargeButton.gameObject.activeSelf));
+            });
+        }
+
         static T Opened<T>() where T : Component
         {
             T screen = null;
@@ -183,14 +220,13 @@ namespace Game.Tests
                 CampMgr camps = Singleton<GameManager>.Instance.CampMgr;
                 List<int> results = new List<int>();
                 camps.OnExchangeCodeRewardEvent += results.Add;
-                int gold = Gold;
                 CampSpecialPanel panel = OpenActivities();
                 SendCDKey(panel, "GOLDGIFT");
                 SendCDKey(panel, "GOLDGIFT");
                 SendCDKey(panel, "NOSUCHCODE");
                 Assert.True(TestGame.Until(() => results.Count == 3));
                 Assert.Equal(new[] { 0, 4, 1 }, results);
-                Assert.Equal(gold + 888, Gold);
+                Assert.Equal(888, Singleton<GameManager>.Instance.MailMgr.MailInfo.Single().GetAttachInfo().Single().ItemCount); // once, by mail
             });
         }
 

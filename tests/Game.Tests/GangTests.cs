@@ -132,10 +132,16 @@ namespace Game.Tests
                 AcceptApplicant();
                 long meiLanId = 0;
                 Assert.True(TestGame.Until(() => (meiLanId = Gangs.GangDetail.GetMembers().Select(member => member.PlayerId).FirstOrDefault(id => id != Gangs.SelfMemberInfo.PlayerId)) != 0));
-                Assert.Equal(ChangeGangNameResult.Success, Gangs.ChangeGangName("Azure Dragons")); // no screen of the tree opens GangNamePanel
+                int renameCard = Singleton<ConfigManager>.Instance.GangSetting.GangNameChangeItemID;
+                server.GiveItems(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", renameCard, 1);
+                Assert.True(TestGame.Until(() => ItemUtil.GetItemCount(renameCard) == 1));
                 GangSettingPanel settings = OpenFromGangPanel<GangSettingPanel>(detail => detail.openSettingPanelBtn);
                 TestGame.Click(settings.captainSettingBtn);
                 CaptainSettingPanel captain = Opened<CaptainSettingPanel>();
+                TestGame.Click(captain.transform.Find("renameBtn"));
+                GangNamePanel rename = Opened<GangNamePanel>();
+                rename.gangNameInput.value = "Azure Dragons";
+                TestGame.Click(rename.changeNameBtn); // it takes the rename card
                 TestGame.Click(captain.memberGrid.GetComponentsInChildren<UILabel>().Single());
                 TestGame.Click(captain.jobGrid.GetComponentsInChildren<UILabel>().Single(job => job.text == LanUtil.GetLanStr(4634)));
                 Assert.True(TestGame.Until(() => Gangs.GangDetail.Info.Name == "Azure Dragons" && Gangs.GetGangMemberInfoByPlayerID(meiLanId).Job == 3));
@@ -449,7 +455,7 @@ namespace Game.Tests
             return meiLan;
         }
 
-        // MeiLan's Jade applies to the gang battle first, then LinFeng from his gang's battle entrance; the stand-in fights it out:
+        // MeiLan's Jade applies to the gang battle first, then LinFeng, logged in again, from his gang's battle entrance; the stand-in fights it out:
         // his battle info shows the result's score and rank, the scores decide them, and the gang battle ranking lists both gangs
         [Fact]
         public void AGangSignsUpForTheGangBattleAndSeesItsResult()
@@ -467,6 +473,7 @@ namespace Game.Tests
                     meiLan.Send(new ReqGangBattleApplyMessage());
                     meiLan.WaitFor<ResGangBattleInfoMessage>(m => m.GetApplyedInfos().Count == 1);
                 }
+                EnterMain(TestGame.Logout(), "linfeng"); // the entrance opens with the gang panel after a level change
 
                 GangBattlePanel entrance = OpenGangPanel().GetComponentInChildren<GangBattlePanel>(); // the gang battle's entrance
                 TestGame.Click(entrance.gangBattleBtn);
@@ -589,6 +596,43 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => (detail = Object.FindObjectOfType<GangDetailPanel>()) != null && TestGame.Opened(detail)));
                 TestGame.Click(gang.goHomeBtn);
                 Assert.True(TestGame.Until(() => !gang.gameObject.activeSelf && !detail.gameObject.activeInHierarchy && !create.gameObject.activeSelf));
+            });
+        }
+
+        // MeiLan wishes for Rina's soul pieces from the gang's wish screen; LinFeng, who has some, grants her one from it:
+        // the piece leaves his bag for hers, and her wish shows the one given
+        [Fact]
+        public void AMemberWishesForAnItemAndAnotherGrantsIt()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                login = MakeGangOfTwo(login, server);
+                login = TestGame.Logout();
+                EnterMain(login, "meilan");
+                GangWishPanel wish = OpenFromGangPanel<GangWishPanel>(detail => detail.gangWishBtn);
+                Assert.True(TestGame.Until(() => wish.wishBtn.gameObject.activeSelf)); // no wish of hers yet
+                TestGame.Click(wish.wishBtn);
+                Assert.True(wish.selectItemPanel.activeSelf);
+                TestGame.Click(wish.selectItemGrid.GetComponentsInChildren<SelectWishItem>().Single(item => item.ItemId == 21002).btnSelect);
+                GangMemberWishInfoPanel row = null;
+                Assert.True(TestGame.Until(() => (row = wish.wishGrid.GetComponentInChildren<GangMemberWishInfoPanel>()) != null));
+                Assert.Equal("0/10", row.labelProgress.text);
+                Assert.False(wish.wishBtn.gameObject.activeSelf);
+                Assert.False(row.giveBtn.gameObject.activeSelf); // her own wish
+                login = TestGame.Logout();
+
+                server.GiveItems(ServerId, "LinFeng", 21002, 3);
+                EnterMain(login, "linfeng");
+                wish = OpenFromGangPanel<GangWishPanel>(detail => detail.gangWishBtn);
+                Assert.True(TestGame.Until(() => (row = wish.wishGrid.GetComponentInChildren<GangMemberWishInfoPanel>()) != null && row.giveBtn.gameObject.activeSelf));
+                Assert.StartsWith("MeiLan", row.playerNameAndLevel.text);
+                TestGame.Click(row.giveBtn);
+                Assert.True(TestGame.Until(() => row.labelProgress.text == "1/10"));
+                Assert.Equal(2, Singleton<GameManager>.Instance.ItemMgr.GetItemCount(21002));
+                login = TestGame.Logout();
+
+                EnterMain(login, "meilan");
+                Assert.Equal(1, Singleton<GameManager>.Instance.ItemMgr.GetItemCount(21002));
             });
         }
     }

@@ -77,5 +77,48 @@ namespace Game.Tests
                 TestGame.Logout();
             });
         }
+
+        // the stand-in game server goes down under a player in the Main level: the reconnect panel shows while the game tries
+        // again, then its button; once the server is up again the button brings the player back in, and the panel closes
+        [Fact]
+        public void ADroppedConnectionShowsTheReconnectPanelWhoseButtonBringsThePlayerBack()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "erin", "Erin");
+                ReconnectPanel reconnect = GameObject.Find(Program.SHARED_ROOT).GetComponentInChildren<ReconnectPanel>(true);
+                server.StopGame();
+                Assert.True(Opened(reconnect));
+                Assert.True(reconnect.connectingPanel.gameObject.activeSelf);
+                Assert.True(TestGame.Until(() => reconnect.reconnectPanel.gameObject.activeSelf, 60)); // the game's own tries failed
+                Assert.Equal("Reconnect", reconnect.confirmBtnLabel.text);
+
+                server.StartGame();
+                Click(reconnect.confirmBtn);
+                Assert.True(TestGame.Until(() => !reconnect.GetComponent<OpenClosePanel>().IsOpened));
+                Assert.Equal(LoginState.GameStart, Singleton<LoginManager>.Instance.State);
+                Assert.Equal("Main", SceneManager.GetActiveScene().name);
+                Assert.Equal("Erin", Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.PlayerName);
+            });
+        }
+
+        // LinFeng starts the game on a second device: the first is told the account logged in elsewhere, and its alert's
+        // button logs it out to the login screen
+        [Fact]
+        public void TheAccountStartedOnASecondDeviceLogsTheFirstOut()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
+                using (SocketPlayer second = SocketPlayer.Enter(server, Singleton<LoginManager>.Instance.CurServer.id, "linfeng", "LinFeng"))
+                {
+                    AlertMessage alert = null;
+                    Assert.True(TestGame.Until(() => (alert = Object.FindObjectOfType<AlertMessage>()) != null && Opened(alert)));
+                    Assert.Equal(LanUtil.GetLanStr(5626), alert.labHint.text);
+                    Click(alert.btnYesHint);
+                    Assert.True(TestGame.Until(() => SceneManager.GetActiveScene().name == "Login" && (login = Object.FindObjectOfType<LoginPanel>()) != null && Opened(login)));
+                }
+            });
+        }
     }
 }

@@ -39,6 +39,18 @@ namespace Game.Tests
             Assert.True(TestGame.Until(() => levelMgr.CurLevel == "Level101" && levelMgr.GetLiveActorCount(Camp.Enemy) == 2));
         }
 
+        // the first level fought from its preparation and won with auto battle (3 stars); the settlement's home button returns to Main
+        internal static void WinFirstLevel(SingleBattlePanel prepare)
+        {
+            FightFirstLevel(prepare);
+            MissionMgr mission = Singleton<GameManager>.Instance.Mission;
+            PlayerLoop.Update();
+            TestGame.Click(Object.FindObjectOfType<AutoBattlePanel>().autoSwitchButton);
+            Assert.True(PlayerLoop.RunUntil(() => mission.IsCompleteFirstLevel(), 600));
+            Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
+            BattleTests.GoHome();
+        }
+
         // the sweep job: the level screen's sweep refuses a level without its 3 stars; won with them, it takes a ticket
         // and the level's health and MissionCleanPanel shows the sweep's rewards
         [Fact]
@@ -61,13 +73,8 @@ namespace Game.Tests
                 Assert.Equal(health, me.Health);
                 TestGame.Click(alert.btnYesChoice);
 
-                FightFirstLevel(prepare);
+                WinFirstLevel(prepare);
                 MissionMgr mission = Singleton<GameManager>.Instance.Mission;
-                PlayerLoop.Update();
-                TestGame.Click(Object.FindObjectOfType<AutoBattlePanel>().autoSwitchButton);
-                Assert.True(PlayerLoop.RunUntil(() => mission.IsCompleteFirstLevel(), 600));
-                Singleton<BattleConfigManager>.Instance.IsAutoBattleEnabled = false;
-                BattleTests.GoHome();
 
                 level = OpenLevel(0).storyLevelPanel.GetComponent<StoryLevelBattle>();
                 Assert.True(TestGame.Opened(level));

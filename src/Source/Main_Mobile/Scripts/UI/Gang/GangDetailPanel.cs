@@ -188,7 +188,7 @@ public class GangDetailPanel : MonoBehaviour
 
     private void OnGangDetailInfoChanged()
     {
-        if (_selfOpenClosePanel.IsOpened == false)
+        if (_selfOpenClosePanel.IsOpened == false || !Singleton<GameManager>.Instance.GangMgr.HasGang)
         {
             return;
         }
