@@ -269,11 +269,6 @@ public class ActorInitializer : MonoBehaviour
             {
                 InitPlayer(attributeInfo, battleMgr.PlayerGlobalAttribute);
             }
-            else
-            {
-                //服务器没有下发属性：保留预制体的属性，加载助战技能(同 InitPlayerByCache)
-                attack.skills.AddRange(Singleton<GameManager>.Instance.Assist.AssistSkills);
-            }
         }
         else
         {
