@@ -273,8 +273,8 @@ public partial class GameServerConnection
     // the player's progress towards an activity
     private int CampNumerator(GameServerState.CampDef def, GameServerState.CampRecord record)
     {
-        if (def.isExtend && def.type == (int)CampTypeExtend.newCountinue)
-            return Sum(record.paidCharges); // the total charged
+        if (def.isExtend && (def.type == (int)CampTypeExtend.newCountinue || def.type == (int)CampTypeExtend.RechargeDaysGold))
+            return Sum(record.paidCharges); // the total charged (1/100 yuan: the days' charge screen shows it as silver)
         if (def.isExtend && def.type == (int)CampTypeExtend.touziFanli)
             return record.invested ? 1 : 0;
         if (def.isExtend && def.type != (int)CampTypeExtend.LimitCharge)
@@ -285,9 +285,13 @@ public partial class GameServerConnection
             case (int)CampType.Level: return _player.level;
             case (int)CampType.Crush: return record.crushScore;
             case (int)CampTypeExtend.LimitCharge: return Sum(record.paidCharges);
-            case (int)CampTypeExtend.RechargeDaysGold: return record.paidCharges.Count;
             default: return 0;
         }
+    }
+
+    private static bool IsRechargeDaysGold(GameServerState.CampDef def)
+    {
+        return def.isExtend && def.type == (int)CampTypeExtend.RechargeDaysGold;
     }
 
     private static int Sum(List<int> values)
@@ -307,7 +311,7 @@ public partial class GameServerConnection
             return CampRewardState.NotReach;
         if (def.needItemId != 0 && !def.isExtend)
             return CampRewardState.Reached; // an exchange asks only its need items; a charge sale its charge as well
-        return CampNumerator(def, record) >= def.denominator ? CampRewardState.Reached : CampRewardState.NotReach;
+        return (IsRechargeDaysGold(def) ? record.paidCharges.Count : CampNumerator(def, record)) >= def.denominator ? CampRewardState.Reached : CampRewardState.NotReach; // the days' charge: its days
     }
 
     private CampInfo ToCampInfo(GameServerState.CampDef def, GameServerState.CampRecord record)
@@ -350,7 +354,7 @@ public partial class GameServerConnection
         CampExtendInfo info = new CampExtendInfo();
         info.CampInfo = ToCampInfo(def, record);
         info.LeftTime = info.CampInfo.OverTime - (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-        info.Ext1 = def.type == (int)CampTypeExtend.RechargeDaysGold ? CampNumerator(def, record).ToString() : string.Empty; // the days' charge: the days charged
+        info.Ext1 = IsRechargeDaysGold(def) ? record.paidCharges.Count.ToString() : string.Empty; // the days' charge: the days charged, against its rows' days
         info.Ext2 = "0";
         info.Ext3 = def.originalPrice.ToString();
         info.Ext4 = "0";

@@ -90,7 +90,6 @@ public partial class GameServerConnection
             }
         }
         Send(list);
-        SendAssistSkills();
     }
 
     private void SendAssistSkills()

@@ -197,6 +197,7 @@ public partial class GameServerConnection
         Send(_state.GetWorldBossState());
         StartSoulTrial();
         Send(new ResGameStartMessage());
+        SendAssistSkills(); // after the game start, where the girls met give the skills' levels that the choice is read against
     }
 
     // the areas of the game, each in its own file; true when one answered the message

@@ -128,6 +128,7 @@ public partial class GameServerConnection
             SendAnswerInfo();
             SendVipWelfareInfo(false);
             SendExchangeInfo();
+            SendShopsOfNewDay();
         }
     }
 

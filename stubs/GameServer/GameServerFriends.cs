@@ -42,8 +42,7 @@ public partial class GameServerConnection
             reply.PlayerSyncInfo = new PlayerSyncInfo();
             if (other != null)
             {
-                reply.PlayerSyncInfo = other.ToSyncInfo();
-                reply.PlayerSyncInfo.VipLevel = other.vipLevel;
+                reply.PlayerSyncInfo = _state.SyncInfoOf(other);
                 reply.PlayerSyncInfo.OfflineTime = _state.GetOfflineTime(other);
             }
             Send(reply);

@@ -1,5 +1,5 @@
 // Stand-in for the game server's gangs: the gangs of each server with their members and jobs (1 the captain,
-// a smaller number a higher job), applications, log, the members' worship of the day and their prayers.
+// a smaller number a higher job), their level and exp (the gang level table's), applications, log, the members' worship of the day and their prayers.
 // Each change goes to every member online as the whole gang's detail (ResGangDetailMessage) and log.
 using System;
 using System.Collections.Generic;
@@ -188,6 +188,18 @@ public partial class GameServerState
         foreach (GameServerGangMember member in gang.members)
         {
             SendGangState(member.playerId);
+        }
+    }
+
+    // the gang's exp: where it reaches its level's exp in the gang level table (none at the highest), the gang rises a level and that exp goes
+    private void AddGangExp(GameServerGang gang, int exp)
+    {
+        gang.exp += exp;
+        GangLevelConfig config;
+        while ((config = _config.gangLevelConfig.FindConfigById(gang.level)) != null && config.GangLevelExp > 0 && gang.exp >= config.GangLevelExp)
+        {
+            gang.exp -= config.GangLevelExp;
+            gang.level++;
         }
     }
 

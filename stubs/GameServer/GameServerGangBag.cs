@@ -115,7 +115,7 @@ public partial class GameServerState
                     bag.created = Now;
                     bag.goldLeft = config.SoulCost * GangBagGoldPerSoul;
                     gang.bags.Add(bag);
-                    gang.exp += config.GangExp;
+                    AddGangExp(gang, config.GangExp);
                     gang.buildPoint += config.GangPoint;
                     connection.ChangeAttribute(PlayerAttributeType.Soul, player.soul - config.SoulCost);
                     connection.ChangeAttribute(PlayerAttributeType.Contribution, player.contribution + config.ContributionReward);

@@ -1,6 +1,6 @@
 // Stand-in for the game server's limit arena, warriors and butterfly modes (ReqPvpInfoMessage, ReqPvpChallengeMessage,
 // ReqPvpFinishMessage by the mode's SystemType): each player's record of a mode and day (by the stand-in's clock). A challenge
-// finds the opponent, another player of the player's server with his characters as the stand-in keeps them; it is refused without
+// finds the opponent, another player of the player's server (drawn with the server's random) with his characters as the stand-in keeps them; it is refused without
 // times left (1) or without another player (2). A finish sends the mode's new state, then the result (ResPvpFinishMessage):
 // - limit arena: MaxLose losses a day (LimitArenaSetting row 1), the win streak and the best one; a win pays the battle reward
 //   (LimitArenaRewardSetting row 1); the day's rule is the setting's rule of the weekday;
@@ -42,21 +42,21 @@ public partial class GameServerState
         }
     }
 
-    /// <summary>Another player of the player's server (the first created), null when he is alone there.</summary>
+    /// <summary>Another player of the player's server, drawn with the server's random; null when he is alone there.</summary>
     public GameServerPlayer FindOtherPlayer(GameServerPlayer player)
     {
         lock (_lock)
         {
-            GameServerPlayer other = null;
+            List<GameServerPlayer> others = new List<GameServerPlayer>();
             foreach (GameServerAccount account in _accounts.Values)
             {
                 GameServerPlayer p;
-                if (account.players.TryGetValue(player.serverId, out p) && p.playerId != player.playerId && (other == null || p.playerId < other.playerId))
+                if (account.players.TryGetValue(player.serverId, out p) && p.playerId != player.playerId)
                 {
-                    other = p;
+                    others.Add(p);
                 }
             }
-            return other;
+            return others.Count == 0 ? null : others[_random.Next(others.Count)];
         }
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for the game server's shops: its commodity table (sent before game start), and each player's goods of
 // each shop type, drawn with the server's random from the shop's commodities; they are drawn anew at the stand-in's
-// midnight or when the player refreshes (with the shop's refresh item, else its refresh soul: StoreTypeConfig).
+// midnight (and sent again to the players online) or when the player refreshes (with the shop's refresh item, else its refresh soul: StoreTypeConfig).
 // A purchase takes the price (the commodity's, times the premium of the times it was bought: StorePremiumConfig)
 // in its currency, gives the item and counts the purchase down; without the currency it is refused.
 using System;
@@ -37,11 +37,15 @@ public partial class GameServerState
         new CommodityDef { id = 1004, shop = ShopType.PuyuanShop, priceType = CurrencyType.Soul, price = 5000, times = 1, itemId = 31001, count = 1 },
         new CommodityDef { id = 1005, shop = ShopType.PuyuanShop, priceType = CurrencyType.Soul, price = 8000, times = 1, itemId = 31002, count = 1 },
         new CommodityDef { id = 2001, shop = ShopType.ArenaShop, priceType = CurrencyType.ArenaPoint, price = 100, times = 1, itemId = 21001, count = 2 },
+        new CommodityDef { id = 2002, shop = ShopType.ArenaShop, priceType = CurrencyType.ArenaPoint, price = 200, times = 1, itemId = 31001, count = 1 },
         new CommodityDef { id = 3001, shop = ShopType.GangShop, priceType = CurrencyType.GangContributePoint, price = 10, times = 1, itemId = 21002, count = 2 },
         new CommodityDef { id = 3002, shop = ShopType.GangShop, priceType = CurrencyType.GangContributePoint, price = 20, times = 1, itemId = 30001, count = 1 }, // the gang rename card
         new CommodityDef { id = 4001, shop = ShopType.SoulTrialShop, priceType = CurrencyType.SoulTrialPoint, price = 100, times = 1, itemId = 21003, count = 2 },
+        new CommodityDef { id = 4002, shop = ShopType.SoulTrialShop, priceType = CurrencyType.SoulTrialPoint, price = 200, times = 1, itemId = 31002, count = 1 },
         new CommodityDef { id = 5001, shop = ShopType.RankingShop, priceType = CurrencyType.RankPoint, price = 20, times = 1, itemId = 31001, count = 2 },
+        new CommodityDef { id = 5002, shop = ShopType.RankingShop, priceType = CurrencyType.RankPoint, price = 10, times = 1, itemId = 21002, count = 3 },
         new CommodityDef { id = 7001, shop = ShopType.WorldBossShop, priceType = CurrencyType.WorldBossPoint, price = 100, times = 1, itemId = 31002, count = 2 },
+        new CommodityDef { id = 7002, shop = ShopType.WorldBossShop, priceType = CurrencyType.WorldBossPoint, price = 200, times = 1, itemId = 31001, count = 1 },
         new CommodityDef { id = 6001, shop = SpecialShopType, priceType = CurrencyType.Gold, price = 50, times = 2, itemId = 21002, count = 3 },
         new CommodityDef { id = 6002, shop = SpecialShopType, priceType = CurrencyType.Soul, price = 30, times = 1, itemId = 31001, count = 1 },
     };
@@ -88,6 +92,16 @@ public partial class GameServerState
             message.NextRefreshTime = (int)(shop.refreshAt - Now).TotalSeconds;
             message.SetInfo(shop.goods);
             return message;
+        }
+    }
+
+    /// <summary>The types of the player's shops drawn so far.</summary>
+    public List<int> GetShopTypes(long playerId)
+    {
+        lock (_lock)
+        {
+            Dictionary<int, GameServerShop> shops;
+            return _shops.TryGetValue(playerId, out shops) ? new List<int>(shops.Keys) : new List<int>();
         }
     }
 
@@ -198,6 +212,22 @@ public partial class GameServerConnection
     {
         Send(GameServerState.GetShopBaseInfo(_state.Config.itemConfig));
         SendPuyuanTimes();
+    }
+
+    // the stand-in's midnight: each shop the player holds, drawn anew, goes to the client again
+    private void SendShopsOfNewDay()
+    {
+        foreach (int type in _state.GetShopTypes(_player.playerId))
+        {
+            if (type == (int)GameServerState.SpecialShopType)
+            {
+                SendSpecialShop();
+            }
+            else
+            {
+                Send(_state.GetShopInfo(_player.playerId, type));
+            }
+        }
     }
 
     private void SendPuyuanTimes()

@@ -166,6 +166,27 @@ namespace Game.Tests
             });
         }
 
+        // a paid charge shows on the days' charge screen as the silver charged, and its row's days as reached
+        [Fact]
+        public void TheDaysChargeScreenShowsTheSilverChargedAndTheDaysReached()
+        {
+            TestGame.Boot((init, login, server) =>
+            {
+                EnterWithActivities(login);
+                server.Recharge(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", 600);
+                SystemButton entrance = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.campEntranceType == CampEntranceType.RechargeLimit);
+                Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.BaseCampMgr.IsCanGetReward(CampEntranceType.RechargeLimit)));
+                TestGame.Click(entrance);
+                RechargeDaysGoldPanel panel = Opened<RechargeDaysGoldPanel>();
+                Assert.Equal(string.Format(LanUtil.GetLanStr(801045), 6), panel.chargedLab.text);
+                RechargeDaysGoldVoPanel row = panel.GetComponentInChildren<RechargeDaysGoldVoPanel>();
+                Assert.Equal("1/1", row.reward.progressLab.text);
+                int soul = Soul;
+                TestGame.Click(row.btnExchange);
+                Assert.True(TestGame.Until(() => Soul == soul + 100));
+            });
+        }
+
         // the charge activities' buttons show while they run: the charge days' screen opens from its own; the rebate plan's investment
         // is refused without its soul and, once he has it, bought for it (the plan marked bought)
         [Fact]

@@ -123,6 +123,17 @@ namespace Game.Tests
                 AssistSkillConfig skill = Singleton<ConfigManager>.Instance.AssistSkill.ConfigList[0]; // its first level needs no girl
                 TestGame.Click(skills.skillGrid.GetComponentsInChildren<UIToggle>().Single());
                 Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.Assist.SelectedIds.Contains(skill.Id)));
+                // logged in again, the switch is still on
+                login = TestGame.Logout();
+                login.userName.value = "linfeng";
+                login.passWord.value = "secret";
+                TestGame.Click(login.loginButton);
+                Assert.True(TestGame.Until(() => Object.FindObjectOfType<MainScenePanel>() != null));
+                TestGame.Click(OpenFromEventMenu<MemoryRoadPanel>(SystemType.MemoryRoad).btnFight);
+                prepare = OpenedPanel<SingleBattlePanel>();
+                TestGame.Click(prepare.assistSkill.changeAssistSkillBtn);
+                skills = OpenedPanel<AssistSkillPanel>();
+                Assert.True(skills.skillGrid.GetComponentsInChildren<UIToggle>().Single().value);
                 TestGame.Click(skills.transform.Find("closeBtn"));
                 Fight(prepare.transform.Find("fightBtn"));
                 LevelManager levelMgr = Singleton<LevelManager>.Instance;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -183,6 +184,17 @@ namespace Game.Tests
                 TestGame.Click(buy.btnBuy);
                 int price = gameMgr.Shop.GetShopBaseInfo(gameMgr.Shop.FindShopInfo(ShopType.RankingShop).ItemList.First(item => item.Index == good.Index).ShopItemId).Price;
                 Assert.True(TestGame.Until(() => gameMgr.MainPlayer.GetCurrency(CurrencyType.RankPoint) == points - price));
+
+                // the refresh button asks for the refresh item he lacks; midnight draws the goods anew for him online
+                TestGame.Click(buy.btnClose);
+                TestGame.Click(shop.transform.Find("refreshBtn"));
+                AlertMessage tip = null;
+                Assert.True(TestGame.Until(() => (tip = Object.FindObjectOfType<AlertMessage>()) != null && tip.labMessage.text == LanUtil.GetLanStr(6571)));
+                List<ShopItemInfo> goods = gameMgr.Shop.FindShopInfo(ShopType.RankingShop).ItemList;
+                Assert.Contains(goods, item => item.ResNum == 0);
+                server.NextDay();
+                Assert.True(TestGame.Until(() => gameMgr.Shop.FindShopInfo(ShopType.RankingShop).ItemList != goods));
+                Assert.All(gameMgr.Shop.FindShopInfo(ShopType.RankingShop).ItemList, item => Assert.Equal(1, item.ResNum));
                 TestGame.Logout();
             });
         }

@@ -208,6 +208,8 @@ namespace Game.Tests
                 OtherPlayerInfo info = null;
                 Assert.True(TestGame.Until(() => (info = Object.FindObjectOfType<OtherPlayerInfo>()) != null && TestGame.Opened(info)));
                 Assert.Equal("MeiLan", info.labName.text);
+                Assert.NotEqual("0", info.labFightCapacity.text); // her power and characters, as the Main scene's sync gives them
+                Assert.NotEmpty(info.characters.GetComponentsInChildren<CharacterItemInfo>());
                 TestGame.Click(info.addBlackBtn);
                 Confirm();
                 Assert.True(TestGame.Until(() => friendMgr.IsInRelationshipList(RelationshipType.BlackList, meiLanId)));
