@@ -43,6 +43,8 @@ namespace Game.Tests
                 Assert.True(TestGame.Opened(damage));
                 Assert.True(damage.playerWin.activeSelf);
                 Assert.True(TestGame.Until(() => damage.enemyList[0].damageSlider.value > 0.5f)); // the enemy's whole side's damage
+                TestGame.Click(damage.transform.Find("closeBtn"));
+                Assert.True(TestGame.Until(() => !damage.GetComponent<OpenClosePanel>().IsOpened));
                 TestGame.Click(settlement.buttonAreaPanel.homeBtn);
                 MainScenePanel main = null;
                 Assert.True(TestGame.Until(() => (main = Object.FindObjectOfType<MainScenePanel>()) != null));

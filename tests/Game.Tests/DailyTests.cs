@@ -49,6 +49,7 @@ namespace Game.Tests
                 int gold = Player.PlayerInfo.Gold;
 
                 SignPanel signPanel = OpenSystem<SignPanel>(SystemType.Sign);
+                Assert.Equal(System.DateTime.DaysInMonth(sign.CurDate.Year, sign.CurDate.Month), signPanel.GetComponentsInChildren<SignDayItem>().Length); // the template hidden
                 Assert.True(signPanel.btnSign.isEnabled);
                 TestGame.Click(signPanel.btnSign);
                 Assert.True(TestGame.Until(() => sign.IsSignedToday && !signPanel.btnSign.isEnabled));

@@ -119,6 +119,9 @@ namespace Game.Tests
                 Assert.True(Gangs.SelfIsCaptain());
                 Assert.Equal(GameServerState.NewPlayerSoul - GameServerState.GangCreateSoul, Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.Soul);
                 int queryId = Gangs.GangDetail.Info.QueryId;
+                TestGame.Click(Object.FindObjectOfType<GangDetailPanel>().openSettingPanelBtn);
+                TestGame.Click(Opened<GangSettingPanel>().captainSettingBtn);
+                Opened<CaptainSettingPanel>(); // its rename screen, made now, outlives the level change
                 login = TestGame.Logout();
 
                 // MeiLan finds it by its number and applies
@@ -423,6 +426,7 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => (item = assistCharacters.GetComponentsInChildren<AssistCharacterItem>().FirstOrDefault(each => each.AssistCharacter != null)) != null));
                 Assert.Equal(linFengId, item.AssistCharacter.PlayerId);
                 Assert.Equal(character, item.AssistCharacter.CharacterId);
+                Assert.NotEqual("Power 0", item.fightPowerLabel.text);
                 login = TestGame.Logout();
 
                 // a day on: past the cool-down, the income at its most; he stops and takes it

@@ -97,6 +97,19 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => clean.rewardTable.GetComponentsInChildren<SingleCleanReward>().Length == 10 && clean.mask.isEnabled));
                 Assert.Equal(0, MissionMgr.SweepTickeCount);
                 Assert.True(TestGame.Until(() => me.Health == 100 - 10 * mission.DifficultyConfig.Cost));
+
+                // the hundred sweep at VIP 2: RewardPanel shows the gold the hundred sweeps paid, its submit closes it
+                server.Recharge(serverId, "LinFeng", 500);
+                server.GiveItems(serverId, "LinFeng", MissionMgr.SweepTicketId, 100);
+                server.SetPlayerAttribute(serverId, "LinFeng", PlayerAttributeType.Health, 600);
+                Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.VipMgr.CurVipLv == 2 && MissionMgr.SweepTickeCount == 100 && me.Health == 600));
+                TestGame.Click(clean.mask);
+                TestGame.Click(level.transform.Find("hundredSweepBtn"));
+                RewardPanel reward = null;
+                Assert.True(TestGame.Until(() => (reward = Object.FindObjectOfType<RewardPanel>()) != null && TestGame.Opened(reward)));
+                Assert.Equal(100 * mission.DifficultyConfig.Money, reward.GetComponentsInChildren<ItemIconInfo>().Single(icon => icon.ItemId == (int)PlayerAttributeType.Gold).ItemCount);
+                TestGame.Click(reward.transform.Find("btnSubmit"));
+                Assert.True(TestGame.Until(() => !reward.GetComponent<OpenClosePanel>().IsOpened));
             });
         }
 

@@ -261,9 +261,11 @@ public class MissionMgr : GameSystem
             return;
         }
         _levelCleanedReward = res.GetRewards();
-        _hundredSweepRewardList = new List<ItemInfo>();
+        _hundredSweepRewardList = new List<ItemInfo>() { new ItemInfo() { ItemId = 1 }, new ItemInfo() { ItemId = 2 } }; // 经验、金钱(物品 1、2，如 SingleCleanReward)
         foreach (LevelRewardInfo reward in _levelCleanedReward)
         {
+            _hundredSweepRewardList[0].ItemCount += reward.FixedRewardInfo.Exp;
+            _hundredSweepRewardList[1].ItemCount += reward.FixedRewardInfo.Money;
             foreach (ItemInfo item in reward.GetRandomRewardInfo())
             {
                 ItemInfo sum = _hundredSweepRewardList.Find(x => x.ItemId == item.ItemId);
