@@ -990,6 +990,7 @@ public class LoginManager : Singleton<LoginManager> {
         }
         _isAllowRapidLogin = false;
         _isAutoReconnectDisabled = false;
+        _isAutoStartGame = true;
         if (_state < LoginState.Connected) {
             if (Global.DEBUG) {
                 Debug.LogWarning(string.Format("Login state {0} is mismatch, reconnect first!", _state));
@@ -998,7 +999,6 @@ public class LoginManager : Singleton<LoginManager> {
             StartCoroutine(GameStartCoroutine());
             return;
         }
-        _isAutoStartGame = true;
 
         SendPlatformGameStart();
     }
@@ -1051,6 +1051,7 @@ public class LoginManager : Singleton<LoginManager> {
 
         _isAllowRapidLogin = false;
         _isAutoReconnectDisabled = false;
+        _isAutoStartGame = true;
         if (_state < LoginState.Connected) {
             if (Global.DEBUG) {
                 Debug.LogWarning(string.Format("Login state {0} is mismatch, reconnect first!", _state));
@@ -1059,7 +1060,6 @@ public class LoginManager : Singleton<LoginManager> {
             StartCoroutine(GameStartCoroutine());
             return;
         }
-        _isAutoStartGame = true;
 
         SendNormGameStart();
     }

@@ -12,6 +12,7 @@ public class ButterflyPanel : PvpModePanel
 
     protected override void UpdateModeInfo()
     {
+        prepareInfo.gameObject.SetActive(ModeMgr.CurOpponentInfo != null);
         if (ModeMgr.CurOpponentInfo != null)
         {
             prepareInfo.UpdateButterflyInfo();

@@ -106,6 +106,7 @@ public partial class GameServer
         lock (_state.CampLock)
         {
             _state.GetCampRecord(player.playerId).paidCharges.Add(money); // the charge activities count it
+            _state.GetCampRecord(player.playerId).paidDays.Add(_state.Now.Date); // and its day
         }
         int vipLevel = GameServerState.VipLevelOf(player.charge);
         GameServerConnection connection = _state.FindOnline(player.playerId);

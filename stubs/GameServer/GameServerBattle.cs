@@ -153,7 +153,7 @@ public partial class GameServerConnection
         if (config != null)
         {
             ChangeAttribute(PlayerAttributeType.Health, Mathf.Max(0, _player.health - (int)config["_cost"]));
-            ChangeAttribute(PlayerAttributeType.Exp, _player.exp + (int)config["_exp"]);
+            AddExp((int)config["_exp"]);
             ChangeAttribute(PlayerAttributeType.Gold, _player.gold + (int)config["_money"]);
         }
         SendDeathPower(); // the stars won pay for death power
@@ -251,7 +251,7 @@ public partial class GameServerConnection
         }
         ChangeAttribute(PlayerAttributeType.Soul, _player.soul - soul);
         ChangeAttribute(PlayerAttributeType.Health, _player.health - times * config.Cost);
-        ChangeAttribute(PlayerAttributeType.Exp, _player.exp + times * config.Exp);
+        AddExp(times * config.Exp);
         ChangeAttribute(PlayerAttributeType.Gold, _player.gold + times * config.Money);
         res.Times = times;
         for (int i = 0; i < times; i++)

@@ -43,6 +43,7 @@ public partial class GameServerState
     {
         public Dictionary<int, int> rewardedTimes = new Dictionary<int, int>(); // camp id -> times taken
         public List<int> paidCharges = new List<int>();                         // amounts the operators recorded as paid
+        public List<DateTime> paidDays = new List<DateTime>();                   // each payment's server day
         public List<int> crushMap = new List<int>();
         public int crushScore;
         public int crushSteps = CrushStartSteps;
@@ -278,7 +279,7 @@ public partial class GameServerConnection
         if (def.isExtend && def.type == (int)CampTypeExtend.touziFanli)
             return record.invested ? 1 : 0;
         if (def.isExtend && def.type != (int)CampTypeExtend.LimitCharge)
-            return record.paidCharges.Count; // the days charged
+            return DaysCharged(record); // the days charged
         switch (def.type)
         {
             case (int)CampType.Login: return 1; // logged in today
@@ -292,6 +293,12 @@ public partial class GameServerConnection
     private static bool IsRechargeDaysGold(GameServerState.CampDef def)
     {
         return def.isExtend && def.type == (int)CampTypeExtend.RechargeDaysGold;
+    }
+
+    // the distinct server days a payment was made on
+    private static int DaysCharged(GameServerState.CampRecord record)
+    {
+        return new HashSet<DateTime>(record.paidDays).Count;
     }
 
     private static int Sum(List<int> values)
@@ -311,7 +318,7 @@ public partial class GameServerConnection
             return CampRewardState.NotReach;
         if (def.needItemId != 0 && !def.isExtend)
             return CampRewardState.Reached; // an exchange asks only its need items; a charge sale its charge as well
-        return (IsRechargeDaysGold(def) ? record.paidCharges.Count : CampNumerator(def, record)) >= def.denominator ? CampRewardState.Reached : CampRewardState.NotReach; // the days' charge: its days
+        return (IsRechargeDaysGold(def) ? DaysCharged(record) : CampNumerator(def, record)) >= def.denominator ? CampRewardState.Reached : CampRewardState.NotReach; // the days' charge: its days
     }
 
     private CampInfo ToCampInfo(GameServerState.CampDef def, GameServerState.CampRecord record)
@@ -354,14 +361,14 @@ public partial class GameServerConnection
         CampExtendInfo info = new CampExtendInfo();
         info.CampInfo = ToCampInfo(def, record);
         info.LeftTime = info.CampInfo.OverTime - (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-        info.Ext1 = IsRechargeDaysGold(def) ? record.paidCharges.Count.ToString() : string.Empty; // the days' charge: the days charged, against its rows' days
+        info.Ext1 = IsRechargeDaysGold(def) ? DaysCharged(record).ToString() : string.Empty; // the days' charge: the days charged, against its rows' days
         info.Ext2 = "0";
         info.Ext3 = def.originalPrice.ToString();
         info.Ext4 = "0";
         if (def.panelType == CampSubPanelType.rechargeWelfare || def.panelType == CampSubPanelType.touzifanli || def.panelType == CampSubPanelType.laofuFanLi)
         {
             info.Ext1 = "0"; // the rebates' fight power: none asked
-            info.Ext2 = record.paidCharges.Count.ToString(); // their days charged
+            info.Ext2 = DaysCharged(record).ToString(); // their days charged
         }
         else if (def.type == (int)CampTypeExtend.newRechargeDay)
         {

@@ -129,6 +129,7 @@ public partial class GameServerConnection
             SendVipWelfareInfo(false);
             SendExchangeInfo();
             SendShopsOfNewDay();
+            _state.SendGangBagsOf(_player.playerId);
         }
     }
 

@@ -76,6 +76,15 @@ public partial class GameServerState
         SendToPlayer(playerId, reply);
     }
 
+    /// <summary>The gang's bags as the player sees them, sent again at a new day (the bags he may give today).</summary>
+    public void SendGangBagsOf(long playerId)
+    {
+        lock (_lock)
+        {
+            SendGangBagList(playerId, FindGangOf(playerId));
+        }
+    }
+
     private void SendGangBagError(GameServerConnection connection, GangBagOperation operation, GangBagErrorId errorId)
     {
         ResErrorMessage error = new ResErrorMessage();

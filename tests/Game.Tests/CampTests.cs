@@ -166,14 +166,15 @@ namespace Game.Tests
             });
         }
 
-        // a paid charge shows on the days' charge screen as the silver charged, and its row's days as reached
+        // two paid charges on one day show on the days' charge screen as the silver charged, and its row's one day as reached
         [Fact]
         public void TheDaysChargeScreenShowsTheSilverChargedAndTheDaysReached()
         {
             TestGame.Boot((init, login, server) =>
             {
                 EnterWithActivities(login);
-                server.Recharge(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", 600);
+                server.Recharge(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", 200);
+                server.Recharge(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", 400); // the same day: one day charged
                 SystemButton entrance = Object.FindObjectOfType<SystemGridPanel>().GetComponentsInChildren<SystemButton>(true).First(button => button.campEntranceType == CampEntranceType.RechargeLimit);
                 Assert.True(TestGame.Until(() => Singleton<GameManager>.Instance.BaseCampMgr.IsCanGetReward(CampEntranceType.RechargeLimit)));
                 TestGame.Click(entrance);

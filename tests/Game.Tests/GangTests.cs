@@ -205,7 +205,7 @@ namespace Game.Tests
         }
     
 
-        // a gang bag is given once a type a day and each other member receives it once
+        // a gang bag is given once a type a day (again after midnight) and each other member receives it once
         [Fact]
         public void AGangBagIsGivenAndReceivedOnce()
         {
@@ -250,6 +250,13 @@ namespace Game.Tests
                 TestGame.Click(bag.getBtn); // now the bag's details: who received what
                 Assert.True(TestGame.Until(() => bags.FindGangBagGetInfoById(bag.BagId) != null));
                 Assert.Equal("MeiLan", bags.FindGangBagGetInfoById(bag.BagId).InfoList.Single().MemberName);
+
+                // LinFeng back in sees his bag given today; at midnight, online, he may give it again
+                EnterMain(TestGame.Logout(), "linfeng");
+                give = OpenFromGangPanel<GangBagPanel>(each => each.gangBagBtn).giveBags[0];
+                Assert.True(give.alreadySendHint.activeSelf);
+                server.NextDay();
+                Assert.True(TestGame.Until(() => !give.alreadySendHint.activeSelf && give.buyTimesObj.activeSelf));
             });
         }
 
@@ -570,7 +577,8 @@ namespace Game.Tests
             });
         }
 
-        // the gang screen's home button closes it with its join panel, and once a gang is founded from there, with the gang's panel
+        // the gang screen's home button closes it with its join panel, and once a gang is founded from there, with the gang's panel;
+        // the gang level screen closes by its own button
         [Fact]
         public void TheGangScreensHomeButtonClosesItsPanelsBackToMain()
         {
@@ -598,6 +606,12 @@ namespace Game.Tests
                 TestGame.Click(confirm.btnYesChoice);
                 GangDetailPanel detail = null;
                 Assert.True(TestGame.Until(() => (detail = Object.FindObjectOfType<GangDetailPanel>()) != null && TestGame.Opened(detail)));
+                // the gang level screen, opened over the gang's panel, closes by its own button
+                TestGame.Click(detail.gangLevelBtn);
+                GangLevelPanel level = null;
+                Assert.True(TestGame.Until(() => (level = Object.FindObjectOfType<GangLevelPanel>()) != null && TestGame.Opened(level)));
+                TestGame.Click(level.transform.Find("closeBtn"));
+                Assert.True(TestGame.Until(() => !level.GetComponent<OpenClosePanel>().IsOpened && TestGame.Opened(detail)));
                 TestGame.Click(gang.goHomeBtn);
                 Assert.True(TestGame.Until(() => !gang.gameObject.activeSelf && !detail.gameObject.activeInHierarchy && !create.gameObject.activeSelf));
             });

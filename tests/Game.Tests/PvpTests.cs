@@ -200,7 +200,8 @@ namespace Game.Tests
 
         // from the Main scene the challenge button opens the event menu (the modes locked below their open level); LinFeng plays
         // the limit arena, warriors and butterfly from their panels against XiaoYu's character, his ranked up beating hers by auto battle
-        // (the limit arena's losses lost at once): each settlement shows its result, the panels show the streak, score and robbed butterflies that follow, the limit arena's losses run out and the next challenge is refused
+        // (the limit arena's losses lost at once): each settlement shows its result, the panels show the streak, score and robbed butterflies that follow, the limit arena's losses run out and the next challenge is refused;
+        // XiaoYu, in after him with no opponent, sees no butterfly counts
         [Fact]
         public void LimitArenaWarriorsAndButterflyBattlesShowTheirResults()
         {
@@ -251,6 +252,18 @@ namespace Game.Tests
                 ButterflyPanel butterflyPanel = OpenMode<ButterflyPanel>(SystemType.Butterfly);
                 Assert.True(TestGame.Until(() => butterflyPanel.labelOpponent.text == "Opponent: XiaoYu" && butterflyPanel.prepareInfo.selfInfo.text == "2"));
                 Assert.Equal("10", butterflyPanel.prepareInfo.enemyInfo.text); // hers before the robbery
+
+                // XiaoYu back in, with no opponent yet: her butterfly screen shows no counts
+                login = TestGame.Logout();
+                login.userName.value = "xiaoyu";
+                login.passWord.value = "secret";
+                TestGame.Click(login.loginButton);
+                TestGame.LeaveFirstLevel();
+                server.SetPlayerAttribute(player.ServerId, "XiaoYu", PlayerAttributeType.Level, 10);
+                Assert.True(TestGame.Until(() => gameMgr.MainPlayer.PlayerInfo.PlayerLevel == 10));
+                butterflyPanel = OpenMode<ButterflyPanel>(SystemType.Butterfly);
+                Assert.True(TestGame.Until(() => butterflyPanel.labelOpponent.text == "No opponent has been matched yet."));
+                Assert.False(butterflyPanel.prepareInfo.gameObject.activeSelf);
             });
         }
 

@@ -185,13 +185,20 @@ namespace Game.Tests
                 int price = gameMgr.Shop.GetShopBaseInfo(gameMgr.Shop.FindShopInfo(ShopType.RankingShop).ItemList.First(item => item.Index == good.Index).ShopItemId).Price;
                 Assert.True(TestGame.Until(() => gameMgr.MainPlayer.GetCurrency(CurrencyType.RankPoint) == points - price));
 
-                // the refresh button asks for the refresh item he lacks; midnight draws the goods anew for him online
+                // the refresh button asks for the refresh card he lacks; midnight draws the goods anew for him online
                 TestGame.Click(buy.btnClose);
                 TestGame.Click(shop.transform.Find("refreshBtn"));
                 AlertMessage tip = null;
                 Assert.True(TestGame.Until(() => (tip = Object.FindObjectOfType<AlertMessage>()) != null && tip.labMessage.text == LanUtil.GetLanStr(6571)));
                 List<ShopItemInfo> goods = gameMgr.Shop.FindShopInfo(ShopType.RankingShop).ItemList;
                 Assert.Contains(goods, item => item.ResNum == 0);
+                // its own refresh card, given while it is open, shows beside the button and draws the goods anew
+                int card = ShopMgr.GetRefreshShopItemId(ShopType.RankingShop);
+                server.GiveItems(Singleton<LoginManager>.Instance.CurServer.id, "LinFeng", card, 1);
+                Assert.True(TestGame.Until(() => shop.refreshCardNum.text == string.Format(LanUtil.GetLanStr(2306), 1)));
+                TestGame.Click(shop.transform.Find("refreshBtn"));
+                Assert.True(TestGame.Until(() => gameMgr.Shop.FindShopInfo(ShopType.RankingShop).ItemList != goods && gameMgr.ItemMgr.GetItemCount(card) == 0));
+                goods = gameMgr.Shop.FindShopInfo(ShopType.RankingShop).ItemList;
                 server.NextDay();
                 Assert.True(TestGame.Until(() => gameMgr.Shop.FindShopInfo(ShopType.RankingShop).ItemList != goods));
                 Assert.All(gameMgr.Shop.FindShopInfo(ShopType.RankingShop).ItemList, item => Assert.Equal(1, item.ResNum));

@@ -79,7 +79,8 @@ namespace Game.Tests
         }
 
         // the stand-in game server goes down under a player in the Main level: the reconnect panel shows while the game tries
-        // again, then its button; once the server is up again the button brings the player back in, and the panel closes
+        // again, then its button; once the server is up again the button brings the player back in, and the panel closes;
+        // a logout and a login click then start the game
         [Fact]
         public void ADroppedConnectionShowsTheReconnectPanelWhoseButtonBringsThePlayerBack()
         {
@@ -99,6 +100,13 @@ namespace Game.Tests
                 Assert.Equal(LoginState.GameStart, Singleton<LoginManager>.Instance.State);
                 Assert.Equal("Main", SceneManager.GetActiveScene().name);
                 Assert.Equal("Erin", Singleton<GameManager>.Instance.MainPlayer.PlayerInfo.PlayerName);
+
+                // after a logout one login click starts the game again: his first level, not yet won
+                login = TestGame.Logout();
+                login.userName.value = "erin";
+                login.passWord.value = "secret";
+                Click(login.loginButton);
+                Assert.True(TestGame.Until(() => SceneManager.GetActiveScene().name == "Level101"));
             });
         }
 

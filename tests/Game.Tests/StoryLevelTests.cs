@@ -52,7 +52,7 @@ namespace Game.Tests
         }
 
         // the sweep job: the level screen's sweep refuses a level without its 3 stars; won with them, it takes a ticket
-        // and the level's health and MissionCleanPanel shows the sweep's rewards
+        // and the level's health and MissionCleanPanel shows the sweep's rewards; their exp raises the player's level
         [Fact]
         public void AThreeStarLevelIsSweptFromItsScreenAndANoStarOneRefused()
         {
@@ -97,6 +97,9 @@ namespace Game.Tests
                 Assert.True(TestGame.Until(() => clean.rewardTable.GetComponentsInChildren<SingleCleanReward>().Length == 10 && clean.mask.isEnabled));
                 Assert.Equal(0, MissionMgr.SweepTickeCount);
                 Assert.True(TestGame.Until(() => me.Health == 100 - 10 * mission.DifficultyConfig.Cost));
+                // the win's and the sweeps' exp (120) fill level 1's 100 by the level table: level 2, the level-up panel over the screen
+                Assert.True(TestGame.Until(() => me.PlayerLevel == 2 && me.Exp == 20));
+                Assert.True(Singleton<UIManager>.Instance.GetPanel(PanelType.LevelUpPanel).IsOpened);
 
                 // the hundred sweep at VIP 2: RewardPanel shows the gold the hundred sweeps paid, its submit closes it
                 server.Recharge(serverId, "LinFeng", 500);
