@@ -209,6 +209,8 @@ public class ActorFollow : ActorState
             State = FollowState.Idle;
             return;
         }
+        if (_actor == null || _point == null)
+            return;
         DoMove();
     }
 
