@@ -383,8 +383,8 @@ public class ActorResource
                 var actorShare = sharedResourceList[i];
                 var shareActorResource = actorResourceManager.GetActorResource(sharedResourceList[i].actor);
 
-                isIncludePrefabs &= !actorShare.isOnlyResource;
-                    shareActorResource.Load(forcePreload, isIncludePrefabs, _basePrefabName);
+                var shareIncludePrefabs = isIncludePrefabs && !actorShare.isOnlyResource;
+                    shareActorResource.Load(forcePreload, shareIncludePrefabs, _basePrefabName);
             }
         }
     }
@@ -889,9 +889,13 @@ public class ActorResource
 	{
         if ((int)l.PrefabPriority < (int)r.PrefabPriority)
             return -1;
+        if ((int)l.PrefabPriority > (int)r.PrefabPriority)
+            return 1;
 
         if (l.LastUsedTime < r.LastUsedTime)
             return -1;
+        if (l.LastUsedTime > r.LastUsedTime)
+            return 1;
 
         return 0;
 	}
