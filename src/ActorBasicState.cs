@@ -361,6 +361,10 @@ public class ActorBasicState : ActorState
         _syncToIdleDelay = INVALID_SYNC_TO_IDLE_DELAY;
         _spReduceTime = 0.0f;
         _lastTickTime = TimeManager.Instance.FixedTime;
+        if (_tickEvent != null)
+        {
+            _tickEvent.Cancel();
+        }
         _tickEvent = TimerEventMgr.Instance.Add(0.0f, Tick, 0, TICK_INTERVAL, TimeType.Unscaled);
         _curAnimatorStateNameHash = _animator.GetCurrentAnimatorStateInfo(0).nameHash;
         if (_actorStateProxy != null)
@@ -972,7 +976,7 @@ public class ActorBasicState : ActorState
     private void ClearTenacity()
     {
         ClearTempTenacity();
-        RemoveAdditionalTenacity(_maxAdditionalTenacity);
+        AdditionalTenacity = 0.0f;
         Tenacity = 0.0f;
     }
 
