@@ -61,6 +61,7 @@ public class LevelPreload : MonoBehaviour
 
 		if(!resourceMgr.LoadPrefabAsync<GameObject>(asyncPreloadPrefab, ResourcePriority.High, false, null, null, false, true))
 		{
+			levelMgr.LevelStartResume ();
 			yield break;
 		}
 
