@@ -208,12 +208,17 @@ public class DamageStatisticsPanel : MonoBehaviour
             _enemySoulPressDamageInfo.soulPressStage = soulPressStage;
         }
 
+        for ( int i = fighters.Count; i < damageInfos.Count; i++ )
+        {
+            damageInfos[ i ] = new DamageInfo();
+        }
+
         damageInfos.Sort( SortDamage );
     }
 
     private static int SortDamage( DamageInfo a, DamageInfo b )
     {
-        return a.damage > b.damage ? -1 : 1;
+        return b.damage.CompareTo(a.damage);
     }
 
 
@@ -247,7 +252,7 @@ public class DamageStatisticsPanel : MonoBehaviour
         {
             description = injury[ ( int ) DamageType.Injury ].descriptionId;
         }
-        else if ( injuryRatio < injury[ ( int )DamageType.SeriousInjury ].value * Global.TEN_THOUSAND_RATIO 
+        else if ( injuryRatio < injury[ ( int )DamageType.Injury ].value * Global.TEN_THOUSAND_RATIO 
             &&  injuryRatio > injury[ ( int )DamageType.Dead ].value * Global.TEN_THOUSAND_RATIO )
         {
             description = injury[ ( int ) DamageType.SeriousInjury ].descriptionId;
