@@ -478,7 +478,7 @@ public class ActorAttackState : BaseAttackState {
             return;
         }
 
-        if(manager.IsNegativeBuff(id) && this.Actor.SpecialState.IsNegativeBuffEnable || specialState.IsImmuneControl(id)) {
+        if(specialState != null && (manager.IsNegativeBuff(id) && specialState.IsNegativeBuffEnable || specialState.IsImmuneControl(id))) {
             if(Global.DEBUG) {
                 Debug.Log(string.Format("actor:{0} 当前免疫负面buff，buff:{1} 无法生效", this.Actor.Id, id));
             }
