@@ -260,6 +260,11 @@ public class AssistCharacterMgr : GameSystem
             }
 
         }
+        else
+        {
+            selfAssitList = new List<AssistCharacter>();
+            _assistCharacterListDic.Add(AssistCharacterGroup.SelfCharacter, selfAssitList);
+        }
 
         CharacterConfig characterConfig = Singleton<ConfigManager>.Instance.Character.GetConfigById(characterId);
         if (Singleton<GameManager>.Instance.SoulAbilityMgr.GetSoulAbilityInfo(characterId, characterConfig.SupportAbilityId)
