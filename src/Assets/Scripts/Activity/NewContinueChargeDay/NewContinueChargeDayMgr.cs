@@ -276,7 +276,7 @@ public class NewContinueChargeDayMgr : GameSystem
 
 
         Dictionary<int, List<CampVoExtend>> leijiCampInfoDic = manager.CampSpecialMgr.GetInfoDicByEntranceType(CampEntranceType.newCountinue);
-        if (leijiCampInfoDic != null)
+        if (leijiCampInfoDic != null && leijiCampInfoDic.Count != 0)
         {
             List<CampVoExtend> infoLeiji = System.Linq.Enumerable.First(leijiCampInfoDic).Value;
             if (infoLeiji.Count != 0 && leijiInfoList == null)
@@ -297,7 +297,7 @@ public class NewContinueChargeDayMgr : GameSystem
         //获取红点活动倒计时
         float curTime = Singleton<TimeManager>.Instance.SystemTime;
 
-        _openLeftTime = info[0].LeftTime;
+        _openLeftTime = info.Count != 0 ? info[0].LeftTime : -1f;
         if (_openLeftTime != -1)
         {
             _openTime = _openLeftTime + curTime;
