@@ -210,9 +210,8 @@ public class CharacterResourceConfig : MonoBehaviour
 
     private string GetHeadPortrait(int charId, int stage)
     {
-        for (int i = 0; i < characterConfigs.Count; i++)
+        foreach (var resource in (IEnumerable<CharacterResource>)characterConfigs ?? characterConfigDict.Values)
         {
-            var resource = characterConfigs[i];
             if (resource.id == charId && resource.grade == stage)
             {
                 return resource.headPortrait;
@@ -223,9 +222,8 @@ public class CharacterResourceConfig : MonoBehaviour
 
     public bool ContainsId(int itemId)
     {
-        for (int i = 0; i < characterConfigs.Count; i++)
+        foreach (var resource in (IEnumerable<CharacterResource>)characterConfigs ?? characterConfigDict.Values)
         {
-            var resource = characterConfigs[i];
             if (resource.id == itemId)
             {
                 return true;
