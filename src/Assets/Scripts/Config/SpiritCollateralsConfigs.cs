@@ -15,6 +15,7 @@ using UnityEngine;
         public void LoadConfig(string path)
         {
             _configs = ConfigLoader.Load<int, SpiritCollateralsConfig>(path, "Id");
+            _configList = new List<SpiritCollateralsConfig>(_configs.Values);
         }
 
 
