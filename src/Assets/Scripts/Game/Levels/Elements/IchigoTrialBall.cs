@@ -185,7 +185,7 @@ public class IchigoTrialBall : MonoBehaviour
             _timeBallR = size / 2;
             if (!isRight)
             {
-                startPosition = timeBallDistence;
+                startPosition = _transform.position.x + timeBallDistence;
                 _rotateTrans = Vector3.back * (speed / _timeBallR);
             }
             else
