@@ -236,6 +236,7 @@ public class CrushGameItem : MonoBehaviour
         {
             ShowSwapBackEffect();
             _choiceList.Clear();
+            _booming = false;
             switch (result)
             {
                 case CrushMgr.SwapeResult.StepLess:
@@ -367,7 +368,7 @@ public class CrushGameItem : MonoBehaviour
 
     private int SortDisabale(CrushItem left, CrushItem right)
     {
-        return left.Index > right.Index ? -1 : 1;
+        return right.Index.CompareTo(left.Index);
     }
 
     void OnDropComplate()
