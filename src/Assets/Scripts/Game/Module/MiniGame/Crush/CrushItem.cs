@@ -25,6 +25,7 @@ public class CrushItem : MonoBehaviour
     private Ease activityRollEase = Ease.Linear;
     private Tweener _activityTweener;
     private Tweener _sourceTweener;
+    private Vector3 _backPosition;
 
     private UIWidget _widget;
 
@@ -112,6 +113,7 @@ public class CrushItem : MonoBehaviour
         {
             SetDepth(MoveBackDepth);
         }
+        _backPosition = Postion;
         Index = index;
         _activityTweener = transform.DOLocalMove(targetPosion, _MoveDuration)
             .SetEase(activityRollEase)
@@ -174,7 +176,7 @@ public class CrushItem : MonoBehaviour
         {
             SetDepth(MoveBackDepth);
         }
-        _activityTweener = transform.DOLocalMove(Postion, _MoveDuration)
+        _activityTweener = transform.DOLocalMove(_backPosition, _MoveDuration)
             .SetEase(activityRollEase)
             .SetAutoKill()
             .OnComplete(OnComplete);
