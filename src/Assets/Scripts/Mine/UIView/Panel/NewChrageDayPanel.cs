@@ -307,9 +307,9 @@ public class NewChrageDayPanel : MonoBehaviour
 				_leiChongRewardList[i].gameObject.SetActive(false);
 			}
 
-			for (int i = 0; i < _leiChongRewardList.Count; ++i)
+			for (int i = 0; i < infoCount; ++i)
 			{
-				_leiChongRewardList[rewardIndex].gameObject.SetActive(true);
+				_leiChongRewardList[i].gameObject.SetActive(true);
 			}
 		}
 
@@ -323,6 +323,7 @@ public class NewChrageDayPanel : MonoBehaviour
 
 		for (; rewardIndex < infoCount; ++rewardIndex)
 		{
+			_leiChongRewardList[rewardIndex].gameObject.SetActive(true);
 			_leiChongRewardList[rewardIndex].UpdateItem(infos[rewardIndex].ItemInfo);
 		}
 		rewardGrid.Reposition();
