@@ -133,9 +133,9 @@ public class newContinueChargeDayItem : MonoBehaviour
 				_rewardList[i].gameObject.SetActive(false);
 			}
 
-			for (int i = 0; i < _rewardList.Count; ++i)
+			for (int i = 0; i < infoCount; ++i)
 			{
-				_rewardList[rewardIndex].gameObject.SetActive(true);
+				_rewardList[i].gameObject.SetActive(true);
 			}
 		}
 
@@ -149,6 +149,7 @@ public class newContinueChargeDayItem : MonoBehaviour
 
 		for (; rewardIndex < infoCount; ++rewardIndex)
 		{
+			_rewardList[rewardIndex].gameObject.SetActive(true);
 			_rewardList[rewardIndex].UpdateItem(infos[rewardIndex].ItemInfo);
 		}
 		rewardGrid.Reposition();
