@@ -56,7 +56,7 @@ public class LaofufanliPanel : CampSpecialBasePanel
         cm.OnActivityRewardItemsEvent += ShowReward;
 
     }
-    void OnDestory()
+    void OnDestroy()
     {
         if (_openClosePanel != null)
         {
