@@ -70,8 +70,10 @@ public class CampSpecialRewardVoItem : CampBaseItem
         }
 
         int numerator = Mathf.Min(campVo.Numerator, campVo.Denominator);
-        progress.gameObject.SetActive(true);
-        newProgress.gameObject.SetActive(false);
+        if (progress != null)
+            progress.gameObject.SetActive(true);
+        if (newProgress != null)
+            newProgress.gameObject.SetActive(false);
         //普通活动任务的完成进度显示切换到此条进度条
         if (labelProgress != null)
         {
