@@ -36,6 +36,15 @@ public class KnifeSkinItem : MonoBehaviour
          EventDelegate.Add(useStateBtn.onClick, OnUseBtnClick);
     }
 
+    private void OnDestroy()
+    {
+        GameManager gameManager = Singleton<GameManager>.Instance;
+        if (gameManager != null && gameManager.KnifeMgr != null)
+        {
+            gameManager.KnifeMgr.TickEvent -= ShowTime;
+        }
+    }
+
     void ShowTime()
     {
         if (_skinId != 0)
