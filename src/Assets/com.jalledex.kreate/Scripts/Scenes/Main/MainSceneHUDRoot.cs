@@ -48,6 +48,7 @@ public class MainSceneHUDRoot : SceneSingleton<MainSceneHUDRoot> {
     }
 
     public void ReleaseBubble(GameObject bubble) {
+        bubble.SetActive(false);
         _bubbleList.Add(bubble);
     }
 
@@ -85,6 +86,7 @@ public class MainSceneHUDRoot : SceneSingleton<MainSceneHUDRoot> {
     }
 
     public void ReleaseNpcTittle(GameObject tittle) {
+        tittle.SetActive(false);
         _npcTittleList.Add(tittle);
     }
 }
