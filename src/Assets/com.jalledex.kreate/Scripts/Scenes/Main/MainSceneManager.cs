@@ -275,6 +275,7 @@ public class MainSceneManager : SceneSingleton<MainSceneManager> {
             if (Global.DEBUG) {
                 Debug.LogWarning(string.Format("Invalid scene id :{0}", sceneId));
             }
+            OnSceneChanged();
             return;
         }
 
@@ -295,6 +296,8 @@ public class MainSceneManager : SceneSingleton<MainSceneManager> {
 
         if (battlePanning != null) {
             battlePanning.StartPanning(isTeleport, 0);
+        } else {
+            OnSceneChanged();
         }
     }
 
