@@ -15,14 +15,14 @@ public class CharacterPause : MonoBehaviour
 		}
 
 		_characterShowPanel = Singleton<UIManager>.Instance.GetPanel( PanelType.CharacterShowingPanel );
-		_characterShowPanel.OnOpenFinishedEvent += OnCharacterShowPanelClosed;
+		_characterShowPanel.OnCloseFinishedEvent += OnCharacterShowPanelClosed;
 	}
 
 	void OnDestroy()
 	{
 		if( _characterShowPanel != null )
 		{
-			_characterShowPanel.OnOpenFinishedEvent -= OnCharacterShowPanelClosed;
+			_characterShowPanel.OnCloseFinishedEvent -= OnCharacterShowPanelClosed;
 		}
 	}
 
