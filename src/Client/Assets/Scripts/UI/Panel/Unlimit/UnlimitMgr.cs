@@ -164,9 +164,10 @@ public class UnlimitMgr : LevelUnlockSystem
         GameManager gameMgr = Singleton<GameManager>.Instance;
         _curUnlimitId = id;
         UnlimitFightBaseInfo info = CurUnlimitInfo;
-        int bossId = GetUnlimitFightConfig(id).Opponent[info.BossType].charId;
+        int bossType = info != null ? info.BossType : 0;
+        int bossId = GetUnlimitFightConfig(id).Opponent[bossType].charId;
         int charId = _fightingCharacter != 0 ? _fightingCharacter : gameMgr.Mission.FightingCharacter;
-        gameMgr.BattlePrepareMgr.ResetPrepareBattle(BattleSystemType.Unlimit, charId, bossId, 0, 0, 0f, 0, null, info.BossType > 0);
+        gameMgr.BattlePrepareMgr.ResetPrepareBattle(BattleSystemType.Unlimit, charId, bossId, 0, 0, 0f, 0, null, bossType > 0);
     }
 
     // 有免费次数或消耗的道具
