@@ -64,7 +64,7 @@ public class GangMemberInfoPanel : MonoBehaviour
         {
             Singleton<UIManager>.Instance.OpenPanel(PanelType.GangMemberDetailPanel, false, _playerID);
         }
-        else 
+        else if (!_isRegistCharacterEvent)
         {
             Singleton<GameManager>.Instance.GangMgr.OnGangMemberCharactersInfoChangedEvent += OnGangMemberCharactersInfoChanged;
             _isRegistCharacterEvent = true;
