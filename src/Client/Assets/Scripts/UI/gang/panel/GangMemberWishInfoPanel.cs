@@ -98,6 +98,7 @@ public class GangMemberWishInfoPanel : MonoBehaviour
         }
         else
         {
+            Singleton<GameManager>.Instance.GangMgr.OnGangMemberCharactersInfoChangedEvent -= OnGangMemberCharactersInfoChanged;
             Singleton<GameManager>.Instance.GangMgr.OnGangMemberCharactersInfoChangedEvent += OnGangMemberCharactersInfoChanged;
         }
     }
@@ -109,5 +110,10 @@ public class GangMemberWishInfoPanel : MonoBehaviour
 
         Singleton<GameManager>.Instance.GangMgr.OnGangMemberCharactersInfoChangedEvent -= OnGangMemberCharactersInfoChanged;
         Singleton<UIManager>.Instance.OpenPanel(PanelType.GangMemberDetailPanel, false, _playerId);
+    }
+
+    void OnDestroy()
+    {
+        Singleton<GameManager>.Instance.GangMgr.OnGangMemberCharactersInfoChangedEvent -= OnGangMemberCharactersInfoChanged;
     }
 }
