@@ -50,6 +50,11 @@ public class ResourceUpdateIcon : MonoBehaviour
         _isRegistEvent = false;
     }
 
+    private void OnDestroy()
+    {
+        Destroy();
+    }
+
     private void CheckReward()
     {
         var subPackManager = Singleton<GameSubPackManager>.Instance;
