@@ -37,7 +37,7 @@ public class RechargeWelfarePanel : CampSpecialBasePanel {
         campMgr.OnActivityRewardItemsEvent += ShowReward;
     }
 
-    private void OnDestory() {
+    private void OnDestroy() {
         if (_openClosePanel != null) {
             _openClosePanel.OnOpenStartEvent -= OnOpenStart;
         }
