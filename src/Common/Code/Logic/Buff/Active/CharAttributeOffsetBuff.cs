@@ -300,7 +300,7 @@ public class CharAttributeOffsetBuff : Buff
             a.MaxHealth = ActorInitializer.Encrypt((c.MaxHealth * healthPct) * _attributesOffset + (isAdd ? a.MaxHealth : 0));
 
             a.MaxMana = ActorInitializer.Encrypt(c.MaxMana * manaPct * _attributesOffset + (isAdd ? a.MaxMana : 0));
-            var result = d.AbilityCrit * critPct * _attributesOffset + (isAdd ? b.AbilityCrit : 0) * 10000;
+            var result = (d.AbilityCrit * critPct * _attributesOffset + (isAdd ? b.AbilityCrit : 0)) * 10000;
             b.AbilityCrit = ActorInitializer.Encrypt(result);
             a.maxStamina = c.maxStamina * staminaPct * _attributesOffset + (isAdd ? a.maxStamina : 0);
             if(Global.DEBUG)
