@@ -146,7 +146,6 @@ public class AttributeChangedBubble : MonoBehaviour
 
         if (fightAbilityDelta > 0)
         {
-            _fightAbilityDelta = fightAbilityDelta;
             if ((type & (int)AttributionChangeReason.ATTRIBUTION_CHANGE_REASON_ORIGIN_UPGRADE) != 0 ||
                 (type & (int)AttributionChangeReason.ATTRIBUTION_CHANGE_REASON_STAGE_UPGRADE ) != 0 )
             {
@@ -155,11 +154,12 @@ public class AttributeChangedBubble : MonoBehaviour
                     _delayTimeEvent.Cancel();
                     _delayTimeEvent = null;
                 }        
+                _fightAbilityDelta = fightAbilityDelta;
                 _delayTimeEvent = Singleton<TimerEventMgr>.Instance.Add(showStageUpFightAbilityDelay, ShowStageUpFightAbilityTextRoll, TimeType.Unscaled);
             }
             else
             {		
-                ShowFightAbilityTextRoll(_fightAbilityDelta);  
+                ShowFightAbilityTextRoll(fightAbilityDelta);  
             }      
         }
     }
