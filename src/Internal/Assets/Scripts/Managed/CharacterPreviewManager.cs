@@ -663,6 +663,7 @@ public class CharacterPreviewManager : SceneSingleton<CharacterPreviewManager>
         _actorTransform = ActorResourceManager.Instance.Spawn(_characterPrefab, spawnPos, true);
         if (_actorTransform == null)
         {
+            _curCharacterId = 0;
             if (Global.DEBUG)
             {
                 Debug.LogWarning("Failed to create character: " + _characterPrefab);
