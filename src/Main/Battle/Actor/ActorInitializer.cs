@@ -485,7 +485,7 @@ public class ActorInitializer : MonoBehaviour
             CharacterAttributeInfo attributeInfo = battleMgr.GetEnemyAttribute(Id);
             if (attributeInfo != null)
             {
-                InitPlayer(attributeInfo, battleMgr.PlayerGlobalAttribute);
+                InitPlayer(attributeInfo, battleMgr.EnemyGlobalAttribute);
             }
         }
         else
