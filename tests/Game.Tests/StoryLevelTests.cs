@@ -65,6 +65,7 @@ namespace Game.Tests
                 SingleBattlePanel prepare = OpenLevel(0);
                 StoryLevelBattle level = prepare.storyLevelPanel.GetComponent<StoryLevelBattle>();
                 Assert.True(TestGame.Opened(level));
+                Assert.Equal("Clear the level within 60 seconds", level.storyLevelInfo.starDesLabels[1].text); // its stars, with no assist character
                 int health = me.Health;
                 TestGame.Click(level.onceSweepBtn);
                 AlertMessage alert = null;

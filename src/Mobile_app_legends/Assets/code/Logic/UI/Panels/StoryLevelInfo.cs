@@ -126,10 +126,6 @@ public class StoryLevelInfo : MonoBehaviour {
 
         LevelConfig levelConfig = configMgr.Level.GetConfigById(levelId);
         CharacterConfig assistConfig = configMgr.Character.GetConfigById(levelConfig.AssistCharacter);
-        if (assistConfig == null)
-        {
-            return;
-        }
         EvaluateCondition[] evaluateCondition = levelDiffcultyConfig.EvaluateStar;
         int[] starString = configMgr.LevelSetting.GetConfigById(1).StarString;
         int desLabelRefID = 0;
