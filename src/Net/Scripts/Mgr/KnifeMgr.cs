@@ -1199,6 +1199,8 @@ public class KnifeMgr : GameSystem
         Singleton<EffectManager>.Instance.StopEffect(knifeEffectPrew);
                 
         resourceManager.DespawnEx(knifePrew, 1);
+        knifePrew = null;
+        knifeEffectPrew = null;
 
 
 
