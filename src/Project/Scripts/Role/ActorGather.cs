@@ -201,6 +201,7 @@ public class ActorGather
         knife = re.SpawnEx(prefabName, _info.ActorPos);
 
         var csr = knife.GetComponent<ActorFollow>();
+        _knife = csr;
 
         csr.SetActor(_player, point);
         csr.KnifeId = knifeShowSkinId;
@@ -233,6 +234,8 @@ public class ActorGather
         Singleton<EffectManager>.Instance.StopEffect(knifeEffect);
 
         re.DespawnEx(knife, 1);
+        knife = null;
+        knifeEffect = null;
     }
 
     /// <summary>
