@@ -305,7 +305,7 @@ public class FriendMgr : GameSystem
     // 注意：战力排序没有二次排序（处理战力相同的情况）
     private static int SortCharacter(CharacterSyncInfo left, CharacterSyncInfo right)
     {
-        return left.Fighting > right.Fighting ? -1 : 1;
+        return right.Fighting.CompareTo(left.Fighting);
     }
 
     public AddRelationshipResult AddRelationshipPlayer(RelationshipType type, long playerId)
@@ -584,8 +584,12 @@ public class FriendMgr : GameSystem
         {
             return -1;
         }
+        else if (a.OfflineTime != -1 && b.OfflineTime == -1)
+        {
+            return 1;
+        }
 
-        return 1;
+        return a.MeetTime.CompareTo(b.MeetTime);
     }
 
     public static string GetPlayerOffLineTime(long seconds)
