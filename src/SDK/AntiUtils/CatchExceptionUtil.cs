@@ -114,7 +114,7 @@ public class CatchExceptionUtil : MonoBehaviour
         stringBuilder.Clear();
         stringBuilder.AppendFormat("game={0}", "ss");
 		stringBuilder.AppendFormat("&serverId={0}", serverId.ToString());
-        stringBuilder.AppendFormat("&content={0}", base64Reason);
+        stringBuilder.AppendFormat("&content={0}", Uri.EscapeDataString(base64Reason));
         stringBuilder.AppendFormat("&channel={0}", PlatformUtil.GetChannelLabel());
         string device = Global.device;
         if (!string.IsNullOrEmpty(device))
