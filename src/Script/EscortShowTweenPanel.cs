@@ -198,7 +198,7 @@ public class EscortShowTweenPanel : MonoBehaviour
         selectSoulResonanceMgr.ConfirmSelectEvent += OnConfimSelectSoulResonance;
 
         UIManager uiMgr = Singleton<UIManager>.Instance;
-        uiMgr.OpenPanel(PanelType.SoulResonanceSelectPanel, false, _gameMgr.GangBattleMgr.SoulResonanceIds, null);
+        uiMgr.OpenPanel(PanelType.SoulResonanceSelectPanel, false, _gameMgr.EscortMgr.SoulResonanceIds, null);
     }
 
     void OnConfimSelectSoulResonance(bool isConfirm)

@@ -138,6 +138,12 @@ namespace Game.Tests
                 TestGame.Click(select.btnConfirm);
                 Assert.Equal(new[] { 1, 2 }, escort.SoulResonanceIds);
                 Assert.Equal(2, cargo.selfSoulResonanceIcoList.FindAll(ico => ico.icon.gameObject.activeSelf).Count);
+                Assert.True(TestGame.Until(() => !select.GetComponent<OpenClosePanel>().IsOpened));
+                TestGame.Click(cargo.soulResonance); // opened again, the escort's choice stands ticked
+                Assert.True(TestGame.Opened(select));
+                Assert.Equal(new[] { true, true, false }, select.toggleList.GetRange(0, 3).ConvertAll(toggle => toggle.value));
+                TestGame.Click(select.btnConfirm);
+                Assert.Equal(new[] { 1, 2 }, escort.SoulResonanceIds);
                 TestGame.Click(cargo.goEscort);
                 long xiaoYu = player.PlayerInfo.PlayerId;
                 Assert.True(TestGame.Until(() => escort.GetPlayerIndex(xiaoYu) == 0 && escort.EscortVitRestNum == 1));
