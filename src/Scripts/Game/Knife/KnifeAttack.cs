@@ -177,7 +177,7 @@ public class KnifeAttack : MonoBehaviour
             {
                 var state = _actor.Attack.Sufferer != null? (_actor.Attack.Sufferer as ActorAttackState):null;
                 if (state == null || !state.Actor.IsAlive)
-                    return;
+                    continue;
                 state.AddBuff(info.buffId, 1, _actor.Attack);
                 if (Global.DEBUG)
                 {
