@@ -38,12 +38,17 @@ namespace GameUpdate {
             if (www.error != null) {
                 Debug.LogWarningFormat("download game version {0} failed: {1}", AppConst.GameVersionUrl, www.error);
             } else {
-                JObject data = JObject.Parse(www.text);
-                int code = (int)data["code"];
-                if (code == 0) {
-                    version = JsonConvert.DeserializeObject<GameVersion>(((string)data["data"]).Replace("\\", string.Empty));
-                } else {
-                    Debug.LogWarning("download game version server error: " + code);
+                try {
+                    JObject data = JObject.Parse(www.text);
+                    int code = (int)data["code"];
+                    if (code == 0) {
+                        version = JsonConvert.DeserializeObject<GameVersion>(((string)data["data"]).Replace("\\", string.Empty));
+                    } else {
+                        Debug.LogWarning("download game version server error: " + code);
+                    }
+                } catch (System.Exception e) {
+                    version = AppConst.ServerGameVersionCache;
+                    Debug.LogWarning("parse game version failed: " + e.Message);
                 }
             }
             if (version == null) {
