@@ -38,6 +38,7 @@ namespace GameUpdate {
         private int _updateSuccessCount;
         private float _startTime;
         private List<AssetBundle> _loadedBundles = new List<AssetBundle>();
+        private List<string> _loadedBundleNames = new List<string>();
 
         public ResourceUpdateState UpdateState { get { return _updateState; } }
         public ResourceUpdateResult UpdateResult { get { return _updateResult; } }
@@ -86,6 +87,13 @@ namespace GameUpdate {
         private IEnumerator LoadPrefab<T>(string assetBundleName, string prefabName, List<string> dependencies, Callback<Object, object> callback) where T : Component {
             AssetBundle rootBundle = null;
             for (int i = 0; i < dependencies.Count; i++) {
+                int loadedIndex = _loadedBundleNames.IndexOf(dependencies[i]);
+                if (loadedIndex >= 0) {
+                    if (dependencies[i] == assetBundleName) {
+                        rootBundle = _loadedBundles[loadedIndex];
+                    }
+                    continue;
+                }
                 string path = ResourceManagerImpl.Instance.GetResourceFileName(dependencies[i]);
                 if (path == string.Empty) {
                     path = AssetBundleManager.GetStreamingAssetsFullPath(dependencies[i]);
@@ -97,6 +105,7 @@ namespace GameUpdate {
                 yield return request;
                 if (request.assetBundle != null) {
                     _loadedBundles.Add(request.assetBundle);
+                    _loadedBundleNames.Add(dependencies[i]);
                     if (dependencies[i] == assetBundleName) {
                         rootBundle = request.assetBundle;
                     }
@@ -119,6 +128,7 @@ namespace GameUpdate {
                 _loadedBundles[i].Unload(false);
             }
             _loadedBundles.Clear();
+            _loadedBundleNames.Clear();
         }
 
         private void SetState(ResourceUpdateState state) {
@@ -190,12 +200,17 @@ namespace GameUpdate {
 
         private IEnumerator UpdateNeedResourceFile() {
             _startTime = Time.realtimeSinceStartup;
+            _fileErrorMsgList.Clear();
             SetState(ResourceUpdateState.Updating);
             bool isNetworkError = false;
             List<string> failedPackages = new List<string>();
             List<string> downloadedPackages = new List<string>();
-            for (int i = _updateSuccessCount; i < _needUpdateList.Count; i++) {
+            for (int i = 0; i < _needUpdateList.Count; i++) {
                 ResourceInfo resource = _needUpdateList[i];
+                ResourceInfo downloaded;
+                if (_localList.TryGetValue(resource.name, out downloaded) && downloaded == resource) {
+                    continue;
+                }
                 string package = LhslGameUpdateConfig.GetPackageName(resource.name);
                 WWW www = new WWW(GetResourceUrl() + resource.name);
                 yield return www;
