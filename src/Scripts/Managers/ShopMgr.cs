@@ -359,9 +359,13 @@ public class ShopMgr : GameSystem
             return false;
         }
 
-        int price = GetItemPrice(type, shopItem);
-
         ShopBaseInfo shopBaseInfo = GetShopBaseInfo(shopItem.ShopItemId);
+        if (shopBaseInfo == null)
+        {
+            return false;
+        }
+
+        int price = GetItemPrice(type, shopItem);
         CurrencyType currencyType = (CurrencyType)shopBaseInfo.PriceType;
         float currency = GameManager.Instance.MainPlayer.GetCurrency(currencyType);
         return currency >= price;
