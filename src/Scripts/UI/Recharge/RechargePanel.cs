@@ -167,9 +167,9 @@ public class RechargePanel : MonoBehaviour
     void OnOpenStart(object param)
     {
         List < int > groupList = Singleton<GameManager>.Instance.RechargeMgr.GetCommidityTypeList();
-        int commodityType = groupList[0];
+        int commodityType = groupList.Count > 0 ? groupList[0] : 0;
         
-        if (_commodityGroupType == commodityType)
+        if (groupList.Count > 0 && _commodityGroupType == commodityType)
         {
             RefreshCommodityInfo(commodityType);
         }
