@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Object = UnityEngine.Object;
 using UnityEngine;
 
@@ -10,6 +11,7 @@ public class AtlasUnloader
     private string _resourcePrefab = string.Empty;
     private AtlasResource _resourceList = null;
     private bool _isLoad;
+    private readonly HashSet<PanelType> _loadedPanels = new HashSet<PanelType>();
 
     public AtlasUnloader(string resourcePrefab)
     {
@@ -28,7 +30,7 @@ public class AtlasUnloader
 
     public void Load(PanelType panelType)
     {
-        if (_isLoad)
+        if (_loadedPanels.Contains(panelType))
         {
             return;
         }
@@ -47,6 +49,7 @@ public class AtlasUnloader
         atlas.Load(panelType);
 
         _isLoad = true;
+        _loadedPanels.Add(panelType);
 
         if (Global.LOG)
         {
@@ -77,7 +80,7 @@ public class AtlasUnloader
         {
             return;
         }
-        if (!_isLoad)
+        if (!_loadedPanels.Contains(panelType))
         {
             Load(panelType);
         }
@@ -86,7 +89,15 @@ public class AtlasUnloader
         if (atlas != null)
         {
             atlas.Unload(panelType);
-            _isLoad = false;
+            if (panelType == PanelType.None)
+            {
+                _loadedPanels.Clear();
+            }
+            else
+            {
+                _loadedPanels.Remove(panelType);
+            }
+            _isLoad = _loadedPanels.Count > 0;
         }
     }
 }
