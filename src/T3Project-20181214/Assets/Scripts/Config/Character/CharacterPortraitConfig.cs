@@ -201,7 +201,7 @@ public class CharacterPortraitConfigs : MonoBehaviour
         {
             _loadedTextureList[i].Release(true);
         }
-        Singleton<ResourceManager>.Instance.UnloadPrefab(name);
+        Singleton<ResourceManager>.Instance.UnloadPrefab(prefabName);
         _asyncLoadingCount = 0;
     }
 
