@@ -82,6 +82,13 @@ public class RechargeRankListItem : MonoBehaviour
         RechargeRankBean bean  = 
             Singleton< GameManager >.Instance.RechargeRankMgr.
                 GetRankListByTypeAndShowType( rechargePanel.RankType, rechargePanel.ShowType );
+        if( bean == null )
+        {
+            if( Global.DEBUG )
+                Debug.LogWarning( string.Format( "bean by rankType ->{0} showType -> {1} is null!" , 
+                                                 rechargePanel.RankType , rechargePanel.ShowType ) );
+            return;
+        }
         List< string > nameList = bean.GetRankNameList();
         //由于i指的wrapIndex是视野可见排行，所以判断50排行是否为空无法判断还在不在就强制刷新
         if( rankContent.MaxIndex == nameList.Count - 1 )
