@@ -214,7 +214,7 @@ public class DailyMgr : GameSystem
         DailyConfig aMissionConfig = missionConfigs.GetConfigById(a);
         DailyConfig bMissionConfig = missionConfigs.GetConfigById(b);
 
-        return aMissionConfig.Order < bMissionConfig.Order ? -1 : 1;
+        return aMissionConfig.Order < bMissionConfig.Order ? -1 : (aMissionConfig.Order > bMissionConfig.Order ? 1 : 0);
     }
 
     public DailyMissionInfo GetDailyMissionInfo(int missionId)
