@@ -408,7 +408,7 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
 
     private void ReleaseAssetBundel(string assetName)
     {
-        var directDependencies = _assetBundleManifest.GetDirectDependencies(assetName);
+        var directDependencies = _assetBundleManifest.GetAllDependencies(assetName);
 
         foreach (var packageName in directDependencies)
         {
@@ -466,7 +466,7 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
 
     private void UnloadAssetBundel(string assetName)
     {
-        var directDependencies = _assetBundleManifest.GetDirectDependencies(assetName);
+        var directDependencies = _assetBundleManifest.GetAllDependencies(assetName);
 
         foreach (var packageName in directDependencies)
         {
