@@ -31,7 +31,7 @@ namespace Game.Tests
             for (int i = 0; i < 3; i++) PlayerLoop.Update();
 
             Assert.True(resourceMgr.IsFinishLoad("OpenClosePanel"));
-            Assert.NotNull(((GameObject)loaded).GetComponent<OpenClosePanel>());
+            Assert.NotNull(((Transform)loaded).GetComponent<OpenClosePanel>());
             Assert.NotNull(resourceMgr.GetPrefab<OpenClosePanel>("OpenClosePanel"));
         }
 

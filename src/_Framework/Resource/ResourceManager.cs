@@ -298,10 +298,11 @@ public class ResourceManager : Singleton<ResourceManager>
             Object prefab = task.request.asset;
             // isUnload 只卸载资源包，加载完的资源留给 GetPrefab 取
             _prefabDict[task.name] = prefab;
+            Object converted = ConvertAsset(prefab, task.type);
             for (int j = 0; j < task.callbackList.Count; ++j)
             {
                 KeyValuePair<Callback<Object, object>, object> kvp = task.callbackList[j];
-                kvp.Key(prefab, kvp.Value);
+                kvp.Key(converted, kvp.Value);
             }
         }
         _finishedTaskList.Clear();
@@ -345,13 +346,13 @@ public class ResourceManager : Singleton<ResourceManager>
             return;
         }
         LoadPrefabAsync<Object>(prefabName, ResourcePriority.Normal, false, OnPreSpawnPrefabLoaded,
-            new KeyValuePair<string, int>(group, count));
+            new object[] { group, prefabName, count });
     }
 
     private void OnPreSpawnPrefabLoaded(Object prefab, object param)
     {
-        KeyValuePair<string, int> groupCount = (KeyValuePair<string, int>)param;
-        PreSpawnImpl(groupCount.Key, prefab.name, prefab, groupCount.Value);
+        object[] args = (object[])param;
+        PreSpawnImpl((string)args[0], (string)args[1], prefab, (int)args[2]);
     }
 
     /// <summary>同步加载 prefab 并预生成 count 个实例</summary>
@@ -529,6 +530,16 @@ public class ResourceManager : Singleton<ResourceManager>
     private static Type GetLoadType(Type type)
     {
         return typeof(Component).IsAssignableFrom(type) ? typeof(GameObject) : type;
+    }
+
+    private static Object ConvertAsset(Object asset, Type type)
+    {
+        GameObject go = asset as GameObject;
+        if (go != null && typeof(Component).IsAssignableFrom(type))
+        {
+            return go.GetComponent(type);
+        }
+        return asset;
     }
 
     private static T ConvertAsset<T>(Object asset) where T : Object
