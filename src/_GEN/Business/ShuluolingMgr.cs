@@ -305,12 +305,12 @@ public class ShuluolingMgr : GameSystem
     private void OnResSoulCollateralsInfoMsg(Message message)
     {
         ResSoulCollateralsInfoMessage msg = message as ResSoulCollateralsInfoMessage;
-        _curSoulPressId = msg.CollateralsId;
+        CurSoulPressId = msg.CollateralsId == 0 ? Singleton<ConfigManager>.Instance.SpiritCollateralsConfig.FirstId : msg.CollateralsId;
 
         // 设置为开启
         UpdateUnlockState();
 
-        if (_curSoulPressId == 0)
+        if (msg.CollateralsId == 0)
         {
             if (Global.DEBUG)
             {
