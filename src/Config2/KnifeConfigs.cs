@@ -25,6 +25,7 @@ public class KnifeConfigs
 	{
 
 		_configs = ConfigLoader.Load<int, KnifeConfig>(path, "Id");
+		_configList = new List<KnifeConfig>(_configs.Values);
 
 	}
 
