@@ -617,7 +617,7 @@ public class RechargeWelfareMgr : GameSystem
     {
         var mgr = Singleton<GameManager>.Instance;
         var optionMgr = Singleton<GameManager>.Instance.SystemUnLockMgr;
-        if (dic != null)
+        if (dic != null && dic.Count != 0)
         {
             var info = dic.First().Value;
             if (info.Count != 0 && rechrageInfoList.Count == 0)
@@ -683,7 +683,7 @@ public class RechargeWelfareMgr : GameSystem
 
     private void UpdatezhanLiFanLi(Dictionary<int, List<CampVoExtend>> dic)
     {
-        if (dic != null)
+        if (dic != null && dic.Count != 0)
         {
             var info = dic.First().Value;
             if (info.Count != 0 && rechrageZhanliInfoList.Count == 0)
@@ -739,7 +739,7 @@ public class RechargeWelfareMgr : GameSystem
 
     private void UpdateTouZiFanLi(Dictionary<int, List<CampVoExtend>> dic)
     {
-        if (dic != null)
+        if (dic != null && dic.Count != 0)
         {
             var info = dic.First().Value;
             if (info.Count != 0 && rechrageTouZiInfoList.Count == 0)
@@ -794,7 +794,7 @@ public class RechargeWelfareMgr : GameSystem
     {
         var mgr = Singleton<GameManager>.Instance;
         var optionMgr = Singleton<GameManager>.Instance.SystemUnLockMgr;
-        if (dic != null)
+        if (dic != null && dic.Count != 0)
         {
             var info = dic.First().Value;
             if (info.Count != 0 && rechargeLaofuInfoList.Count == 0)
