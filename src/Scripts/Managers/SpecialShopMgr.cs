@@ -66,7 +66,7 @@ public class SpecialShopMgr : GameSystem
     public static bool CheckItemPrice(ShopItemInfo item)
     {
         ShopBaseInfo shopBaseInfo = GameManager.Instance.Shop.GetShopBaseInfo(item.ShopItemId);
-        return GameManager.Instance.MainPlayer.GetCurrency((CurrencyType)shopBaseInfo.PriceType) >= GetItemPrice(item);
+        return shopBaseInfo != null && GameManager.Instance.MainPlayer.GetCurrency((CurrencyType)shopBaseInfo.PriceType) >= GetItemPrice(item);
     }
 
     public CurrencyType GetItemCurrencyType(int index)
