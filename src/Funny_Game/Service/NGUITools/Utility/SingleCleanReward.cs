@@ -31,7 +31,7 @@ public class SingleCleanReward : MonoBehaviour
         _templateItemIcon = _rewardList[0];
     }
 
-	private void OnDestory()
+	private void OnDestroy()
 	{
 		if (gridItem != null)
 		{
