@@ -154,7 +154,7 @@ public class NormalCommodity
     /// <summary>升序</summary>
     private static int SortItem(RewardItem a, RewardItem b)
     {
-        return a.itemId < b.itemId ? -1 : 1;
+        return a.itemId.CompareTo(b.itemId);
     }
 
     /// <summary>返回物品奖励列表</summary>
