@@ -284,6 +284,6 @@ public class GangAssistPanel : MonoBehaviour
         }
         int levelA = gangManager.GetGangMemberInfoByPlayerID(idA).Level;
         int levelB = gangManager.GetGangMemberInfoByPlayerID(idB).Level;
-        return levelA > levelB ? -1 : 1;
+        return levelB.CompareTo(levelA);
     }
 }
