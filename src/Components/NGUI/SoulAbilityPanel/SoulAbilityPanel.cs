@@ -248,14 +248,14 @@ public class SoulAbilityPanel : MonoBehaviour
     {
         if (a.isActive && b.isActive)
         {
-            return a.id < b.id ? -1 : 1;
+            return a.id.CompareTo(b.id);
         }
         if (a.isActive || b.isActive)
         {
             return a.isActive ? -1 : 1;
         }
 
-        return a.id < b.id ? -1 : 1;
+        return a.id.CompareTo(b.id);
     }
 
     private void UpdateSoulAbility(int charId)
