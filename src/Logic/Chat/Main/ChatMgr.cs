@@ -907,7 +907,7 @@ public class ChatMgr : GameSystem
 
     private static int SortPreviewInfo(PreviewChat left, PreviewChat right)
     {
-        return left.msgType > right.msgType ? -1 : 1;
+        return right.msgType.CompareTo(left.msgType);
     }
 
     private void ForceClearPreviewChatList()
