@@ -495,7 +495,7 @@ public class CharacterRankMgr : GameSystem
 
     private static int SortCharacter(CharacterSyncInfo left, CharacterSyncInfo right)
     {
-        return left.Fighting > right.Fighting ? -1 : 1;
+        return right.Fighting.CompareTo(left.Fighting);
     }
 
     public void ReqGetRankAwardPoint()
