@@ -238,7 +238,7 @@ public class RankingCampVo : CampVo
 
     private int SortRank(CampRankInfo a, CampRankInfo b)
     {
-        return a.Rank < b.Rank ? -1 : 1;
+        return a.Rank.CompareTo(b.Rank);
     }
 
     public override List<CampBaseReward> GetRewardItemList()
