@@ -76,7 +76,7 @@ public class RechargeGrowthCardConfig
 
     private static int SortGrowthCard(GrowthCardItem a, GrowthCardItem b)
     {
-        return a.condition < b.condition ? -1 : 1;
+        return a.condition.CompareTo(b.condition);
     }
 
     public List<GrowthCardItem> GetConditionList()
