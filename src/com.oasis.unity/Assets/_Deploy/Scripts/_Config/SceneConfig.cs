@@ -92,7 +92,7 @@ public class SceneConfig
 
     private static int SortLevelConfig(int left, int right)
     {
-        return left < right ? -1 : 1;
+        return left.CompareTo(right);
     }
 
     public void ParseLevel(string text)
