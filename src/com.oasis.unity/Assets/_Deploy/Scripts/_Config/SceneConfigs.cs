@@ -87,7 +87,7 @@ public class SceneConfigs
 
     private static int SortSceneConfig(SceneConfig left, SceneConfig right)
     {
-        return left.SceneId < right.SceneId ? -1 : 1;
+        return left.SceneId.CompareTo(right.SceneId);
     }
 
     public SceneConfig GetLastScene()
