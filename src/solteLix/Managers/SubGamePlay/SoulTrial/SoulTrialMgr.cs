@@ -680,7 +680,7 @@ public class SoulTrialMgr : GameSystem
 
     private static int SortReward(ItemInfo a, ItemInfo b)
     {
-        return a.ItemId < b.ItemId ? -1 : 1;
+        return a.ItemId.CompareTo(b.ItemId);
     }
 
     private void ResRewardResult(Message msg)
