@@ -38,6 +38,7 @@ namespace Game.Tests
         {
             TestGame.Boot((init, login, server) =>
             {
+                Assert.True(TestGame.Until(() => Singleton<LoginManager>.Instance.CurServer != null)); // the server list, over HTTP
                 using (SocketPlayer meiLan = SocketPlayer.Enter(server, Singleton<LoginManager>.Instance.CurServer.id, "meilan", "MeiLan"))
                 {
                     TestGame.EnterMainAsNewPlayer(login, "linfeng", "LinFeng");
