@@ -97,7 +97,7 @@ public class AtlasUnloader
             {
                 _loadedPanels.Remove(panelType);
             }
-            _isLoad = _loadedPanels.Count > 0;
+            _isLoad = false;
         }
     }
 }

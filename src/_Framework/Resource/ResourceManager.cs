@@ -532,32 +532,27 @@ public class ResourceManager : Singleton<ResourceManager>
         return typeof(Component).IsAssignableFrom(type) ? typeof(GameObject) : type;
     }
 
-    private static Object ConvertAsset(Object asset, Type type)
-    {
-        GameObject go = asset as GameObject;
-        if (go != null && typeof(Component).IsAssignableFrom(type))
-        {
-            return go.GetComponent(type);
-        }
-        return asset;
-    }
-
     private static T ConvertAsset<T>(Object asset) where T : Object
     {
-        T result = asset as T;
-        if (result != null || asset == null)
+        return ConvertAsset(asset, typeof(T)) as T;
+    }
+
+    // 异步加载完成时只知道类型，与同步路径同样转换
+    private static Object ConvertAsset(Object asset, Type type)
+    {
+        if (asset == null || type.IsInstanceOfType(asset))
         {
-            return result;
+            return asset;
         }
         GameObject go = asset as GameObject;
         if (go != null)
         {
-            return go.GetComponent(typeof(T)) as T;
+            return go.GetComponent(type);
         }
         Component component = asset as Component;
-        if (component != null && typeof(T) == typeof(GameObject))
+        if (component != null && type == typeof(GameObject))
         {
-            return component.gameObject as T;
+            return component.gameObject;
         }
         return null;
     }
