@@ -248,8 +248,8 @@ public class GameSubPackManager : Singleton<GameSubPackManager>
         }
         downloadURL = new string[]
         {
-            "http://cdn.gameportal.example/cdn/h5ss/hg_android_lhsl/",
-            "http://cdn.gameportal.example/cdn/h5ss/hg_android_lhsl/"
+            "https://cdn.gameportal.example/cdn/h5ss/hg_android_lhsl/",
+            "https://cdn.gameportal.example/cdn/h5ss/hg_android_lhsl/"
         };
 
         Regex regex = new Regex("^https.*");
@@ -257,7 +257,7 @@ public class GameSubPackManager : Singleton<GameSubPackManager>
         for (int i = 0; i < downloadURL.Length; ++i)
         {
             string url = downloadURL[i];
-            if (string.IsNullOrEmpty(regex.Match(url).ToString()))
+            if (!string.IsNullOrEmpty(regex.Match(url).ToString()))
             {
                 listAndroidUrl.Add(url);
             }

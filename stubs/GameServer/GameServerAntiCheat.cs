@@ -1,5 +1,6 @@
 // Stand-in for the game server's cheat records: each cheat that a player's client reports
-// (ReqPlayerHackTypeMessage) is kept under the player, for the operators to see (GameServer.CheatsOf).
+// (ReqPlayerHackTypeMessage) is kept under the player, for the operators to see (GameServer.CheatsOf), and answered
+// with the player's record.
 using System.Collections.Generic;
 
 public partial class GameServerConnection
@@ -13,6 +14,9 @@ public partial class GameServerConnection
         }
         _state.RecordCheat(_player, (CheatType)hack.Type);
         System.Console.WriteLine("[GameServer] {0} reported cheating: {1}", _player.name, (CheatType)hack.Type);
+        ResPlayerBaseInfoMessage record = new ResPlayerBaseInfoMessage(); // the answer the client waits for: his record as kept here
+        record.PlayerBaseInfo = _player.ToBaseInfo();
+        Send(record);
         return true;
     }
 }

@@ -1,11 +1,13 @@
 // Stand-in for the game server's handling of one client: reads the game's frames (int length of what
-// follows | int message id | body, big-endian), makes the game's message by id and answers the login
+// follows | int message id | body, big-endian; its own frames carry after the id the number of the request
+// they answer, counted on this connection, 0 for a push), makes the game's message by id and answers the login
 // sequence as LoginManager reads it; each other area of the game answers in a file of its own
 // (GameServer<Area>.cs), from the state the server keeps. Requests no area answers are logged and ignored.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
+using System.Threading;
 
 public partial class GameServerConnection
 {
@@ -16,6 +18,8 @@ public partial class GameServerConnection
     private GameServerAccount _account; // logged in, or null
     private int _serverId;
     private GameServerPlayer _player; // playing since game start, or null
+    private Thread _readThread; // answers the requests, in the order they came
+    private int _requestCount; // requests read: the number of the one being answered
 
     public GameServerConnection(TcpClient client, Protocol protocol, GameServerState state)
     {
@@ -28,12 +32,14 @@ public partial class GameServerConnection
     /// <summary>Reads and answers requests until the client goes away or the server stops.</summary>
     public void Run()
     {
+        _readThread = Thread.CurrentThread;
         try
         {
             while (true)
             {
                 int length = SerializeUtils.ReadInt(new MemoryStream(ReadFully(4)));
                 byte[] frame = ReadFully(length);
+                _requestCount++;
                 MemoryStream body = new MemoryStream(frame);
                 int id = SerializeUtils.ReadInt(body);
                 Message message = _protocol.CreateMessage(id);
@@ -222,8 +228,9 @@ public partial class GameServerConnection
         MemoryStream body = new MemoryStream();
         message.Serialize(body);
         MemoryStream frame = new MemoryStream();
-        SerializeUtils.WriteInt(frame, (int)body.Length + 4);
+        SerializeUtils.WriteInt(frame, (int)body.Length + 8);
         SerializeUtils.WriteInt(frame, message.GetId());
+        SerializeUtils.WriteInt(frame, Thread.CurrentThread == _readThread ? _requestCount : 0);
         body.WriteTo(frame);
         lock (_stream)
         {

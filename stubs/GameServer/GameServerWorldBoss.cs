@@ -216,6 +216,7 @@ public partial class GameServerConnection
         {
             _state.LeaveWorldBoss(_player);
             _state.SyncWorldBossPlayers();
+            Send(_state.GetWorldBossState()); // the answer the client waits for
             return true;
         }
         ReqCharatorDamageMessage damage = message as ReqCharatorDamageMessage;

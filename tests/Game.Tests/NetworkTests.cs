@@ -7,16 +7,18 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // the game's socket layer: messages, frames (int length, int id, body; big-endian) and events on the frame loop
+    // the game's socket layer: messages, frames (int length, int id, body; big-endian; the server's with the number of the
+    // request answered after the id) and events on the frame loop
     public class NetworkTests
     {
-        internal static byte[] Frame(Message message)
+        internal static byte[] Frame(Message message, int answered = -1)
         {
             MemoryStream body = new MemoryStream();
             message.Serialize(body);
             MemoryStream frame = new MemoryStream();
-            SerializeUtils.WriteInt(frame, (int)body.Length + 4);
+            SerializeUtils.WriteInt(frame, (int)body.Length + (answered < 0 ? 4 : 8));
             SerializeUtils.WriteInt(frame, message.GetId());
+            if (answered >= 0) SerializeUtils.WriteInt(frame, answered);
             body.WriteTo(frame);
             return frame.ToArray();
         }
@@ -110,13 +112,23 @@ namespace Game.Tests
             Message received = null;
             MessageEvent.MessageDelegate onLogin = m => received = m;
             net.Protocol.OnResLoginResultMessage += onLogin;
-            byte[] reply = Frame(new ResLoginResultMessage());
+            LockMsgStatus status = LockMsgStatus.Lock;
+            Callback<LockMsgStatus> onLock = s => status = s;
+            net.OnLockMsgStatusChangeEvent += onLock;
+            int heard = net.ReceivedMessageCount;
+            byte[] push = Frame(new ResServerInfoMessage(), 0); // a push answers no request: the login stays locked
+            stream.Write(push, 0, push.Length);
+            RunFramesUntil(() => net.ReceivedMessageCount > heard);
+            Assert.Equal(LockMsgStatus.Lock, status);
+            byte[] reply = Frame(new ResLoginResultMessage(), 1);
             stream.Write(reply, 0, reply.Length);
             Assert.Null(received); // raised on a frame, not on the socket thread
             RunFramesUntil(() => received != null);
             net.Protocol.OnResLoginResultMessage -= onLogin;
+            net.OnLockMsgStatusChangeEvent -= onLock;
 
             Assert.IsType<ResLoginResultMessage>(received);
+            Assert.Equal(LockMsgStatus.Unlock, status);
             net.StopNetWork();
             server.Close();
             listener.Stop();

@@ -56,6 +56,7 @@ namespace Game.Tests
                     Assert.False(File.Exists(external + "Sub1/b.txt"));
                     TestGame.EnterMainAsNewPlayer(login, "updater", "Updater");
                     GameSubPackManager update = GameSubPackManager.Instance;
+                    Assert.All(update.DownloadURL, url => Assert.StartsWith("https://", url)); // its own sources, over TLS
                     Assert.True(TestGame.Until(() => update.AllResourceUpdateSuccessed && update.HasReward));
                     Assert.Equal("new b", File.ReadAllText(external + "Sub1/b.txt"));
                     ResourceUpdateIcon icon = Object.FindObjectOfType<ResourceUpdateIcon>();

@@ -64,6 +64,7 @@ namespace Game.Tests
                     int length = SerializeUtils.ReadInt(new MemoryStream(Read(4)));
                     MemoryStream body = new MemoryStream(Read(length));
                     Message message = _protocol.CreateMessage(SerializeUtils.ReadInt(body));
+                    SerializeUtils.ReadInt(body); // the request it answers
                     message.Deserialize(body);
                     lock (_heard)
                     {

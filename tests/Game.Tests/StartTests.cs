@@ -37,7 +37,11 @@ namespace Game.Tests
             {
                 LoginManager loginMgr = Singleton<LoginManager>.Instance;
                 Assert.True(TestGame.Until(() => loginMgr.CurServer != null));
-                PlayerLoop.Update();
+                int left = Object.FindObjectsOfType<SkillPrefabConfig>().Length, again = 0; // a game before this one left its own
+                Application.LogCallback onLog = (text, stack, type) => { if (text.StartsWith("Duplicate singleton SkillPrefabConfig")) again++; };
+                Application.logMessageReceived += onLog;
+                float shown = Time.realtimeSinceStartup; // he reads the login screen while the game-start preload begins
+                while (Time.realtimeSinceStartup - shown <= init.preloadOnGameInitWaitTime) PlayerLoop.Update();
                 Click(login.browseServerButton);
                 ServerListPanel servers = login.loginMainPanel.serverPanel.GetComponent<ServerListPanel>();
                 Assert.True(Opened(servers));
@@ -66,6 +70,8 @@ namespace Game.Tests
                 // a new player starts with the first level of the first scene
                 Assert.True(TestGame.Until(() => SceneManager.GetActiveScene().name == "Level101"));
                 Assert.Equal(LoginState.GameStart, loginMgr.State);
+                Application.logMessageReceived -= onLog;
+                Assert.Equal(left, again); // the game-start preloads made once
 
                 // he leaves it from the pause panel; the lost level's settlement takes him home to the main level
                 MainScenePanel main = TestGame.LeaveFirstLevel();

@@ -138,10 +138,9 @@ public class RechargeDaysGoldPanel : CampBasePanel
 
         scrollView.ResetPosition();
 
-        SetPriceGrid(campVoList, campVoList.First().Key);
-
         if (campVoList.Count > 0)
         {
+            SetPriceGrid(campVoList, campVoList.First().Key);
             List<CampVoExtend> item = campVoList.First().Value;
             CampVoExtend campVo = item[0];
 

@@ -93,7 +93,7 @@ public class GameInitializer : Singleton<GameInitializer>
                 return;
             }
 
-            if (IsRunning) {
+            if (IsRunning || IsFinished) {
                 _finishEvent.WaitOne();
                 if (Global.DEBUG) {
                     Debug.LogWarning(string.Format("Finish wait async task {0}!", _id));
@@ -107,8 +107,8 @@ public class GameInitializer : Singleton<GameInitializer>
         void CallBack(object state)
         {
             _callBack(_state);
-            IsRunning = false;
             IsFinished = true;
+            IsRunning = false;
             _finishEvent.Set();
         }
     }
@@ -354,7 +354,7 @@ public class GameInitializer : Singleton<GameInitializer>
             {
                 resourceMgr.LoadPrefabAsync<Transform>(sameStartPreloadList[i].Name, ResourcePriority.Normal, true, CreateGameStartPreloadInstance);
             }
-            _asyncGameStarLoadIndex = num;
+            _asyncGameStarLoadIndex = count - 1;
             _ieCount++;
         } else
         {

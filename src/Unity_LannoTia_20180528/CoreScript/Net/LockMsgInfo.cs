@@ -2,10 +2,12 @@
 public class LockMsgInfo {
 	private System.Type _msgType;
 	private float _sendTime;
+	private int _requestNumber;
 
-	public LockMsgInfo(System.Type msgType, float sendTime) {
+	public LockMsgInfo(System.Type msgType, float sendTime, int requestNumber) {
 		_msgType = msgType;
 		_sendTime = sendTime;
+		_requestNumber = requestNumber;
 	}
 
 	public System.Type MsgType {
@@ -14,5 +16,10 @@ public class LockMsgInfo {
 
 	public float SendTime {
 		get { return _sendTime; }
+	}
+
+	/// <summary> 请求在这次连接中的序号, 服务器的回复帧带着它 </summary>
+	public int RequestNumber {
+		get { return _requestNumber; }
 	}
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 
 /// <summary>
 /// 游戏服务器TCP连接.
-/// 每帧: int 长度(其后的字节数) + int 消息id + 消息体, 大端序.
+/// 每帧: int 长度(其后的字节数) + int 消息id + 消息体, 大端序; 服务器发来的帧在消息id后还有 int 所回复请求的序号(推送为0).
 /// 后台线程连接和接收, 收到的消息在主线程的 Update 中触发 Protocol 的事件.
 /// </summary>
 public class UnityNetWork : Singleton<UnityNetWork> {
@@ -23,6 +23,7 @@ public class UnityNetWork : Singleton<UnityNetWork> {
 	private int _port;
 	private NetState _curNetState = NetState.Disconnected;
 	private int _receivedMessageCount;
+	private int _sentMessageCount; // 这次连接发出的消息数, 即最后一个请求的序号
 
 	private TcpClient _client;
 	private NetworkStream _stream;
@@ -103,8 +104,9 @@ public class UnityNetWork : Singleton<UnityNetWork> {
 			return;
 		}
 
+		_sentMessageCount++;
 		if (isLockMsg) {
-			_lockMsgs.Add(new LockMsgInfo(message.GetType(), Time.unscaledTime));
+			_lockMsgs.Add(new LockMsgInfo(message.GetType(), Time.unscaledTime, _sentMessageCount));
 			SetLockMsgStatus(LockMsgStatus.Lock);
 		}
 	}
@@ -163,9 +165,10 @@ public class UnityNetWork : Singleton<UnityNetWork> {
 			while (true) {
 				int length = ReadFrameInt(stream);
 				int id = ReadFrameInt(stream);
-				byte[] body = new byte[length - 4];
+				int answered = ReadFrameInt(stream);
+				byte[] body = new byte[length - 8];
 				ReadFully(stream, body);
-				RunOnMainThread(() => OnReceived(connectionId, id, body));
+				RunOnMainThread(() => OnReceived(connectionId, id, answered, body));
 			}
 		} catch (Exception e) {
 			if (Global.DEBUG) {
@@ -205,19 +208,21 @@ public class UnityNetWork : Singleton<UnityNetWork> {
 		}
 		_client = client;
 		_stream = stream;
+		_sentMessageCount = 0;
 		_curNetState = NetState.Connected;
 		if (OnConnectedEvent != null) {
 			OnConnectedEvent();
 		}
 	}
 
-	private void OnReceived(int connectionId, int id, byte[] body) {
+	private void OnReceived(int connectionId, int id, int answered, byte[] body) {
 		if (connectionId != _connectionId) {
 			return;
 		}
 		_receivedMessageCount++;
-		if (_lockMsgs.Count > 0) {
-			_lockMsgs.RemoveAt(0);
+		int lockIndex = _lockMsgs.FindIndex(lockMsg => lockMsg.RequestNumber == answered);
+		if (lockIndex >= 0) {
+			_lockMsgs.RemoveAt(lockIndex);
 			if (_lockMsgs.Count == 0) {
 				SetLockMsgStatus(LockMsgStatus.Unlock);
 			}
